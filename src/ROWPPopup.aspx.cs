@@ -1,0 +1,83 @@
+using System;
+using Welririx.Core;
+using Welririx.Core.Security;
+using Welririx.Core.Server;
+using Welririx.Core.ServerApplication;
+using Welririx.Core.Data;
+using Welririx.Core.Business;
+using Welririx.UI.Core;
+using Welririx.UI.Web;
+using Welririx.UI.Web.Controls;
+using Welririx.UI.Web.Controls.Layout;
+using Welririx.AssetManagement.Roadway;
+
+namespace Welririx.AssetManagement.Roadway
+{
+	/// <summary>
+
+	/// Summary description for ROWPPopup.
+
+	/// </summary>
+
+	public class ROWPPopup : Welririx.UI.Web.Controls.Page
+	{
+		protected Welririx.UI.Web.Controls.GroupBox GroupBox1;
+		protected Welririx.UI.Web.Controls.NavigationBar NavigationBar1;
+		protected Welririx.UI.Web.Controls.Button button1;
+		protected Welririx.UI.Web.Controls.Button button2;
+		protected Welririx.UI.Web.Controls.Tree Tree1;
+		protected Welririx.UI.Web.Controls.UserControlContainer UserControlContainer1;
+		protected Welririx.UI.Web.Controls.MenuCommand mcAddActivityGroup;
+		protected Welririx.UI.Web.Controls.MenuCommand mcAddActivityType;
+		protected Welririx.UI.Web.Controls.Button btnSelect;
+		protected Welririx.UI.Web.Controls.MenuCommand menuCommand1;
+
+		/// <summary>
+		/// The header title is looked up as a localized string against a Roadway component created
+		/// for the current user.
+		/// </summary>
+		private void Page_Load(object sender, System.EventArgs e)
+		{
+			// Put user code to initialize the page here
+			string Title = Welririx.Core.ServerApplication.Strings.LoadLocalString("ROWPPopup_TabTitle", 
+				Welririx.Core.ServerApplication.NewComponent("Welririx.AssetManagement.Roadway.Roadway", this.CurrentUser));
+			HeaderTitle = Title;
+		}
+
+		/// <summary>
+		/// Exposes the tree so the applet's InitialLoad can fill it directly on first render.
+		/// </summary>
+		public Tree AppletTree
+		{
+			get {return Tree1;}
+		}
+	
+		#region Web Form Designer generated code
+		protected override void OnInit(EventArgs e)
+		{
+			//
+
+			// CODEGEN: This call is required by the ASP.NET Web Form Designer.
+
+			//
+			InitializeComponent();
+			// Wiring Load before base.OnInit keeps Page_Load in the lifecycle.
+			base.OnInit(e);
+		}
+		
+		/// <summary>
+
+		/// Required method for Designer support - do not modify
+
+		/// the contents of this method with the code editor.
+
+		/// </summary>
+
+		private void InitializeComponent()
+		{    
+			this.Load += new System.EventHandler(this.Page_Load);
+		}
+		#endregion
+
+	}
+}
