@@ -17,6 +17,7 @@ namespace Welririx.AssetManagement.Roadway
 	/// </summary>
 	public class CreateAssetTypeApplet : Welririx.UI.Web.ChildVisualApplet
 	{
+		public static readonly string AppletName = typeof(CreateAssetTypeApplet).FullName;
 
 		#region Constants
 

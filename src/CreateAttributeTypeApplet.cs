@@ -1,7 +1,7 @@
 using System;
 using Welririx.Core;
 using Welririx.Core.Business;
-using Welririx.Core.ServerApplication;
+using static Welririx.Core.ServerApplication;
 using Welririx.UI.Web;
 using Welririx.UI.Web.Controls;
 using Welririx.UI.Web.Events;
@@ -15,6 +15,7 @@ namespace Welririx.AssetManagement.Roadway
 	/// </summary>
 	public class CreateAttributeTypeApplet : ChildVisualApplet
 	{
+		public static readonly string AppletName = typeof(CreateAttributeTypeApplet).FullName;
 		/// <summary>
 		/// Opened as a modal window by InitView; the path is relative to the applet's PagePath.
 		/// </summary>

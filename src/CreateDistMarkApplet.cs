@@ -2,7 +2,7 @@ using System;
 using System.Web;
 using Welririx.Core;
 using Welririx.Core.Business;
-using Welririx.Core.ServerApplication;
+using static Welririx.Core.ServerApplication;
 using Welririx.UI.Web;
 using Welririx.UI.Web.Controls;
 using Welririx.UI.Web.Events;
@@ -14,6 +14,7 @@ namespace Welririx.AssetManagement.Roadway
 	/// </summary>
 	public class CreateDistMarkApplet : ChildVisualApplet
 	{
+		public static readonly string AppletName = typeof(CreateDistMarkApplet).FullName;
 		protected override string PageUrl
 		{
 			get

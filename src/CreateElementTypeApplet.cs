@@ -10,6 +10,7 @@ namespace Welririx.AssetManagement.Roadway
 {
 	public class CreateElementTypeApplet : ChildVisualApplet
 	{
+		public static readonly string AppletName = typeof(CreateElementTypeApplet).FullName;
 		protected const string bo_ElementType	= "ElementType";			// stores a Welririx.AssetManagement.Roadway.ElementType object
 		protected const string bo_DBTable		= "Table";					// stores a Welririx.MetaData.Table object
 

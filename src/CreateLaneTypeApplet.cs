@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Welririx.Core;
-using Welririx.Core.ServerApplication;
+using static Welririx.Core.ServerApplication;
 using Welririx.Core.Business;
 using Welririx.Core.Printing;
 using Welririx.Core.Printing.Output;
@@ -22,6 +22,7 @@ namespace Welririx.AssetManagement.Roadway
     /// </summary>
     public class CreateLaneTypeApplet : Welririx.UI.Web.ChildVisualApplet
     {
+    	public static readonly string AppletName = typeof(CreateLaneTypeApplet).FullName;
         #region Properties
         protected override string PageUrl { get { return this.PagePath + "/CreateLaneType.aspx"; } }
         protected const string bo_LaneType = "LaneType";

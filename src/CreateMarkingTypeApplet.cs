@@ -2,7 +2,7 @@ using System;
 using Welririx.Core;
 using Welririx.UI.Web;
 using Welririx.Core.Business;
-using Welririx.Core.ServerApplication;
+using static Welririx.Core.ServerApplication;
 using Welririx.MetaData;
 using Welririx.UI.Web.Controls;
 using Welririx.UI.Web.Events;
@@ -15,6 +15,7 @@ namespace Welririx.AssetManagement.Roadway
 	/// </summary>
 	public class CreateMarkingTypeApplet : ChildVisualApplet
 	{
+		public static readonly string AppletName = typeof(CreateMarkingTypeApplet).FullName;
 		protected const string bo_MarkingType = "MarkingType";
 		protected const string bo_DBTable = "Table";
 		protected override string PageUrl { get { return this.PagePath + "/CreateMarkingType.aspx"; } }

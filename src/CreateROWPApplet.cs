@@ -13,6 +13,7 @@ namespace Welririx.AssetManagement.Roadway
 	/// </summary>
 	public class CreateROWPApplet : ChildVisualApplet
 	{
+		public static readonly string AppletName = typeof(CreateROWPApplet).FullName;
 		#region Protected Constants
 		protected const string bo_ROWP = "ROWP";
 		#endregion Protected Constants

@@ -12,6 +12,7 @@ namespace Welririx.AssetManagement.Roadway
 	/// </summary>
 	public class CreateRoadwayTypeApplet : ChildVisualApplet
 	{
+		public static readonly string AppletName = typeof(CreateRoadwayTypeApplet).FullName;
 		#region Protected Constants
 		protected const string bo_RoadwayType = "RoadwayType";
 		#endregion Protected Constants

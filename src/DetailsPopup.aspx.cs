@@ -13,6 +13,8 @@ using Welririx.UI.Web.Controls;
 using Welririx.UI.Web.Applet;
 using Welririx.Core;
 using Welririx.Core.Attributes;
+using Page = Welririx.UI.Web.Controls.Page;
+using Button = Welririx.UI.Web.Controls.Button;
 
 
 namespace Welririx.AssetManagement.Roadway

@@ -3,7 +3,7 @@ using Welririx.UI.Web.Controls;
 using Welririx.Core;
 using Welririx.Core.Business;
 using Welririx.Core.Querying;
-using Welririx.Core.ServerApplication;
+using static Welririx.Core.ServerApplication;
 
 namespace Welririx.AssetManagement.Roadway
 {

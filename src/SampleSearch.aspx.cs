@@ -2,7 +2,7 @@ using System;
 using Welririx.Core;
 using Welririx.Core.Security;
 using Welririx.Core.Server;
-using Welririx.Core.ServerApplication;
+using static Welririx.Core.ServerApplication;
 using Welririx.Core.Data;
 using Welririx.Core.Business;
 using Welririx.UI.Core;

@@ -1,0 +1,57 @@
+using System;
+using Welririx.Core;
+using Welririx.Core.Business;
+
+namespace Welririx.AssetManagement.Roadway
+{
+	/// <summary>A kind of asset (by the host's asset type key) that can be placed on roadways of a roadway type.</summary>
+	public interface IAssetType : IComponent
+	{
+		int AssetTypeKey { get; set; }
+		IAssetTypeBase AssetTypeKey_Reference { get; }
+		int RoadwayType { get; set; }
+		string AttachmentMethod { get; set; }
+		string DetailPage { get; set; }
+		void CopyFrom(IComponent source);
+	}
+
+	[Table("ASSETMANAGEMENT_ROADWAY.RWASSETTYPE")]
+	public class AssetType : Component, IAssetType
+	{
+		public static readonly string ComponentName = typeof(AssetType).FullName;
+		private IAssetTypeBase reference;
+
+		[Column("COMPTYPE", Key = true)] public int AssetTypeKey { get; set; }
+		[Column("RWTYPEKEY", Key = true)] public int RoadwayType { get; set; }
+		[Column("ATTACHMETH")] public string AttachmentMethod { get; set; } = "";
+		[Column("DETAILPG")] public string DetailPage { get; set; } = "";
+
+		/// <summary>The host's asset type behind AssetTypeKey.</summary>
+		public IAssetTypeBase AssetTypeKey_Reference
+		{
+			get
+			{
+				if (reference == null || reference.AssetType != AssetTypeKey)
+				{
+					reference = (IAssetTypeBase)ServerApplication.NewComponent("Welririx.AssetManagement.AssetTypeBase");
+					reference.AssetType = AssetTypeKey;
+					reference.Load();
+				}
+				return reference;
+			}
+		}
+	}
+
+	public interface IAssetTypeCollection : IComponentCollection
+	{
+		int RoadwayType { get; set; }
+		int AssetTypeKey { get; set; }
+	}
+
+	public class AssetTypeCollection : ComponentCollection<IAssetType>, IAssetTypeCollection
+	{
+		public static readonly string ComponentName = typeof(AssetTypeCollection).FullName;
+		[Column("RWTYPEKEY")] public int RoadwayType { get; set; }
+		[Column("COMPTYPE")] public int AssetTypeKey { get; set; }
+	}
+}

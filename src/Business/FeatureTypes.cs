@@ -1,0 +1,116 @@
+using System;
+using Welririx.Core;
+using Welririx.Core.Business;
+
+namespace Welririx.AssetManagement.Roadway
+{
+	/// <summary>What the kinds of feature a roadway type defines have in common: a code unique within the roadway type,
+	/// how a feature is placed (AttachmentMethod, RightOfWayPositioningTrait), whether it needs a value, its detail page
+	/// and the table that validates its value.</summary>
+	public interface IFeatureType : IComponent
+	{
+		IRoadwayType RoadwayType { get; set; }
+		string Code { get; set; }
+		string Description { get; set; }
+		string AttachmentMethod { get; set; }
+		string RightOfWayPositioningTrait { get; set; }
+		bool IsValueRequired { get; set; }
+		string DetailPage { get; set; }
+		int ValidationList { get; set; }
+		string AddedBy { get; set; }
+		DateTime AddedDateTime { get; set; }
+		void CopyFrom(IComponent source);
+	}
+
+	public abstract class FeatureType : Component
+	{
+		private IRoadwayType roadwayType;
+
+		[Column("RWTYPEKEY", Unique = true)] public IRoadwayType RoadwayType { get { return Ref(ref roadwayType); } set { roadwayType = value; } }
+		[Column("CODE", Unique = true)] public string Code { get; set; } = "";
+		[Column("DESCRIPT")] public string Description { get; set; } = "";
+		[Column("ATTACHMETH")] public string AttachmentMethod { get; set; } = "";
+		[Column("ROWPTRAIT")] public string RightOfWayPositioningTrait { get; set; } = "";
+		[Column("VALREQ")] public bool IsValueRequired { get; set; }
+		[Column("DETAILPG")] public string DetailPage { get; set; } = "";
+		[Column("VALLIST")] public int ValidationList { get; set; }
+		[Column("ADDBY")] public string AddedBy { get; set; } = "";
+		[Column("ADDDTTM")] public DateTime AddedDateTime { get; set; } = NullDefault.DateTimeDefault;
+	}
+
+	public interface IFeatureTypeCollection : IComponentCollection
+	{
+		int RoadwayType { get; set; }
+	}
+
+	public interface IElementType : IFeatureType { int ElementKey { get; set; } }
+	public interface IElementTypeCollection : IFeatureTypeCollection { }
+
+	[Table("ASSETMANAGEMENT_ROADWAY.RWELMTYPE")]
+	public class ElementType : FeatureType, IElementType
+	{
+		public static readonly string ComponentName = typeof(ElementType).FullName;
+		[Column("ELMTYPEKEY", Key = true)] public int ElementKey { get; set; }
+	}
+
+	public class ElementTypeCollection : ComponentCollection<IElementType>, IElementTypeCollection
+	{
+		public static readonly string ComponentName = typeof(ElementTypeCollection).FullName;
+		[Column("RWTYPEKEY")] public int RoadwayType { get; set; }
+	}
+
+	public interface IMarkingType : IFeatureType { int MarkingKey { get; set; } }
+	public interface IMarkingTypeCollection : IFeatureTypeCollection { }
+
+	[Table("ASSETMANAGEMENT_ROADWAY.RWMRKTYPE")]
+	public class MarkingType : FeatureType, IMarkingType
+	{
+		public static readonly string ComponentName = typeof(MarkingType).FullName;
+		[Column("MRKTYPEKEY", Key = true)] public int MarkingKey { get; set; }
+	}
+
+	public class MarkingTypeCollection : ComponentCollection<IMarkingType>, IMarkingTypeCollection
+	{
+		public static readonly string ComponentName = typeof(MarkingTypeCollection).FullName;
+		[Column("RWTYPEKEY")] public int RoadwayType { get; set; }
+	}
+
+	public interface ILaneType : IFeatureType { int LaneKey { get; set; } }
+	public interface ILaneTypeCollection : IFeatureTypeCollection { }
+
+	[Table("ASSETMANAGEMENT_ROADWAY.RWLANETYPE")]
+	public class LaneType : FeatureType, ILaneType
+	{
+		public static readonly string ComponentName = typeof(LaneType).FullName;
+		[Column("LANETYPEKEY", Key = true)] public int LaneKey { get; set; }
+	}
+
+	public class LaneTypeCollection : ComponentCollection<ILaneType>, ILaneTypeCollection
+	{
+		public static readonly string ComponentName = typeof(LaneTypeCollection).FullName;
+		[Column("RWTYPEKEY")] public int RoadwayType { get; set; }
+	}
+
+	/// <summary>An attribute type also says what kind of value it holds (IAttributeType.AttributeType).</summary>
+	public interface IAttributeType : IFeatureType
+	{
+		int AttributeTypeKey { get; set; }
+		string AttributeType { get; set; }
+	}
+	public interface IAttributeTypeCollection : IFeatureTypeCollection { }
+
+	[Table("ASSETMANAGEMENT_ROADWAY.RWATTTYPE")]
+	public class AttributeType : FeatureType, IAttributeType
+	{
+		public static readonly string ComponentName = typeof(AttributeType).FullName;
+		[Column("ATTTYPEKEY", Key = true)] public int AttributeTypeKey { get; set; }
+		[Column("DATATYPE")] public string DataType { get; set; } = "";
+		string IAttributeType.AttributeType { get { return DataType; } set { DataType = value; } }
+	}
+
+	public class AttributeTypeCollection : ComponentCollection<IAttributeType>, IAttributeTypeCollection
+	{
+		public static readonly string ComponentName = typeof(AttributeTypeCollection).FullName;
+		[Column("RWTYPEKEY")] public int RoadwayType { get; set; }
+	}
+}

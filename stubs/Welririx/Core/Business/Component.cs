@@ -1,0 +1,337 @@
+// Stand-in for the host platform (Welririx.Core.Business): business components and collections. A component
+// maps to one table ([Table]) and its properties to columns ([Column]); a property that holds another
+// component stores that component's key. Keys come from the table (AUTO_INCREMENT from 2).
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Data;
+using System.Linq;
+using System.Reflection;
+using Welririx.Core.Data;
+
+namespace Welririx.Core.Business
+{
+	public static class NullDefault
+	{
+		public static readonly DateTime DateTimeDefault = DateTime.MinValue;
+	}
+
+	[AttributeUsage(AttributeTargets.Class)]
+	public class TableAttribute : Attribute
+	{
+		public readonly string Name;
+		public TableAttribute(string name) { Name = name; }
+	}
+
+	/// <summary>Key: the table's key (the first one is made by the table when it is 0 or 1). ID: what LoadByID looks up. Unique: what Inquire matches on.</summary>
+	[AttributeUsage(AttributeTargets.Property)]
+	public class ColumnAttribute : Attribute
+	{
+		public readonly string Name;
+		public bool Key, ID, Unique;
+		public ColumnAttribute(string name) { Name = name; }
+	}
+
+	public interface IReadOnlyComponent
+	{
+		bool AutoLoad { get; set; }
+		Result Load();
+		object GetProperty(string path);
+	}
+
+	public interface IComponent : IReadOnlyComponent
+	{
+		bool ProcessCollectionsRecursively { get; set; }
+		Result LoadByKey();
+		Result LoadByID();
+		Result Inquire();
+		Result Add();
+		Result Update();
+		Result Delete();
+		Result BeginTransaction(string name);
+		Result CommitTransaction(string name);
+		Result RollBackTransaction(string name);
+		T GetProperty<T>(string path);
+		void SetProperty(string path, object value);
+	}
+
+	public interface IComponentCollection : IComponent, IEnumerable
+	{
+		int Count { get; }
+		Result Load(bool all);
+		Result Load(DBOperativeCollection operatives);
+		Result Load(DBOperativeCollection operatives, bool all);
+	}
+
+	/// <summary>Reads and writes properties by path and runs the named transactions; shared by components and collections.</summary>
+	public abstract class ComponentBase
+	{
+		public bool AutoLoad { get; set; } = true;
+		public bool ProcessCollectionsRecursively { get; set; }
+
+		public Result BeginTransaction(string name) { return Db.Begin(name); }
+		public Result CommitTransaction(string name) { return Db.Commit(name); }
+		public Result RollBackTransaction(string name) { return Db.RollBack(name); }
+
+		/// <summary>A public property of the object's class, or one of its interfaces implemented explicitly.</summary>
+		internal static PropertyInfo PropertyOf(object o, string name)
+		{
+			Type t = o.GetType();
+			return t.GetProperty(name) ?? t.GetInterfaces().Select(i => i.GetProperty(name)).FirstOrDefault(p => p != null);
+		}
+
+		public object GetProperty(string path)
+		{
+			object o = this;
+			foreach (string name in path.Split('.'))
+			{
+				if (o == null) return null;
+				PropertyInfo p = PropertyOf(o, name);
+				if (p == null) return null;
+				o = p.GetValue(o, null);
+			}
+			return o;
+		}
+
+		public T GetProperty<T>(string path) { return (T)Converter.StringToObject(GetProperty(path), typeof(T)); }
+
+		public void SetProperty(string path, object value)
+		{
+			object o = this;
+			string[] names = path.Split('.');
+			for (int i = 0; i < names.Length - 1 && o != null; i++)
+			{
+				PropertyInfo np = PropertyOf(o, names[i]);
+				o = np == null ? null : np.GetValue(o, null);
+			}
+			PropertyInfo p = o == null ? null : PropertyOf(o, names[names.Length - 1]);
+			if (p != null && p.CanWrite) p.SetValue(o, Converter.StringToObject(value, p.PropertyType), null);
+		}
+
+		/// <summary>The component held by a property, made when first asked for.</summary>
+		protected T Ref<T>(ref T field) where T : class
+		{
+			return field ?? (field = (T)(object)ServerApplication.NewComponent(typeof(T).FullName));
+		}
+	}
+
+	public abstract class Component : ComponentBase, IComponent
+	{
+		private sealed class Map
+		{
+			public string Table;
+			public PropertyInfo Key;
+			public List<KeyValuePair<PropertyInfo, ColumnAttribute>> Columns = new List<KeyValuePair<PropertyInfo, ColumnAttribute>>();
+			public string KeyColumn { get { return Columns.First(c => c.Value.Key).Value.Name; } }
+		}
+
+		private static readonly Dictionary<Type, Map> maps = new Dictionary<Type, Map>();
+
+		private static Map MapOf(Type t)
+		{
+			lock (maps)
+			{
+				Map m;
+				if (maps.TryGetValue(t, out m)) return m;
+				m = new Map();
+				TableAttribute table = (TableAttribute)t.GetCustomAttributes(typeof(TableAttribute), true).FirstOrDefault();
+				m.Table = table == null ? null : table.Name;
+				foreach (PropertyInfo p in t.GetProperties())
+				{
+					ColumnAttribute c = (ColumnAttribute)p.GetCustomAttributes(typeof(ColumnAttribute), true).FirstOrDefault();
+					if (c == null) continue;
+					m.Columns.Add(new KeyValuePair<PropertyInfo, ColumnAttribute>(p, c));
+					if (c.Key && m.Key == null) m.Key = p;
+				}
+				return maps[t] = m;
+			}
+		}
+
+		public static string TableOf(Type t) { return MapOf(t).Table; }
+
+		/// <summary>The column behind a property path of a component type ("Code", "RoadwayType.RoadwayTypeKey").</summary>
+		public static string ColumnOf(Type t, string[] path)
+		{
+			if (path.Length == 0) return MapOf(t).KeyColumn;
+			var c = MapOf(t).Columns.FirstOrDefault(x => x.Key.Name == path[0]);
+			return c.Value != null ? c.Value.Name : path[0].ToUpperInvariant();
+		}
+
+		private Map Mapping { get { return MapOf(GetType()); } }
+
+		protected int KeyValue
+		{
+			get { return Converter.CastToInt(Mapping.Key.GetValue(this, null)); }
+			set { Mapping.Key.SetValue(this, value, null); }
+		}
+
+		private static bool IsComponent(Type t) { return typeof(IReadOnlyComponent).IsAssignableFrom(t); }
+
+		/// <summary>The value a property stores: a held component stores its key, a flag Y/N, an unset date NULL.</summary>
+		private object ColumnValue(PropertyInfo p)
+		{
+			object v = p.GetValue(this, null);
+			if (v == null) return p.PropertyType == typeof(string) ? "" : null;
+			if (v is Component) return ((Component)v).KeyValue;
+			if (v is bool) return (bool)v ? "Y" : "N";
+			if (v is char) return v.ToString();
+			if (v is DateTime && (DateTime)v == NullDefault.DateTimeDefault) return null;
+			return v;
+		}
+
+		/// <summary>Sets the properties from a row of this component's table.</summary>
+		public void Fill(DataRow row)
+		{
+			foreach (var c in Mapping.Columns)
+			{
+				if (!row.Table.Columns.Contains(c.Value.Name)) continue;
+				object v = row[c.Value.Name];
+				PropertyInfo p = c.Key;
+				if (IsComponent(p.PropertyType))
+				{
+					Component held = (Component)p.GetValue(this, null) ?? (Component)ServerApplication.NewComponent(p.PropertyType.FullName);
+					held.KeyValue = Converter.CastToInt(v);
+					if (p.CanWrite) p.SetValue(this, held, null);
+				}
+				else if (p.CanWrite) p.SetValue(this, Converter.StringToObject(v, p.PropertyType), null);
+			}
+		}
+
+		/// <summary>Copies the stored values of another component of the same kind.</summary>
+		public void CopyFrom(IComponent source)
+		{
+			foreach (var c in Mapping.Columns)
+				if (c.Key.CanWrite) c.Key.SetValue(this, c.Key.GetValue(source, null), null);
+		}
+
+		private Result LoadWhere(IEnumerable<KeyValuePair<PropertyInfo, ColumnAttribute>> columns)
+		{
+			List<object> args = new List<object>();
+			string where = string.Join(" AND ", columns.Select(c => { args.Add(ColumnValue(c.Key)); return c.Value.Name + " = @p" + (args.Count - 1); }));
+			DataTable t = Db.Query("SELECT * FROM " + Mapping.Table + " WHERE " + where, args.ToArray());
+			if (t.Rows.Count == 0) return Result.NoDataFound;
+			Fill(t.Rows[0]);
+			return Result.Success;
+		}
+
+		private IEnumerable<KeyValuePair<PropertyInfo, ColumnAttribute>> Keys { get { return Mapping.Columns.Where(c => c.Value.Key); } }
+
+		public virtual Result Load() { return LoadWhere(Keys); }
+		public virtual Result LoadByKey() { return Load(); }
+
+		/// <summary>Loads by the ID column where the component has one, else by its key.</summary>
+		public virtual Result LoadByID()
+		{
+			var id = Mapping.Columns.Where(c => c.Value.ID).ToList();
+			return id.Count > 0 ? LoadWhere(id) : Load();
+		}
+
+		/// <summary>Tells whether another stored record has the same unique values; the component is left as it is.</summary>
+		public virtual Result Inquire()
+		{
+			List<object> args = new List<object>();
+			string where = string.Join(" AND ", Mapping.Columns.Where(c => c.Value.Unique).Select(c => { args.Add(ColumnValue(c.Key)); return c.Value.Name + " = @p" + (args.Count - 1); }));
+			if (where.Length == 0) where = "1 = 1";
+			string self = string.Join(" AND ", Keys.Select(c => { args.Add(ColumnValue(c.Key)); return c.Value.Name + " = @p" + (args.Count - 1); }));
+			DataTable t = Db.Query("SELECT COUNT(*) FROM " + Mapping.Table + " WHERE " + where + " AND NOT (" + self + ")", args.ToArray());
+			return Converter.CastToInt(t.Rows[0][0]) > 0 ? Result.Success : Result.NoDataFound;
+		}
+
+		public virtual Result Add()
+		{
+			var cols = Mapping.Columns.Where(c => !c.Value.Key || Converter.CastToInt(ColumnValue(c.Key)) > 1).ToList();
+			object[] args = cols.Select(c => ColumnValue(c.Key)).ToArray();
+			long key = Db.Insert("INSERT INTO " + Mapping.Table + " (" + string.Join(", ", cols.Select(c => c.Value.Name)) + ") VALUES (" +
+				string.Join(", ", cols.Select((c, i) => "@p" + i)) + ")", args);
+			if (KeyValue <= 1) KeyValue = (int)key;
+			return Result.Success;
+		}
+
+		private string KeyWhere(List<object> args)
+		{
+			return string.Join(" AND ", Keys.Select(c => { args.Add(ColumnValue(c.Key)); return c.Value.Name + " = @p" + (args.Count - 1); }));
+		}
+
+		public virtual Result Update()
+		{
+			var cols = Mapping.Columns.Where(c => !c.Value.Key).ToList();
+			List<object> args = cols.Select(c => ColumnValue(c.Key)).ToList();
+			int n = Db.Execute("UPDATE " + Mapping.Table + " SET " + string.Join(", ", cols.Select((c, i) => c.Value.Name + " = @p" + i)) +
+				" WHERE " + KeyWhere(args), args.ToArray());
+			return n > 0 ? Result.Success : Result.NoDataFound;
+		}
+
+		public virtual Result Delete()
+		{
+			List<object> args = new List<object>();
+			int n = Db.Execute("DELETE FROM " + Mapping.Table + " WHERE " + KeyWhere(args), args.ToArray());
+			return n > 0 ? Result.Success : Result.NoDataFound;
+		}
+	}
+
+	/// <summary>A collection of components of type T; its [Column] properties filter the load when they are set.</summary>
+	public abstract class ComponentCollection<T> : ComponentBase, IComponentCollection, IEnumerable<T> where T : IComponent
+	{
+		protected readonly List<T> items = new List<T>();
+
+		public int Count { get { return items.Count; } }
+		public T this[int index] { get { return items[index]; } }
+		public IEnumerator<T> GetEnumerator() { return items.GetEnumerator(); }
+		IEnumerator IEnumerable.GetEnumerator() { return items.GetEnumerator(); }
+		public void Add(T item) { items.Add(item); }
+		public void Clear() { items.Clear(); }
+
+		protected virtual Type ItemType { get { return ServerApplication.FindType(typeof(T).FullName); } }
+
+		public virtual Result Load() { return Load(null, false); }
+		public Result Load(bool all) { return Load(null, all); }
+		public Result Load(DBOperativeCollection operatives) { return Load(operatives, false); }
+
+		/// <summary>Loads the rows that match the set filter properties and the operatives, in key order.</summary>
+		public virtual Result Load(DBOperativeCollection operatives, bool all)
+		{
+			items.Clear();
+			Type itemType = ItemType;
+			List<object> args = new List<object>();
+			List<string> where = new List<string>();
+			foreach (PropertyInfo p in GetType().GetProperties())
+			{
+				ColumnAttribute c = (ColumnAttribute)p.GetCustomAttributes(typeof(ColumnAttribute), true).FirstOrDefault();
+				object v = c == null ? null : p.GetValue(this, null);
+				if (v == null || (v is int && (int)v == 0) || (v is string && (string)v == "")) continue;
+				args.Add(v is bool ? ((bool)v ? "Y" : "N") : v);
+				where.Add(c.Name + " = @p" + (args.Count - 1));
+			}
+			if (operatives != null)
+			{
+				string w = operatives.Where(itemType, args);
+				if (w.Length > 0) where.Add("(" + w + ")");
+			}
+			string order = operatives == null ? "" : operatives.OrderBy(itemType);
+			if (order.Length == 0) order = Component.ColumnOf(itemType, new string[0]);
+			DataTable t = Db.Query("SELECT * FROM " + Component.TableOf(itemType) + (where.Count > 0 ? " WHERE " + string.Join(" AND ", where) : "") +
+				" ORDER BY " + order, args.ToArray());
+			foreach (DataRow row in t.Rows)
+			{
+				T item = (T)(object)Activator.CreateInstance(itemType);
+				((Component)(object)item).Fill(row);
+				items.Add(item);
+			}
+			return items.Count > 0 ? Result.Success : Result.NoDataFound;
+		}
+
+		public Result LoadByKey() { return Load(); }
+		public Result LoadByID() { return Load(); }
+		public Result Inquire() { return Load(); }
+		public Result Add() { return Each(i => i.Add()); }
+		public Result Update() { return Each(i => i.Update()); }
+		public Result Delete() { return Each(i => i.Delete()); }
+
+		private Result Each(Func<T, Result> f)
+		{
+			Result r = Result.Success;
+			foreach (T item in items) r += f(item);
+			return r;
+		}
+	}
+}

@@ -1,0 +1,90 @@
+// Stand-in for the host platform (Welririx.Core.Security): the one configured user that sign-in is stood in
+// for (name, employee and rights from web.config) and the licence checks, which always refuse.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Welririx.Core.Prefs;
+
+namespace Welririx.Core.Security
+{
+	public interface IUser
+	{
+		string UserName { get; }
+		UserPreferences Preferences { get; }
+	}
+
+	public class Employee
+	{
+		public string EmployeeID { get; set; }
+	}
+
+	public class UserInfo
+	{
+		public string UsersDefaultProvider { get { return "Default"; } }
+	}
+
+	public class User : IUser
+	{
+		public UserInfo UserInfo { get; } = new UserInfo();
+		private static User configured;
+		private readonly HashSet<string> rights;
+
+		/// <summary>The user named in web.config (UserName, EmployeeID, UserKey, Rights: "*" or a comma list).</summary>
+		public static User Configured
+		{
+			get
+			{
+				return configured ?? (configured = new User(
+					ServerApplication.Setting("UserName") ?? "user",
+					ServerApplication.Setting("EmployeeID") ?? "",
+					Converter.CastToInt(ServerApplication.Setting("UserKey")),
+					ServerApplication.Setting("Rights") ?? ""));
+			}
+		}
+
+		public User(string userName, string employeeId, int userKey, string rights)
+		{
+			UserName = userName;
+			UserKey = userKey;
+			Employee = new Employee { EmployeeID = employeeId };
+			this.rights = new HashSet<string>(rights.Split(',').Select(r => r.Trim()).Where(r => r.Length > 0));
+			Preferences = new UserPreferences(userName);
+		}
+
+		public string UserName { get; private set; }
+		public int UserKey { get; private set; }
+		public Employee Employee { get; private set; }
+		public UserPreferences Preferences { get; private set; }
+
+		public bool HasAccess(int right) { return rights.Contains("*") || rights.Contains(right.ToString()); }
+		public bool HasAccess(List<string> rightPath) { return rights.Contains("*") || rights.Contains(string.Join("/", rightPath)); }
+
+		/// <summary>Stands in for the licence server: no licence is ever granted.</summary>
+		public bool HasLicense(string license) { return false; }
+		/// <summary>Stands in for the licence server: no server licence is ever purchased.</summary>
+		public bool HasPurchasedServerLicense(string license) { return false; }
+	}
+}
+
+namespace Welririx.Core.Prefs
+{
+	/// <summary>A user's preferences by (application, section, key), kept for the running server.</summary>
+	public class UserPreferences
+	{
+		private static readonly Dictionary<string, object> store = new Dictionary<string, object>();
+		private readonly string user;
+
+		public UserPreferences(string user) { this.user = user; }
+
+		public object Get(string application, string section, string key)
+		{
+			object v;
+			lock (store) return store.TryGetValue(user + "/" + application + "/" + section + "/" + key, out v) ? v : null;
+		}
+
+		public void Set(string application, string section, string key, object value)
+		{
+			lock (store) store[user + "/" + application + "/" + section + "/" + key] = value;
+		}
+	}
+}

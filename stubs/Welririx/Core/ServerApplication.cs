@@ -1,0 +1,153 @@
+// Stand-in for the host platform (Welririx.Core): the server application's entry points that src/ calls,
+// the component factory, the string tables and the settings read from web.config.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Web;
+using System.Xml;
+using Welririx.Core.Business;
+using Welririx.Core.Security;
+
+namespace Welririx.Core
+{
+	public static class ServerApplication
+	{
+		private static string path;
+		private static Dictionary<string, string> settings;
+		private static readonly Dictionary<string, Type> types = new Dictionary<string, Type>();
+
+		/// <summary>The site root: the web application's folder, or the folder web/ above the running code.</summary>
+		public static string Path
+		{
+			get
+			{
+				if (path != null) return path;
+				if (HttpRuntime.AppDomainAppId != null) return path = HttpRuntime.AppDomainAppPath.TrimEnd('/', '\\');
+				string dir = Environment.GetEnvironmentVariable("WELRIRIX_SITE");
+				if (string.IsNullOrEmpty(dir))
+				{
+					for (DirectoryInfo d = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory); d != null; d = d.Parent)
+					{
+						if (File.Exists(System.IO.Path.Combine(d.FullName, "web", "web.config"))) { dir = System.IO.Path.Combine(d.FullName, "web"); break; }
+					}
+				}
+				return path = dir;
+			}
+		}
+
+		/// <summary>appSettings of web.config; an environment variable WELRIRIX_&lt;KEY&gt; overrides one.</summary>
+		public static string Setting(string key)
+		{
+			if (settings == null)
+			{
+				Dictionary<string, string> s = new Dictionary<string, string>();
+				XmlDocument doc = new XmlDocument();
+				doc.Load(System.IO.Path.Combine(Path, "web.config"));
+				foreach (XmlElement add in doc.SelectNodes("/configuration/appSettings/add"))
+					s[add.GetAttribute("key")] = add.GetAttribute("value");
+				settings = s;
+			}
+			string env = Environment.GetEnvironmentVariable("WELRIRIX_" + key.ToUpperInvariant());
+			if (!string.IsNullOrEmpty(env)) return env;
+			string v;
+			return settings.TryGetValue(key, out v) ? v : null;
+		}
+
+		public static DateTime GetDateNow() { return DateTime.Now; }
+		public static DateTime GetDateToday() { return DateTime.Today; }
+
+		/// <summary>The type behind a moniker (its full name); an interface moniker gets the class of its name without the I.</summary>
+		public static Type FindType(string moniker)
+		{
+			lock (types)
+			{
+				Type t;
+				if (types.TryGetValue(moniker, out t)) return t;
+				foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies())
+				{
+					if (a.IsDynamic) continue;
+					t = a.GetType(moniker, false);
+					if (t != null) break;
+				}
+				if (t != null && t.IsInterface)
+				{
+					string cls = t.Namespace + "." + t.Name.Substring(1);
+					t = t.Assembly.GetType(cls, false) ?? FindType(cls);
+				}
+				types[moniker] = t;
+				return t;
+			}
+		}
+
+		public static IComponent NewComponent(string moniker) { return NewComponent(moniker, null); }
+
+		public static IComponent NewComponent(string moniker, User user)
+		{
+			Type t = FindType(moniker);
+			if (t == null) throw new ArgumentException("No component " + moniker);
+			return (IComponent)Activator.CreateInstance(t);
+		}
+
+		/// <summary>The host's services by interface: the class of the interface's name without the I.</summary>
+		public static T Resolve<T>() { return (T)Activator.CreateInstance(FindType(typeof(T).FullName)); }
+
+		public static class UnitsOfMeasureConfig
+		{
+			public static Configuration.LinearUnit GetLinearUnit(string name) { return Configuration.UnitsConfig.Linear("LENGTH", name); }
+		}
+
+		public static class SysConfig
+		{
+			public static bool OpenNewWindows { get { return false; } }
+		}
+
+		/// <summary>The string tables shipped in web/App_Data/Strings: "key=text" lines, {0} for arguments.</summary>
+		public static class Strings
+		{
+			private static Dictionary<string, string> table;
+
+			private static bool TryGet(string key, out string text)
+			{
+				if (table == null)
+				{
+					Dictionary<string, string> t = new Dictionary<string, string>();
+					string dir = System.IO.Path.Combine(Path, "App_Data", "Strings");
+					if (Directory.Exists(dir))
+						foreach (string file in Directory.GetFiles(dir, "*.txt"))
+							foreach (string line in File.ReadAllLines(file))
+							{
+								int eq = line.IndexOf('=');
+								if (eq > 0 && !line.StartsWith("#")) t[line.Substring(0, eq).Trim()] = line.Substring(eq + 1).Trim();
+							}
+					table = t;
+				}
+				return table.TryGetValue(key ?? "", out text);
+			}
+
+			private static string Format(string text, object args)
+			{
+				object[] a = args is string[] ? ((string[])args).Cast<object>().ToArray() : args is object[] ? (object[])args : args == null ? new object[0] : new[] { args };
+				try { return a.Length == 0 ? text : string.Format(text, a); } catch (FormatException) { return text; }
+			}
+
+			public static string LoadLocalString(string key, object context) { return LoadLocalString(key, context, null); }
+			public static string LoadLocalString(string key, object context, object args)
+			{
+				string text;
+				return TryGet(key, out text) ? Format(text, args) : key;
+			}
+
+			public static Result LoadLocalString(ref string text, string key) { return LoadLocalString(ref text, null, key, null); }
+			public static Result LoadLocalString(ref string text, object context, string key) { return LoadLocalString(ref text, context, key, null); }
+			public static Result LoadLocalString(ref string text, object context, string key, object args)
+			{
+				string found;
+				if (!TryGet(key, out found)) return Result.NoDataFound;
+				text = Format(found, args);
+				return Result.Success;
+			}
+		}
+	}
+}

@@ -1,0 +1,58 @@
+// Stand-in for the host platform (Welririx.Search): the search applet. It shows the applet's search control (.ascx)
+// on the host's search page; a search reads the "SearchEdit_" boxes (their SearchField names the property) and
+// fills the grid that names the searched component (SearchComponent).
+using System.Linq;
+using Welririx.Core;
+using Welririx.Core.Business;
+using Welririx.Core.Data;
+using Welririx.UI.Web;
+using Welririx.UI.Web.Controls;
+
+namespace Welririx.Search
+{
+	public abstract class SearchApplet : ChildVisualApplet
+	{
+		public const string SearchResults = "SearchResults";
+
+		/// <summary>Opens the search page with the search control; autoSearch runs a search at once.</summary>
+		public Result InitView(bool modal, bool autoSearch, string searchControlUrl)
+		{
+			SwapView("SearchContainer", searchControlUrl);
+			SaveStateValue("Search.Auto", autoSearch);
+			return OpenModalWindow(SiteUrl("/Search/SearchPage.aspx"), 600, 450, LoadLocalString("Search_Title"));
+		}
+
+		protected override Result InitialLoad()
+		{
+			return GetStateValue<bool>("Search.Auto") ? PerformSearch() : Result.Success;
+		}
+
+		public virtual Result PerformSearch() { return PerformSearch(null, false); }
+
+		public Result PerformSearch(DBOperativeCollection operatives, bool all)
+		{
+			Grid grid = Page.PostedControls().OfType<Grid>().FirstOrDefault(g => !string.IsNullOrEmpty(g.SearchComponent));
+			if (grid == null) return Result.NoDataFound;
+			string moniker = grid.SearchComponent;
+			string[] parts = moniker.Split('.');
+			string module = string.Join(".", parts.Skip(1).Take(parts.Length - 2)), cls = parts[parts.Length - 1];
+			DBOperativeCollection ops = new DBOperativeCollection();
+			if (operatives != null) ops.AddRange(operatives);
+			foreach (EditBox box in Page.PostedControls().OfType<EditBox>().Where(b => b.ID.StartsWith("SearchEdit_") && !string.IsNullOrEmpty(b.SearchField)))
+				if (box.Text.Trim().Length > 0) ops.Add(new IDOperativeByCommonID(module, cls + "." + box.SearchField, ComparisonOperator.InBeginsWith, box.Text.Trim()));
+			SearchCollection results = new SearchCollection(ServerApplication.FindType(moniker));
+			Result r = results.Load(ops);
+			CompList.Add(results, SearchResults);
+			grid.Bind = SearchResults;
+			return r;
+		}
+	}
+
+	/// <summary>The components of one type that a search found.</summary>
+	public class SearchCollection : ComponentCollection<IComponent>
+	{
+		private readonly System.Type itemType;
+		public SearchCollection(System.Type itemType) { this.itemType = itemType; }
+		protected override System.Type ItemType { get { return itemType; } }
+	}
+}

@@ -1,0 +1,363 @@
+// Stand-in for the host platform (Welririx.UI.Web): the applet engine. Applets live in the ASP.NET session
+// (AppletHost), each with its components (CompList), state values, control values, parent and callback.
+// Rules are public methods run by form POST (AppletHost.Dispatch); child applets open in the same window.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Web;
+using System.Web.SessionState;
+using Welririx.Core;
+using Welririx.Core.Business;
+using Welririx.Core.Security;
+using Welririx.UI.Web.Controls;
+using Welririx.UI.Web.Events;
+
+namespace Welririx.UI.Web
+{
+	
+
+	/// <summary>An applet's components by id.</summary>
+	public class CompList
+	{
+		private readonly Dictionary<string, IComponent> items = new Dictionary<string, IComponent>();
+
+		public Result Add(IComponent component, string id) { items[id] = component; return Result.Success; }
+		public Result Add(string moniker, string id) { return Add(ServerApplication.NewComponent(moniker), id); }
+		public Result Remove(IComponent component, string id) { items.Remove(id); return Result.Success; }
+		public Result Clear() { items.Clear(); return Result.Success; }
+		public IComponent GetByID(string id) { IComponent c; return id != null && items.TryGetValue(id, out c) ? c : null; }
+		public T GetById<T>(string id) { return (T)GetByID(id); }
+
+		/// <summary>The value at a bind path "CompListId.Property.Path".</summary>
+		public object GetValue(string bind)
+		{
+			int dot = bind.IndexOf('.');
+			IComponent c = GetByID(dot < 0 ? bind : bind.Substring(0, dot));
+			return c == null ? null : dot < 0 ? c : c.GetProperty(bind.Substring(dot + 1));
+		}
+
+		public void SetValue(string bind, object value)
+		{
+			int dot = bind.IndexOf('.');
+			IComponent c = dot < 0 ? null : GetByID(bind.Substring(0, dot));
+			if (c != null) c.SetProperty(bind.Substring(dot + 1), value);
+		}
+	}
+
+	/// <summary>The applet's view of the request: control values by control id, the session and the applet's id.</summary>
+	public class Context
+	{
+		public Hashtable ControlValues = new Hashtable();
+		public string SourceID;
+		public string InstanceId;
+		public User CurrentUser { get { return User.Configured; } }
+		public HttpSessionState Session { get { return HttpContext.Current == null ? null : HttpContext.Current.Session; } }
+	}
+
+	/// <summary>The running applets of one browser session, and the one whose page is shown.</summary>
+	public class AppletHost
+	{
+		private readonly Dictionary<string, VisualApplet> applets = new Dictionary<string, VisualApplet>();
+		private int next;
+		public VisualApplet Current;
+		/// <summary>Messages shown on the next page rendered, whichever applet it belongs to.</summary>
+		public readonly List<string> Messages = new List<string>();
+
+		public static AppletHost For(HttpSessionState session)
+		{
+			AppletHost host = session["Welririx.AppletHost"] as AppletHost;
+			if (host == null) session["Welririx.AppletHost"] = host = new AppletHost();
+			return host;
+		}
+
+		public VisualApplet Find(string id) { VisualApplet a; return applets.TryGetValue(id, out a) ? a : null; }
+
+		/// <summary>Makes an applet by moniker, with its default values, as the host does before InitView.</summary>
+		public VisualApplet Create(string moniker, VisualApplet parent)
+		{
+			System.Type t = ServerApplication.FindType(moniker);
+			if (t == null || !typeof(VisualApplet).IsAssignableFrom(t)) throw new ArgumentException("No applet " + moniker);
+			VisualApplet a = (VisualApplet)Activator.CreateInstance(t);
+			a.Host = this;
+			a.Parent = parent;
+			a.VContext.InstanceId = "A" + (++next);
+			applets[a.VContext.InstanceId] = a;
+			Result r = a.SetDefaultValuesInternal();
+			if (r.HasFailed) throw new ResultException(r);
+			return a;
+		}
+
+		/// <summary>Starts a top-level applet the way the host's navigation does: create, defaults, InitView().</summary>
+		public VisualApplet Start(string moniker)
+		{
+			applets.Clear();
+			Current = null;
+			VisualApplet a = Create(moniker, null);
+			a.InvokeInitView(new object[0]);
+			if (Current == null) Current = a;
+			return a;
+		}
+
+		internal void Close(VisualApplet a)
+		{
+			applets.Remove(a.VContext.InstanceId);
+			if (Current == a) Current = a.Parent;
+		}
+
+		/// <summary>
+		/// Runs a rule of the current applet as a form POST does: posted values by control id go into the control
+		/// values and bound properties; a tree gets the node acted on, a grid its selected or deleted row; then the
+		/// public method of that name runs, with the argument converted to its parameter where it has one.
+		/// </summary>
+		public Result Dispatch(VisualApplet applet, string rule, string control, string args, IDictionary<string, string> fields)
+		{
+			Result res = Result.Success;
+			Controls.Page page = applet.Page;
+			if (fields != null)
+				foreach (IPostedControl c in page.PostedControls())
+				{
+					string v;
+					if (fields.TryGetValue(c.ID, out v) || c is Controls.CheckBox) c.Post(applet, v);
+				}
+			if (string.IsNullOrEmpty(rule)) return res;
+			if (!string.IsNullOrEmpty(control))
+			{
+				System.Web.UI.Control target = page.FindAppletControl(control);
+				if (target is Tree) applet.VContext.ControlValues[control] = new TreeSelectionState { ActionNodeId = args };
+				else if (target is Grid) ((Grid)target).Act(applet, rule, args);
+			}
+			applet.VContext.SourceID = control;
+			MethodInfo m = applet.GetType().GetMethods().FirstOrDefault(x => x.Name == rule && x.GetParameters().Length <= 1 && x.DeclaringType != typeof(object))
+				?? throw new ArgumentException("No rule " + rule);
+			object[] call = new object[0];
+			ParameterInfo[] ps = m.GetParameters();
+			if (ps.Length == 1)
+			{
+				if (ps[0].ParameterType == typeof(object[])) call = new object[] { args == null ? new object[0] : new object[] { args } };
+				else call = new[] { Converter.StringToObject(args, ps[0].ParameterType) };
+			}
+			applet.RetrieveStateSettingsInternal();
+			try
+			{
+				object r = m.Invoke(applet, call);
+				if (r is Result) res += (Result)r;
+			}
+			catch (TargetInvocationException e)
+			{
+				Exception inner = e.InnerException ?? e;
+				res += inner is ResultException ? ((ResultException)inner).Result : Result.Fail(inner);
+				if (!(inner is ResultException)) Messages.Add(inner.Message);
+			}
+			if (applets.ContainsValue(applet)) applet.SaveStateSettingsInternal();
+			return res;
+		}
+	}
+
+	public abstract class VisualApplet
+	{
+		internal AppletHost Host;
+		internal VisualApplet Parent;
+		internal EventDelegate Callback;
+		internal bool Loaded;
+		private Controls.Page page;
+		private readonly Dictionary<string, object> state = new Dictionary<string, object>();
+
+		/// <summary>The page now shown for this applet, its title, and the user controls swapped into its containers.</summary>
+		public string ViewUrl { get; internal set; }
+		public string ViewTitle { get; internal set; }
+		public readonly Dictionary<string, string> Views = new Dictionary<string, string>();
+		/// <summary>What client commands left on the controls: tree nodes, validation messages, grid data.</summary>
+		public readonly Dictionary<string, object> ClientState = new Dictionary<string, object>();
+
+		public Context VContext { get; } = new Context();
+		public CompList CompList { get; } = new CompList();
+
+		public User CurrentUser { get { return User.Configured; } }
+		public string PagePath { get { return SiteUrl("/RoadwayApplet"); } }
+
+		/// <summary>A path of the site as the browser asks for it.</summary>
+		public static string SiteUrl(string path)
+		{
+			return (HttpContext.Current != null ? HttpRuntime.AppDomainAppVirtualPath.TrimEnd('/') : "") + path;
+		}
+		protected virtual string PageUrl { get { return null; } }
+
+		/// <summary>The page of this applet: the one being served, or a detached one whose commands wait for the next render.</summary>
+		public Controls.Page Page
+		{
+			get { return page ?? (page = new Controls.Page { Applet = this }); }
+			internal set { page = value; }
+		}
+
+		public IComponent NewComponent(string moniker) { return ServerApplication.NewComponent(moniker, CurrentUser); }
+		public IComponent NewComponent(string moniker, User user) { return ServerApplication.NewComponent(moniker, user); }
+		public T NewComponent<T>() { return (T)(object)ServerApplication.NewComponent(typeof(T).FullName, CurrentUser); }
+
+		#region Lifecycle
+		public virtual Result InitView() { return SetViewPage(PageUrl); }
+		protected virtual Result SetDefaultValues() { return Result.Success; }
+		protected virtual Result InitialLoad() { return Result.Success; }
+		protected virtual Result RetrieveStateSettings() { return Result.Success; }
+		protected virtual Result SaveStateSettings() { return Result.Success; }
+		protected virtual void SaveStateSettings(bool final) { SaveStateSettings(); }
+		protected virtual void CleanUpStateSettings() { }
+
+		internal Result SetDefaultValuesInternal() { return SetDefaultValues(); }
+		internal Result InitialLoadInternal() { Loaded = true; return InitialLoad(); }
+		internal void RetrieveStateSettingsInternal() { RetrieveStateSettings(); }
+		internal void SaveStateSettingsInternal() { SaveStateSettings(false); }
+
+		/// <summary>Calls the InitView overload that fits the arguments.</summary>
+		internal Result InvokeInitView(object[] args)
+		{
+			MethodInfo best = null;
+			int bestScore = -1;
+			foreach (MethodInfo m in GetType().GetMethods().Where(x => x.Name == "InitView"))
+			{
+				ParameterInfo[] ps = m.GetParameters();
+				bool paramsArray = ps.Length == 1 && ps[0].ParameterType == typeof(object[]) && ps[0].IsDefined(typeof(ParamArrayAttribute), false);
+				if (paramsArray) { if (bestScore < 0) { best = m; bestScore = 0; } continue; }
+				if (ps.Length != args.Length) continue;
+				int score = 1;
+				bool fits = true;
+				for (int i = 0; i < ps.Length && fits; i++)
+				{
+					System.Type pt = ps[i].ParameterType;
+					if (args[i] == null) fits = !pt.IsValueType;
+					else if (!pt.IsInstanceOfType(args[i])) fits = false;
+					else if (pt != typeof(object)) score++;
+				}
+				if (fits && score > bestScore) { best = m; bestScore = score; }
+			}
+			if (best == null) throw new ArgumentException(GetType().Name + " has no InitView for " + args.Length + " arguments");
+			object[] call = best.GetParameters().Length == 1 && best.GetParameters()[0].ParameterType == typeof(object[]) && !(args.Length == 1 && args[0] is object[]) ? new object[] { args } : args;
+			object r = best.Invoke(this, call);
+			return r as Result ?? Result.Success;
+		}
+		#endregion
+
+		#region Views
+		private Result Show(string url, string title)
+		{
+			List<string> parts = new List<string>();
+			foreach (string p in url.Split('/'))
+				if (p == "..") { if (parts.Count > 1) parts.RemoveAt(parts.Count - 1); }
+				else if (p != ".") parts.Add(p);
+			ViewUrl = string.Join("/", parts);
+			if (title != null) ViewTitle = title;
+			Loaded = false;
+			Host.Current = this;
+			return Result.Success;
+		}
+
+		public Result SetViewPage(string url) { return Show(url, null); }
+		public Result OpenWindow(string url, int width, int height) { return Show(url, null); }
+		public Result OpenModalWindow(string url, int width, int height, string title) { return Show(url, title); }
+		public Result OpenModalWindow(string url, int width, int height) { return Show(url, null); }
+
+		public Result SwapView(string container, string url)
+		{
+			Views[container] = url;
+			return Result.Success;
+		}
+
+		/// <summary>Goes back to the parent's page; the parent's callback gets the values (after the ok flag) unless ok is false.</summary>
+		public Result CloseModalView(params object[] values)
+		{
+			bool ok = true;
+			if (values != null && values.Length > 0 && values[0] is bool) { ok = (bool)values[0]; values = values.Skip(1).ToArray(); }
+			if (values != null && values.Length == 1 && values[0] is object[]) values = (object[])values[0];
+			return Close(ok, values ?? new object[0]);
+		}
+
+		public Result CloseView() { return Close(true, new object[0]); }
+		public Result CloseView(bool ok, params object[] values) { return Close(ok, values); }
+		public Result CloseView(object value) { return Close(true, new[] { value }); }
+
+		private Result Close(bool ok, object[] values)
+		{
+			CleanUpStateSettings();
+			Host.Close(this);
+			Result res = Result.Success;
+			if (ok && Callback != null && Parent != null) res = Callback(values);
+			return res;
+		}
+
+		public Result DefaultCloseRule() { return CloseView(); }
+		public Result DefaultFinishRule() { return CloseView(); }
+		public Result DefaultCancelRule() { return CloseView(false); }
+		public Result CloseRule() { return CloseView(); }
+		#endregion
+
+		#region Child applets
+		/// <summary>Opens a child applet in the same window: made by moniker, its InitView given the arguments.</summary>
+		public Result CallChildApplet(string moniker, EventDelegate callback, params object[] args)
+		{
+			VisualApplet child = Host.Create(moniker, this);
+			child.Callback = callback;
+			return child.InvokeInitView(args ?? new object[] { null });
+		}
+		#endregion
+
+		#region State and control values
+		public Result SaveStateValue(string key, object value) { state[key] = value; return Result.Success; }
+		public object GetStateValue(string key) { object v; return state.TryGetValue(key, out v) ? v : null; }
+		public T GetStateValue<T>(string key) { object v = GetStateValue(key); return v is T ? (T)v : default(T); }
+		public Result ClearStateValue(string key) { state.Remove(key); return Result.Success; }
+
+		public object GetControlValue(string id) { return VContext.ControlValues[id]; }
+		public T GetControlValue<T>(string id) { object v = GetControlValue(id); return v is T ? (T)v : default(T); }
+
+		private string KeyContaining(string name)
+		{
+			foreach (object k in VContext.ControlValues.Keys) if (k.ToString().Contains(name)) return k.ToString();
+			System.Web.UI.Control c = Page.FindAppletControl(name);
+			return c != null ? c.ID : name;
+		}
+
+		public object GetControlValueContaining(string name) { return VContext.ControlValues[KeyContaining(name)]; }
+
+		/// <summary>Sets what a control shows; it wins over the control's bound value on the next render.</summary>
+		public Result SetControlValue(string id, object value)
+		{
+			VContext.ControlValues[id] = value;
+			ClientState["set:" + id] = true;
+			return Result.Success;
+		}
+
+		public Result SetControlValueContaining(string name, object value) { return SetControlValue(KeyContaining(name), value); }
+
+		/// <summary>The name a control's value goes by: its ID.</summary>
+		public string GetDecoratedName(string id) { return id; }
+
+		public Result SetValidationMessage(string controlId, string message) { return Page.AddCommand(new CmdSetValidationMsg(controlId, message)); }
+
+		public System.Web.UI.Control FindControl(string id) { return Page.FindAppletControl(id); }
+		public T FindControl<T>(string id) where T : class { return FindControl(id) as T; }
+		#endregion
+
+		#region Messages
+		public Result OpenMessageBox(string text) { Host.Messages.Add(text); return Result.Success; }
+		public Result OpenErrorBox(Exception error) { Host.Messages.Add(error.Message); return Result.Fail(error); }
+		public Result OpenErrorBox(Result result) { Host.Messages.Add(result.ToString()); return result; }
+
+		public string LoadLocalString(string key) { return ServerApplication.Strings.LoadLocalString(key, this); }
+		public string LoadLocalString(string key, object args) { return ServerApplication.Strings.LoadLocalString(key, this, args); }
+		public Result LoadLocalString(ref string text, string key) { return ServerApplication.Strings.LoadLocalString(ref text, this, key); }
+		public Result LoadLocalString(ref string text, string key, object args) { return ServerApplication.Strings.LoadLocalString(ref text, this, key, args); }
+		#endregion
+	}
+
+	public abstract class ChildVisualApplet : VisualApplet
+	{
+		public virtual Result InitView(object key) { return InitView(); }
+	}
+}
+
+namespace Welririx.UI.Web.Events
+{
+	/// <summary>A callback or rule: gets the values a child applet closed with.</summary>
+	public delegate Result EventDelegate(params object[] args);
+}

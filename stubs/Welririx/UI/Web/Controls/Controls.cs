@@ -1,0 +1,280 @@
+// Stand-in for the host platform (Welririx.UI.Web.Controls): the page controls as System.Web.UI controls that
+// render plain HTML. Their values live in the applet (control values by ID, bound component properties).
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Web;
+using System.Web.UI;
+using Welririx.Core;
+using Welririx.Core.Business;
+
+namespace Welririx.UI.Web.Controls
+{
+	/// <summary>A control whose posted form field (named by its ID) goes into the applet.</summary>
+	public interface IPostedControl
+	{
+		string ID { get; }
+		void Post(VisualApplet applet, string value);
+	}
+
+	public abstract class AppletControl : System.Web.UI.Control
+	{
+		/// <summary>Bind path "CompListId.Property": the component property the control shows and sets.</summary>
+		public string Bind { get; set; }
+		public string Caption { get; set; }
+		public string Width { get; set; }
+		public bool Enabled { get; set; } = true;
+
+		protected VisualApplet Applet { get { Page p = Page as Page; return p == null ? null : p.Applet; } }
+
+		/// <summary>A control that CmdSetControlAttribute made invisible renders nothing.</summary>
+		public override void RenderControl(HtmlTextWriter w)
+		{
+			object visible;
+			if (Applet != null && Applet.ClientState.TryGetValue("attr:" + ID + ":Visible", out visible) && visible is bool && !(bool)visible) return;
+			base.RenderControl(w);
+		}
+
+		protected static string H(object v) { return HttpUtility.HtmlEncode(Format(v)); }
+		protected static string A(object v) { return HttpUtility.HtmlAttributeEncode(Format(v)); }
+
+		public static string Format(object v)
+		{
+			if (v == null || v is IReadOnlyComponent) return "";
+			if (v is DateTime) return (DateTime)v == NullDefault.DateTimeDefault ? "" : ((DateTime)v).ToString("yyyy-MM-dd HH:mm", CultureInfo.InvariantCulture);
+			if (v is bool) return (bool)v ? "Y" : "N";
+			return Convert.ToString(v, CultureInfo.InvariantCulture);
+		}
+
+		protected static string Js(string s) { return HttpUtility.JavaScriptStringEncode(s ?? ""); }
+
+		/// <summary>A link that posts a rule with the control and argument it acts on.</summary>
+		protected static string RuleLink(string rule, string control, string args, string text)
+		{
+			return "<a href=\"#\" onclick=\"return wx('" + A(Js(rule)) + "','" + A(Js(control)) + "','" + A(Js(args)) + "')\">" + H(text) + "</a>";
+		}
+
+		/// <summary>The control's value: one set by SetControlValue, else the bound property, else the last posted.</summary>
+		protected object Value
+		{
+			get
+			{
+				VisualApplet a = Applet;
+				if (a == null) return null;
+				if (!a.ClientState.ContainsKey("set:" + ID) && !string.IsNullOrEmpty(Bind)) return a.CompList.GetValue(Bind);
+				return a.VContext.ControlValues[ID];
+			}
+			set
+			{
+				VisualApplet a = Applet;
+				if (a != null) a.SetControlValue(ID, value);
+			}
+		}
+
+		protected void PostValue(VisualApplet applet, object value)
+		{
+			applet.VContext.ControlValues[ID] = value;
+			applet.ClientState.Remove("set:" + ID);
+			if (!string.IsNullOrEmpty(Bind)) applet.CompList.SetValue(Bind, value);
+		}
+
+		protected void RenderCaption(HtmlTextWriter w)
+		{
+			if (!string.IsNullOrEmpty(Caption)) w.Write("<label for=\"" + A(ID) + "\">" + H(Caption) + "</label> ");
+		}
+
+		protected void RenderValidation(HtmlTextWriter w)
+		{
+			object msg;
+			if (Applet != null && Applet.ClientState.TryGetValue("msg:" + ID, out msg)) w.Write(" <span class=\"val\">" + H(msg) + "</span>");
+		}
+	}
+
+	public class EditBox : AppletControl, IPostedControl
+	{
+		public bool ReadOnly { get; set; }
+		/// <summary>On a search control: the property of the searched component that the box looks for.</summary>
+		public string SearchField { get; set; }
+		public string Text { get { return Format(Value); } set { Value = value; } }
+		public void Post(VisualApplet applet, string value) { if (!ReadOnly) PostValue(applet, value); }
+
+		protected override void Render(HtmlTextWriter w)
+		{
+			w.Write("<div>");
+			RenderCaption(w);
+			w.Write("<input type=\"text\" id=\"" + A(ID) + "\" name=\"" + A(ID) + "\" value=\"" + A(Value) + "\"" + (ReadOnly || !Enabled ? " readonly" : "") + ">");
+			RenderValidation(w);
+			w.Write("</div>");
+		}
+	}
+
+	public class CheckBox : AppletControl, IPostedControl
+	{
+		public string Text { get; set; }
+		public bool Checked { get { return Converter.StringToObject(Value, typeof(bool)) is bool b && b; } set { Value = value; } }
+
+		/// <summary>Posted only with its marker field, so a POST without the form leaves it as it is.</summary>
+		public void Post(VisualApplet applet, string value)
+		{
+			HttpContext ctx = HttpContext.Current;
+			if (ctx != null && ctx.Request.Form[ID + "__shown"] == null && value == null) return;
+			PostValue(applet, value != null);
+		}
+
+		protected override void Render(HtmlTextWriter w)
+		{
+			w.Write("<div><input type=\"hidden\" name=\"" + A(ID) + "__shown\" value=\"1\"><label><input type=\"checkbox\" name=\"" + A(ID) + "\" value=\"Y\"" +
+				(Checked ? " checked" : "") + "> " + H(Text ?? Caption) + "</label>");
+			RenderValidation(w);
+			w.Write("</div>");
+		}
+	}
+
+	public class DropDownItem : System.Web.UI.Control
+	{
+		public string Text { get; set; }
+		public string Value { get; set; }
+		public DropDownItem() { }
+		public DropDownItem(string text, string value, string image) { Text = text; Value = value; }
+		public DropDownItem(string text, object value) { Text = text; Value = Format(value); }
+		private static string Format(object v) { return AppletControl.Format(v); }
+	}
+
+	public class DropDownItemCollection : List<DropDownItem> { }
+
+	public class DropDownBox : AppletControl, IPostedControl
+	{
+		private DropDownItemCollection items;
+
+		/// <summary>The choices: those written in the markup, then those added by code (kept with the applet).</summary>
+		public DropDownItemCollection Items
+		{
+			get
+			{
+				if (items != null) return items;
+				VisualApplet a = Applet;
+				object kept = null;
+				if (a != null && a.ClientState.TryGetValue("items:" + ID, out kept)) return items = (DropDownItemCollection)kept;
+				items = new DropDownItemCollection();
+				items.AddRange(Controls.OfType<DropDownItem>());
+				if (a != null) a.ClientState["items:" + ID] = items;
+				return items;
+			}
+		}
+
+		public string SelectedValue { get { return Format(Value); } set { Value = value; } }
+		/// <summary>The value shown while nothing else is set.</summary>
+		public string DefaultValue { get { return Format(Value); } set { if (Value == null || Format(Value) == "") Value = value; } }
+		public string Text { get { return SelectedValue; } set { SelectedValue = value; } }
+		public void Post(VisualApplet applet, string value) { PostValue(applet, value); }
+
+		protected override void Render(HtmlTextWriter w)
+		{
+			string v = Format(Value);
+			w.Write("<div>");
+			RenderCaption(w);
+			w.Write("<select id=\"" + A(ID) + "\" name=\"" + A(ID) + "\">");
+			foreach (DropDownItem i in Items)
+				w.Write("<option value=\"" + A(i.Value) + "\"" + (i.Value == v ? " selected" : "") + ">" + H(i.Text) + "</option>");
+			w.Write("</select>");
+			RenderValidation(w);
+			w.Write("</div>");
+		}
+	}
+
+	/// <summary>A choice among radio buttons; its items are DropDownItems.</summary>
+	public class RadioButtonArray : DropDownBox
+	{
+		protected override void Render(HtmlTextWriter w)
+		{
+			string v = Format(Value);
+			w.Write("<div id=\"" + A(ID) + "\">");
+			RenderCaption(w);
+			foreach (DropDownItem i in Items)
+				w.Write("<label><input type=\"radio\" name=\"" + A(ID) + "\" value=\"" + A(i.Value) + "\"" + (i.Value == v ? " checked" : "") + "> " + H(i.Text) + "</label> ");
+			RenderValidation(w);
+			w.Write("</div>");
+		}
+	}
+
+	public class Label : AppletControl
+	{
+		public string Text { get { return Value == null ? text : Format(Value); } set { text = value; Value = value; } }
+		private string text;
+		public bool AllowInternalLineBreak { get; set; }
+		public string Style { get; set; }
+		protected override void Render(HtmlTextWriter w) { w.Write("<div id=\"" + A(ID) + "\">" + H(Text) + "</div>"); }
+	}
+
+	public class MenuCommand : System.Web.UI.Control
+	{
+		public MenuCommand() { IsInitiallyVisible = true; }
+		public MenuCommand(string text, string rule) : this() { DisplayText = text; ServerRule = rule; }
+		public string DisplayText { get; set; }
+		public string ServerRule { get; set; }
+		public string Parameter { get; set; }
+		public bool IsInitiallyVisible { get; set; }
+		protected override void Render(HtmlTextWriter w) { }
+	}
+
+	public class MenuCommandCollection : List<MenuCommand> { }
+
+	public class Button : AppletControl
+	{
+		public enum PredefinedButtons { None, NextAsset, PrevAsset, Action, Save, Close, Cancel }
+		private MenuCommandCollection menu;
+		public string Text { get; set; }
+		public string ServerRule { get; set; }
+		public PredefinedButtons PredefinedType { get; set; }
+		public MenuCommandCollection ContextMenu
+		{
+			get
+			{
+				if (menu == null) { menu = new MenuCommandCollection(); menu.AddRange(Controls.OfType<MenuCommand>()); }
+				return menu;
+			}
+		}
+
+		protected override void Render(HtmlTextWriter w)
+		{
+			if (!string.IsNullOrEmpty(ServerRule))
+				w.Write("<button type=\"button\" id=\"" + A(ID) + "\" onclick=\"return wx('" + A(Js(ServerRule)) + "','','')\">" + H(Text ?? ID) + "</button> ");
+			List<MenuCommand> shown = ContextMenu.Where(m => m.IsInitiallyVisible && !string.IsNullOrEmpty(m.ServerRule)).ToList();
+			if (shown.Count > 0)
+			{
+				w.Write("<span class=\"menu\">" + (string.IsNullOrEmpty(ServerRule) ? H(Text ?? "") + ":" : ""));
+				foreach (MenuCommand m in shown) w.Write(RuleLink(m.ServerRule, ID, m.Parameter, m.DisplayText ?? m.ServerRule));
+				w.Write("</span> ");
+			}
+		}
+	}
+
+	public class NavigationBar : AppletControl
+	{
+		public IEnumerable<Button> Items { get { return Controls.OfType<Button>(); } }
+		protected override void Render(HtmlTextWriter w) { w.Write("<div class=\"nav\">"); RenderChildren(w); w.Write("</div>"); }
+	}
+
+	public class GroupBox : AppletControl
+	{
+		public string Text { get; set; }
+		protected override void Render(HtmlTextWriter w)
+		{
+			w.Write("<fieldset id=\"" + A(ID) + "\">" + (string.IsNullOrEmpty(Text ?? Caption) ? "" : "<legend>" + H(Text ?? Caption) + "</legend>"));
+			RenderChildren(w);
+			w.Write("</fieldset>");
+		}
+	}
+
+	public class TabPage : GroupBox { }
+
+	/// <summary>The place a SwapView puts a user control.</summary>
+	public class UserControlContainer : AppletControl
+	{
+		protected override void Render(HtmlTextWriter w) { w.Write("<div id=\"" + A(ID) + "\">"); RenderChildren(w); w.Write("</div>"); }
+	}
+
+	public class HTMLComments : EditBox { }
+}

@@ -1,0 +1,124 @@
+// Stand-in for the host platform (Welririx.UI.Web.Controls): the page base. It serves the current applet of
+// the session: runs InitialLoad on first show, maps a form POST to the applet's rule, follows the applet to
+// another page when a rule opens or closes one, and renders the applet's controls as a plain HTML form.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Web;
+using System.Web.UI;
+using Welririx.Core;
+using Welririx.Core.Security;
+
+namespace Welririx.UI.Web.Controls
+{
+	public class Page : System.Web.UI.Page
+	{
+		private bool redirected;
+		private readonly Dictionary<string, string> shownViews = new Dictionary<string, string>();
+
+		public VisualApplet Applet { get; set; }
+		public string HeaderTitle { get; set; }
+		public Welririx.Core.Security.User CurrentUser { get { return Welririx.Core.Security.User.Configured; } }
+		public int ViewWidth { get { return 800; } }
+		public string ViewPage { get { return HttpContext.Current == null ? "" : System.IO.Path.GetFileName(Request.Path); } }
+
+		/// <summary>Applies a client command to the applet's controls; it shows on the next render.</summary>
+		public Result AddCommand(ClientCommand command)
+		{
+			command.Apply(Applet);
+			return Result.Success;
+		}
+
+		public NavigationBar FindNaviBar() { return All(this).OfType<NavigationBar>().FirstOrDefault(); }
+
+		internal static IEnumerable<System.Web.UI.Control> All(System.Web.UI.Control root)
+		{
+			foreach (System.Web.UI.Control c in root.Controls)
+			{
+				yield return c;
+				foreach (System.Web.UI.Control d in All(c)) yield return d;
+			}
+		}
+
+		public System.Web.UI.Control FindAppletControl(string id) { return All(this).FirstOrDefault(c => c.ID == id); }
+		public IEnumerable<IPostedControl> PostedControls() { return All(this).OfType<IPostedControl>().ToList(); }
+
+		private void Go(string url)
+		{
+			redirected = true;
+			Response.Redirect(url ?? "~/Default.aspx", false);
+			Context.ApplicationInstance.CompleteRequest();
+		}
+
+		/// <summary>Loads the user controls that SwapView put into the containers.</summary>
+		private void ShowViews()
+		{
+			foreach (KeyValuePair<string, string> v in Applet.Views.ToList())
+			{
+				string shown;
+				if (shownViews.TryGetValue(v.Key, out shown) && shown == v.Value) continue;
+				System.Web.UI.Control container = FindAppletControl(v.Key);
+				if (container == null) continue;
+				container.Controls.Clear();
+				container.Controls.Add(LoadControl(v.Value));
+				shownViews[v.Key] = v.Value;
+			}
+		}
+
+		protected override void OnLoad(EventArgs e)
+		{
+			AppletHost host = AppletHost.For(Session);
+			Applet = host.Current;
+			if (Applet == null || !string.Equals(Applet.ViewUrl, Request.Path, StringComparison.OrdinalIgnoreCase))
+			{
+				Go(Applet == null ? null : Applet.ViewUrl);
+				return;
+			}
+			Applet.Page = this;
+			ShowViews();
+			if (!Applet.Loaded)
+			{
+				Result r = Applet.InitialLoadInternal();
+				if (r.HasFailed) host.Messages.AddRange(r.Messages);
+			}
+			if (Request.HttpMethod == "POST")
+			{
+				Dictionary<string, string> fields = Request.Form.AllKeys.Where(k => k != null).ToDictionary(k => k, k => Request.Form[k]);
+				Result r = host.Dispatch(Applet, Request.Form["__rule"], Request.Form["__control"], Request.Form["__args"], fields);
+				if (r.HasFailed && r.Messages.Count > 0 && host.Messages.Count == 0) host.Messages.AddRange(r.Messages);
+				if (host.Current != Applet || !Applet.Loaded || !string.Equals(Applet.ViewUrl, Request.Path, StringComparison.OrdinalIgnoreCase))
+				{
+					Go(host.Current == null ? null : host.Current.ViewUrl);
+					return;
+				}
+			}
+			base.OnLoad(e);
+		}
+
+		protected override void OnPreRender(EventArgs e)
+		{
+			if (!redirected && Applet != null) ShowViews();
+			base.OnPreRender(e);
+		}
+
+		protected override void Render(HtmlTextWriter w)
+		{
+			if (redirected || Applet == null) return;
+			AppletHost host = AppletHost.For(Session);
+			string title = HeaderTitle ?? Applet.ViewTitle ?? "";
+			w.Write("<!DOCTYPE html>\n<html><head><meta charset=\"utf-8\"><title>" + HttpUtility.HtmlEncode(title) + "</title>" +
+				"<style>body{font-family:sans-serif;font-size:14px} .msg{background:#ffd;border:1px solid #cc8;padding:4px} .val{color:#b00} " +
+				"table.grid{border-collapse:collapse} table.grid td,table.grid th{border:1px solid #aaa;padding:2px 6px} ul.tree{list-style:none;padding-left:16px} " +
+				"fieldset{margin:6px 0} .menu a{font-size:12px;margin-left:6px}</style>" +
+				"<script>function wx(r,c,a){var f=document.forms[0];f.__rule.value=r;f.__control.value=c||'';f.__args.value=a||'';f.submit();return false;}</script>" +
+				"</head><body>\n<p><a href=\"" + ResolveUrl("~/Default.aspx") + "\">Start</a></p><h2>" + HttpUtility.HtmlEncode(title) + "</h2>\n");
+			foreach (string m in host.Messages) w.Write("<div class=\"msg\">" + HttpUtility.HtmlEncode(m) + "</div>\n");
+			host.Messages.Clear();
+			w.Write("<form method=\"post\" action=\"" + HttpUtility.HtmlAttributeEncode(Request.Path) + "\">" +
+				"<input type=\"hidden\" name=\"__rule\"><input type=\"hidden\" name=\"__control\"><input type=\"hidden\" name=\"__args\">\n");
+			base.Render(w);
+			w.Write("\n</form></body></html>");
+			foreach (string k in Applet.ClientState.Keys.Where(k => k.StartsWith("set:") || k.StartsWith("msg:")).ToList()) Applet.ClientState.Remove(k);
+		}
+	}
+}

@@ -1,0 +1,1 @@
+<%@ Page Language="C#" Inherits="Welririx.UI.Web.StartPage" %>

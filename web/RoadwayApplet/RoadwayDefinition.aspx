@@ -1,0 +1,8 @@
+<%@ Page Language="C#" Inherits="Welririx.AssetManagement.Roadway.RoadwayTypePage" %>
+<w:NavigationBar runat="server" ID="NavigationBar1">
+  <w:Button runat="server" ID="button1" Text="Close" ServerRule="CloseRule" />
+</w:NavigationBar>
+<table><tr>
+  <td style="vertical-align:top;width:320px"><w:Tree runat="server" ID="Tree1" /></td>
+  <td style="vertical-align:top"><w:UserControlContainer runat="server" ID="UserControlContainer1" /></td>
+</tr></table>
