@@ -100,6 +100,12 @@ namespace Welririx.UI.Web
 			return a;
 		}
 
+		/// <summary>Runs the applet's InitialLoad when its page is first shown; its page's controls are in place by then.</summary>
+		public Result Load(VisualApplet applet)
+		{
+			return applet.Loaded ? Result.Success : applet.InitialLoadInternal();
+		}
+
 		internal void Close(VisualApplet a)
 		{
 			applets.Remove(a.VContext.InstanceId);

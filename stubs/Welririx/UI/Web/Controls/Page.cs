@@ -76,11 +76,8 @@ namespace Welririx.UI.Web.Controls
 			}
 			Applet.Page = this;
 			ShowViews();
-			if (!Applet.Loaded)
-			{
-				Result r = Applet.InitialLoadInternal();
-				if (r.HasFailed) host.Messages.AddRange(r.Messages);
-			}
+			Result loaded = host.Load(Applet);
+			if (loaded.HasFailed) host.Messages.AddRange(loaded.Messages);
 			if (Request.HttpMethod == "POST")
 			{
 				Dictionary<string, string> fields = Request.Form.AllKeys.Where(k => k != null).ToDictionary(k => k, k => Request.Form[k]);

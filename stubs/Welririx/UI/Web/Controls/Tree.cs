@@ -121,9 +121,9 @@ namespace Welririx.UI.Web.Controls
 
 		public CmdAddTreeNode(string treeId, string parentId, TreeNodeWeb node) : base(treeId, parentId) { this.node = node; }
 
-		/// <summary>kind "none" adds a node without children.</summary>
-		public CmdAddTreeNode(string treeId, string parentId, string nodeId, string text, string kind)
-			: this(treeId, parentId, new TreeNodeWeb(nodeId, text) { MightHaveChildren = kind != "none" }) { }
+		/// <summary>icon: the node's icon ("page", "none").</summary>
+		public CmdAddTreeNode(string treeId, string parentId, string nodeId, string text, string icon)
+			: this(treeId, parentId, new TreeNodeWeb(nodeId, text) { IconUrl = icon }) { }
 
 		internal override void Apply(VisualApplet a)
 		{
