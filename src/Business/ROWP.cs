@@ -32,9 +32,13 @@ namespace Welririx.AssetManagement.Roadway
 		[Column("DESCRIPT")] public string Description { get; set; } = "";
 		[Column("REVROWP")] public string ReverseROWP { get; set; } = "";
 		[Column("RWTYPEKEY", Unique = true, ID = true)] public IRoadwayType RoadwayType { get { return Ref(ref roadwayType); } set { roadwayType = value; } }
-		[Column("PARENTKEY")] public IRoadwayROWP ROWPParent { get { return Ref(ref parent); } set { parent = value; } }
+		/// <summary>The position this one nests under; key 1 (the default) is the top level of the roadway type.</summary>
+		[Column("PARENTKEY")] public IRoadwayROWP ROWPParent { get { return parent ?? (parent = new RoadwayROWP { ROWPKey = 1 }); } set { parent = value; } }
 		[Column("ADDBY")] public string AddedBy { get; set; } = "";
 		[Column("ADDDTTM")] public DateTime AddedDateTime { get; set; } = NullDefault.DateTimeDefault;
+
+		/// <summary>By key; a position with no key yet is looked up by its code alone.</summary>
+		public override Result Load() { return ROWPKey > 0 ? base.Load() : LoadBy("Code"); }
 	}
 
 	public interface IRoadwayROWPCollection : IComponentCollection

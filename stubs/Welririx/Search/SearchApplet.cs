@@ -43,12 +43,11 @@ namespace Welririx.Search
 			SearchCollection results = new SearchCollection(ServerApplication.FindType(moniker));
 			Result r = results.Load(ops);
 			CompList.Add(results, SearchResults);
-			grid.Bind = SearchResults;
 			return r;
 		}
 	}
 
-	/// <summary>The components of one type that a search found.</summary>
+	/// <summary>The components of one type that a search found; a search grid shows them.</summary>
 	public class SearchCollection : ComponentCollection<IComponent>
 	{
 		private readonly System.Type itemType;

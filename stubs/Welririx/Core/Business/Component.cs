@@ -214,6 +214,12 @@ namespace Welririx.Core.Business
 			return Result.Success;
 		}
 
+		/// <summary>Loads the first stored record whose columns of these properties hold this component's values.</summary>
+		protected Result LoadBy(params string[] properties)
+		{
+			return LoadWhere(Mapping.Columns.Where(c => properties.Contains(c.Key.Name)));
+		}
+
 		private IEnumerable<KeyValuePair<PropertyInfo, ColumnAttribute>> Keys { get { return Mapping.Columns.Where(c => c.Value.Key); } }
 
 		public virtual Result Load() { return LoadWhere(Keys); }

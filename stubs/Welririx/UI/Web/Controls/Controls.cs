@@ -97,6 +97,8 @@ namespace Welririx.UI.Web.Controls
 		public bool ReadOnly { get; set; }
 		/// <summary>On a search control: the property of the searched component that the box looks for.</summary>
 		public string SearchField { get; set; }
+		/// <summary>The rule of the box's popup button ("…"), posted with the box as its control.</summary>
+		public string PopupRule { get; set; }
 		public string Text { get { return Format(Value); } set { Value = value; } }
 		public void Post(VisualApplet applet, string value) { if (!ReadOnly) PostValue(applet, value); }
 
@@ -105,6 +107,7 @@ namespace Welririx.UI.Web.Controls
 			w.Write("<div>");
 			RenderCaption(w);
 			w.Write("<input type=\"text\" id=\"" + A(ID) + "\" name=\"" + A(ID) + "\" value=\"" + A(Value) + "\"" + (ReadOnly || !Enabled ? " readonly" : "") + ">");
+			if (!string.IsNullOrEmpty(PopupRule)) w.Write(" <button type=\"button\" onclick=\"return wx('" + A(Js(PopupRule)) + "','" + A(Js(ID)) + "','')\">…</button>");
 			RenderValidation(w);
 			w.Write("</div>");
 		}
@@ -164,6 +167,8 @@ namespace Welririx.UI.Web.Controls
 			}
 		}
 
+		/// <summary>The rule posted when the choice changes.</summary>
+		public string ChangeRule { get; set; }
 		public string SelectedValue { get { return Format(Value); } set { Value = value; } }
 		/// <summary>The value shown while nothing else is set.</summary>
 		public string DefaultValue { get { return Format(Value); } set { if (Value == null || Format(Value) == "") Value = value; } }
@@ -175,7 +180,7 @@ namespace Welririx.UI.Web.Controls
 			string v = Format(Value);
 			w.Write("<div>");
 			RenderCaption(w);
-			w.Write("<select id=\"" + A(ID) + "\" name=\"" + A(ID) + "\">");
+			w.Write("<select id=\"" + A(ID) + "\" name=\"" + A(ID) + "\"" + (string.IsNullOrEmpty(ChangeRule) ? "" : " onchange=\"return wx('" + A(Js(ChangeRule)) + "','" + A(Js(ID)) + "','')\"") + ">");
 			foreach (DropDownItem i in Items)
 				w.Write("<option value=\"" + A(i.Value) + "\"" + (i.Value == v ? " selected" : "") + ">" + H(i.Text) + "</option>");
 			w.Write("</select>");
@@ -240,7 +245,7 @@ namespace Welririx.UI.Web.Controls
 		protected override void Render(HtmlTextWriter w)
 		{
 			if (!string.IsNullOrEmpty(ServerRule))
-				w.Write("<button type=\"button\" id=\"" + A(ID) + "\" onclick=\"return wx('" + A(Js(ServerRule)) + "','','')\">" + H(Text ?? ID) + "</button> ");
+				w.Write("<button type=\"button\" id=\"" + A(ID) + "\" onclick=\"return wx('" + A(Js(ServerRule)) + "','" + A(Js(ID)) + "','')\">" + H(Text ?? ID) + "</button> ");
 			List<MenuCommand> shown = ContextMenu.Where(m => m.IsInitiallyVisible && !string.IsNullOrEmpty(m.ServerRule)).ToList();
 			if (shown.Count > 0)
 			{

@@ -91,7 +91,8 @@ namespace Welririx.UI.Web.Controls
 				}
 				return rows;
 			}
-			IEnumerable items = (Bind ?? "").Split('|').Select(b => a.CompList.GetValue(b) as IEnumerable).FirstOrDefault(i => i != null);
+			string bind = Bind ?? (SearchComponent != null ? Welririx.Search.SearchApplet.SearchResults : "");
+			IEnumerable items = bind.Split('|').Select(b => a.CompList.GetValue(b) as IEnumerable).FirstOrDefault(i => i != null);
 			if (items == null) return rows;
 			foreach (IReadOnlyComponent item in items)
 			{

@@ -1,0 +1,5 @@
+<%@ Page Language="C#" Inherits="Welririx.UI.Web.Controls.Page" %>
+<w:UserControlContainer runat="server" ID="SearchContainer" />
+<w:NavigationBar runat="server" ID="SearchNavBar">
+  <w:Button runat="server" ID="btnClose" Text="Close" ServerRule="CloseRule" />
+</w:NavigationBar>
