@@ -24,7 +24,8 @@ namespace Welririx.AssetManagement.Roadway
 		private IRoadwayType roadwayType;
 
 		[Column("DMTYPEKEY", Key = true)] public int DistMarkTypeKey { get; set; }
-		[Column("RWTYPEKEY")] public IRoadwayType RoadwayType { get { return Ref(ref roadwayType); } set { roadwayType = value; } }
+		/// <summary>Marker types are not tied to a roadway type: nothing stores this.</summary>
+		public IRoadwayType RoadwayType { get { return Ref(ref roadwayType); } set { roadwayType = value; } }
 		[Column("CODE", Unique = true, ID = true)] public string Code { get; set; } = "";
 		[Column("DESCRIPT")] public string Description { get; set; } = "";
 		[Column("UOM")] public string UnitOfMeasure { get; set; } = "";
@@ -40,7 +41,8 @@ namespace Welririx.AssetManagement.Roadway
 	public class DistanceMarkerTypeCollection : ComponentCollection<IDistanceMarkerType>, IDistanceMarkerTypeCollection
 	{
 		public static readonly string ComponentName = typeof(DistanceMarkerTypeCollection).FullName;
-		[Column("RWTYPEKEY")] public int RoadwayType { get; set; }
+		/// <summary>The roadway type the marker types are listed under; every type serves every roadway type.</summary>
+		public int RoadwayType { get; set; }
 	}
 
 	/// <summary>A named marker of a distance marker type; names are unique within the type.</summary>

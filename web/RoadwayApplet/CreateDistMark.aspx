@@ -1,7 +1,7 @@
 <%@ Page Language="C#" Inherits="Welririx.AssetManagement.Roadway.CreateDistMark" %>
 <w:GroupBox runat="server" ID="gbCreateActivityDefinition">
-  <w:EditBox runat="server" ID="ebDMname" Caption="Name" Bind="DistanceMarker.Name" />
-  <w:EditBox runat="server" ID="ebDescription" Caption="Description" Bind="DistanceMarker.Description" />
+  <w:EditBox runat="server" ID="ebDMname" Caption="Name" Bind="DM.Name" />
+  <w:EditBox runat="server" ID="ebDescription" Caption="Description" Bind="DM.Description" />
 </w:GroupBox>
 <w:NavigationBar runat="server" ID="NavigationBar1">
   <w:Button runat="server" ID="button1" Text="Save" ServerRule="CreateDistMarkSaveRule" />

@@ -170,14 +170,19 @@ namespace Welririx.UI.Web.Controls
 		/// <summary>The rule posted when the choice changes.</summary>
 		public string ChangeRule { get; set; }
 		public string SelectedValue { get { return Format(Value); } set { Value = value; } }
-		/// <summary>The value shown while nothing else is set.</summary>
-		public string DefaultValue { get { return Format(Value); } set { if (Value == null || Format(Value) == "") Value = value; } }
+		/// <summary>The choice shown while the value is none of the choices.</summary>
+		public string DefaultValue
+		{
+			get { object v = null; return Applet != null && Applet.ClientState.TryGetValue("default:" + ID, out v) ? (string)v : null; }
+			set { Applet.ClientState["default:" + ID] = value; }
+		}
 		public string Text { get { return SelectedValue; } set { SelectedValue = value; } }
 		public void Post(VisualApplet applet, string value) { PostValue(applet, value); }
 
 		protected override void Render(HtmlTextWriter w)
 		{
 			string v = Format(Value);
+			if (!Items.Any(i => i.Value == v) && DefaultValue != null) v = DefaultValue;
 			w.Write("<div>");
 			RenderCaption(w);
 			w.Write("<select id=\"" + A(ID) + "\" name=\"" + A(ID) + "\"" + (string.IsNullOrEmpty(ChangeRule) ? "" : " onchange=\"return wx('" + A(Js(ChangeRule)) + "','" + A(Js(ID)) + "','')\"") + ">");
