@@ -26,6 +26,9 @@ namespace Welririx.AssetManagement.Roadway
 		[Column("ATTACHMETH")] public string AttachmentMethod { get; set; } = "";
 		[Column("DETAILPG")] public string DetailPage { get; set; } = "";
 
+		/// <summary>By both keys; with no roadway type, the first roadway type's link of the asset type (the template a copy starts from).</summary>
+		public override Result LoadByKey() { return RoadwayType > 0 ? Load() : LoadBy("AssetTypeKey"); }
+
 		/// <summary>The host's asset type behind AssetTypeKey.</summary>
 		public IAssetTypeBase AssetTypeKey_Reference
 		{
