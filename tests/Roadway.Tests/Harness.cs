@@ -28,7 +28,30 @@ namespace Roadway.Tests
 			return this;
 		}
 
-		public Result Post(string rule, string control = null, string args = null) { return Host.Dispatch(Current, rule, control, args, null); }
+		/// <summary>Posts a rule as the page's form does; fields are "controlId=value".</summary>
+		public Result Post(string rule, string control = null, string args = null, params string[] fields)
+		{
+			return Host.Dispatch(Current, rule, control, args, fields.ToDictionary(f => f.Substring(0, f.IndexOf('=')), f => f.Substring(f.IndexOf('=') + 1)));
+		}
+
+		/// <summary>The roadway-definitions tree with a new roadway type expanded; returns the type's key.</summary>
+		public static Session Definitions(out int roadwayType)
+		{
+			Session s = new Session().Start(typeof(Welririx.AssetManagement.Roadway.RoadwayManagementApplet).FullName);
+			roadwayType = (int)(Db.Insert("INSERT INTO ASSETMANAGEMENT_ROADWAY.RWTYPE (RWTYPE) VALUES (@p0)", Unique("RT")));
+			s.Post("LoadChildrenRule", "Tree1", "RWTroot");
+			s.Post("LoadChildrenRule", "Tree1", "Roadway." + roadwayType);
+			return s;
+		}
+
+		/// <summary>Shows a tree picker (popup) page and picks the node, expanding the nodes on its way.</summary>
+		public Result Pick(string selectRule, params string[] path)
+		{
+			Show();
+			foreach (string node in path.Take(path.Length - 1)) Post("LoadChildrenRule", "Tree1", node);
+			Post("OnClickNodeRule", "Tree1", path.Last());
+			return Post(selectRule, "btnSelect");
+		}
 		public T Comp<T>(string id) { return (T)Current.CompList.GetByID(id); }
 
 		public TreeNodeWeb Node(string treeId, string nodeId) { return ((Tree)Current.Page.FindAppletControl(treeId)).RootNode.Find(nodeId); }

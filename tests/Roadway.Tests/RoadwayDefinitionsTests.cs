@@ -11,7 +11,7 @@ namespace Roadway.Tests
 	{
 		private static Session Definitions()
 		{
-			return new Session().Start(typeof(RoadwayManagementApplet).FullName, new Tree { ID = "Tree1" }, new UserControlContainer { ID = "UserControlContainer1" });
+			return new Session().Start(typeof(RoadwayManagementApplet).FullName);
 		}
 
 		/// <summary>Creates a roadway type through the tree's menu and the dialog; returns its key.</summary>
@@ -21,9 +21,7 @@ namespace Roadway.Tests
 			Assert.IsType<CreateRoadwayTypeApplet>(s.Current);
 			s.Show();
 			IRoadwayType t = s.Comp<IRoadwayType>("RoadwayType");
-			t.RoadwayType = code;
-			t.Description = description;
-			s.Post("CreateRoadwayTypeSaveRule");
+			s.Post("CreateRoadwayTypeSaveRule", "button1", null, "ebRWtypeCode=" + code, "ebDescription=" + description);
 			return t.RoadwayTypeKey;
 		}
 
@@ -63,10 +61,8 @@ namespace Roadway.Tests
 
 			s.Post("EditRoadwayTypeRule", "Tree1", "Roadway." + key);
 			s.Show();
-			IRoadwayType edited = s.Comp<IRoadwayType>("RoadwayType");
-			Assert.Equal(code, edited.RoadwayType);
-			edited.Description = "Arterial road";
-			s.Post("CreateRoadwayTypeSaveRule");
+			Assert.Equal(code, s.Comp<IRoadwayType>("RoadwayType").RoadwayType);
+			s.Post("CreateRoadwayTypeSaveRule", "button1", null, "ebRWtypeCode=" + code, "ebDescription=Arterial road");
 			Assert.Equal(1, Session.Count("RWTYPE", "RWTYPEKEY = @p0 AND DESCRIPT = 'Arterial road'", key));
 
 			s.Post("DeleteRoadwayTypeRule", "Tree1", "Roadway." + key);

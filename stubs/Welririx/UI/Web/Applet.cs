@@ -190,10 +190,21 @@ namespace Welririx.UI.Web
 		}
 		protected virtual string PageUrl { get { return null; } }
 
-		/// <summary>The page of this applet: the one being served, or a detached one whose commands wait for the next render.</summary>
+		/// <summary>The page of this applet: the one being served, or one built from its view's markup (outside a web request).</summary>
 		public Controls.Page Page
 		{
-			get { return page ?? (page = new Controls.Page { Applet = this }); }
+			get
+			{
+				if (HttpContext.Current != null && page != null) return page;
+				if (page == null || page.ViewUrl != ViewUrl)
+				{
+					page = Controls.Markup.BuildPage(ViewUrl);
+					page.Applet = this;
+					page.ViewUrl = ViewUrl;
+				}
+				page.ShowViews();
+				return page;
+			}
 			internal set { page = value; }
 		}
 

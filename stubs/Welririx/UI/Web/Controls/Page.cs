@@ -17,6 +17,8 @@ namespace Welririx.UI.Web.Controls
 		private readonly Dictionary<string, string> shownViews = new Dictionary<string, string>();
 
 		public VisualApplet Applet { get; set; }
+		/// <summary>The view the page was built for.</summary>
+		internal string ViewUrl { get; set; }
 		public string HeaderTitle { get; set; }
 		public Welririx.Core.Security.User CurrentUser { get { return Welririx.Core.Security.User.Configured; } }
 		public int ViewWidth { get { return 800; } }
@@ -51,7 +53,7 @@ namespace Welririx.UI.Web.Controls
 		}
 
 		/// <summary>Loads the user controls that SwapView put into the containers.</summary>
-		private void ShowViews()
+		internal void ShowViews()
 		{
 			foreach (KeyValuePair<string, string> v in Applet.Views.ToList())
 			{
@@ -60,7 +62,7 @@ namespace Welririx.UI.Web.Controls
 				System.Web.UI.Control container = FindAppletControl(v.Key);
 				if (container == null) continue;
 				container.Controls.Clear();
-				container.Controls.Add(LoadControl(v.Value));
+				container.Controls.Add(HttpContext.Current != null ? LoadControl(v.Value) : Markup.BuildControl(v.Value));
 				shownViews[v.Key] = v.Value;
 			}
 		}
