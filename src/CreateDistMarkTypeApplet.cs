@@ -11,7 +11,7 @@ namespace Welririx.AssetManagement.Roadway
     /// </summary>
     public class CreateDistMarkTypeApplet : Welririx.UI.Web.ChildVisualApplet
     {
-    	public static readonly string AppletName = typeof(CreateDistMarkTypeApplet).FullName;
+        public static readonly string AppletName = typeof(CreateDistMarkTypeApplet).FullName;
         /// <summary>
         /// Key under which the marker type being edited is held in CompList; every method here
         /// looks it up by this key, so they must all use the same value.

@@ -22,7 +22,7 @@ namespace Welririx.AssetManagement.Roadway
     /// </summary>
     public class CreateLaneTypeApplet : Welririx.UI.Web.ChildVisualApplet
     {
-    	public static readonly string AppletName = typeof(CreateLaneTypeApplet).FullName;
+        public static readonly string AppletName = typeof(CreateLaneTypeApplet).FullName;
         #region Properties
         protected override string PageUrl { get { return this.PagePath + "/CreateLaneType.aspx"; } }
         protected const string bo_LaneType = "LaneType";

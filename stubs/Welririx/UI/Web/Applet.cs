@@ -125,7 +125,7 @@ namespace Welririx.UI.Web
 				foreach (IPostedControl c in page.PostedControls())
 				{
 					string v;
-					if (fields.TryGetValue(c.ID, out v) || c is Controls.CheckBox) c.Post(applet, v);
+					if (fields.TryGetValue(c.ID, out v) || (c is Controls.CheckBox && fields.ContainsKey(c.ID + "__shown"))) c.Post(applet, v);
 				}
 			if (string.IsNullOrEmpty(rule)) return res;
 			if (!string.IsNullOrEmpty(control))

@@ -118,13 +118,8 @@ namespace Welririx.UI.Web.Controls
 		public string Text { get; set; }
 		public bool Checked { get { return Converter.StringToObject(Value, typeof(bool)) is bool b && b; } set { Value = value; } }
 
-		/// <summary>Posted only with its marker field, so a POST without the form leaves it as it is.</summary>
-		public void Post(VisualApplet applet, string value)
-		{
-			HttpContext ctx = HttpContext.Current;
-			if (ctx != null && ctx.Request.Form[ID + "__shown"] == null && value == null) return;
-			PostValue(applet, value != null);
-		}
+		/// <summary>An unchecked box posts nothing: its marker field (ID__shown) says the form had it.</summary>
+		public void Post(VisualApplet applet, string value) { PostValue(applet, value != null); }
 
 		protected override void Render(HtmlTextWriter w)
 		{
@@ -224,7 +219,6 @@ namespace Welririx.UI.Web.Controls
 		public MenuCommand(string text, string rule) : this() { DisplayText = text; ServerRule = rule; }
 		public string DisplayText { get; set; }
 		public string ServerRule { get; set; }
-		public string Parameter { get; set; }
 		public bool IsInitiallyVisible { get; set; }
 		protected override void Render(HtmlTextWriter w) { }
 	}
@@ -255,7 +249,7 @@ namespace Welririx.UI.Web.Controls
 			if (shown.Count > 0)
 			{
 				w.Write("<span class=\"menu\">" + (string.IsNullOrEmpty(ServerRule) ? H(Text ?? "") + ":" : ""));
-				foreach (MenuCommand m in shown) w.Write(RuleLink(m.ServerRule, ID, m.Parameter, m.DisplayText ?? m.ServerRule));
+				foreach (MenuCommand m in shown) w.Write(RuleLink(m.ServerRule, ID, "", m.DisplayText ?? m.ServerRule));
 				w.Write("</span> ");
 			}
 		}
