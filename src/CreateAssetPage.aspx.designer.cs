@@ -90,7 +90,7 @@ namespace Welririx.AssetManagement.Roadway {
         private void Page_Load(object sender, System.EventArgs e) {
             string pageTitle = Welririx.Core.ServerApplication.Strings.LoadLocalString(
                     "CreateAsset_TabTitle",
-                    Welririx.Core.ServerApplication.NewComponent(
+                    ServerApplication.NewComponent(
                             "Welririx.AssetManagement.Roadway.Roadway",this.CurrentUser));
             this.HeaderTitle = pageTitle;
         }
@@ -205,7 +205,7 @@ namespace Welririx.AssetManagement.Roadway {
         private void InitializeComponent() {
             string pageTitle = Welririx.Core.ServerApplication.Strings.LoadLocalString(
                     "CreateAsset_TabTitle",
-                    Welririx.Core.ServerApplication.NewComponent(
+                    ServerApplication.NewComponent(
                             "Welririx.AssetManagement.Roadway.Roadway",this.CurrentUser));
             this.HeaderTitle = pageTitle;
             this.Load += new System.EventHandler(this.Page_Load);

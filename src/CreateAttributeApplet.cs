@@ -248,7 +248,7 @@ namespace Welririx.AssetManagement.Roadway
 				distToEndUOMBox.Items.Clear();
 
 				XmlDocument configDom = null;
-				result += XmlUtils.LoadXMLDomFromFile(Welririx.Core.ServerApplication.Path + CONFIGFILENAME, ref configDom);
+				result += XmlUtils.LoadXMLDomFromFile(ServerApplication.Path + CONFIGFILENAME, ref configDom);
 				if (result.IsSuccess)
 				{
 					XmlNodeList uomNodeList = configDom.SelectNodes("//ROADWAY/UNITSOFMEASURE/UOM");

@@ -2,7 +2,7 @@ using System;
 using System.Web;
 using Welririx.Core;
 using Welririx.Core.Business;
-using static Welririx.Core.ServerApplication;
+using Welririx.Core.ServerApplication;
 using Welririx.UI.Web;
 using Welririx.UI.Web.Controls;
 using Welririx.UI.Web.Events;

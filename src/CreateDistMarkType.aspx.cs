@@ -1,7 +1,7 @@
 using System;
 using Welririx.Core;
 using Welririx.Core.Business;
-using static Welririx.Core.ServerApplication;
+using Welririx.Core.ServerApplication;
 using Welririx.Core.ServerUtilities;
 using Welririx.UI.Web.Controls;
 

@@ -80,7 +80,7 @@ namespace Welririx.AssetManagement.Roadway {
                 System.Collections.ArrayList PageNames = new System.Collections.ArrayList(0);
                 PageNames.Add(((Welririx.AssetManagement.Roadway.IElementTypeBase)(elementType)).DetailPage);
                 Welririx.Core.AgencyPageExtensionColl pageExtensions = default(Welririx.Core.AgencyPageExtensionColl);
-                result = result + Welririx.Core.ServerApplication.GetPageExtensionCollection(PageNames, ref pageExtensions);
+                result = result + ServerApplication.GetPageExtensionCollection(PageNames, ref pageExtensions);
                 if (result.IsSuccess) {
                     // This is kept in state because InitialLoad runs on a later request.
                     // InitialLoad skips the extension when the value is null.
@@ -305,7 +305,7 @@ namespace Welririx.AssetManagement.Roadway {
                 System.Xml.XmlDocument xmlDom = null;
                 // The configured lengths are read from AssetManagement.config under the
                 // application path. If the read fails, no linear units are listed.
-                result = result + Welririx.Core.XmlUtils.LoadXMLDomFromFile(Welririx.Core.ServerApplication.Path + CONFIGFILENAME, ref xmlDom);
+                result = result + Welririx.Core.XmlUtils.LoadXMLDomFromFile(ServerApplication.Path + CONFIGFILENAME, ref xmlDom);
                 if (result.IsSuccess) {
                     System.Xml.XmlNodeList configList = xmlDom.SelectNodes("//ROADWAY/UNITSOFMEASURE/UOM");
                     foreach (System.Xml.XmlNode uomNode in configList) {
@@ -887,7 +887,7 @@ namespace Welririx.AssetManagement.Roadway {
             Welririx.AssetManagement.Roadway.IElement element = ((Welririx.AssetManagement.Roadway.IElement)(this.CompList.GetByID(bo_Element)));
             // An effective date still at the null default is set to the server's current date.
             if ((element.EffectiveDate == Welririx.Core.Business.NullDefault.DateTimeDefault)) {
-                element.EffectiveDate = Welririx.Core.ServerApplication.GetDateNow();
+                element.EffectiveDate = ServerApplication.GetDateNow();
             }
             Welririx.AssetManagement.Roadway.IElementType elementType = ((Welririx.AssetManagement.Roadway.IElementType)(this.NewComponent("Welririx.AssetManagement.Roadway.ElementType")));
             elementType.ElementKey = ((int)(this.GetStateValue("ElementTypeKey")));

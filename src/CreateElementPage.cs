@@ -38,7 +38,7 @@ namespace Welririx.AssetManagement.Roadway
         {
             // The title is loaded in both InitializeComponent and Page_Load. The one set here, at
             // load time, is the value that stays.
-            string title = Welririx.Core.ServerApplication.Strings.LoadLocalString("CreateElement_TabTitle", Welririx.Core.ServerApplication.NewComponent("Welririx.AssetManagement.Roadway.Roadway", this.CurrentUser));
+            string title = Welririx.Core.ServerApplication.Strings.LoadLocalString("CreateElement_TabTitle", ServerApplication.NewComponent("Welririx.AssetManagement.Roadway.Roadway", this.CurrentUser));
             this.HeaderTitle = title;
         }
 
@@ -185,7 +185,7 @@ namespace Welririx.AssetManagement.Roadway
         /// </summary>
         private void InitializeComponent()
         {
-            string title = Welririx.Core.ServerApplication.Strings.LoadLocalString("CreateElement_TabTitle", Welririx.Core.ServerApplication.NewComponent("Welririx.AssetManagement.Roadway.Roadway", this.CurrentUser));
+            string title = Welririx.Core.ServerApplication.Strings.LoadLocalString("CreateElement_TabTitle", ServerApplication.NewComponent("Welririx.AssetManagement.Roadway.Roadway", this.CurrentUser));
             this.HeaderTitle = title;
             this.Load += new System.EventHandler(this.Page_Load);
         }

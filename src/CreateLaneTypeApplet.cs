@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Welririx.Core;
-using static Welririx.Core.ServerApplication;
+using Welririx.Core.ServerApplication;
 using Welririx.Core.Business;
 using Welririx.Core.Printing;
 using Welririx.Core.Printing.Output;

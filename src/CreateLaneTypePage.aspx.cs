@@ -5,7 +5,7 @@ using System.Web.UI;
 using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
-using static Welririx.Core.ServerApplication;
+using Welririx.Core.ServerApplication;
 using Welririx.Core.Business;
 using Welririx.Core;
 using Welririx.MetaData;

@@ -1,5 +1,5 @@
 using Welririx.Core;
-using static Welririx.Core.ServerApplication;
+using Welririx.Core.ServerApplication;
 using Welririx.UI.Web;
 using System;
 using Welririx.UI.Web.Controls;

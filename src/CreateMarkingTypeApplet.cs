@@ -2,7 +2,7 @@ using System;
 using Welririx.Core;
 using Welririx.UI.Web;
 using Welririx.Core.Business;
-using static Welririx.Core.ServerApplication;
+using Welririx.Core.ServerApplication;
 using Welririx.MetaData;
 using Welririx.UI.Web.Controls;
 using Welririx.UI.Web.Events;

@@ -31,7 +31,7 @@ namespace Welririx.AssetManagement.Roadway
 		{
 			// The title is looked up through a Roadway component because localized strings resolve
 			// against it.
-			this.HeaderTitle = Welririx.Core.ServerApplication.Strings.LoadLocalString("CreateROWP_TabTitle", Welririx.Core.ServerApplication.NewComponent("Welririx.AssetManagement.Roadway.Roadway", this.CurrentUser));
+			this.HeaderTitle = Welririx.Core.ServerApplication.Strings.LoadLocalString("CreateROWP_TabTitle", ServerApplication.NewComponent("Welririx.AssetManagement.Roadway.Roadway", this.CurrentUser));
 			
 
 		}

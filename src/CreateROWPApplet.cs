@@ -155,7 +155,7 @@ namespace Welririx.AssetManagement.Roadway
 					else{
 									
 						rowpType.AddedBy = this.CurrentUser.UserName;
-						rowpType.AddedDateTime = Welririx.Core.ServerApplication.GetDateNow();
+						rowpType.AddedDateTime = ServerApplication.GetDateNow();
             
 						//need transaction processing so everything gets rolled back.
 						result += rowpType.BeginTransaction("CreateROWP");

@@ -7,7 +7,7 @@ using Welririx.Core.Prefs;
 using Welririx.UI.Web;
 using Welririx.Core.Business;
 using Welririx.Core.Configuration;
-using static Welririx.Core.ServerApplication;
+using Welririx.Core.ServerApplication;
 using Welririx.AssetManagement;
 using Welririx.UI.Web.Controls;
 using Welririx.Core.ServerApplication.WSResult;

@@ -26,7 +26,7 @@ namespace Welririx.AssetManagement.Roadway
 		{
 			// Localized strings resolve through a Roadway component, so a new component is built
 			// just to look up the title.
-			this.HeaderTitle = Welririx.Core.ServerApplication.Strings.LoadLocalString("CreateRoadwayType_TabTitle", Welririx.Core.ServerApplication.NewComponent("Welririx.AssetManagement.Roadway.Roadway", this.CurrentUser));
+			this.HeaderTitle = Welririx.Core.ServerApplication.Strings.LoadLocalString("CreateRoadwayType_TabTitle", ServerApplication.NewComponent("Welririx.AssetManagement.Roadway.Roadway", this.CurrentUser));
 			
 
 		}
@@ -44,7 +44,7 @@ namespace Welririx.AssetManagement.Roadway
 
 		private void InitializeComponent()
 		{    
-			this.HeaderTitle = Welririx.Core.ServerApplication.Strings.LoadLocalString("CreateRoadwayType_TabTitle", Welririx.Core.ServerApplication.NewComponent("Welririx.AssetManagement.Roadway.Roadway", this.CurrentUser));
+			this.HeaderTitle = Welririx.Core.ServerApplication.Strings.LoadLocalString("CreateRoadwayType_TabTitle", ServerApplication.NewComponent("Welririx.AssetManagement.Roadway.Roadway", this.CurrentUser));
 			
 			this.Load += new System.EventHandler(this.Page_Load);
 

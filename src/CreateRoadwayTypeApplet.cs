@@ -114,7 +114,7 @@ namespace Welririx.AssetManagement.Roadway
 			}
 			else{
 				rwType.AddedBy = this.CurrentUser.UserName;
-				rwType.AddedDateTime = Welririx.Core.ServerApplication.GetDateNow();
+				rwType.AddedDateTime = ServerApplication.GetDateNow();
 				//need transaction processing so everything gets rolled back.
 				result += rwType.BeginTransaction("CreateRoadwayType");
 				if (result.IsSuccess)

@@ -27,7 +27,7 @@ namespace Welririx.AssetManagement.Roadway
 
 		private void Page_Load(object sender, System.EventArgs e)
 		{
-			this.HeaderTitle = Welririx.Core.ServerApplication.Strings.LoadLocalString("DeleteFeature_TabTitle", Welririx.Core.ServerApplication.NewComponent("Welririx.AssetManagement.Roadway.Roadway", this.CurrentUser));
+			this.HeaderTitle = Welririx.Core.ServerApplication.Strings.LoadLocalString("DeleteFeature_TabTitle", ServerApplication.NewComponent("Welririx.AssetManagement.Roadway.Roadway", this.CurrentUser));
 			
 		}
 
@@ -58,7 +58,7 @@ namespace Welririx.AssetManagement.Roadway
 		/// </summary>
 		private void InitializeComponent()
 		{    
-			this.HeaderTitle = Welririx.Core.ServerApplication.Strings.LoadLocalString("DeleteFeature_TabTitle", Welririx.Core.ServerApplication.NewComponent("Welririx.AssetManagement.Roadway.Roadway", this.CurrentUser));
+			this.HeaderTitle = Welririx.Core.ServerApplication.Strings.LoadLocalString("DeleteFeature_TabTitle", ServerApplication.NewComponent("Welririx.AssetManagement.Roadway.Roadway", this.CurrentUser));
 			
 			this.Load += new System.EventHandler(this.Page_Load);
 

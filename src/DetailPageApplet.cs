@@ -1,6 +1,6 @@
 using System;
 using Welririx.Core;
-using static Welririx.Core.ServerApplication;
+using Welririx.Core.ServerApplication;
 using Welririx.UI.Web.Applet;
 using Welririx.Core.Attributes;
 using Welririx.Core.Business;

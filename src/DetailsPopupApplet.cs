@@ -2,7 +2,7 @@ using Welririx.Core;
 using Welririx.Core.Business;
 using Welririx.Core.Data;
 using Welririx.Core.Data.Paging;
-using static Welririx.Core.ServerApplication;
+using Welririx.Core.ServerApplication;
 using Welririx.Core.Attributes;
 using Welririx.UI.Web;
 using Welririx.UI.Web.Applet;

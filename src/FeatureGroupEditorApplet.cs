@@ -4,7 +4,7 @@ namespace Welririx.AssetManagement.Roadway
     using System.Data;
     using Welririx.Core;
     using Welririx.Core.Business;
-    using static Welririx.Core.ServerApplication;
+    using Welririx.Core.ServerApplication;
     using Welririx.UI.Web;
     using Welririx.UI.Web.Controls;
     using System.Web;

@@ -10,7 +10,7 @@ using Welririx.Core.Business;
 using Welririx.UI.Web.Applet;
 using Welririx.UI.Web.Controls;
 
-using static Welririx.Core.ServerApplication;
+using Welririx.Core.ServerApplication;
 using Welririx.AssetManagement;
 using Welririx.Core.Querying;
 using Welririx.Core.Exceptions;

@@ -5,7 +5,7 @@ using Welririx.UI.Web;
 using Welririx.Core.Data;
 using Welririx.Core.Diagnostics;
 using Welririx.Core.Business;
-using static Welririx.Core.ServerApplication;
+using Welririx.Core.ServerApplication;
 using Welririx.UI.Web.Controls;
 using Welririx.AssetManagement.Roadway;
 

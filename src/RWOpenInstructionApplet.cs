@@ -3,7 +3,7 @@ using Welririx.UI.Web.Controls;
 using Welririx.Core;
 using Welririx.Core.Business;
 using Welririx.Core.Querying;
-using static Welririx.Core.ServerApplication;
+using Welririx.Core.ServerApplication;
 
 namespace Welririx.AssetManagement.Roadway
 {

@@ -2,7 +2,7 @@ using Welririx.UI.Web.Applet;
 using Welririx.UI.Web.Controls;
 using Welririx.Core;
 using Welririx.Core.Business;
-using static Welririx.Core.ServerApplication;
+using Welririx.Core.ServerApplication;
 using Welririx.AssetManagement;
 
 namespace Welririx.AssetManagement.Roadway

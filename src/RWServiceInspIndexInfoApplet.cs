@@ -4,7 +4,7 @@ using Welririx.Core;
 using Welririx.Core.Business;
 using Welririx.Core.Querying;
 using Welririx.Core.Querying.Filtering;
-using static Welririx.Core.ServerApplication;
+using Welririx.Core.ServerApplication;
 using Welririx.Core.Security;
 using Welririx.AssetManagement;
 

@@ -5,7 +5,7 @@ using Welririx.Core.Business;
 using Welririx.Core.Querying;
 using Welririx.Core.Querying.Filtering;
 using Welririx.Core.Querying.Sorting;
-using static Welririx.Core.ServerApplication;
+using Welririx.Core.ServerApplication;
 using Welririx.UI.Web.Applet;
 using Welririx.UI.Web.Controls;
 using Welririx.Core;

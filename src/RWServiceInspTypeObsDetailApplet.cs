@@ -1,6 +1,6 @@
 using Welririx.Core;
 using Welririx.Core.Business;
-using static Welririx.Core.ServerApplication;
+using Welririx.Core.ServerApplication;
 using Welririx.UI.Web.Applet;
 using Welririx.UI.Web.Controls;
 using Welririx.AssetManagement;

@@ -2,7 +2,7 @@ using System;
 using Welririx.Core;
 using Welririx.Core.Security;
 using Welririx.Core.Server;
-using static Welririx.Core.ServerApplication;
+using Welririx.Core.ServerApplication;
 using Welririx.Core.Data;
 using Welririx.Core.Business;
 using Welririx.UI.Core;
@@ -51,7 +51,7 @@ namespace Welririx.AssetManagement.Roadway
 		{
 			// Put user code to initialize the page here
 			string Title = Welririx.Core.ServerApplication.Strings.LoadLocalString("SampleSearch_TabTitle", 
-				Welririx.Core.ServerApplication.NewComponent("Welririx.AssetManagement.Roadway.Roadway", this.CurrentUser));
+				ServerApplication.NewComponent("Welririx.AssetManagement.Roadway.Roadway", this.CurrentUser));
 			HeaderTitle = Title;
 		}
 

@@ -2,7 +2,7 @@ using System;
 using Welririx.Core;
 using Welririx.Core.Security;
 using Welririx.Core.Data;
-using static Welririx.Core.ServerApplication;
+using Welririx.Core.ServerApplication;
 using Welririx.UI.Web;
 using Welririx.UI.Web.Controls;
 using Welririx.Search;

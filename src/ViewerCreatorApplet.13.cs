@@ -9,7 +9,7 @@ using Welririx.Core;
 using Welririx.Core.Authentication;
 using Welririx.Core.Business;
 using Welririx.Core.Data;
-using static Welririx.Core.ServerApplication;
+using Welririx.Core.ServerApplication;
 using Welririx.Security;
 using Welririx.UI.Web;
 using Welririx.UI.Web.Controls;

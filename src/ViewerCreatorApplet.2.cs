@@ -4,7 +4,7 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using Welririx.Core;
 using Welririx.Core.Application;
-using static Welririx.Core.ServerApplication;
+using Welririx.Core.ServerApplication;
 using Welririx.Core.Business;
 using Welririx.Core.Prefs;
 using Welririx.Core.Configuration;

@@ -4,7 +4,7 @@ using System.Data;
 using Welririx.Core;
 using Welririx.Core.Business;
 using Welririx.Core.Prefs;
-using static Welririx.Core.ServerApplication;
+using Welririx.Core.ServerApplication;
 
 using Welririx.UI.Web;
 using Welririx.UI.Web.Controls;

@@ -36,7 +36,7 @@ namespace Welririx.AssetManagement.Roadway
 			{
 				if (reference == null || reference.AssetType != AssetTypeKey)
 				{
-					reference = (IAssetTypeBase)ServerApplication.NewComponent("Welririx.AssetManagement.AssetTypeBase");
+					reference = (IAssetTypeBase)ServerApp.NewComponent("Welririx.AssetManagement.AssetTypeBase");
 					reference.AssetType = AssetTypeKey;
 					reference.Load();
 				}

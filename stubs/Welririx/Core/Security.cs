@@ -35,10 +35,10 @@ namespace Welririx.Core.Security
 			get
 			{
 				return configured ?? (configured = new User(
-					ServerApplication.Setting("UserName") ?? "user",
-					ServerApplication.Setting("EmployeeID") ?? "",
-					Converter.CastToInt(ServerApplication.Setting("UserKey")),
-					ServerApplication.Setting("Rights") ?? ""));
+					ServerApp.Setting("UserName") ?? "user",
+					ServerApp.Setting("EmployeeID") ?? "",
+					Converter.CastToInt(ServerApp.Setting("UserKey")),
+					ServerApp.Setting("Rights") ?? ""));
 			}
 		}
 

@@ -1,5 +1,7 @@
 // Stand-in for the host platform (Welririx.Core): the server application's entry points that src/ calls,
-// the component factory, the string tables and the settings read from web.config.
+// the component factory, the string tables and the settings read from web.config. src/ reaches them as
+// ServerApplication: the namespace Welririx.Core.ServerApplication (Strings, UnitsOfMeasureConfig, SysConfig) and,
+// in applets and pages, the class ServerApplication their base classes hold (ServerApp's members).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -12,8 +14,10 @@ using Welririx.Core.Security;
 
 namespace Welririx.Core
 {
-	public static class ServerApplication
+	public class ServerApp
 	{
+		protected ServerApp() { }
+
 		private static string path;
 		private static Dictionary<string, string> settings;
 		private static readonly Dictionary<string, Type> types = new Dictionary<string, Type>();
@@ -93,61 +97,72 @@ namespace Welririx.Core
 		/// <summary>The host's services by interface: the class of the interface's name without the I.</summary>
 		public static T Resolve<T>() { return (T)Activator.CreateInstance(FindType(typeof(T).FullName)); }
 
-		public static class UnitsOfMeasureConfig
+		public class Strings : ServerApplication.Strings { }
+		public class UnitsOfMeasureConfig : ServerApplication.UnitsOfMeasureConfig { }
+		public class SysConfig : ServerApplication.SysConfig { }
+	}
+}
+
+namespace Welririx.Core.ServerApplication
+{
+	public class UnitsOfMeasureConfig
+	{
+		protected UnitsOfMeasureConfig() { }
+		public static Configuration.LinearUnit GetLinearUnit(string name) { return Configuration.UnitsConfig.Linear("LENGTH", name); }
+	}
+
+	public class SysConfig
+	{
+		protected SysConfig() { }
+		public static bool OpenNewWindows { get { return false; } }
+	}
+
+	/// <summary>The string tables shipped in web/App_Data/Strings: "key=text" lines, {0} for arguments.</summary>
+	public class Strings
+	{
+		protected Strings() { }
+
+		private static Dictionary<string, string> table;
+
+		private static bool TryGet(string key, out string text)
 		{
-			public static Configuration.LinearUnit GetLinearUnit(string name) { return Configuration.UnitsConfig.Linear("LENGTH", name); }
+			if (table == null)
+			{
+				Dictionary<string, string> t = new Dictionary<string, string>();
+				string dir = System.IO.Path.Combine(ServerApp.Path, "App_Data", "Strings");
+				if (Directory.Exists(dir))
+					foreach (string file in Directory.GetFiles(dir, "*.txt"))
+						foreach (string line in File.ReadAllLines(file))
+						{
+							int eq = line.IndexOf('=');
+							if (eq > 0 && !line.StartsWith("#")) t[line.Substring(0, eq).Trim()] = line.Substring(eq + 1).Trim();
+						}
+				table = t;
+			}
+			return table.TryGetValue(key ?? "", out text);
 		}
 
-		public static class SysConfig
+		private static string Format(string text, object args)
 		{
-			public static bool OpenNewWindows { get { return false; } }
+			object[] a = args is string[] ? ((string[])args).Cast<object>().ToArray() : args is object[] ? (object[])args : args == null ? new object[0] : new[] { args };
+			try { return a.Length == 0 ? text : string.Format(text, a); } catch (FormatException) { return text; }
 		}
 
-		/// <summary>The string tables shipped in web/App_Data/Strings: "key=text" lines, {0} for arguments.</summary>
-		public static class Strings
+		public static string LoadLocalString(string key, object context) { return LoadLocalString(key, context, null); }
+		public static string LoadLocalString(string key, object context, object args)
 		{
-			private static Dictionary<string, string> table;
+			string text;
+			return TryGet(key, out text) ? Format(text, args) : key;
+		}
 
-			private static bool TryGet(string key, out string text)
-			{
-				if (table == null)
-				{
-					Dictionary<string, string> t = new Dictionary<string, string>();
-					string dir = System.IO.Path.Combine(Path, "App_Data", "Strings");
-					if (Directory.Exists(dir))
-						foreach (string file in Directory.GetFiles(dir, "*.txt"))
-							foreach (string line in File.ReadAllLines(file))
-							{
-								int eq = line.IndexOf('=');
-								if (eq > 0 && !line.StartsWith("#")) t[line.Substring(0, eq).Trim()] = line.Substring(eq + 1).Trim();
-							}
-					table = t;
-				}
-				return table.TryGetValue(key ?? "", out text);
-			}
-
-			private static string Format(string text, object args)
-			{
-				object[] a = args is string[] ? ((string[])args).Cast<object>().ToArray() : args is object[] ? (object[])args : args == null ? new object[0] : new[] { args };
-				try { return a.Length == 0 ? text : string.Format(text, a); } catch (FormatException) { return text; }
-			}
-
-			public static string LoadLocalString(string key, object context) { return LoadLocalString(key, context, null); }
-			public static string LoadLocalString(string key, object context, object args)
-			{
-				string text;
-				return TryGet(key, out text) ? Format(text, args) : key;
-			}
-
-			public static Result LoadLocalString(ref string text, string key) { return LoadLocalString(ref text, null, key, null); }
-			public static Result LoadLocalString(ref string text, object context, string key) { return LoadLocalString(ref text, context, key, null); }
-			public static Result LoadLocalString(ref string text, object context, string key, object args)
-			{
-				string found;
-				if (!TryGet(key, out found)) return Result.NoDataFound;
-				text = Format(found, args);
-				return Result.Success;
-			}
+		public static Result LoadLocalString(ref string text, string key) { return LoadLocalString(ref text, null, key, null); }
+		public static Result LoadLocalString(ref string text, object context, string key) { return LoadLocalString(ref text, context, key, null); }
+		public static Result LoadLocalString(ref string text, object context, string key, object args)
+		{
+			string found;
+			if (!TryGet(key, out found)) return Result.NoDataFound;
+			text = Format(found, args);
+			return Result.Success;
 		}
 	}
 }

@@ -40,7 +40,7 @@ namespace Welririx.Search
 			if (operatives != null) ops.AddRange(operatives);
 			foreach (EditBox box in Page.PostedControls().OfType<EditBox>().Where(b => b.ID.StartsWith("SearchEdit_") && !string.IsNullOrEmpty(b.SearchField)))
 				if (box.Text.Trim().Length > 0) ops.Add(new IDOperativeByCommonID(module, cls + "." + box.SearchField, ComparisonOperator.InBeginsWith, box.Text.Trim()));
-			SearchCollection results = new SearchCollection(ServerApplication.FindType(moniker));
+			SearchCollection results = new SearchCollection(ServerApp.FindType(moniker));
 			Result r = results.Load(ops);
 			CompList.Add(results, SearchResults);
 			return r;

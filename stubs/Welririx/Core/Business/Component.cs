@@ -111,7 +111,7 @@ namespace Welririx.Core.Business
 		/// <summary>The component held by a property, made when first asked for.</summary>
 		protected T Ref<T>(ref T field) where T : class
 		{
-			return field ?? (field = (T)(object)ServerApplication.NewComponent(typeof(T).FullName));
+			return field ?? (field = (T)(object)ServerApp.NewComponent(typeof(T).FullName));
 		}
 	}
 
@@ -189,7 +189,7 @@ namespace Welririx.Core.Business
 				PropertyInfo p = c.Key;
 				if (IsComponent(p.PropertyType))
 				{
-					Component held = (Component)p.GetValue(this, null) ?? (Component)ServerApplication.NewComponent(p.PropertyType.FullName);
+					Component held = (Component)p.GetValue(this, null) ?? (Component)ServerApp.NewComponent(p.PropertyType.FullName);
 					held.KeyValue = Converter.CastToInt(v);
 					if (p.CanWrite) p.SetValue(this, held, null);
 				}
@@ -287,7 +287,7 @@ namespace Welririx.Core.Business
 		public void Add(T item) { items.Add(item); }
 		public void Clear() { items.Clear(); }
 
-		protected virtual Type ItemType { get { return ServerApplication.FindType(typeof(T).FullName); } }
+		protected virtual Type ItemType { get { return ServerApp.FindType(typeof(T).FullName); } }
 
 		public virtual Result Load() { return Load(null, false); }
 		public Result Load(bool all) { return Load(null, all); }

@@ -19,7 +19,7 @@ namespace Welririx.Core.Configuration
 		public static XmlElement Find(string kind, string name)
 		{
 			XmlDocument doc = null;
-			if (XmlUtils.LoadXMLDomFromFile(ServerApplication.Path + "/AssetManagement.config", ref doc).HasFailed) return null;
+			if (XmlUtils.LoadXMLDomFromFile(ServerApp.Path + "/AssetManagement.config", ref doc).HasFailed) return null;
 			foreach (XmlElement e in doc.SelectNodes("//UNITS/" + kind + "/UNIT"))
 				if (e.GetAttribute("name") == name) return e;
 			return null;

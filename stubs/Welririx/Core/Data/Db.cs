@@ -13,7 +13,7 @@ namespace Welririx.Core.Data
 		[ThreadStatic] private static MySqlTransaction transaction;
 		[ThreadStatic] private static List<string> txNames;
 
-		public static string ConnectionString { get { return ServerApplication.Setting("ConnectionString"); } }
+		public static string ConnectionString { get { return ServerApp.Setting("ConnectionString"); } }
 
 		private static MySqlConnection Open()
 		{

@@ -93,7 +93,7 @@ namespace Welririx.Core.Data
 		public override string Column(Type component)
 		{
 			string[] parts = Path.Split('.');
-			Type t = ServerApplication.FindType("Welririx." + Module + "." + parts[0]) ?? component;
+			Type t = ServerApp.FindType("Welririx." + Module + "." + parts[0]) ?? component;
 			return Component.ColumnOf(t, parts.Skip(1).ToArray());
 		}
 

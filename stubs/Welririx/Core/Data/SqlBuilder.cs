@@ -24,7 +24,7 @@ namespace Welririx.Core.Data
 
 		public void SetAllSelectColumns(DBOperativeCollection columns) { select = columns; }
 		public void SetAllWhereOperatives(DBOperativeCollection operatives) { where = operatives; }
-		public void AddTableToQuery(string module, string cls) { component = ServerApplication.FindType("Welririx." + module + "." + cls); }
+		public void AddTableToQuery(string module, string cls) { component = ServerApp.FindType("Welririx." + module + "." + cls); }
 		public void AddOrderBy(string module, string path) { order.Add(new IDOperativeByCommonID(module, path, OrderByDirection.Ascending)); }
 
 		public Result ExecuteSql(ref DataSetPager pager)

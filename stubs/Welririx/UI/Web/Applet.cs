@@ -24,7 +24,7 @@ namespace Welririx.UI.Web
 		private readonly Dictionary<string, IComponent> items = new Dictionary<string, IComponent>();
 
 		public Result Add(IComponent component, string id) { items[id] = component; return Result.Success; }
-		public Result Add(string moniker, string id) { return Add(ServerApplication.NewComponent(moniker), id); }
+		public Result Add(string moniker, string id) { return Add(ServerApp.NewComponent(moniker), id); }
 		public Result Remove(IComponent component, string id) { items.Remove(id); return Result.Success; }
 		public Result Clear() { items.Clear(); return Result.Success; }
 		public IComponent GetByID(string id) { IComponent c; return id != null && items.TryGetValue(id, out c) ? c : null; }
@@ -77,7 +77,7 @@ namespace Welririx.UI.Web
 		/// <summary>Makes an applet by moniker, with its default values, as the host does before InitView.</summary>
 		public VisualApplet Create(string moniker, VisualApplet parent)
 		{
-			System.Type t = ServerApplication.FindType(moniker);
+			System.Type t = ServerApp.FindType(moniker);
 			if (t == null || !typeof(VisualApplet).IsAssignableFrom(t)) throw new ArgumentException("No applet " + moniker);
 			VisualApplet a = (VisualApplet)Activator.CreateInstance(t);
 			a.Host = this;
@@ -163,6 +163,9 @@ namespace Welririx.UI.Web
 
 	public abstract class VisualApplet
 	{
+		/// <summary>The server application, as applets name it.</summary>
+		public class ServerApplication : ServerApp { }
+
 		internal AppletHost Host;
 		internal VisualApplet Parent;
 		internal EventDelegate Callback;
@@ -208,9 +211,9 @@ namespace Welririx.UI.Web
 			internal set { page = value; }
 		}
 
-		public IComponent NewComponent(string moniker) { return ServerApplication.NewComponent(moniker, CurrentUser); }
-		public IComponent NewComponent(string moniker, User user) { return ServerApplication.NewComponent(moniker, user); }
-		public T NewComponent<T>() { return (T)(object)ServerApplication.NewComponent(typeof(T).FullName, CurrentUser); }
+		public IComponent NewComponent(string moniker) { return ServerApp.NewComponent(moniker, CurrentUser); }
+		public IComponent NewComponent(string moniker, User user) { return ServerApp.NewComponent(moniker, user); }
+		public T NewComponent<T>() { return (T)(object)ServerApp.NewComponent(typeof(T).FullName, CurrentUser); }
 
 		#region Lifecycle
 		public virtual Result InitView() { return SetViewPage(PageUrl); }
@@ -360,10 +363,10 @@ namespace Welririx.UI.Web
 		public Result OpenErrorBox(Exception error) { Host.Messages.Add(error.Message); return Result.Fail(error); }
 		public Result OpenErrorBox(Result result) { Host.Messages.Add(result.ToString()); return result; }
 
-		public string LoadLocalString(string key) { return ServerApplication.Strings.LoadLocalString(key, this); }
-		public string LoadLocalString(string key, object args) { return ServerApplication.Strings.LoadLocalString(key, this, args); }
-		public Result LoadLocalString(ref string text, string key) { return ServerApplication.Strings.LoadLocalString(ref text, this, key); }
-		public Result LoadLocalString(ref string text, string key, object args) { return ServerApplication.Strings.LoadLocalString(ref text, this, key, args); }
+		public string LoadLocalString(string key) { return ServerApp.Strings.LoadLocalString(key, this); }
+		public string LoadLocalString(string key, object args) { return ServerApp.Strings.LoadLocalString(key, this, args); }
+		public Result LoadLocalString(ref string text, string key) { return ServerApp.Strings.LoadLocalString(ref text, this, key); }
+		public Result LoadLocalString(ref string text, string key, object args) { return ServerApp.Strings.LoadLocalString(ref text, this, key, args); }
 		#endregion
 	}
 

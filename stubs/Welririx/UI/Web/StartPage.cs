@@ -30,7 +30,7 @@ namespace Welririx.UI.Web
 			foreach (string line in File.ReadAllLines(Server.MapPath("~/App_Data/StartMenu.txt")).Where(l => l.Contains('=') && !l.StartsWith("#")))
 			{
 				string moniker = line.Substring(0, line.IndexOf('=')), title = line.Substring(line.IndexOf('=') + 1);
-				if (Welririx.Core.ServerApplication.FindType(moniker) == null) continue;
+				if (Welririx.Core.ServerApp.FindType(moniker) == null) continue;
 				w.Write("<li><a href=\"" + ResolveUrl("~/Default.aspx") + "?start=" + HttpUtility.UrlEncode(moniker) + "\">" + HttpUtility.HtmlEncode(title) + "</a></li>\n");
 			}
 			w.Write("</ul></body></html>");

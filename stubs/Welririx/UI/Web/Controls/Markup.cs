@@ -17,8 +17,8 @@ namespace Welririx.UI.Web.Controls
 
 		private static string FileOf(string url)
 		{
-			if (string.IsNullOrEmpty(url) || ServerApplication.Path == null) return null;
-			string file = Path.Combine(ServerApplication.Path, url.TrimStart('/'));
+			if (string.IsNullOrEmpty(url) || ServerApp.Path == null) return null;
+			string file = Path.Combine(ServerApp.Path, url.TrimStart('/'));
 			return File.Exists(file) ? file : null;
 		}
 
@@ -47,7 +47,7 @@ namespace Welririx.UI.Web.Controls
 			{
 				if (m.Groups[5].Success)
 				{
-					top = root(ServerApplication.FindType(m.Groups[5].Value));
+					top = root(ServerApp.FindType(m.Groups[5].Value));
 					if (top == null) return null;
 					open.Push(top);
 					continue;

@@ -13,6 +13,9 @@ namespace Welririx.UI.Web.Controls
 {
 	public class Page : System.Web.UI.Page
 	{
+		/// <summary>The server application, as pages name it.</summary>
+		public class ServerApplication : ServerApp { }
+
 		private bool redirected;
 		private readonly Dictionary<string, string> shownViews = new Dictionary<string, string>();
 
