@@ -72,8 +72,6 @@ namespace Welririx.UI.Web
 			return host;
 		}
 
-		public VisualApplet Find(string id) { VisualApplet a; return applets.TryGetValue(id, out a) ? a : null; }
-
 		/// <summary>Makes an applet by moniker, with its default values, as the host does before InitView.</summary>
 		public VisualApplet Create(string moniker, VisualApplet parent)
 		{
@@ -135,13 +133,17 @@ namespace Welririx.UI.Web
 				else if (target is Grid) ((Grid)target).Act(applet, rule, args);
 			}
 			applet.VContext.SourceID = control;
-			MethodInfo m = applet.GetType().GetMethods().FirstOrDefault(x => x.Name == rule && x.GetParameters().Length <= 1 && x.DeclaringType != typeof(object))
-				?? throw new ArgumentException("No rule " + rule);
+			MethodInfo m = applet.GetType().GetMethods().FirstOrDefault(x => x.Name == rule && x.GetParameters().Length <= 1 && x.DeclaringType != typeof(object));
+			if (m == null)
+			{
+				Messages.Add("No rule " + rule);
+				return Result.Fail("No rule " + rule);
+			}
 			object[] call = new object[0];
 			ParameterInfo[] ps = m.GetParameters();
 			if (ps.Length == 1)
 			{
-				if (ps[0].ParameterType == typeof(object[])) call = new object[] { args == null ? new object[0] : new object[] { args } };
+				if (ps[0].ParameterType == typeof(object[])) call = new object[] { string.IsNullOrEmpty(args) ? new object[0] : new object[] { args } };
 				else call = new[] { Converter.StringToObject(args, ps[0].ParameterType) };
 			}
 			applet.RetrieveStateSettingsInternal();
