@@ -60,39 +60,32 @@ namespace Roadway.Tests
 			Assert.Equal(1, Count("RWELMTYPE", rt));
 		}
 
-		[Fact]
-		public void MarkingTypes()
+		/// <summary>
+		/// Create, a refused duplicate, a copy of the template from the picker, delete: the marking and lane type dialogs
+		/// ("Marking", "Lane"), whose code box both are ebMRKtypeCode.
+		/// </summary>
+		private static void TypeDialog<T>(string kind, string folder, string table, System.Func<T, int> key) where T : class, IFeatureType
 		{
 			int rt;
 			Session s = Session.Definitions(out rt);
-			IMarkingType stripe = Create<IMarkingType>(s, "CreateMarkingTypeRule", "Markings." + rt, "MarkingType", "ebMRKtypeCode", "STRIPE", "CreateMarkingTypeSaveRule");
-			Create<IMarkingType>(s, "CreateMarkingTypeRule", "Markings." + rt, "MarkingType", "ebMRKtypeCode", "STRIPE", "CreateMarkingTypeSaveRule");
-			Assert.Contains("STRIPE", s.Message("ebMRKtypeCode"));
-			s.Post("MarkingTypePopupSearch", "button3");
-			s.Pick("SelectMarkingTypeFromPopup", "Root", "RoadwayType." + rt, "MarkingType." + stripe.MarkingKey);
-			s.Comp<IMarkingType>("MarkingType").Code = "STRIPE2";
-			s.Post("CreateMarkingTypeSaveRule");
-			Assert.Equal(2, Count("RWMRKTYPE", rt));
-			s.Post("DeleteMarkingTypeRule", "MarkingGrid1", stripe.MarkingKey.ToString());
-			Assert.Equal(1, Count("RWMRKTYPE", rt));
+			string create = "Create" + kind + "TypeRule", save = "Create" + kind + "TypeSaveRule", comp = kind + "Type";
+			T first = Create<T>(s, create, folder + "." + rt, comp, "ebMRKtypeCode", "FIRST", save);
+			Create<T>(s, create, folder + "." + rt, comp, "ebMRKtypeCode", "FIRST", save);
+			Assert.Contains("FIRST", s.Message("ebMRKtypeCode"));
+			s.Post(kind + "TypePopupSearch", "button3");
+			s.Pick("Select" + kind + "TypeFromPopup", "Root", "RoadwayType." + rt, kind + "Type." + key(first));
+			s.Comp<T>(comp).Code = "SECOND";
+			s.Post(save);
+			Assert.Equal(2, Count(table, rt));
+			s.Post("Delete" + kind + "TypeRule", kind + "Grid1", key(first).ToString());
+			Assert.Equal(1, Count(table, rt));
 		}
 
 		[Fact]
-		public void LaneTypes()
-		{
-			int rt;
-			Session s = Session.Definitions(out rt);
-			ILaneType turn = Create<ILaneType>(s, "CreateLaneTypeRule", "Lanes." + rt, "LaneType", "ebMRKtypeCode", "TURN", "CreateLaneTypeSaveRule");
-			Create<ILaneType>(s, "CreateLaneTypeRule", "Lanes." + rt, "LaneType", "ebMRKtypeCode", "TURN", "CreateLaneTypeSaveRule");
-			Assert.Contains("TURN", s.Message("ebMRKtypeCode"));
-			s.Post("LaneTypePopupSearch", "button3");
-			s.Pick("SelectLaneTypeFromPopup", "Root", "RoadwayType." + rt, "LaneType." + turn.LaneKey);
-			s.Comp<ILaneType>("LaneType").Code = "TURN2";
-			s.Post("CreateLaneTypeSaveRule");
-			Assert.Equal(2, Count("RWLANETYPE", rt));
-			s.Post("DeleteLaneTypeRule", "LaneGrid1", turn.LaneKey.ToString());
-			Assert.Equal(1, Count("RWLANETYPE", rt));
-		}
+		public void MarkingTypes() { TypeDialog<IMarkingType>("Marking", "Markings", "RWMRKTYPE", t => t.MarkingKey); }
+
+		[Fact]
+		public void LaneTypes() { TypeDialog<ILaneType>("Lane", "Lanes", "RWLANETYPE", t => t.LaneKey); }
 
 		[Fact]
 		public void AttributeTypes()
