@@ -21,6 +21,4 @@ namespace Welririx.MetaData
 		[Column("TYPE")] public string Type { get; set; } = "";
 		[Column("DESCRIPT")] public string Description { get; set; } = "";
 	}
-
-	public class TableCollection : ComponentCollection<ITable> { }
 }

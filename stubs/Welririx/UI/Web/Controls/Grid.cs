@@ -19,16 +19,10 @@ namespace Welririx.UI.Web.Controls
 		protected override void Render(HtmlTextWriter w) { }
 	}
 
-	public class GridCell
+	public class GridCellCollection : List<GridState.GridCell>
 	{
-		public object Value { get; set; }
-		public GridColumn Column { get; set; }
-	}
-
-	public class GridCellCollection : List<GridCell>
-	{
-		public GridCell this[string bind] { get { return this.FirstOrDefault(c => c.Column.Bind == bind || c.Column.ID == bind); } }
-		public GridCell GetByInternalColumnID(string id) { return this.FirstOrDefault(c => c.Column.ID == id); }
+		public GridState.GridCell this[string bind] { get { return this.FirstOrDefault(c => c.Column.Bind == bind || c.Column.ID == bind); } }
+		public GridState.GridCell GetByInternalColumnID(string id) { return this.FirstOrDefault(c => c.Column.ID == id); }
 	}
 
 	public class GridState
@@ -39,7 +33,11 @@ namespace Welririx.UI.Web.Controls
 			public GridCellCollection Cells { get; } = new GridCellCollection();
 		}
 
-		public class GridCell : Controls.GridCell { }
+		public class GridCell
+		{
+			public object Value { get; set; }
+			public GridColumn Column { get; set; }
+		}
 
 		public ArrayList DeletedKeys { get; } = new ArrayList();
 		public List<GridRow> SelectedRows { get; } = new List<GridRow>();
@@ -86,7 +84,7 @@ namespace Welririx.UI.Web.Controls
 				foreach (DataRow dr in data.Rows)
 				{
 					GridState.GridRow row = new GridState.GridRow { Key = KeyBind != null && data.Columns.Contains(KeyBind) ? dr[KeyBind] : null };
-					foreach (GridColumn c in Columns) row.Cells.Add(new GridCell { Column = c, Value = c.Bind != null && data.Columns.Contains(c.Bind) ? dr[c.Bind] : null });
+					foreach (GridColumn c in Columns) row.Cells.Add(new GridState.GridCell { Column = c, Value = c.Bind != null && data.Columns.Contains(c.Bind) ? dr[c.Bind] : null });
 					rows.Add(row);
 				}
 				return rows;
@@ -97,7 +95,7 @@ namespace Welririx.UI.Web.Controls
 			foreach (IReadOnlyComponent item in items)
 			{
 				GridState.GridRow row = new GridState.GridRow { Key = First(item, KeyBind) };
-				foreach (GridColumn c in Columns) row.Cells.Add(new GridCell { Column = c, Value = First(item, c.Bind) });
+				foreach (GridColumn c in Columns) row.Cells.Add(new GridState.GridCell { Column = c, Value = First(item, c.Bind) });
 				rows.Add(row);
 			}
 			return rows;
