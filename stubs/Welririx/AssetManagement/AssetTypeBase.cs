@@ -1,7 +1,6 @@
-// Stand-in for the host platform (Welririx.AssetManagement): the host's asset types (ASSETMANAGEMENT.COMPTYPE)
-// and the list of them that the asset type picker offers.
+// Stand-in for the host platform (Welririx.AssetManagement): the host's asset types (ASSETMANAGEMENT.COMPTYPE),
+// and the asset list whose purchased asset types stand in for the host's licensing: none is purchased.
 using System.Collections.Generic;
-using System.Linq;
 using Welririx.Core;
 using Welririx.Core.Business;
 
@@ -22,8 +21,6 @@ namespace Welririx.AssetManagement
 		[Column("DESCRIPT")] public string Description { get; set; } = "";
 	}
 
-	public class AssetTypeBaseCollection : ComponentCollection<IAssetTypeBase> { }
-
 	public class AssetTypeListItem
 	{
 		public int AssetType { get; set; }
@@ -41,16 +38,10 @@ namespace Welririx.AssetManagement
 		AssetTypeList CreateAssetTypeList();
 	}
 
-	/// <summary>The agency's asset types, from ASSETMANAGEMENT.COMPTYPE.</summary>
+	/// <summary>Stands in for the licensing of asset types: no asset type is purchased.</summary>
 	public class AssetList : IAssetList
 	{
 		public string ListId { get; set; }
-
-		public AssetTypeList CreateAssetTypeList()
-		{
-			AssetTypeBaseCollection types = new AssetTypeBaseCollection();
-			types.Load();
-			return new AssetTypeList { PurchasedAssetTypes = types.Select(t => new AssetTypeListItem { AssetType = t.AssetType, FullDisplayName = t.Code + " - " + t.Description }).ToList() };
-		}
+		public AssetTypeList CreateAssetTypeList() { return new AssetTypeList { PurchasedAssetTypes = new AssetTypeListItem[0] }; }
 	}
 }
