@@ -117,20 +117,28 @@ namespace Roadway.Tests
 		{
 			int rt;
 			Session s = Session.Definitions(out rt);
+			// The picker gives back only the asset type: the template is that asset type's link, so it is this test's alone.
+			Db.Execute("DELETE FROM ASSETMANAGEMENT_ROADWAY.RWASSETTYPE WHERE COMPTYPE IN (101, 102)");
 			for (int i = 0; i < 2; i++)
 			{
 				s.Post("CreateAssetTypeRule", "Tree1", "Assets." + rt);
-				s.Comp<IAssetType>("AssetType").AssetTypeKey = 101;
-				s.Post("CreateAssetTypeSaveRule");
+				s.Show();
+				s.Post("CreateAssetTypeSaveRule", "button1", null, "ddbAssetTypes=101", "ddbHasDistTo=P");
 			}
 			Assert.IsType<CreateAssetTypeApplet>(s.Current);
 			Assert.NotNull(s.Message("ddbAssetTypes"));
 			Assert.Equal(1, Count("RWASSETTYPE", rt));
-			s.Post("CreateAssetTypeCloseRule");
+
+			// A copy of a linked asset type keeps its attachment; the user picks the asset type.
+			s.Post("AssetTypePopupSearch", "button3");
+			s.Pick("SelectAssetTypeFromPopup", "Root", "RoadwayType." + rt, "AssetType.101." + rt);
+			Assert.Equal("P", s.Comp<IAssetType>("AssetType").AttachmentMethod);
+			s.Post("CreateAssetTypeSaveRule", "button1", null, "ddbAssetTypes=102");
+			Assert.Equal(1, Session.Count("RWASSETTYPE", "RWTYPEKEY = @p0 AND COMPTYPE = 102 AND ATTACHMETH = 'P'", rt));
 			s.Post("OnClickNodeRule", "Tree1", "Assets." + rt);
-			Assert.Equal("Sign", s.Comp<IAssetTypeCollection>("AssetTypes").Cast<IAssetType>().Single().AssetTypeKey_Reference.Description);
+			Assert.Equal("Sign", s.Comp<IAssetTypeCollection>("AssetTypes").Cast<IAssetType>().First().AssetTypeKey_Reference.Description);
 			s.Post("DeleteAssetTypeRule", "AssetGrid1", "101");
-			Assert.Equal(0, Count("RWASSETTYPE", rt));
+			Assert.Equal(1, Count("RWASSETTYPE", rt));
 		}
 
 		private static IRoadwayROWP CreatePosition(Session s, string node, string code, string reverse = "")
