@@ -42,6 +42,9 @@ namespace Roadway.Tests
 			Assert.EndsWith("/ElementGrid.ascx", s.Current.Views["UserControlContainer1"]);
 			Assert.Equal(0, s.Comp<IElementTypeCollection>("ElementTypes").Count);
 
+			long markerType = Db.Insert("INSERT INTO ASSETMANAGEMENT_ROADWAY.RWDMTYPE (CODE) VALUES (@p0)", Session.Unique("MP"));
+			s.Post("LoadChildrenRule", "Tree1", "DMTroot");
+			Assert.NotNull(s.Node("Tree1", "DistMarkType." + markerType));
 			s.Post("OnClickNodeRule", "Tree1", "DMTroot");
 			Assert.EndsWith("/DistMarkTypeGrid.ascx", s.Current.Views["UserControlContainer1"]);
 			s.Post("OnClickNodeRule", "Tree1", "Roadway." + key);
