@@ -1,4 +1,8 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
+using Welririx.Core.AccessControl;
+using Welririx.Core.Configuration;
 using Welririx.Core;
 using Welririx.Core.Business;
 
@@ -74,11 +78,106 @@ namespace Welririx.AssetManagement.Roadway
 	public interface IDistanceMarkerCollection : IComponentCollection
 	{
 		int DistMarkTypeKey { get; set; }
+		IDistanceMarker this[int index] { get; }
 	}
 
 	public class DistanceMarkerCollection : ComponentCollection<IDistanceMarker>, IDistanceMarkerCollection
 	{
 		public static readonly string ComponentName = typeof(DistanceMarkerCollection).FullName;
 		[Column("DMTYPEKEY")] public int DistMarkTypeKey { get; set; }
+	}
+}
+
+namespace Welririx.AssetManagement.Roadway
+{
+	/// <summary>A distance marker placed on a roadway at FeetFromEntity (to FeetToEntity).</summary>
+	public interface IAttachedDistanceMarker : IComponent
+	{
+		int AttachedDistMarkKey { get; set; }
+		IRoadway Roadway { get; set; }
+		IDistanceMarkerType DistanceMarkerType { get; set; }
+		IDistanceMarker DistanceMarker { get; set; }
+		double FeetFromEntity { get; set; }
+		double FeetToEntity { get; set; }
+	}
+
+	[Table("ASSETMANAGEMENT_ROADWAY.RWATTDM")]
+	public class AttachedDistanceMarker : Component, IAttachedDistanceMarker
+	{
+		private IRoadway roadway;
+		private IDistanceMarkerType type;
+		private IDistanceMarker marker;
+
+		[Column("ATTDMKEY", Key = true)] public int AttachedDistMarkKey { get; set; }
+		[Column("COMPKEY")] public IRoadway Roadway { get { return Ref(ref roadway); } set { roadway = value; } }
+		[Column("DMTYPEKEY")] public IDistanceMarkerType DistanceMarkerType { get { return Ref(ref type); } set { type = value; } }
+		[Column("DMKEY")] public IDistanceMarker DistanceMarker { get { return Ref(ref marker); } set { marker = value; } }
+		[Column("FROMFT")] public double FeetFromEntity { get; set; }
+		[Column("TOFT")] public double FeetToEntity { get; set; }
+	}
+
+	public interface IAttachedDistanceMarkerCollection : IComponentCollection
+	{
+		int Roadway { get; set; }
+		int DistanceMarkerType { get; set; }
+		int DistanceMarker { get; set; }
+	}
+
+	public class AttachedDistanceMarkerCollection : ComponentCollection<IAttachedDistanceMarker>, IAttachedDistanceMarkerCollection
+	{
+		[Column("COMPKEY")] public int Roadway { get; set; }
+		[Column("DMTYPEKEY")] public int DistanceMarkerType { get; set; }
+		[Column("DMKEY")] public int DistanceMarker { get; set; }
+	}
+
+	/// <summary>
+	/// Distances along a roadway measured from a distance marker placed on it: a value counts from the marker's place in
+	/// the unit of the marker's type (mile posts in miles). Roadway key 0 or 1 means the roadway the marker is placed on.
+	/// </summary>
+	public static class LinearAssetUtils
+	{
+		/// <summary>The feet from the roadway's origin of a value measured from the marker.</summary>
+		public static Result GetFeetFromDistanceMarker(int roadwayKey, int distanceMarkerKey, double value, IAccessUser user, out double feet)
+		{
+			feet = 0;
+			IAttachedDistanceMarker placed = Placed(roadwayKey, distanceMarkerKey, null).FirstOrDefault();
+			if (placed == null) return Result.NoDataFound;
+			feet = placed.FeetFromEntity + value * FootMultiplier(placed.DistanceMarkerType);
+			return Result.Success;
+		}
+
+		/// <summary>
+		/// A place in feet as a value from the nearest marker of the given marker's type at or before it on the roadway
+		/// (else the first one after it); markerKey tells which marker that is.
+		/// </summary>
+		public static Result GetDistanceMarkerPointFromFeet(int roadwayKey, int distanceMarkerKey, double feet, IAccessUser user, out int markerKey, out double value)
+		{
+			markerKey = distanceMarkerKey;
+			value = 0;
+			IDistanceMarker given = (IDistanceMarker)ServerApp.NewComponent(RoadwayAppletStrings.BO_DISTANCE_MARKER);
+			given.DistanceMarkerKey = distanceMarkerKey;
+			if (given.Load().IsNoDataFound) return Result.NoDataFound;
+			List<IAttachedDistanceMarker> placed = Placed(roadwayKey, 0, given.DistMarkTypeKey).OrderBy(p => p.FeetFromEntity).ToList();
+			IAttachedDistanceMarker nearest = placed.LastOrDefault(p => p.FeetFromEntity <= feet) ?? placed.FirstOrDefault();
+			if (nearest == null) return Result.NoDataFound;
+			markerKey = nearest.DistanceMarker.DistanceMarkerKey;
+			value = (feet - nearest.FeetFromEntity) / FootMultiplier(nearest.DistanceMarkerType);
+			return Result.Success;
+		}
+
+		private static IEnumerable<IAttachedDistanceMarker> Placed(int roadwayKey, int distanceMarkerKey, IDistanceMarkerType type)
+		{
+			AttachedDistanceMarkerCollection placed = new AttachedDistanceMarkerCollection { DistanceMarker = distanceMarkerKey };
+			if (roadwayKey > 1) placed.Roadway = roadwayKey;
+			if (type != null) placed.DistanceMarkerType = type.DistMarkTypeKey;
+			placed.Load();
+			return placed;
+		}
+
+		private static double FootMultiplier(IDistanceMarkerType type)
+		{
+			LinearUnit unit = ServerApp.UnitsOfMeasureConfig.GetLinearUnit(type.UnitOfMeasure);
+			return unit == null || unit.FootMultiplier == 0 ? 1 : unit.FootMultiplier;
+		}
 	}
 }

@@ -1,32 +1,79 @@
 using System;
+using System.Data;
 using Welririx.Core;
 using Welririx.Core.Business;
+using Welririx.Core.Data;
 
 namespace Welririx.AssetManagement.Roadway
 {
-	/// <summary>A roadway: an asset (type 100) of a roadway type, from its start distance over its length.</summary>
-	public interface IRoadway : IComponent
+	/// <summary>
+	/// A roadway: a host asset (type 100) of a roadway type, from its start distance over its length, with its
+	/// directions. A roadway ID belongs to one current roadway; older versions keep it but are not current.
+	/// </summary>
+	public interface IRoadway : IAsset
 	{
-		int AssetKey { get; set; }
-		string ID { get; set; }
 		IRoadwayType RoadwayDefinition { get; set; }
 		double StartDistanceFeet { get; set; }
+		double StartDistanceMeters { get; set; }
 		double RoadwayLengthInFeet { get; set; }
-		DateTime ExpireDateTime { get; set; }
+		double RoadwayLengthInMeters { get; set; }
+		IDirection FromDirection { get; set; }
+		IDirection ToDirection { get; set; }
+		int Version { get; set; }
+		bool IsCurrent { get; set; }
+		IAsset Asset { get; }
+		IRoadwayServiceInspectionCollection ServiceInspections { get; }
 	}
 
 	[Table("ASSETMANAGEMENT_ROADWAY.RWROAD")]
-	public class Roadway : Component, IRoadway
+	public class Roadway : BaseAsset, IRoadway
 	{
 		public static readonly string ComponentName = typeof(Roadway).FullName;
 		private IRoadwayType definition;
+		private IDirection fromDirection, toDirection;
 
-		[Column("COMPKEY", Key = true)] public int AssetKey { get; set; }
-		[Column("RWID", ID = true)] public string ID { get; set; } = "";
 		[Column("RWTYPEKEY")] public IRoadwayType RoadwayDefinition { get { return Ref(ref definition); } set { definition = value; } }
 		[Column("STARTFT")] public double StartDistanceFeet { get; set; }
-		[Column("LENGTHFT")] public double RoadwayLengthInFeet { get; set; }
-		[Column("EXPDTTM")] public DateTime ExpireDateTime { get; set; } = NullDefault.DateTimeDefault;
+		[Column("STARTM")] public double StartDistanceMeters { get; set; }
+		[Column("RWLENFT")] public double RoadwayLengthInFeet { get; set; }
+		[Column("RWLENM")] public double RoadwayLengthInMeters { get; set; }
+		[Column("FROMDIR")] public IDirection FromDirection { get { return Ref(ref fromDirection); } set { fromDirection = value; } }
+		[Column("TODIR")] public IDirection ToDirection { get { return Ref(ref toDirection); } set { toDirection = value; } }
+		[Column("VERSION")] public int Version { get; set; } = 1;
+		[Column("ISCURRENT")] public bool IsCurrent { get; set; } = true;
+
+		/// <summary>The host's asset behind the roadway: the roadway itself.</summary>
+		public IAsset Asset { get { return this; } }
+
+		/// <summary>The roadway's service inspections.</summary>
+		public IRoadwayServiceInspectionCollection ServiceInspections
+		{
+			get
+			{
+				RoadwayServiceInspectionCollection inspections = new RoadwayServiceInspectionCollection { Asset = AssetKey };
+				inspections.Load();
+				return inspections;
+			}
+		}
+
+		/// <summary>The current roadway of the ID.</summary>
+		public override Result LoadByID()
+		{
+			IsCurrent = true;
+			return LoadBy("ID", "IsCurrent");
+		}
+
+		/// <summary>Adds the roadway and its host asset row; an ID that another current roadway has is refused.</summary>
+		public override Result Add() { return IDTaken() ?? base.Add(); }
+
+		public override Result Update() { return IDTaken() ?? base.Update(); }
+
+		private Result IDTaken()
+		{
+			DataTable same = Db.Query("SELECT COUNT(*) FROM " + TableOf(GetType()) + " WHERE UNITID = @p0 AND ISCURRENT = 'Y' AND COMPKEY <> @p1", ID, AssetKey);
+			if (!IsCurrent || Converter.CastToInt(same.Rows[0][0]) == 0) return null;
+			return Result.Fail(ServerApp.Strings.LoadLocalString("RoadwayIDAlreadyUsed", this, ID));
+		}
 	}
 
 	public interface IRoadwayCollection : IComponentCollection
@@ -41,4 +88,25 @@ namespace Welririx.AssetManagement.Roadway
 		/// <summary>The roadways of one roadway type.</summary>
 		[Column("RWTYPEKEY")] public int RoadwayDefinition { get; set; }
 	}
+
+	/// <summary>A direction a roadway runs from or to (N, S, E, W …).</summary>
+	public interface IDirection : IComponent
+	{
+		int DirectionKey { get; set; }
+		string Code { get; set; }
+		string Description { get; set; }
+	}
+
+	[Table("ASSETMANAGEMENT_ROADWAY.RWDIR")]
+	public class Direction : Component, IDirection
+	{
+		[Column("DIRKEY", Key = true)] public int DirectionKey { get; set; }
+		[Column("CODE")] public string Code { get; set; } = "";
+		[Column("DESCRIPT")] public string Description { get; set; } = "";
+		public override string ToString() { return Code; }
+	}
+
+	public interface IDirectionCollection : IComponentCollection { }
+
+	public class DirectionCollection : ComponentCollection<IDirection>, IDirectionCollection { }
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using Welririx.Core;
 using Welririx.Core.Business;
 
@@ -31,6 +32,7 @@ namespace Welririx.AssetManagement.Roadway
 	public interface IRoadwayTypeCollection : IComponentCollection
 	{
 		int RoadwayTypeKey { get; set; }
+		IRoadwayTypeCollection OrderedRoadwayTypeCollection();
 	}
 
 	public class RoadwayTypeCollection : ComponentCollection<IRoadwayType>, IRoadwayTypeCollection
@@ -39,5 +41,13 @@ namespace Welririx.AssetManagement.Roadway
 
 		/// <summary>0 loads every type.</summary>
 		[Column("RWTYPEKEY")] public int RoadwayTypeKey { get; set; }
+
+		/// <summary>The same types in the order of their codes.</summary>
+		public IRoadwayTypeCollection OrderedRoadwayTypeCollection()
+		{
+			RoadwayTypeCollection ordered = new RoadwayTypeCollection { RoadwayTypeKey = RoadwayTypeKey };
+			foreach (IRoadwayType type in items.OrderBy(t => t.RoadwayType, StringComparer.OrdinalIgnoreCase)) ordered.Add(type);
+			return ordered;
+		}
 	}
 }

@@ -81,6 +81,7 @@ namespace Welririx.Core.Security.Authorization { internal class NamespacePlaceho
 namespace Welririx.Core.Security.Preferences { internal class NamespacePlaceholder { } }
 namespace Welririx.Core.Server { internal class NamespacePlaceholder { } }
 namespace Welririx.Core.ServerApplet { internal class NamespacePlaceholder { } }
+namespace Welririx.Core.ServerApplication.WSResult { internal class NamespacePlaceholder { } }
 namespace Welririx.Core.ServerUtilities { internal class NamespacePlaceholder { } }
 namespace Welririx.Core.SharedCS.Engine { internal class NamespacePlaceholder { } }
 namespace Welririx.Core.SpatialObjects { internal class NamespacePlaceholder { } }

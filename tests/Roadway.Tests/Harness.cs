@@ -34,6 +34,32 @@ namespace Roadway.Tests
 			return Host.Dispatch(Current, rule, control, args, fields.ToDictionary(f => f.Substring(0, f.IndexOf('=')), f => f.Substring(f.IndexOf('=') + 1)));
 		}
 
+		/// <summary>
+		/// Posts a rule as a browser submits the page's form: every control's value as the page shows it, with the
+		/// given fields ("controlId=value") over them.
+		/// </summary>
+		public Result Submit(string rule, string control = null, string args = null, params string[] fields)
+		{
+			var form = new System.Collections.Generic.Dictionary<string, string>();
+			foreach (IPostedControl c in Current.Page.PostedControls())
+			{
+				if (c is Welririx.UI.Web.Controls.CheckBox) { form[c.ID + "__shown"] = "1"; if (((Welririx.UI.Web.Controls.CheckBox)c).Checked) form[c.ID] = "Y"; }
+				else if (c is DropDownBox) form[c.ID] = Shown((DropDownBox)c);
+				else if (c is EditBox) form[c.ID] = ((EditBox)c).Text;
+				else if (c is SearchRange) form[c.ID] = "1";
+			}
+			foreach (string f in fields) form[f.Substring(0, f.IndexOf('='))] = f.Substring(f.IndexOf('=') + 1);
+			return Host.Dispatch(Current, rule, control, args, form);
+		}
+
+		/// <summary>The choice a drop-down box shows: its value, else its default, else its first item.</summary>
+		private static string Shown(DropDownBox box)
+		{
+			var items = box.Items.Select(i => i.Value).ToList();
+			if (items.Contains(box.SelectedValue)) return box.SelectedValue;
+			return box.DefaultValue != null && items.Contains(box.DefaultValue) ? box.DefaultValue : items.FirstOrDefault() ?? box.SelectedValue;
+		}
+
 		/// <summary>The roadway-definitions tree with a new roadway type expanded; returns the type's key.</summary>
 		public static Session Definitions(out int roadwayType)
 		{

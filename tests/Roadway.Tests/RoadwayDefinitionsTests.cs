@@ -90,7 +90,9 @@ namespace Roadway.Tests
 		{
 			Session s = Definitions();
 			int key = CreateType(s, Session.Unique("IU"), "In use");
-			Db.Execute("INSERT INTO ASSETMANAGEMENT_ROADWAY.RWROAD (RWID, RWTYPEKEY) VALUES (@p0, @p1)", Session.Unique("RW"), key);
+			IRoadway roadway = new Welririx.AssetManagement.Roadway.Roadway { ID = Session.Unique("RW") };
+			roadway.RoadwayDefinition.RoadwayTypeKey = key;
+			roadway.Add();
 			s.Post("DeleteRoadwayTypeRule", "Tree1", "Roadway." + key);
 			Assert.Equal(1, Session.Count("RWTYPE", "RWTYPEKEY = @p0", key));
 			Assert.Contains("cannot be deleted", s.Host.Messages.Last());

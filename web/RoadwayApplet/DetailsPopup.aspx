@@ -1,5 +1,5 @@
 <%@ Page Language="C#" Inherits="Welririx.AssetManagement.Roadway.DetailsPopup" %>
-<w:Grid runat="server" ID="DetailTypeGrid" KeyBind="DETAILPG" Selectable="true">
+<w:Grid runat="server" ID="DetailTypeGrid" KeyColumn="DETAILPG" Selectable="true">
   <w:GridColumn runat="server" ID="intName" Bind="DETAILPG" HeaderText="Detail page" />
 </w:Grid>
 <w:NavigationBar runat="server" ID="PageNavBar">

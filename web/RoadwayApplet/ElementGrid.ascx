@@ -1,5 +1,5 @@
 <%@ Control Language="C#" Inherits="RoadwayApplet.ElementGrid" %>
-<w:Grid runat="server" ID="ElementGrid1" Bind="ElementTypes|ElementTypeCollection" KeyBind="ElementKey" EditRule="EditElementTypeRule" DeleteRule="DeleteElementTypeRule">
+<w:Grid runat="server" ID="ElementGrid1" Bind="ElementTypes|ElementTypeCollection" KeyColumn="ElementKey" EditRule="EditElementTypeRule" DeleteRule="DeleteElementTypeRule">
   <w:GridColumn runat="server" ID="gcActivityGroup" Bind="Code" HeaderText="Code" />
   <w:GridColumn runat="server" ID="gcExpirationDate" Bind="Description" HeaderText="Description" />
   <w:GridColumn runat="server" ID="gcHasDistanceToTrait" Bind="AttachmentMethod" HeaderText="Attachment" />

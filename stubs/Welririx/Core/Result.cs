@@ -83,6 +83,11 @@ namespace Welririx.Core
 			return value == null || value is DBNull ? "" : Convert.ToString(value, CultureInfo.InvariantCulture);
 		}
 
+		/// <summary>Into the type of the given name ("System.Int32").</summary>
+		public static object StringToObject(object value, string typeName) { return StringToObject(value, Type.GetType(typeName)); }
+		public static bool StringToBoolean(object value) { return (bool)StringToObject(value, typeof(bool)); }
+		public static short ConvertToInt16(object value) { return (short)CastToInt(value); }
+
 		/// <summary>Turns a value into the given type: posted text into numbers, dates and flags.</summary>
 		public static object StringToObject(object value, Type type)
 		{

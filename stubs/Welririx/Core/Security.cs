@@ -23,7 +23,7 @@ namespace Welririx.Core.Security
 		public string UsersDefaultProvider { get { return "Default"; } }
 	}
 
-	public class User : IUser
+	public class User : IUser, AccessControl.IAccessUser
 	{
 		public UserInfo UserInfo { get; } = new UserInfo();
 		private static User configured;
@@ -48,13 +48,16 @@ namespace Welririx.Core.Security
 			UserKey = userKey;
 			Employee = new Employee { EmployeeID = employeeId };
 			this.rights = new HashSet<string>(rights.Split(',').Select(r => r.Trim()).Where(r => r.Length > 0));
-			Preferences = new UserPreferences(userName);
+			Preferences = new ObjectPreferences(userName);
 		}
 
 		public string UserName { get; private set; }
 		public int UserKey { get; private set; }
 		public Employee Employee { get; private set; }
 		public UserPreferences Preferences { get; private set; }
+
+		/// <summary>The data provider of the user's database.</summary>
+		public string GetProvider() { return UserInfo.UsersDefaultProvider; }
 
 		public bool HasAccess(int right) { return rights.Contains("*") || rights.Contains(right.ToString()); }
 		public bool HasAccess(List<string> rightPath) { return rights.Contains("*") || rights.Contains(string.Join("/", rightPath)); }
@@ -86,5 +89,23 @@ namespace Welririx.Core.Prefs
 		{
 			lock (store) store[user + "/" + application + "/" + section + "/" + key] = value;
 		}
+
+		/// <summary>By a path of application, section and key.</summary>
+		public object Get(string[] path) { return Get(path[0], path[1], path[2]); }
+	}
+
+	/// <summary>The preferences as objects of any type (the user's preferences are these).</summary>
+	public class ObjectPreferences : UserPreferences
+	{
+		public ObjectPreferences(string user) : base(user) { }
+	}
+}
+
+namespace Welririx.Core.AccessControl
+{
+	/// <summary>A user as access control sees it.</summary>
+	public interface IAccessUser
+	{
+		string UserName { get; }
 	}
 }

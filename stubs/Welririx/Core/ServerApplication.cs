@@ -75,10 +75,16 @@ namespace Welririx.Core
 					t = a.GetType(moniker, false);
 					if (t != null) break;
 				}
+				if (t == null)
+					t = typeof(ServerApp).Assembly.GetTypes().FirstOrDefault(x => x.GetCustomAttributes(typeof(MonikerAttribute), false).Cast<MonikerAttribute>().Any(m => m.Name == moniker));
 				if (t != null && t.IsInterface)
 				{
+					Type i = t;
 					string cls = t.Namespace + "." + t.Name.Substring(1);
 					t = t.Assembly.GetType(cls, false) ?? FindType(cls);
+					// Else the class of the interface's assembly that first implements it.
+					if (t == null)
+						t = i.Assembly.GetTypes().FirstOrDefault(x => x.IsClass && !x.IsAbstract && i.IsAssignableFrom(x) && !i.IsAssignableFrom(x.BaseType));
 				}
 				types[moniker] = t;
 				return t;
@@ -86,6 +92,8 @@ namespace Welririx.Core
 		}
 
 		public static IComponent NewComponent(string moniker) { return NewComponent(moniker, null); }
+		/// <summary>With the component it is made for (not needed here) and the user.</summary>
+		public static IComponent NewComponent(string moniker, object owner, User user) { return NewComponent(moniker, user); }
 
 		public static IComponent NewComponent(string moniker, User user)
 		{

@@ -14,11 +14,16 @@ namespace Welririx.Search
 	{
 		public const string SearchResults = "SearchResults";
 
+		/// <summary>The session key of conditions that the next search starts from, set before InitView.</summary>
+		protected string SessionInitialValues { get { return "Search.InitialValues." + GetType().FullName; } }
+
 		/// <summary>Opens the search page with the search control; autoSearch runs a search at once.</summary>
 		public Result InitView(bool modal, bool autoSearch, string searchControlUrl)
 		{
 			SwapView("SearchContainer", searchControlUrl);
 			SaveStateValue("Search.Auto", autoSearch);
+			SaveStateValue("Search.Initial", VContext.Session[SessionInitialValues]);
+			VContext.Session.Remove(SessionInitialValues);
 			return OpenModalWindow(SiteUrl("/Search/SearchPage.aspx"), 600, 450, LoadLocalString("Search_Title"));
 		}
 
@@ -38,12 +43,29 @@ namespace Welririx.Search
 			string module = string.Join(".", parts.Skip(1).Take(parts.Length - 2)), cls = parts[parts.Length - 1];
 			DBOperativeCollection ops = new DBOperativeCollection();
 			if (operatives != null) ops.AddRange(operatives);
-			foreach (EditBox box in Page.PostedControls().OfType<EditBox>().Where(b => b.ID.StartsWith("SearchEdit_") && !string.IsNullOrEmpty(b.SearchField)))
-				if (box.Text.Trim().Length > 0) ops.Add(new IDOperativeByCommonID(module, cls + "." + box.SearchField, ComparisonOperator.InBeginsWith, box.Text.Trim()));
+			if (GetStateValue("Search.Initial") is DBOperativeCollection) ops.AddRange((DBOperativeCollection)GetStateValue("Search.Initial"));
+			ClearStateValue("Search.Initial");
+			AddSearchEdits(Page, module, cls, ops);
 			SearchCollection results = new SearchCollection(ServerApp.FindType(moniker));
 			Result r = results.Load(ops);
 			CompList.Add(results, SearchResults);
 			return r;
+		}
+
+		/// <summary>The criteria typed into the page's "SearchEdit_" boxes: the property each names begins with the text.</summary>
+		public static void AddSearchEdits(Welririx.UI.Web.Controls.Page page, string module, string cls, DBOperativeCollection ops)
+		{
+			foreach (EditBox box in page.PostedControls().OfType<EditBox>().Where(b => b.ID.StartsWith("SearchEdit_") && !string.IsNullOrEmpty(b.SearchField)))
+				if (box.Text.Trim().Length > 0) ops.Add(new IDOperativeByCommonID(module, cls + "." + box.SearchField, ComparisonOperator.InBeginsWith, box.Text.Trim()));
+		}
+
+		/// <summary>Returns the key of the chosen row of the results to the caller.</summary>
+		public Result SearchSelectRule()
+		{
+			Grid grid = Page.PostedControls().OfType<Grid>().FirstOrDefault(g => !string.IsNullOrEmpty(g.SearchComponent));
+			GridState state = grid == null ? null : GetControlValue(grid.ID) as GridState;
+			if (state == null || state.SelectedRows.Count == 0) return OpenMessageBox(LoadLocalString("SelectOnlyOneItem"));
+			return CloseModalView(true, state.SelectedKey);
 		}
 	}
 

@@ -1,6 +1,7 @@
 // Stand-in for the host platform (Welririx.Core.Business): business components and collections. A component
 // maps to one table ([Table]) and its properties to columns ([Column]); a property that holds another
-// component stores that component's key. Keys come from the table (AUTO_INCREMENT from 2).
+// component stores that component's key. Keys come from the table (AUTO_INCREMENT from 2). A component class
+// whose base class has a table of its own adds a second table joined on the same key (a roadway is a host asset).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -61,6 +62,8 @@ namespace Welririx.Core.Business
 		Result Load(bool all);
 		Result Load(DBOperativeCollection operatives);
 		Result Load(DBOperativeCollection operatives, bool all);
+		/// <summary>The order the next loads list the items in (a property of the items).</summary>
+		void SetOrderBy(string property, OrderByDirection direction);
 	}
 
 	/// <summary>Reads and writes properties by path and runs the named transactions; shared by components and collections.</summary>
@@ -108,10 +111,13 @@ namespace Welririx.Core.Business
 			if (p != null && p.CanWrite) p.SetValue(o, Converter.StringToObject(value, p.PropertyType), null);
 		}
 
-		/// <summary>The component held by a property, made when first asked for.</summary>
+		/// <summary>The component held by a property, made when first asked for; one that holds only a stored key loads itself (AutoLoad).</summary>
 		protected T Ref<T>(ref T field) where T : class
 		{
-			return field ?? (field = (T)(object)ServerApp.NewComponent(typeof(T).FullName));
+			if (field == null) field = (T)(object)ServerApp.NewComponent(typeof(T).FullName);
+			Component held = field as Component;
+			if (held != null) held.LoadHeld();
+			return field;
 		}
 	}
 
@@ -119,10 +125,16 @@ namespace Welririx.Core.Business
 	{
 		private sealed class Map
 		{
-			public string Table;
+			/// <summary>The tables from the base class's down, each with the columns of its class.</summary>
+			public List<KeyValuePair<string, List<KeyValuePair<PropertyInfo, ColumnAttribute>>>> Parts = new List<KeyValuePair<string, List<KeyValuePair<PropertyInfo, ColumnAttribute>>>>();
 			public PropertyInfo Key;
 			public List<KeyValuePair<PropertyInfo, ColumnAttribute>> Columns = new List<KeyValuePair<PropertyInfo, ColumnAttribute>>();
 			public string KeyColumn { get { return Columns.First(c => c.Value.Key).Value.Name; } }
+			/// <summary>The FROM clause: the table, or the tables joined on the key.</summary>
+			public string Table
+			{
+				get { return Parts.Count == 0 ? null : string.Join(" JOIN ", Parts.Select(p => p.Key)) + (Parts.Count > 1 ? " USING (" + KeyColumn + ")" : ""); }
+			}
 		}
 
 		private static readonly Dictionary<Type, Map> maps = new Dictionary<Type, Map>();
@@ -134,14 +146,21 @@ namespace Welririx.Core.Business
 				Map m;
 				if (maps.TryGetValue(t, out m)) return m;
 				m = new Map();
-				TableAttribute table = (TableAttribute)t.GetCustomAttributes(typeof(TableAttribute), true).FirstOrDefault();
-				m.Table = table == null ? null : table.Name;
+				List<Type> tabled = new List<Type>();
+				for (Type b = t; b != null; b = b.BaseType)
+					if (b.GetCustomAttributes(typeof(TableAttribute), false).Length > 0) tabled.Insert(0, b);
+				foreach (Type b in tabled)
+					m.Parts.Add(new KeyValuePair<string, List<KeyValuePair<PropertyInfo, ColumnAttribute>>>(
+						((TableAttribute)b.GetCustomAttributes(typeof(TableAttribute), false)[0]).Name, new List<KeyValuePair<PropertyInfo, ColumnAttribute>>()));
 				foreach (PropertyInfo p in t.GetProperties())
 				{
 					ColumnAttribute c = (ColumnAttribute)p.GetCustomAttributes(typeof(ColumnAttribute), true).FirstOrDefault();
 					if (c == null) continue;
-					m.Columns.Add(new KeyValuePair<PropertyInfo, ColumnAttribute>(p, c));
+					KeyValuePair<PropertyInfo, ColumnAttribute> col = new KeyValuePair<PropertyInfo, ColumnAttribute>(p, c);
+					m.Columns.Add(col);
 					if (c.Key && m.Key == null) m.Key = p;
+					int part = tabled.FindLastIndex(b => b.IsAssignableFrom(p.DeclaringType));
+					if (m.Parts.Count > 0) m.Parts[Math.Max(part, 0)].Value.Add(col);
 				}
 				return maps[t] = m;
 			}
@@ -157,7 +176,25 @@ namespace Welririx.Core.Business
 			return c.Value != null ? c.Value.Name : path[0].ToUpperInvariant();
 		}
 
+		/// <summary>
+		/// A condition on a property path: where the path goes on past a held component to another of its properties,
+		/// the held component's column is matched against the keys of its own table's rows that meet the condition.
+		/// </summary>
+		public static string ConditionOn(Type t, string[] path, Func<string, string> condition)
+		{
+			var c = path.Length == 0 ? default(KeyValuePair<PropertyInfo, ColumnAttribute>) : MapOf(t).Columns.FirstOrDefault(x => x.Key.Name == path[0]);
+			if (c.Value == null || path.Length < 2 || !IsComponent(c.Key.PropertyType)) return condition(ColumnOf(t, path));
+			Type held = ServerApp.FindType(c.Key.PropertyType.FullName);
+			string[] rest = path.Skip(1).ToArray();
+			if (rest.Length == 1 && MapOf(held).Key != null && MapOf(held).Key.Name == rest[0]) return condition(c.Value.Name);
+			return c.Value.Name + " IN (SELECT " + MapOf(held).KeyColumn + " FROM " + MapOf(held).Table + " WHERE " + ConditionOn(held, rest, condition) + ")";
+		}
+
 		private Map Mapping { get { return MapOf(GetType()); } }
+		private int loadedKey = -1;
+		/// <summary>The component holds the stored values of its key.</summary>
+		private bool Loaded { get { return Mapping.Key != null && loadedKey == KeyValue; } }
+		internal void LoadHeld() { if (AutoLoad && !Loaded && KeyValue > 1 && Mapping.Table != null) { Load(); loadedKey = KeyValue; } }
 
 		protected int KeyValue
 		{
@@ -166,6 +203,11 @@ namespace Welririx.Core.Business
 		}
 
 		private static bool IsComponent(Type t) { return typeof(IReadOnlyComponent).IsAssignableFrom(t); }
+
+		private static string Assign(IEnumerable<KeyValuePair<PropertyInfo, ColumnAttribute>> columns, string separator, Func<PropertyInfo, object> value, List<object> args)
+		{
+			return string.Join(separator, columns.Select(c => { args.Add(value(c.Key)); return c.Value.Name + " = @p" + (args.Count - 1); }));
+		}
 
 		/// <summary>The value a property stores: a held component stores its key, a flag Y/N, an unset date NULL.</summary>
 		private object ColumnValue(PropertyInfo p)
@@ -195,6 +237,7 @@ namespace Welririx.Core.Business
 				}
 				else if (p.CanWrite) p.SetValue(this, Converter.StringToObject(v, p.PropertyType), null);
 			}
+			if (Mapping.Key != null) loadedKey = KeyValue;
 		}
 
 		/// <summary>Copies the stored values of another component of the same kind.</summary>
@@ -243,13 +286,18 @@ namespace Welririx.Core.Business
 			return Converter.CastToInt(t.Rows[0][0]) > 0 ? Result.Success : Result.NoDataFound;
 		}
 
+		/// <summary>Inserts a row into each table; the first table gives a new key where the key is 0 or 1.</summary>
 		public virtual Result Add()
 		{
-			var cols = Mapping.Columns.Where(c => !c.Value.Key || Converter.CastToInt(ColumnValue(c.Key)) > 1).ToList();
-			object[] args = cols.Select(c => ColumnValue(c.Key)).ToArray();
-			long key = Db.Insert("INSERT INTO " + Mapping.Table + " (" + string.Join(", ", cols.Select(c => c.Value.Name)) + ") VALUES (" +
-				string.Join(", ", cols.Select((c, i) => "@p" + i)) + ")", args);
-			if (KeyValue <= 1) KeyValue = (int)key;
+			foreach (var part in Mapping.Parts)
+			{
+				var cols = part.Value.Where(c => !c.Value.Key || Converter.CastToInt(ColumnValue(c.Key)) > 1).ToList();
+				if (part.Key != Mapping.Parts[0].Key) cols.Insert(0, Mapping.Columns.First(c => c.Key == Mapping.Key));
+				object[] args = cols.Select(c => ColumnValue(c.Key)).ToArray();
+				long key = Db.Insert("INSERT INTO " + part.Key + " (" + string.Join(", ", cols.Select(c => c.Value.Name)) + ") VALUES (" +
+					string.Join(", ", cols.Select((c, i) => "@p" + i)) + ")", args);
+				if (KeyValue <= 1) KeyValue = (int)key;
+			}
 			return Result.Success;
 		}
 
@@ -260,17 +308,24 @@ namespace Welririx.Core.Business
 
 		public virtual Result Update()
 		{
-			var cols = Mapping.Columns.Where(c => !c.Value.Key).ToList();
-			List<object> args = cols.Select(c => ColumnValue(c.Key)).ToList();
-			int n = Db.Execute("UPDATE " + Mapping.Table + " SET " + string.Join(", ", cols.Select((c, i) => c.Value.Name + " = @p" + i)) +
-				" WHERE " + KeyWhere(args), args.ToArray());
+			int n = 0;
+			foreach (var part in Mapping.Parts)
+			{
+				List<object> args = new List<object>();
+				string set = Assign(part.Value.Where(c => !c.Value.Key), ", ", ColumnValue, args);
+				if (set.Length > 0) n += Db.Execute("UPDATE " + part.Key + " SET " + set + " WHERE " + KeyWhere(args), args.ToArray());
+			}
 			return n > 0 ? Result.Success : Result.NoDataFound;
 		}
 
 		public virtual Result Delete()
 		{
-			List<object> args = new List<object>();
-			int n = Db.Execute("DELETE FROM " + Mapping.Table + " WHERE " + KeyWhere(args), args.ToArray());
+			int n = 0;
+			foreach (var part in Mapping.Parts.AsEnumerable().Reverse())
+			{
+				List<object> args = new List<object>();
+				n += Db.Execute("DELETE FROM " + part.Key + " WHERE " + KeyWhere(args), args.ToArray());
+			}
 			return n > 0 ? Result.Success : Result.NoDataFound;
 		}
 	}
@@ -288,6 +343,12 @@ namespace Welririx.Core.Business
 		public void Clear() { items.Clear(); }
 
 		protected virtual Type ItemType { get { return ServerApp.FindType(typeof(T).FullName); } }
+
+		private string orderBy;
+		public void SetOrderBy(string property, OrderByDirection direction)
+		{
+			orderBy = Component.ColumnOf(ItemType, new[] { property }) + (direction == OrderByDirection.Descending || direction == OrderByDirection.DESC ? " DESC" : "");
+		}
 
 		public virtual Result Load() { return Load(null, false); }
 		public Result Load(bool all) { return Load(null, all); }
@@ -314,7 +375,7 @@ namespace Welririx.Core.Business
 				if (w.Length > 0) where.Add("(" + w + ")");
 			}
 			string order = operatives == null ? "" : operatives.OrderBy(itemType);
-			if (order.Length == 0) order = Component.ColumnOf(itemType, new string[0]);
+			if (order.Length == 0) order = orderBy ?? Component.ColumnOf(itemType, new string[0]);
 			DataTable t = Db.Query("SELECT * FROM " + Component.TableOf(itemType) + (where.Count > 0 ? " WHERE " + string.Join(" AND ", where) : "") +
 				" ORDER BY " + order, args.ToArray());
 			foreach (DataRow row in t.Rows)

@@ -15,7 +15,7 @@ namespace Welririx.Core.Data
 		Equal, EqualTo, Equals, EQ, IS, Is, NotEqual, In, IN, InBeginsWith, Like, IsLike, IsNull, ISNULL, IsNotNull,
 		Empty, NotEmpty, Greater, GreaterThan, GreaterThanOrEqual, GreaterThanOrEqualTo, GreaterThanEqualTo, GreaterThanEquals,
 		GreaterThanOrEqualsTo, GreaterOrEqual, GTEQ, GTHANEQ, Lower, LessThan, LessThanOrEqual, LessThanOrEqualTo, LessThanEqualTo,
-		LessThanEquals, LessThanOrEqualsTo, LessOrEqual, LessEqual, LTEQ, LTHANEQ
+		LessThanEquals, LessThanOrEqualsTo, LessOrEqual, LessEqual, LTEQ, LTHANEQ, SubqueryContains
 	}
 
 	public enum Concatinator { And, AND, Or, OR, None }
@@ -39,6 +39,10 @@ namespace Welririx.Core.Data
 			{
 				case ComparisonOperator.IsNull: case ComparisonOperator.ISNULL: return column + " IS NULL";
 				case ComparisonOperator.IsNotNull: return column + " IS NOT NULL";
+				case ComparisonOperator.IS: case ComparisonOperator.Is:
+					if (value is bool) return column + ((bool)value ? " IS NULL" : " IS NOT NULL");
+					break;
+				case ComparisonOperator.SubqueryContains: return column + " IN (" + ((DBSubQuery)value).ToSql(args) + ")";
 				case ComparisonOperator.Empty: return "(" + column + " IS NULL OR " + column + " = '')";
 				case ComparisonOperator.NotEmpty: return "(" + column + " IS NOT NULL AND " + column + " <> '')";
 				case ComparisonOperator.In: case ComparisonOperator.IN:
@@ -88,18 +92,21 @@ namespace Welririx.Core.Data
 		public IDOperativeByCommonID(string module, string path) { Module = module; Path = path; }
 		public IDOperativeByCommonID(string module, string path, OrderByDirection direction) { Module = module; Path = path; OrderBy = direction; }
 		public IDOperativeByCommonID(string module, string path, ComparisonOperator op, object value) { Module = module; Path = path; Operator = op; Value = value; }
+		/// <summary>The path's value equals the value.</summary>
+		public IDOperativeByCommonID(string module, string path, object value) : this(module, path, ComparisonOperator.Equal, value) { }
 		public IDOperativeByCommonID(string module, string path, ComparisonOperator op, object value, Concatinator concat) : this(module, path, op, value) { Concat = concat; }
+
+		/// <summary>The component type the path starts from ("Roadway.ID": the module's Roadway).</summary>
+		public Type Component(Type component) { return ServerApp.FindType("Welririx." + Module + "." + Path.Split('.')[0]) ?? component; }
 
 		public override string Column(Type component)
 		{
-			string[] parts = Path.Split('.');
-			Type t = ServerApp.FindType("Welririx." + Module + "." + parts[0]) ?? component;
-			return Component.ColumnOf(t, parts.Skip(1).ToArray());
+			return Business.Component.ColumnOf(Component(component), Path.Split('.').Skip(1).ToArray());
 		}
 
 		public override string ToSql(Type component, List<object> args)
 		{
-			return OrderBy.HasValue ? null : Compare(Column(component), Operator, Value, args);
+			return OrderBy.HasValue ? null : Business.Component.ConditionOn(Component(component), Path.Split('.').Skip(1).ToArray(), c => Compare(c, Operator, Value, args));
 		}
 	}
 
@@ -130,6 +137,25 @@ namespace Welririx.Core.Data
 			foreach (DBOperative op in Operatives) op.Concat = Inner;
 			string sql = Operatives.Where(component, args);
 			return sql.Length == 0 ? null : "(" + sql + ")";
+		}
+	}
+
+	/// <summary>A query for a subquery condition: the selected column (its path names the table) and the conditions.</summary>
+	public class DBSubQuery
+	{
+		private readonly DBOperativeCollection select, where;
+
+		public DBSubQuery(DBOperativeCollection select, DBOperativeCollection where, DBOperativeCollection groupBy, DBOperativeCollection orderBy)
+		{
+			this.select = select;
+			this.where = where;
+		}
+
+		public string ToSql(List<object> args)
+		{
+			Type t = ((IDOperativeByCommonID)select[0]).Component(null);
+			string w = where == null ? "" : where.Where(t, args);
+			return "SELECT " + select[0].Column(t) + " FROM " + Business.Component.TableOf(t) + (w.Length > 0 ? " WHERE " + w : "");
 		}
 	}
 

@@ -26,6 +26,14 @@ namespace Welririx.Core.Data
 		public void SetAllWhereOperatives(DBOperativeCollection operatives) { where = operatives; }
 		public void AddTableToQuery(string module, string cls) { component = ServerApp.FindType("Welririx." + module + "." + cls); }
 		public void AddOrderBy(string module, string path) { order.Add(new IDOperativeByCommonID(module, path, OrderByDirection.Ascending)); }
+		public void AddSelectColumn(string module, string path) { AddSelectOperativeByCommonID(new IDOperativeByCommonID(module, path)); }
+
+		/// <summary>A column to select; the first one names the table where none was added.</summary>
+		public void AddSelectOperativeByCommonID(IDOperativeByCommonID column)
+		{
+			if (component == null) component = column.Component(null);
+			select.Add(column);
+		}
 
 		public Result ExecuteSql(ref DataSetPager pager)
 		{

@@ -53,13 +53,30 @@ namespace Welririx.UI.Web
 		public string SourceID;
 		public string InstanceId;
 		public User CurrentUser { get { return User.Configured; } }
-		public HttpSessionState Session { get { return HttpContext.Current == null ? null : HttpContext.Current.Session; } }
+		/// <summary>Values kept for the browser session (applets share them).</summary>
+		public SessionValues Session { get; internal set; }
+	}
+
+	/// <summary>The session's values: the ASP.NET session in a web request, else values of the applet host.</summary>
+	public class SessionValues
+	{
+		private readonly Hashtable values = new Hashtable();
+		private static HttpSessionState Web { get { return HttpContext.Current == null ? null : HttpContext.Current.Session; } }
+
+		public object this[string key]
+		{
+			get { return Web != null ? Web[key] : values[key]; }
+			set { if (Web != null) Web[key] = value; else values[key] = value; }
+		}
+
+		public void Remove(string key) { if (Web != null) Web.Remove(key); else values.Remove(key); }
 	}
 
 	/// <summary>The running applets of one browser session, and the one whose page is shown.</summary>
 	public class AppletHost
 	{
 		private readonly Dictionary<string, VisualApplet> applets = new Dictionary<string, VisualApplet>();
+		private readonly SessionValues session = new SessionValues();
 		private int next;
 		public VisualApplet Current;
 		/// <summary>Messages shown on the next page rendered, whichever applet it belongs to.</summary>
@@ -81,19 +98,21 @@ namespace Welririx.UI.Web
 			a.Host = this;
 			a.Parent = parent;
 			a.VContext.InstanceId = "A" + (++next);
+			a.VContext.Session = session;
 			applets[a.VContext.InstanceId] = a;
 			Result r = a.SetDefaultValuesInternal();
 			if (r.HasFailed) throw new ResultException(r);
 			return a;
 		}
 
-		/// <summary>Starts a top-level applet the way the host's navigation does: create, defaults, InitView().</summary>
-		public VisualApplet Start(string moniker)
+		/// <summary>Starts a top-level applet the way the host's navigation does: create, defaults, InitView(args).</summary>
+		public VisualApplet Start(string moniker, params object[] args)
 		{
 			applets.Clear();
 			Current = null;
 			VisualApplet a = Create(moniker, null);
-			a.InvokeInitView(new object[0]);
+			a.InvokeInitView(args ?? new object[0]);
+			if (IsOpen(a)) a.SaveStateSettingsInternal();
 			if (Current == null) Current = a;
 			return a;
 		}
@@ -101,14 +120,20 @@ namespace Welririx.UI.Web
 		/// <summary>Runs the applet's InitialLoad when its page is first shown; its page's controls are in place by then.</summary>
 		public Result Load(VisualApplet applet)
 		{
-			return applet.Loaded ? Result.Success : applet.InitialLoadInternal();
+			if (applet.Loaded) return Result.Success;
+			applet.RetrieveStateSettingsInternal();
+			Result r = applet.InitialLoadInternal();
+			if (IsOpen(applet)) applet.SaveStateSettingsInternal();
+			return r;
 		}
 
 		internal void Close(VisualApplet a)
 		{
 			applets.Remove(a.VContext.InstanceId);
-			if (Current == a) Current = a.Parent;
+			if (Current == a) Current = a.Parent != null && IsOpen(a.Parent) ? a.Parent : null;
 		}
+
+		internal bool IsOpen(VisualApplet a) { return applets.ContainsValue(a); }
 
 		/// <summary>
 		/// Runs a rule of the current applet as a form POST does: posted values by control id go into the control
@@ -126,11 +151,12 @@ namespace Welririx.UI.Web
 					if (fields.TryGetValue(c.ID, out v) || (c is Controls.CheckBox && fields.ContainsKey(c.ID + "__shown"))) c.Post(applet, v);
 				}
 			if (string.IsNullOrEmpty(rule)) return res;
+			object arg = args;
 			if (!string.IsNullOrEmpty(control))
 			{
 				System.Web.UI.Control target = page.FindAppletControl(control);
 				if (target is Tree) applet.VContext.ControlValues[control] = new TreeSelectionState { ActionNodeId = args };
-				else if (target is Grid) ((Grid)target).Act(applet, rule, args);
+				else if (target is Grid && !string.IsNullOrEmpty(args)) arg = ((Grid)target).Act(applet, rule, args);
 			}
 			applet.VContext.SourceID = control;
 			MethodInfo m = applet.GetType().GetMethods().FirstOrDefault(x => x.Name == rule && x.GetParameters().Length <= 1 && x.DeclaringType != typeof(object));
@@ -143,8 +169,8 @@ namespace Welririx.UI.Web
 			ParameterInfo[] ps = m.GetParameters();
 			if (ps.Length == 1)
 			{
-				if (ps[0].ParameterType == typeof(object[])) call = new object[] { string.IsNullOrEmpty(args) ? new object[0] : new object[] { args } };
-				else call = new[] { Converter.StringToObject(args, ps[0].ParameterType) };
+				if (ps[0].ParameterType == typeof(object[])) call = new object[] { string.IsNullOrEmpty(args) ? new object[0] : new object[] { arg } };
+				else call = new[] { Converter.StringToObject(arg, ps[0].ParameterType) };
 			}
 			applet.RetrieveStateSettingsInternal();
 			try
@@ -200,7 +226,7 @@ namespace Welririx.UI.Web
 		{
 			get
 			{
-				if (HttpContext.Current != null && page != null) return page;
+				if (HttpContext.Current != null && page != null && page.ViewUrl == ViewUrl) return page;
 				if (page == null || page.ViewUrl != ViewUrl)
 				{
 					page = Controls.Markup.BuildPage(ViewUrl);
@@ -275,13 +301,23 @@ namespace Welririx.UI.Web
 		}
 
 		public Result SetViewPage(string url) { return Show(url, null); }
+
+		/// <summary>Back to a page the applet showed before, as it was left (its InitialLoad does not run again).</summary>
+		internal Result ReturnTo(string url, string title)
+		{
+			Show(url, title);
+			Loaded = true;
+			return Result.Success;
+		}
 		public Result OpenWindow(string url, int width, int height) { return Show(url, null); }
 		public Result OpenModalWindow(string url, int width, int height, string title) { return Show(url, title); }
 		public Result OpenModalWindow(string url, int width, int height) { return Show(url, null); }
 
+		/// <summary>Puts a user control into a container of the page; it is in place at once.</summary>
 		public Result SwapView(string container, string url)
 		{
 			Views[container] = url;
+			if (page != null) page.ShowViews();
 			return Result.Success;
 		}
 
@@ -307,11 +343,21 @@ namespace Welririx.UI.Web
 			return res;
 		}
 
-		public Result DefaultCloseRule() { return CloseView(); }
+		public virtual Result DefaultCloseRule() { return CloseView(); }
 		public Result DefaultFinishRule() { return CloseView(); }
 		public Result DefaultCancelRule() { return CloseView(false); }
 		public Result CloseRule() { return CloseView(); }
 		#endregion
+
+		/// <summary>The callback of the applet that called this one; null for an applet started on its own.</summary>
+		protected EventDelegate ParentDelegate { get { return Callback; } }
+
+		/// <summary>The pages the applet shows its main business object with, for the host's navigation.</summary>
+		public virtual Result GetMainBusObjPageCollection(out BusObjPageCollection BusObjColl)
+		{
+			BusObjColl = new BusObjPageCollection();
+			return Result.Success;
+		}
 
 		#region Child applets
 		/// <summary>Opens a child applet in the same window: made by moniker, its InitView given the arguments.</summary>
@@ -319,7 +365,9 @@ namespace Welririx.UI.Web
 		{
 			VisualApplet child = Host.Create(moniker, this);
 			child.Callback = callback;
-			return child.InvokeInitView(args ?? new object[] { null });
+			Result r = child.InvokeInitView(args ?? new object[] { null });
+			if (Host.IsOpen(child)) child.SaveStateSettingsInternal();
+			return r;
 		}
 		#endregion
 
@@ -332,11 +380,13 @@ namespace Welririx.UI.Web
 		public object GetControlValue(string id) { return VContext.ControlValues[id]; }
 		public T GetControlValue<T>(string id) { object v = GetControlValue(id); return v is T ? (T)v : default(T); }
 
+		/// <summary>The ID of the page's control named so, or else whose ID contains the name (the host decorates IDs).</summary>
 		private string KeyContaining(string name)
 		{
+			System.Web.UI.Control c = Page.FindAppletControl(name) ?? Controls.Page.All(Page).FirstOrDefault(x => x.ID != null && x.ID.Contains(name));
+			if (c != null) return c.ID;
 			foreach (object k in VContext.ControlValues.Keys) if (k.ToString().Contains(name)) return k.ToString();
-			System.Web.UI.Control c = Page.FindAppletControl(name);
-			return c != null ? c.ID : name;
+			return name;
 		}
 
 		public object GetControlValueContaining(string name) { return VContext.ControlValues[KeyContaining(name)]; }
@@ -363,6 +413,28 @@ namespace Welririx.UI.Web
 		#region Messages
 		public Result OpenMessageBox(string text) { Host.Messages.Add(text); return Result.Success; }
 		public Result OpenErrorBox(Exception error) { Host.Messages.Add(error.Message); return Result.Fail(error); }
+
+		/// <summary>A question on the next page; the handler gets the answer ("YES", "NO", "OK") when a button posts it.</summary>
+		public Result OpenMessageBox(string text, CmdShowMessageBox.MessageBoxType type, EventDelegate handler, CmdShowMessageBox.MessageBoxButton[] buttons)
+		{
+			MessageBox = text;
+			MessageBoxAnswers = type == CmdShowMessageBox.MessageBoxType.OK ? new[] { "OK" } : type == CmdShowMessageBox.MessageBoxType.YesNo ? new[] { "YES", "NO" } : new[] { "YES", "NO", "CANCEL" };
+			messageBoxHandler = handler;
+			return Result.Success;
+		}
+
+		internal string MessageBox;
+		internal string[] MessageBoxAnswers;
+		private EventDelegate messageBoxHandler;
+
+		/// <summary>The answer to the open message box goes to its handler.</summary>
+		public Result MessageBoxAnswerRule(string answer)
+		{
+			EventDelegate handler = messageBoxHandler;
+			MessageBox = null;
+			messageBoxHandler = null;
+			return handler == null ? Result.Success : handler(answer);
+		}
 		public Result OpenErrorBox(Result result) { Host.Messages.Add(result.ToString()); return result; }
 
 		public string LoadLocalString(string key) { return ServerApp.Strings.LoadLocalString(key, this); }
@@ -376,6 +448,17 @@ namespace Welririx.UI.Web
 	{
 		public virtual Result InitView(object key) { return InitView(); }
 	}
+}
+
+namespace Welririx.UI.Web
+{
+	public class BusObjPageItem
+	{
+		public string Page, Applet, CompListId;
+		public BusObjPageItem(string page, string applet, string compListId) { Page = page; Applet = applet; CompListId = compListId; }
+	}
+
+	public class BusObjPageCollection : List<BusObjPageItem> { }
 }
 
 namespace Welririx.UI.Web.Events

@@ -25,9 +25,33 @@ namespace Welririx.UI.Web.Controls
 		public string Bind { get; set; }
 		public string Caption { get; set; }
 		public string Width { get; set; }
-		public bool Enabled { get; set; } = true;
+		/// <summary>Whether the control takes input; what code sets is kept with the applet.</summary>
+		public bool Enabled
+		{
+			get { object v; return Applet != null && Applet.ClientState.TryGetValue("attr:" + ID + ":Enabled", out v) ? (bool)v : enabled; }
+			set { if (Applet != null) Applet.ClientState["attr:" + ID + ":Enabled"] = value; else enabled = value; }
+		}
+		private bool enabled = true;
 
 		protected VisualApplet Applet { get { Page p = Page as Page; return p == null ? null : p.Applet; } }
+
+		/// <summary>A control that code renames inside a swapped view keeps its new ID whenever the view is shown again.</summary>
+		public override string ID
+		{
+			get { return base.ID; }
+			set
+			{
+				string old = base.ID;
+				base.ID = value;
+				UserControlContainer box = Container;
+				if (old != null && old != value && Applet != null && box != null) Applet.ClientState["id:" + box.ID + ":" + old] = value;
+			}
+		}
+
+		internal UserControlContainer Container
+		{
+			get { for (System.Web.UI.Control c = Parent; c != null; c = c.Parent) if (c is UserControlContainer) return (UserControlContainer)c; return null; }
+		}
 
 		/// <summary>A control that CmdSetControlAttribute made invisible renders nothing.</summary>
 		public override void RenderControl(HtmlTextWriter w)
@@ -99,8 +123,13 @@ namespace Welririx.UI.Web.Controls
 		public string SearchField { get; set; }
 		/// <summary>The rule of the box's popup button ("…"), posted with the box as its control.</summary>
 		public string PopupRule { get; set; }
+		/// <summary>The type a posted value is taken as ("Double", "Int32", "DateTime"); text where none is given.</summary>
+		public string DataType { get; set; }
 		public string Text { get { return Format(Value); } set { Value = value; } }
-		public void Post(VisualApplet applet, string value) { if (!ReadOnly) PostValue(applet, value); }
+		public void Post(VisualApplet applet, string value)
+		{
+			if (!ReadOnly) PostValue(applet, string.IsNullOrEmpty(DataType) ? value : Converter.StringToObject(value, System.Type.GetType("System." + DataType)));
+		}
 
 		protected override void Render(HtmlTextWriter w)
 		{
@@ -151,14 +180,28 @@ namespace Welririx.UI.Web.Controls
 		{
 			get
 			{
-				if (items != null) return items;
 				VisualApplet a = Applet;
 				object kept = null;
-				if (a != null && a.ClientState.TryGetValue("items:" + ID, out kept)) return items = (DropDownItemCollection)kept;
+				if (a != null && a.ClientState.TryGetValue("items:" + ID, out kept)) return (DropDownItemCollection)kept;
+				if (items != null) return items;
 				items = new DropDownItemCollection();
 				items.AddRange(Controls.OfType<DropDownItem>());
 				if (a != null) a.ClientState["items:" + ID] = items;
 				return items;
+			}
+		}
+
+		/// <summary>A collection of the CompList whose items are choices too: ListText shows, ListValue is the value.</summary>
+		public string ListBind { get; set; }
+		public string ListText { get; set; }
+		public string ListValue { get; set; }
+
+		internal IEnumerable<DropDownItem> AllItems
+		{
+			get
+			{
+				IEnumerable list = Applet == null || string.IsNullOrEmpty(ListBind) ? null : Applet.CompList.GetByID(ListBind) as IEnumerable;
+				return list == null ? Items : Items.Concat(list.Cast<IReadOnlyComponent>().Select(c => new DropDownItem(Format(c.GetProperty(ListText)), c.GetProperty(ListValue))));
 			}
 		}
 
@@ -177,11 +220,11 @@ namespace Welririx.UI.Web.Controls
 		protected override void Render(HtmlTextWriter w)
 		{
 			string v = Format(Value);
-			if (!Items.Any(i => i.Value == v) && DefaultValue != null) v = DefaultValue;
+			if (!AllItems.Any(i => i.Value == v) && DefaultValue != null) v = DefaultValue;
 			w.Write("<div>");
 			RenderCaption(w);
 			w.Write("<select id=\"" + A(ID) + "\" name=\"" + A(ID) + "\"" + (string.IsNullOrEmpty(ChangeRule) ? "" : " onchange=\"return wx('" + A(Js(ChangeRule)) + "','" + A(Js(ID)) + "','')\"") + ">");
-			foreach (DropDownItem i in Items)
+			foreach (DropDownItem i in AllItems)
 				w.Write("<option value=\"" + A(i.Value) + "\"" + (i.Value == v ? " selected" : "") + ">" + H(i.Text) + "</option>");
 			w.Write("</select>");
 			RenderValidation(w);
@@ -197,7 +240,7 @@ namespace Welririx.UI.Web.Controls
 			string v = Format(Value);
 			w.Write("<div id=\"" + A(ID) + "\">");
 			RenderCaption(w);
-			foreach (DropDownItem i in Items)
+			foreach (DropDownItem i in AllItems)
 				w.Write("<label><input type=\"radio\" name=\"" + A(ID) + "\" value=\"" + A(i.Value) + "\"" + (i.Value == v ? " checked" : "") + "> " + H(i.Text) + "</label> ");
 			RenderValidation(w);
 			w.Write("</div>");
@@ -219,6 +262,8 @@ namespace Welririx.UI.Web.Controls
 		public MenuCommand(string text, string rule) : this() { DisplayText = text; ServerRule = rule; }
 		public string DisplayText { get; set; }
 		public string ServerRule { get; set; }
+		/// <summary>The argument the rule gets.</summary>
+		public string Parameter { get; set; }
 		public bool IsInitiallyVisible { get; set; }
 		protected override void Render(HtmlTextWriter w) { }
 	}
@@ -249,7 +294,7 @@ namespace Welririx.UI.Web.Controls
 			if (shown.Count > 0)
 			{
 				w.Write("<span class=\"menu\">" + (string.IsNullOrEmpty(ServerRule) ? H(Text ?? "") + ":" : ""));
-				foreach (MenuCommand m in shown) w.Write(RuleLink(m.ServerRule, ID, "", m.DisplayText ?? m.ServerRule));
+				foreach (MenuCommand m in shown) w.Write(RuleLink(m.ServerRule, ID, m.Parameter ?? "", m.DisplayText ?? m.ServerRule));
 				w.Write("</span> ");
 			}
 		}
@@ -281,4 +326,29 @@ namespace Welririx.UI.Web.Controls
 	}
 
 	public class HTMLComments : EditBox { }
+
+	/// <summary>The host's layout of a search: criteria above, the result grid below.</summary>
+	public class SearchGridLayout : UserControlContainer { }
+
+	/// <summary>Overrides binds of a user control container in the host's designer; it shows nothing here.</summary>
+	public class UCCBindOverride : AppletControl
+	{
+		protected override void Render(HtmlTextWriter w) { }
+	}
+
+	/// <summary>A from-to range of two edit boxes (its children); its value is itself, this[0] the from box, this[1] the to box.</summary>
+	public class SearchRange : AppletControl, IPostedControl
+	{
+		public EditBox this[int index] { get { return Controls.OfType<EditBox>().ElementAt(index); } }
+
+		public void Post(VisualApplet applet, string value) { applet.VContext.ControlValues[ID] = this; }
+
+		protected override void Render(HtmlTextWriter w)
+		{
+			w.Write("<div id=\"" + A(ID) + "\"><input type=\"hidden\" name=\"" + A(ID) + "\" value=\"1\">");
+			RenderCaption(w);
+			RenderChildren(w);
+			w.Write("</div>");
+		}
+	}
 }

@@ -25,7 +25,10 @@ namespace Welririx.UI.Web.Controls
 		public string HeaderTitle { get; set; }
 		public Welririx.Core.Security.User CurrentUser { get { return Welririx.Core.Security.User.Configured; } }
 		public int ViewWidth { get { return 800; } }
-		public string ViewPage { get { return HttpContext.Current == null ? "" : System.IO.Path.GetFileName(Request.Path); } }
+		/// <summary>The file name of the page shown.</summary>
+		public string ViewPage { get { return System.IO.Path.GetFileName(ViewUrl ?? ""); } }
+		/// <summary>The page serves the request (rather than being built from markup).</summary>
+		private bool live;
 
 		/// <summary>Applies a client command to the applet's controls; it shows on the next render.</summary>
 		public Result AddCommand(ClientCommand command)
@@ -65,8 +68,14 @@ namespace Welririx.UI.Web.Controls
 				System.Web.UI.Control container = FindAppletControl(v.Key);
 				if (container == null) continue;
 				container.Controls.Clear();
-				container.Controls.Add(HttpContext.Current != null ? LoadControl(v.Value) : Markup.BuildControl(v.Value));
+				System.Web.UI.Control view = live ? LoadControl(v.Value) : Markup.BuildControl(v.Value);
+				container.Controls.Add(view);
 				shownViews[v.Key] = v.Value;
+				foreach (AppletControl c in All(view).OfType<AppletControl>().ToList())
+				{
+					object renamed;
+					if (c.ID != null && Applet.ClientState.TryGetValue("id:" + v.Key + ":" + c.ID, out renamed)) c.ID = (string)renamed;
+				}
 			}
 		}
 
@@ -80,6 +89,8 @@ namespace Welririx.UI.Web.Controls
 				return;
 			}
 			Applet.Page = this;
+			ViewUrl = Applet.ViewUrl;
+			live = true;
 			ShowViews();
 			Result loaded = host.Load(Applet);
 			if (loaded.HasFailed) host.Messages.AddRange(loaded.Messages);
@@ -116,6 +127,13 @@ namespace Welririx.UI.Web.Controls
 				"</head><body>\n<p><a href=\"" + ResolveUrl("~/Default.aspx") + "\">Start</a></p><h2>" + HttpUtility.HtmlEncode(title) + "</h2>\n");
 			foreach (string m in host.Messages) w.Write("<div class=\"msg\">" + HttpUtility.HtmlEncode(m) + "</div>\n");
 			host.Messages.Clear();
+			if (Applet.MessageBox != null)
+			{
+				w.Write("<div class=\"msg\">" + HttpUtility.HtmlEncode(Applet.MessageBox));
+				foreach (string answer in Applet.MessageBoxAnswers)
+					w.Write(" <button type=\"button\" onclick=\"return wx('MessageBoxAnswerRule','','" + answer + "')\">" + answer + "</button>");
+				w.Write("</div>\n");
+			}
 			w.Write("<form method=\"post\" action=\"" + HttpUtility.HtmlAttributeEncode(Request.Path) + "\">" +
 				"<input type=\"hidden\" name=\"__rule\"><input type=\"hidden\" name=\"__control\"><input type=\"hidden\" name=\"__args\">\n");
 			base.Render(w);

@@ -182,6 +182,30 @@ namespace Welririx.UI.Web.Controls
 		internal override void Apply(VisualApplet a) { a.ClientState["attr:" + controlId + ":" + attribute] = value; }
 	}
 
+	/// <summary>Replaces the choices of a drop-down box.</summary>
+	public class CmdSetDropDownBoxSelections : ClientCommand
+	{
+		private readonly string controlId;
+		private readonly DropDownItemCollection items = new DropDownItemCollection();
+		public CmdSetDropDownBoxSelections(string controlId) { this.controlId = controlId; }
+		public void AddSelection(string text, string value) { items.Add(new DropDownItem(text, value, "")); }
+		internal override void Apply(VisualApplet a) { a.ClientState["items:" + controlId] = items; }
+	}
+
+	/// <summary>Tab panes show all their tabs at once here, so choosing one has nothing to do.</summary>
+	public class CmdSetCurrentTab : ClientCommand
+	{
+		public CmdSetCurrentTab(string tabPaneId, string tabName) { }
+		internal override void Apply(VisualApplet a) { }
+	}
+
+	/// <summary>A message box: its text, the buttons it offers and the handler that gets the answer ("YES", "NO", "OK").</summary>
+	public class CmdShowMessageBox
+	{
+		public enum MessageBoxType { OK, YesNo, YesNoCancel }
+		public enum MessageBoxButton { One, Two, Three }
+	}
+
 	/// <summary>Grids render from their data on every page, so a refresh has nothing more to do.</summary>
 	public class CmdModifyGrid : ClientCommand
 	{

@@ -1,0 +1,106 @@
+using System;
+using Welririx.Core;
+using Welririx.Core.Business;
+
+namespace Welririx.AssetManagement.Roadway
+{
+	/// <summary>A host asset placed on a roadway from FeetFromEntity to FeetToEntity (RWCOMP: COMPKEY the roadway, ASSOCKEY the asset).</summary>
+	public interface IRoadwayAsset : IComponent
+	{
+		int AttachedAssetKey { get; set; }
+		IRoadway Roadway { get; set; }
+		IBaseAsset AssociatedAsset { get; set; }
+		double FeetFromEntity { get; set; }
+		double FeetToEntity { get; set; }
+		bool IsExpired { get; set; }
+	}
+
+	[Table("ASSETMANAGEMENT_ROADWAY.RWCOMP")]
+	public class RoadwayAsset : Component, IRoadwayAsset
+	{
+		private IRoadway roadway;
+		private IBaseAsset asset;
+
+		[Column("ATTACHKEY", Key = true)] public int AttachedAssetKey { get; set; }
+		[Column("COMPKEY")] public IRoadway Roadway { get { return Ref(ref roadway); } set { roadway = value; } }
+		[Column("ASSOCKEY")] public IBaseAsset AssociatedAsset { get { return Ref(ref asset); } set { asset = value; } }
+		[Column("FROMFT")] public double FeetFromEntity { get; set; }
+		[Column("TOFT")] public double FeetToEntity { get; set; }
+		[Column("ISEXPIRED")] public bool IsExpired { get; set; }
+	}
+
+	/// <summary>What the placed features of a roadway type's feature types have in common: the roadway, the stretch and a value.</summary>
+	public abstract class PlacedFeature : Component
+	{
+		private IRoadway roadway;
+
+		[Column("COMPKEY")] public IRoadway Roadway { get { return Ref(ref roadway); } set { roadway = value; } }
+		[Column("FROMFT")] public double FeetFromEntity { get; set; }
+		[Column("TOFT")] public double FeetToEntity { get; set; }
+		[Column("CHARVALUE")] public string CharacterFieldValue { get; set; } = "";
+	}
+
+	public interface IPlacedFeature : IComponent
+	{
+		IRoadway Roadway { get; set; }
+		double FeetFromEntity { get; set; }
+		double FeetToEntity { get; set; }
+		string CharacterFieldValue { get; set; }
+	}
+
+	/// <summary>An attribute value on a stretch of a roadway: text or list value, a number or a date by the attribute type.</summary>
+	public interface IRWAttribute : IPlacedFeature
+	{
+		int RoadwayAttributeKey { get; set; }
+		IAttributeType AttributeDefinition { get; set; }
+		double FloatFieldValue { get; set; }
+		DateTime DateFieldValue { get; set; }
+	}
+
+	[Table("ASSETMANAGEMENT_ROADWAY.RWATTR")]
+	public class RWAttribute : PlacedFeature, IRWAttribute
+	{
+		private IAttributeType definition;
+
+		[Column("ATTRKEY", Key = true)] public int RoadwayAttributeKey { get; set; }
+		[Column("ATTTYPEKEY")] public IAttributeType AttributeDefinition { get { return Ref(ref definition); } set { definition = value; } }
+		[Column("NUMVALUE")] public double FloatFieldValue { get; set; }
+		[Column("DATEVALUE")] public DateTime DateFieldValue { get; set; } = NullDefault.DateTimeDefault;
+	}
+
+	public interface IElementBase : IPlacedFeature { int ElementKey { get; set; } }
+	public interface IElement : IElementBase { IElementType ElementDefinition { get; set; } }
+
+	[Table("ASSETMANAGEMENT_ROADWAY.RWELM")]
+	public class Element : PlacedFeature, IElement
+	{
+		private IElementType definition;
+
+		[Column("ELMKEY", Key = true)] public int ElementKey { get; set; }
+		[Column("ELMTYPEKEY")] public IElementType ElementDefinition { get { return Ref(ref definition); } set { definition = value; } }
+	}
+
+	public interface ILaneBase : IPlacedFeature { int RoadwayLaneKey { get; set; } }
+	public interface ILane : ILaneBase { ILaneType LaneDefinition { get; set; } }
+
+	[Table("ASSETMANAGEMENT_ROADWAY.RWLN")]
+	public class Lane : PlacedFeature, ILane
+	{
+		private ILaneType definition;
+
+		[Column("LANEKEY", Key = true)] public int RoadwayLaneKey { get; set; }
+		[Column("LANETYPEKEY")] public ILaneType LaneDefinition { get { return Ref(ref definition); } set { definition = value; } }
+	}
+
+	public interface IMarkingBase : IPlacedFeature { int RoadwayMarkingKey { get; set; } }
+	public interface IMarking : IMarkingBase { IMarkingType MarkingDefinition { get; set; } }
+
+	[Table("ASSETMANAGEMENT_ROADWAY.RWMRK")]
+	public class Marking : PlacedFeature, IMarking
+	{
+		private IMarkingType definition;
+
+		[Column("MRKKEY", Key = true)] public int RoadwayMarkingKey { get; set; }
+		[Column("MRKTYPEKEY")] public IMarkingType MarkingDefinition { get { return Ref(ref definition); } set { definition = value; } }
+	}
+}

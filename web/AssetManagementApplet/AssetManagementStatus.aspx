@@ -1,0 +1,7 @@
+<%@ Page Language="C#" Inherits="Welririx.UI.Web.Controls.Page" %>
+<w:Label runat="server" ID="lbMessage" />
+<w:Label runat="server" ID="lbAssetID" />
+<w:NavigationBar runat="server" ID="StatusNavBar">
+  <w:Button runat="server" ID="btnViewer" Text="View" ServerRule="OpenViewerRule" />
+  <w:Button runat="server" ID="btnCloseStatus" Text="Close" ServerRule="DefaultCloseRule" />
+</w:NavigationBar>
