@@ -7,6 +7,7 @@ using System.Web.UI.WebControls.WebParts;
 using System.Web.UI.HtmlControls;
 using Welririx.Core;
 using Welririx.UI.Web.Controls;
+using Button = Welririx.UI.Web.Controls.Button;
 
 
 namespace Welririx.AssetManagement.Roadway

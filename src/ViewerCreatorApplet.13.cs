@@ -258,7 +258,7 @@ namespace Welririx.AssetManagement.Roadway
                 // result is returned.
                 if (applicationTypeList.Count > 0)
                 {
-                    IApplicationTypeCollection oTypes = NewComponent<IApplicationTypeCollection>();
+                    Welririx.CDR.Project.IApplicationTypeCollection oTypes = NewComponent<Welririx.CDR.Project.IApplicationTypeCollection>();
                     DBOperativeCollection oWhere = new DBOperativeCollection();
                     DBOperativeCollection oOrder = new DBOperativeCollection();
                     oWhere.Add(new IDOperativeByCommonID("CDR.Project", "ApplicationType.ApplicationTypeKey", ComparisonOperator.In, applicationTypeList));
@@ -271,7 +271,7 @@ namespace Welririx.AssetManagement.Roadway
                         string sAddFeature = Strings.LoadLocalString("AddFeature", oRoadwayComponent);
                         string sEditFeature = Strings.LoadLocalString("EditFeature", oRoadwayComponent);
                         bool bprojShowTemplate = CDRTemplateShowAsset(CDRProductFamily.Roadway);
-                        foreach (IApplicationType oApplicationType in oTypes)
+                        foreach (Welririx.CDR.Project.IApplicationType oApplicationType in oTypes)
                         {
                             // The add command needs both the template preference for the Roadway
                             // family and Start Application access for the type. The edit command

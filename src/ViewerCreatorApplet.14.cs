@@ -1,4 +1,3 @@
-using Welririx.AssetManagement.Roadway.RoadwayType;
 
 #region Using Directives
 

@@ -23,7 +23,7 @@ namespace Welririx.AssetManagement.Roadway
 			int rowOrder = 0;
 			// The work order rows are built only when the viewer group has a "WO" feature, and
 			// they take that feature's row order.
-			this.DoesGroupFeatureExist("WO", out foundWORow, out rowOrder);
+			this.DoesGroupFeatureExist("WO", ref foundWORow, ref rowOrder);
 			if (foundWORow)
 			{
 				int iRWkey = (int)this.GetStateValue("RoadwayKey");
@@ -147,7 +147,7 @@ namespace Welririx.AssetManagement.Roadway
 			Result res = Result.Success;
 			bool bWORow = false;
 			int iWORowOrder = 0;
-			DoesGroupFeatureExist("WO", out bWORow, out iWORowOrder);
+			DoesGroupFeatureExist("WO", ref bWORow, ref iWORowOrder);
 			if (bWORow)
 			{
 				int iRWkey = (int)GetStateValue("RoadwayKey");
@@ -364,7 +364,7 @@ namespace Welririx.AssetManagement.Roadway
 			bool foundWORow = false;
 			int rowOrder = 0;
 			// The inspection rows follow the same rule, keyed on the "INSP" group feature.
-			DoesGroupFeatureExist("INSP", out foundWORow, out rowOrder);
+			DoesGroupFeatureExist("INSP", ref foundWORow, ref rowOrder);
 			if (foundWORow)
 			{
 				int iRWkey = (int)this.GetStateValue("RoadwayKey");

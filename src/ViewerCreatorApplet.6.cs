@@ -33,7 +33,7 @@ namespace Welririx.AssetManagement.Roadway
 
             bool bHasService = false;
             int iGroupFeatureTypeKey = 0;
-            DoesGroupFeatureExist("INSP", out bHasService, out iGroupFeatureTypeKey);
+            DoesGroupFeatureExist("INSP", ref bHasService, ref iGroupFeatureTypeKey);
 
             if (bHasService)
             {

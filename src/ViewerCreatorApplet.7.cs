@@ -434,7 +434,7 @@ namespace Welririx.AssetManagement.Roadway
             {
                // get the application type text
                string strUseReqType = "";
-                IApplicationType useReqType = (IApplicationType) NewComponent("Welririx.CDR.Use.ApplicationType");
+                Welririx.CDR.Use.IApplicationType useReqType = (Welririx.CDR.Use.IApplicationType) NewComponent("Welririx.CDR.Use.ApplicationType");
                 if (useReqType != null )
                 {
                     useReqType.ApplicationTypeKey = key;

@@ -31,7 +31,7 @@ namespace Welririx.AssetManagement.Roadway
 
 			//determine whether or not service request viewer is on for this roadway type
 			//This is done by ensuring the the viewType created was set up
-			DoesGroupFeatureExist("SR", out boolSRGroupFound, out intSRGroupViewOrder);
+			DoesGroupFeatureExist("SR", ref boolSRGroupFound, ref intSRGroupViewOrder);
 
 			if (boolSRGroupFound)
 			{
@@ -172,7 +172,7 @@ namespace Welririx.AssetManagement.Roadway
 
 			//determine whether or not service request viewer is on for this roadway type
 			//This is done by ensuring the the viewType created was set up
-			DoesGroupFeatureExist("SR", out boolSRGroupFound, out intSRGroupViewOrder);
+			DoesGroupFeatureExist("SR", ref boolSRGroupFound, ref intSRGroupViewOrder);
 
 			if(boolSRGroupFound)
 			{

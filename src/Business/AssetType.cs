@@ -5,10 +5,12 @@ using Welririx.Core.Business;
 namespace Welririx.AssetManagement.Roadway
 {
 	/// <summary>A kind of asset (by the host's asset type key) that can be placed on roadways of a roadway type.</summary>
-	public interface IAssetType : IComponent
+	/// <summary>The key of a roadway type's asset type: the host's asset type.</summary>
+	public interface IAssetTypeBase : IComponent { int AssetTypeKey { get; set; } }
+
+	public interface IAssetType : IAssetTypeBase
 	{
-		int AssetTypeKey { get; set; }
-		IAssetTypeBase AssetTypeKey_Reference { get; }
+		Welririx.AssetManagement.IAssetTypeBase AssetTypeKey_Reference { get; }
 		int RoadwayType { get; set; }
 		string AttachmentMethod { get; set; }
 		string DetailPage { get; set; }
@@ -19,7 +21,7 @@ namespace Welririx.AssetManagement.Roadway
 	public class AssetType : Component, IAssetType
 	{
 		public static readonly string ComponentName = typeof(AssetType).FullName;
-		private IAssetTypeBase reference;
+		private Welririx.AssetManagement.IAssetTypeBase reference;
 
 		[Column("COMPTYPE", Key = true)] public int AssetTypeKey { get; set; }
 		[Column("RWTYPEKEY", Key = true)] public int RoadwayType { get; set; }
@@ -30,13 +32,13 @@ namespace Welririx.AssetManagement.Roadway
 		public override Result LoadByKey() { return RoadwayType > 0 ? Load() : LoadBy("AssetTypeKey"); }
 
 		/// <summary>The host's asset type behind AssetTypeKey.</summary>
-		public IAssetTypeBase AssetTypeKey_Reference
+		public Welririx.AssetManagement.IAssetTypeBase AssetTypeKey_Reference
 		{
 			get
 			{
 				if (reference == null || reference.AssetType != AssetTypeKey)
 				{
-					reference = (IAssetTypeBase)ServerApp.NewComponent("Welririx.AssetManagement.AssetTypeBase");
+					reference = (Welririx.AssetManagement.IAssetTypeBase)ServerApp.NewComponent("Welririx.AssetManagement.AssetTypeBase");
 					reference.AssetType = AssetTypeKey;
 					reference.Load();
 				}

@@ -9,9 +9,10 @@ using Welririx.Core.Business;
 namespace Welririx.AssetManagement.Roadway
 {
 	/// <summary>A kind of distance marker (mile posts, stations …) with the unit its markers count in.</summary>
-	public interface IDistanceMarkerType : IComponent
+	public interface IDistanceMarkerTypeBase : IComponent { int DistMarkTypeKey { get; set; } }
+
+	public interface IDistanceMarkerType : IDistanceMarkerTypeBase
 	{
-		int DistMarkTypeKey { get; set; }
 		IRoadwayType RoadwayType { get; set; }
 		string Code { get; set; }
 		string Description { get; set; }
@@ -91,11 +92,12 @@ namespace Welririx.AssetManagement.Roadway
 namespace Welririx.AssetManagement.Roadway
 {
 	/// <summary>A distance marker placed on a roadway at FeetFromEntity (to FeetToEntity).</summary>
-	public interface IAttachedDistanceMarker : IComponent
+	public interface IAttachedDistanceMarkerBase : IComponent { IDistanceMarkerType DistanceMarkerType { get; set; } }
+
+	public interface IAttachedDistanceMarker : IAttachedDistanceMarkerBase
 	{
 		int AttachedDistMarkKey { get; set; }
 		IRoadway Roadway { get; set; }
-		IDistanceMarkerType DistanceMarkerType { get; set; }
 		IDistanceMarker DistanceMarker { get; set; }
 		double FeetFromEntity { get; set; }
 		double FeetToEntity { get; set; }

@@ -43,7 +43,8 @@ namespace Welririx.AssetManagement.Roadway
 		int RoadwayType { get; set; }
 	}
 
-	public interface IElementType : IFeatureType { int ElementKey { get; set; } }
+	public interface IElementTypeBase : IComponent { int ElementKey { get; set; } }
+	public interface IElementType : IFeatureType, IElementTypeBase { }
 	public interface IElementTypeCollection : IFeatureTypeCollection { }
 
 	[Table("ASSETMANAGEMENT_ROADWAY.RWELMTYPE")]
@@ -59,7 +60,8 @@ namespace Welririx.AssetManagement.Roadway
 		[Column("RWTYPEKEY")] public int RoadwayType { get; set; }
 	}
 
-	public interface IMarkingType : IFeatureType { int MarkingKey { get; set; } }
+	public interface IMarkingTypeBase : IComponent { int MarkingKey { get; set; } }
+	public interface IMarkingType : IFeatureType, IMarkingTypeBase { }
 	public interface IMarkingTypeCollection : IFeatureTypeCollection { }
 
 	[Table("ASSETMANAGEMENT_ROADWAY.RWMRKTYPE")]
@@ -75,7 +77,8 @@ namespace Welririx.AssetManagement.Roadway
 		[Column("RWTYPEKEY")] public int RoadwayType { get; set; }
 	}
 
-	public interface ILaneType : IFeatureType { int LaneKey { get; set; } }
+	public interface ILaneTypeBase : IComponent { int LaneKey { get; set; } }
+	public interface ILaneType : IFeatureType, ILaneTypeBase { }
 	public interface ILaneTypeCollection : IFeatureTypeCollection { }
 
 	[Table("ASSETMANAGEMENT_ROADWAY.RWLANETYPE")]
@@ -92,9 +95,10 @@ namespace Welririx.AssetManagement.Roadway
 	}
 
 	/// <summary>An attribute type also says what kind of value it holds (IAttributeType.AttributeType).</summary>
-	public interface IAttributeType : IFeatureType
+	public interface IAttributeTypeBase : IComponent { int AttributeTypeKey { get; set; } }
+
+	public interface IAttributeType : IFeatureType, IAttributeTypeBase
 	{
-		int AttributeTypeKey { get; set; }
 		string AttributeType { get; set; }
 	}
 	public interface IAttributeTypeCollection : IFeatureTypeCollection { }

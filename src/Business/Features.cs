@@ -4,12 +4,16 @@ using Welririx.Core.Business;
 
 namespace Welririx.AssetManagement.Roadway
 {
-	/// <summary>A host asset placed on a roadway from FeetFromEntity to FeetToEntity (RWCOMP: COMPKEY the roadway, ASSOCKEY the asset).</summary>
-	public interface IRoadwayAsset : IComponent
+	public interface IRoadwayAssetBase : IComponent
 	{
 		int AttachedAssetKey { get; set; }
-		IRoadway Roadway { get; set; }
 		IBaseAsset AssociatedAsset { get; set; }
+	}
+
+	/// <summary>A host asset placed on a roadway from FeetFromEntity to FeetToEntity (RWCOMP: COMPKEY the roadway, ASSOCKEY the asset).</summary>
+	public interface IRoadwayAsset : IRoadwayAssetBase
+	{
+		IRoadway Roadway { get; set; }
 		double FeetFromEntity { get; set; }
 		double FeetToEntity { get; set; }
 		bool IsExpired { get; set; }
@@ -49,10 +53,11 @@ namespace Welririx.AssetManagement.Roadway
 	}
 
 	/// <summary>An attribute value on a stretch of a roadway: text or list value, a number or a date by the attribute type.</summary>
-	public interface IRWAttribute : IPlacedFeature
+	public interface IRWAttributeBase : IPlacedFeature { IAttributeType AttributeDefinition { get; set; } }
+
+	public interface IRWAttribute : IRWAttributeBase
 	{
 		int RoadwayAttributeKey { get; set; }
-		IAttributeType AttributeDefinition { get; set; }
 		double FloatFieldValue { get; set; }
 		DateTime DateFieldValue { get; set; }
 	}
@@ -68,8 +73,8 @@ namespace Welririx.AssetManagement.Roadway
 		[Column("DATEVALUE")] public DateTime DateFieldValue { get; set; } = NullDefault.DateTimeDefault;
 	}
 
-	public interface IElementBase : IPlacedFeature { int ElementKey { get; set; } }
-	public interface IElement : IElementBase { IElementType ElementDefinition { get; set; } }
+	public interface IElementBase : IPlacedFeature { int ElementKey { get; set; } IElementType ElementDefinition { get; set; } }
+	public interface IElement : IElementBase { }
 
 	[Table("ASSETMANAGEMENT_ROADWAY.RWELM")]
 	public class Element : PlacedFeature, IElement
@@ -80,8 +85,8 @@ namespace Welririx.AssetManagement.Roadway
 		[Column("ELMTYPEKEY")] public IElementType ElementDefinition { get { return Ref(ref definition); } set { definition = value; } }
 	}
 
-	public interface ILaneBase : IPlacedFeature { int RoadwayLaneKey { get; set; } }
-	public interface ILane : ILaneBase { ILaneType LaneDefinition { get; set; } }
+	public interface ILaneBase : IPlacedFeature { int RoadwayLaneKey { get; set; } ILaneType LaneDefinition { get; set; } }
+	public interface ILane : ILaneBase { }
 
 	[Table("ASSETMANAGEMENT_ROADWAY.RWLN")]
 	public class Lane : PlacedFeature, ILane
@@ -92,8 +97,8 @@ namespace Welririx.AssetManagement.Roadway
 		[Column("LANETYPEKEY")] public ILaneType LaneDefinition { get { return Ref(ref definition); } set { definition = value; } }
 	}
 
-	public interface IMarkingBase : IPlacedFeature { int RoadwayMarkingKey { get; set; } }
-	public interface IMarking : IMarkingBase { IMarkingType MarkingDefinition { get; set; } }
+	public interface IMarkingBase : IPlacedFeature { int RoadwayMarkingKey { get; set; } IMarkingType MarkingDefinition { get; set; } }
+	public interface IMarking : IMarkingBase { }
 
 	[Table("ASSETMANAGEMENT_ROADWAY.RWMRK")]
 	public class Marking : PlacedFeature, IMarking
@@ -103,4 +108,22 @@ namespace Welririx.AssetManagement.Roadway
 		[Column("MRKKEY", Key = true)] public int RoadwayMarkingKey { get; set; }
 		[Column("MRKTYPEKEY")] public IMarkingType MarkingDefinition { get { return Ref(ref definition); } set { definition = value; } }
 	}
+
+	/// <summary>The placed features of one roadway.</summary>
+	public interface IPlacedFeatureCollection : IComponentCollection { int Roadway { get; set; } }
+
+	public interface IRoadwayAssetCollection : IPlacedFeatureCollection { }
+	public class RoadwayAssetCollection : ComponentCollection<IRoadwayAsset>, IRoadwayAssetCollection { [Column("COMPKEY")] public int Roadway { get; set; } }
+
+	public interface IRWAttributeCollection : IPlacedFeatureCollection { }
+	public class RWAttributeCollection : ComponentCollection<IRWAttribute>, IRWAttributeCollection { [Column("COMPKEY")] public int Roadway { get; set; } }
+
+	public interface IElementCollection : IPlacedFeatureCollection { }
+	public class ElementCollection : ComponentCollection<IElement>, IElementCollection { [Column("COMPKEY")] public int Roadway { get; set; } }
+
+	public interface ILaneCollection : IPlacedFeatureCollection { }
+	public class LaneCollection : ComponentCollection<ILane>, ILaneCollection { [Column("COMPKEY")] public int Roadway { get; set; } }
+
+	public interface IMarkingCollection : IPlacedFeatureCollection { }
+	public class MarkingCollection : ComponentCollection<IMarking>, IMarkingCollection { [Column("COMPKEY")] public int Roadway { get; set; } }
 }

@@ -140,11 +140,11 @@ namespace Welririx.AssetManagement
 			DateTime date = (DateTime)Converter.StringToObject(GetControlValue("ebExpiredDate"), typeof(DateTime));
 			Result r = ExpireAsset(Converter.CastToString(GetControlValue("ebExpiredBy")), date);
 			if (r.HasFailed) return r;
-			ReturnTo(SiteUrl(LookupPage), LoadLocalString("AssetLookup_Title"));
+			ReturnTo(PreviousViewUrl, PreviousViewTitle);
 			return r + PerformSearch();
 		}
 
-		public Result ExpireCancelRule() { return ReturnTo(SiteUrl(LookupPage), LoadLocalString("AssetLookup_Title")); }
+		public Result ExpireCancelRule() { return ReturnTo(PreviousViewUrl, PreviousViewTitle); }
 
 		/// <summary>Returns the result grid, with its chosen rows, to the caller.</summary>
 		public Result SelectAssetRule()

@@ -5,6 +5,8 @@ using System.Globalization;
 
 namespace Welririx.Core
 {
+	public enum ResultSeverity { Informational, Warning, Error }
+
 	/// <summary>Outcome of a call: success, success with no data found, or failure with messages.</summary>
 	public class Result
 	{
@@ -17,6 +19,9 @@ namespace Welririx.Core
 			this.outcome = outcome;
 			if (message != null) Messages.Add(message);
 		}
+
+		/// <summary>An outcome reported by a source with a code: an error fails, anything else succeeds.</summary>
+		public Result(object source, long code, ResultSeverity severity, string message) : this(severity == ResultSeverity.Error ? Outcome.Failed : Outcome.Success, message) { }
 
 		public static Result Success { get { return new Result(Outcome.Success); } }
 		public static Result NoDataFound { get { return new Result(Outcome.NoDataFound); } }

@@ -23,8 +23,13 @@ namespace Welririx.Core.Security
 		public string UsersDefaultProvider { get { return "Default"; } }
 	}
 
-	public class User : IUser, AccessControl.IAccessUser
+	public class User : IUser, AccessControl.IAccessUser, Business.IReadOnlyComponent
 	{
+		public bool AutoLoad { get; set; }
+		public Result Load() { return Result.Success; }
+		public object GetProperty(string path) { var p = GetType().GetProperty(path); return p == null ? null : p.GetValue(this, null); }
+		Business.CDBProvider Business.IReadOnlyComponent.GetProvider() { return new Business.CDBProvider(); }
+
 		public UserInfo UserInfo { get; } = new UserInfo();
 		private static User configured;
 		private readonly HashSet<string> rights;
@@ -71,27 +76,60 @@ namespace Welririx.Core.Security
 
 namespace Welririx.Core.Prefs
 {
-	/// <summary>A user's preferences by (application, section, key), kept for the running server.</summary>
+	/// <summary>
+	/// A user's preferences by (application, section, key). Set keeps a value for the running server; Save stores the
+	/// user's values (CORE.USERPREF, with their type), which a new server reads back.
+	/// </summary>
 	public class UserPreferences
 	{
 		private static readonly Dictionary<string, object> store = new Dictionary<string, object>();
+		private static readonly HashSet<string> read = new HashSet<string>();
 		private readonly string user;
 
 		public UserPreferences(string user) { this.user = user; }
 
+		private void Read()
+		{
+			lock (store)
+			{
+				if (!read.Add(user)) return;
+				foreach (System.Data.DataRow r in Data.Db.Query("SELECT PREFKEY, VALTYPE, PREFVALUE FROM CORE.USERPREF WHERE USERNAME = @p0", user).Rows)
+				{
+					string key = user + "/" + r["PREFKEY"];
+					if (!store.ContainsKey(key)) store[key] = Converter.StringToObject(r["PREFVALUE"], Type.GetType((string)r["VALTYPE"]));
+				}
+			}
+		}
+
 		public object Get(string application, string section, string key)
 		{
+			Read();
 			object v;
 			lock (store) return store.TryGetValue(user + "/" + application + "/" + section + "/" + key, out v) ? v : null;
 		}
 
 		public void Set(string application, string section, string key, object value)
 		{
+			Read();
 			lock (store) store[user + "/" + application + "/" + section + "/" + key] = value;
 		}
 
 		/// <summary>By a path of application, section and key.</summary>
 		public object Get(string[] path) { return Get(path[0], path[1], path[2]); }
+
+		/// <summary>Stores the user's values.</summary>
+		public Result Save()
+		{
+			Read();
+			lock (store)
+			{
+				Data.Db.Execute("DELETE FROM CORE.USERPREF WHERE USERNAME = @p0", user);
+				foreach (KeyValuePair<string, object> p in store.Where(p => p.Key.StartsWith(user + "/") && p.Value != null))
+					Data.Db.Execute("INSERT INTO CORE.USERPREF (USERNAME, PREFKEY, VALTYPE, PREFVALUE) VALUES (@p0, @p1, @p2, @p3)",
+						user, p.Key.Substring(user.Length + 1), p.Value.GetType().FullName, Converter.CastToString(p.Value));
+			}
+			return Result.Success;
+		}
 	}
 
 	/// <summary>The preferences as objects of any type (the user's preferences are these).</summary>

@@ -15,6 +15,15 @@ namespace Welririx.Core.Business
 	public static class NullDefault
 	{
 		public static readonly DateTime DateTimeDefault = DateTime.MinValue;
+		public static readonly string StringDefault = "";
+	}
+
+	public enum PlatformVendor { Oracle, Microsoft }
+
+	/// <summary>The database a component reads: MariaDB in Oracle mode, so it reports Oracle.</summary>
+	public class CDBProvider
+	{
+		public PlatformVendor PlatformVendor { get { return PlatformVendor.Oracle; } }
 	}
 
 	[AttributeUsage(AttributeTargets.Class)]
@@ -38,6 +47,7 @@ namespace Welririx.Core.Business
 		bool AutoLoad { get; set; }
 		Result Load();
 		object GetProperty(string path);
+		CDBProvider GetProvider();
 	}
 
 	public interface IComponent : IReadOnlyComponent
@@ -54,6 +64,10 @@ namespace Welririx.Core.Business
 		Result RollBackTransaction(string name);
 		T GetProperty<T>(string path);
 		void SetProperty(string path, object value);
+		/// <summary>The moniker the component was made by: its class's full name.</summary>
+		string MonikerName { get; }
+		/// <summary>Back to the values of a new component.</summary>
+		void Clear();
 	}
 
 	public interface IComponentCollection : IComponent, IEnumerable
@@ -71,6 +85,8 @@ namespace Welririx.Core.Business
 	{
 		public bool AutoLoad { get; set; } = true;
 		public bool ProcessCollectionsRecursively { get; set; }
+		public CDBProvider GetProvider() { return new CDBProvider(); }
+		public string MonikerName { get { return GetType().FullName; } }
 
 		public Result BeginTransaction(string name) { return Db.Begin(name); }
 		public Result CommitTransaction(string name) { return Db.Commit(name); }
@@ -238,6 +254,12 @@ namespace Welririx.Core.Business
 				else if (p.CanWrite) p.SetValue(this, Converter.StringToObject(v, p.PropertyType), null);
 			}
 			if (Mapping.Key != null) loadedKey = KeyValue;
+		}
+
+		public void Clear()
+		{
+			CopyFrom((IComponent)Activator.CreateInstance(GetType()));
+			loadedKey = -1;
 		}
 
 		/// <summary>Copies the stored values of another component of the same kind.</summary>

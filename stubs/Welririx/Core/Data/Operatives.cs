@@ -15,10 +15,11 @@ namespace Welririx.Core.Data
 		Equal, EqualTo, Equals, EQ, IS, Is, NotEqual, In, IN, InBeginsWith, Like, IsLike, IsNull, ISNULL, IsNotNull,
 		Empty, NotEmpty, Greater, GreaterThan, GreaterThanOrEqual, GreaterThanOrEqualTo, GreaterThanEqualTo, GreaterThanEquals,
 		GreaterThanOrEqualsTo, GreaterOrEqual, GTEQ, GTHANEQ, Lower, LessThan, LessThanOrEqual, LessThanOrEqualTo, LessThanEqualTo,
-		LessThanEquals, LessThanOrEqualsTo, LessOrEqual, LessEqual, LTEQ, LTHANEQ, SubqueryContains
+		LessThanEquals, LessThanOrEqualsTo, LessOrEqual, LessEqual, LTEQ, LTHANEQ, SubqueryContains,
+		OP_EQUALS, OP_IN, OP_GE, OP_LE, OP_IS_NULL, OP_IS_NOT_NULL, IS_NOT, InTableKeys
 	}
 
-	public enum Concatinator { And, AND, Or, OR, None }
+	public enum Concatinator { And, AND, Or, OR, None, OP_AND, OP_OR }
 
 	public enum OrderByDirection { Ascending, ASC, Descending, DESC }
 
@@ -37,15 +38,15 @@ namespace Welririx.Core.Data
 			if (value is char) value = value.ToString();
 			switch (op)
 			{
-				case ComparisonOperator.IsNull: case ComparisonOperator.ISNULL: return column + " IS NULL";
-				case ComparisonOperator.IsNotNull: return column + " IS NOT NULL";
+				case ComparisonOperator.IsNull: case ComparisonOperator.ISNULL: case ComparisonOperator.OP_IS_NULL: return column + " IS NULL";
+				case ComparisonOperator.IsNotNull: case ComparisonOperator.OP_IS_NOT_NULL: case ComparisonOperator.IS_NOT: return column + " IS NOT NULL";
 				case ComparisonOperator.IS: case ComparisonOperator.Is:
 					if (value is bool) return column + ((bool)value ? " IS NULL" : " IS NOT NULL");
 					break;
 				case ComparisonOperator.SubqueryContains: return column + " IN (" + ((DBSubQuery)value).ToSql(args) + ")";
 				case ComparisonOperator.Empty: return "(" + column + " IS NULL OR " + column + " = '')";
 				case ComparisonOperator.NotEmpty: return "(" + column + " IS NOT NULL AND " + column + " <> '')";
-				case ComparisonOperator.In: case ComparisonOperator.IN:
+				case ComparisonOperator.In: case ComparisonOperator.IN: case ComparisonOperator.OP_IN: case ComparisonOperator.InTableKeys:
 				case ComparisonOperator.InBeginsWith:
 				{
 					IEnumerable values = value is string ? ((string)value).Split(',') : value as IEnumerable ?? new[] { value };
@@ -73,10 +74,10 @@ namespace Welririx.Core.Data
 				case ComparisonOperator.Lower: case ComparisonOperator.LessThan: return column + " < " + p;
 				case ComparisonOperator.GreaterThanOrEqual: case ComparisonOperator.GreaterThanOrEqualTo: case ComparisonOperator.GreaterThanEqualTo:
 				case ComparisonOperator.GreaterThanEquals: case ComparisonOperator.GreaterThanOrEqualsTo: case ComparisonOperator.GreaterOrEqual:
-				case ComparisonOperator.GTEQ: case ComparisonOperator.GTHANEQ: return column + " >= " + p;
+				case ComparisonOperator.GTEQ: case ComparisonOperator.GTHANEQ: case ComparisonOperator.OP_GE: return column + " >= " + p;
 				case ComparisonOperator.LessThanOrEqual: case ComparisonOperator.LessThanOrEqualTo: case ComparisonOperator.LessThanEqualTo:
 				case ComparisonOperator.LessThanEquals: case ComparisonOperator.LessThanOrEqualsTo: case ComparisonOperator.LessOrEqual:
-				case ComparisonOperator.LessEqual: case ComparisonOperator.LTEQ: case ComparisonOperator.LTHANEQ: return column + " <= " + p;
+				case ComparisonOperator.LessEqual: case ComparisonOperator.LTEQ: case ComparisonOperator.LTHANEQ: case ComparisonOperator.OP_LE: return column + " <= " + p;
 				default: return column + " = " + p;
 			}
 		}
@@ -131,6 +132,7 @@ namespace Welririx.Core.Data
 		public Concatinator Inner;
 
 		public IDOpNestCollection(DBOperativeCollection operatives, Concatinator inner, Concatinator outer) { Operatives = operatives; Inner = inner; Concat = outer; }
+		public IDOpNestCollection(DBOperativeCollection operatives) : this(operatives, Concatinator.And, Concatinator.And) { }
 
 		public override string ToSql(Type component, List<object> args)
 		{
@@ -179,7 +181,7 @@ namespace Welririx.Core.Data
 			{
 				string sql = op.ToSql(component, args);
 				if (sql == null) continue;
-				if (sb.Length > 0) sb.Append(op.Concat == Concatinator.Or || op.Concat == Concatinator.OR ? " OR " : " AND ");
+				if (sb.Length > 0) sb.Append(op.Concat == Concatinator.Or || op.Concat == Concatinator.OR || op.Concat == Concatinator.OP_OR ? " OR " : " AND ");
 				sb.Append(sql);
 			}
 			return sb.ToString();
@@ -200,6 +202,13 @@ namespace Welririx.Core.Data
 			DataSet ds = new DataSet();
 			ds.Tables.Add(Db.Query(sql));
 			return ds;
+		}
+
+		/// <summary>Runs the SQL on the provider's database (there is one) into the data set.</summary>
+		public static Result ExecSQL(string provider, string sql, object parameters, ref DataSet data)
+		{
+			data = ExecSQL(sql);
+			return Result.Success;
 		}
 	}
 }

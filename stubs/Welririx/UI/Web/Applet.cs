@@ -1,6 +1,7 @@
 // Stand-in for the host platform (Welririx.UI.Web): the applet engine. Applets live in the ASP.NET session
 // (AppletHost), each with its components (CompList), state values, control values, parent and callback.
-// Rules are public methods run by form POST (AppletHost.Dispatch); child applets open in the same window.
+// Rules are public methods run by form POST (AppletHost.Dispatch); child applets open in the same window, or are
+// embedded in their parent's page (their views go into its containers, their controls post to them).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -52,6 +53,7 @@ namespace Welririx.UI.Web
 		public Hashtable ControlValues = new Hashtable();
 		public string SourceID;
 		public string InstanceId;
+		internal VisualApplet Applet;
 		public User CurrentUser { get { return User.Configured; } }
 		/// <summary>Values kept for the browser session (applets share them).</summary>
 		public SessionValues Session { get; internal set; }
@@ -98,6 +100,7 @@ namespace Welririx.UI.Web
 			a.Host = this;
 			a.Parent = parent;
 			a.VContext.InstanceId = "A" + (++next);
+			a.VContext.Applet = a;
 			a.VContext.Session = session;
 			applets[a.VContext.InstanceId] = a;
 			Result r = a.SetDefaultValuesInternal();
@@ -120,20 +123,38 @@ namespace Welririx.UI.Web
 		/// <summary>Runs the applet's InitialLoad when its page is first shown; its page's controls are in place by then.</summary>
 		public Result Load(VisualApplet applet)
 		{
-			if (applet.Loaded) return Result.Success;
-			applet.RetrieveStateSettingsInternal();
-			Result r = applet.InitialLoadInternal();
-			if (IsOpen(applet)) applet.SaveStateSettingsInternal();
+			Result r = Result.Success;
+			if (!applet.Loaded)
+			{
+				applet.RetrieveStateSettingsInternal();
+				r = applet.InitialLoadInternal();
+				if (IsOpen(applet)) applet.SaveStateSettingsInternal();
+			}
+			foreach (VisualApplet e in applet.Embedded.ToList()) r += Load(e);
 			return r;
 		}
 
 		internal void Close(VisualApplet a)
 		{
 			applets.Remove(a.VContext.InstanceId);
-			if (Current == a) Current = a.Parent != null && IsOpen(a.Parent) ? a.Parent : null;
+			foreach (VisualApplet e in a.Embedded.ToList()) Close(e);
+			if (Current == a) Current = a.Parent != null && IsOpen(a.Parent) ? a.Parent.Top : null;
 		}
 
 		internal bool IsOpen(VisualApplet a) { return applets.ContainsValue(a); }
+		internal VisualApplet Find(string instanceId) { VisualApplet a; return instanceId != null && applets.TryGetValue(instanceId, out a) ? a : null; }
+
+		/// <summary>Runs a public method of an applet with these arguments (a params method gets them as its array).</summary>
+		internal static Result Invoke(VisualApplet applet, string method, object[] args)
+		{
+			args = args ?? new object[0];
+			MethodInfo m = applet.GetType().GetMethods().Where(x => x.Name == method).OrderBy(x => x.GetParameters().Length == args.Length ? 0 : 1)
+				.FirstOrDefault(x => x.GetParameters().Length == args.Length || (x.GetParameters().Length == 1 && x.GetParameters()[0].ParameterType == typeof(object[])));
+			if (m == null) return Result.Success;
+			bool array = m.GetParameters().Length == 1 && m.GetParameters()[0].ParameterType == typeof(object[]) && !(args.Length == 1 && args[0] is object[]);
+			try { return m.Invoke(applet, array ? new object[] { args } : args) as Result ?? Result.Success; }
+			catch (TargetInvocationException e) { throw e.InnerException ?? e; }
+		}
 
 		/// <summary>
 		/// Runs a rule of the current applet as a form POST does: posted values by control id go into the control
@@ -148,18 +169,29 @@ namespace Welririx.UI.Web
 				foreach (IPostedControl c in page.PostedControls())
 				{
 					string v;
-					if (fields.TryGetValue(c.ID, out v) || (c is Controls.CheckBox && fields.ContainsKey(c.ID + "__shown"))) c.Post(applet, v);
+					if (fields.TryGetValue(c.ID, out v) || (c is Controls.CheckBox && fields.ContainsKey(c.ID + "__shown"))) c.Post(page.OwnerOf((System.Web.UI.Control)c), v);
 				}
 			if (string.IsNullOrEmpty(rule)) return res;
 			object arg = args;
 			if (!string.IsNullOrEmpty(control))
 			{
 				System.Web.UI.Control target = page.FindAppletControl(control);
+				// A control of an embedded applet's view posts the rule to that applet, where it has the rule.
+				VisualApplet owner = target == null ? applet : page.OwnerOf(target);
+				if (owner != applet && owner.GetType().GetMethod(rule) != null) applet = owner;
 				if (target is Tree) applet.VContext.ControlValues[control] = new TreeSelectionState { ActionNodeId = args };
 				else if (target is Grid && !string.IsNullOrEmpty(args)) arg = ((Grid)target).Act(applet, rule, args);
 			}
 			applet.VContext.SourceID = control;
-			MethodInfo m = applet.GetType().GetMethods().FirstOrDefault(x => x.Name == rule && x.GetParameters().Length <= 1 && x.DeclaringType != typeof(object));
+			// "a|b" is the argument list of a rule of several parameters (a feature's row and ID).
+			string[] parts = (args ?? "").Split('|');
+			MethodInfo m = parts.Length > 1 ? applet.GetType().GetMethods().FirstOrDefault(x => x.Name == rule && x.GetParameters().Length == parts.Length) : null;
+			if (m != null)
+			{
+				applet.RetrieveStateSettingsInternal();
+				return Run(applet, m, m.GetParameters().Select((p, i) => Converter.StringToObject(parts[i], p.ParameterType)).ToArray());
+			}
+			m = applet.GetType().GetMethods().FirstOrDefault(x => x.Name == rule && x.GetParameters().Length <= 1 && x.DeclaringType != typeof(object));
 			if (m == null)
 			{
 				Messages.Add("No rule " + rule);
@@ -173,6 +205,12 @@ namespace Welririx.UI.Web
 				else call = new[] { Converter.StringToObject(arg, ps[0].ParameterType) };
 			}
 			applet.RetrieveStateSettingsInternal();
+			return res + Run(applet, m, call);
+		}
+
+		private Result Run(VisualApplet applet, MethodInfo m, object[] call)
+		{
+			Result res = Result.Success;
 			try
 			{
 				object r = m.Invoke(applet, call);
@@ -199,6 +237,11 @@ namespace Welririx.UI.Web
 		internal EventDelegate Callback;
 		internal bool Loaded;
 		private Controls.Page page;
+		/// <summary>The applet whose page this one is embedded in, and the applets embedded in this one's page.</summary>
+		internal VisualApplet EmbeddedIn;
+		internal readonly List<VisualApplet> Embedded = new List<VisualApplet>();
+		/// <summary>The applet whose page shows this one.</summary>
+		internal VisualApplet Top { get { return EmbeddedIn == null ? this : EmbeddedIn.Top; } }
 		private readonly Dictionary<string, object> state = new Dictionary<string, object>();
 
 		/// <summary>The page now shown for this applet, its title, and the user controls swapped into its containers.</summary>
@@ -226,6 +269,7 @@ namespace Welririx.UI.Web
 		{
 			get
 			{
+				if (EmbeddedIn != null) return EmbeddedIn.Page;
 				if (HttpContext.Current != null && page != null && page.ViewUrl == ViewUrl) return page;
 				if (page == null || page.ViewUrl != ViewUrl)
 				{
@@ -287,13 +331,18 @@ namespace Welririx.UI.Web
 		#endregion
 
 		#region Views
+		/// <summary>The page shown before the current one, and its title.</summary>
+		internal string PreviousViewUrl, PreviousViewTitle;
+
 		private Result Show(string url, string title)
 		{
 			List<string> parts = new List<string>();
 			foreach (string p in url.Split('/'))
 				if (p == "..") { if (parts.Count > 1) parts.RemoveAt(parts.Count - 1); }
 				else if (p != ".") parts.Add(p);
-			ViewUrl = string.Join("/", parts);
+			string shown = string.Join("/", parts);
+			if (ViewUrl != null && ViewUrl != shown) { PreviousViewUrl = ViewUrl; PreviousViewTitle = ViewTitle; }
+			ViewUrl = shown;
 			if (title != null) ViewTitle = title;
 			Loaded = false;
 			Host.Current = this;
@@ -317,7 +366,7 @@ namespace Welririx.UI.Web
 		public Result SwapView(string container, string url)
 		{
 			Views[container] = url;
-			if (page != null) page.ShowViews();
+			if (Top.page != null) Top.page.ShowViews();
 			return Result.Success;
 		}
 
@@ -357,6 +406,58 @@ namespace Welririx.UI.Web
 		{
 			BusObjColl = new BusObjPageCollection();
 			return Result.Success;
+		}
+
+		/// <summary>A state value of the applet that called this one.</summary>
+		public T GetStateValueFromParent<T>(string key) { return Parent == null ? default(T) : Parent.GetStateValue<T>(key); }
+
+		public bool HasRight(int right) { return CurrentUser.HasAccess(right); }
+
+		/// <summary>Embeds a child applet in this applet's page: its InitView puts its views into this page's containers.</summary>
+		protected Result EmbedChildApplet(string moniker, object[] args)
+		{
+			VisualApplet child = Host.Create(moniker, this);
+			child.EmbeddedIn = this;
+			Embedded.Add(child);
+			Result r = child.InvokeInitView(args ?? new object[0]);
+			if (Host.IsOpen(child)) child.SaveStateSettingsInternal();
+			return r;
+		}
+
+		/// <summary>An embedded child applet by moniker.</summary>
+		public VisualDelegate FindChild(string moniker)
+		{
+			VisualApplet child = Embedded.FirstOrDefault(c => c.GetType().FullName == moniker);
+			return child == null ? null : new VisualDelegate { AppletID = child.VContext.InstanceId, Moniker = moniker };
+		}
+
+		/// <summary>Runs a method of an embedded child applet.</summary>
+		public Result CallChildApplet(VisualDelegate child, string method, params object[] args)
+		{
+			VisualApplet a = child == null ? null : Host.Find(child.AppletID);
+			return a == null ? Result.Success : AppletHost.Invoke(a, method, args);
+		}
+
+		/// <summary>Runs a method of the applet of a context (when it has one).</summary>
+		public static Result CallEventProc(Context context, string method, object target, params object[] args)
+		{
+			return context == null || context.Applet == null ? Result.Success : AppletHost.Invoke(context.Applet, method, args);
+		}
+
+		/// <summary>
+		/// Runs a method of an applet: of the running one with that ID, else of a new one of the moniker, called as a child
+		/// of the applet the callback belongs to (InitView opens it).
+		/// </summary>
+		public static Result CallEventProc(string appletId, string moniker, string method, object target, object context, Controls.Page page, EventDelegate callback, params object[] args)
+		{
+			VisualApplet caller = callback != null && callback.Target is VisualApplet ? (VisualApplet)callback.Target : page.Applet;
+			VisualApplet a = caller.Host.Find(appletId);
+			if (a != null) return AppletHost.Invoke(a, method, args);
+			VisualApplet child = caller.Host.Create(moniker, caller);
+			child.Callback = callback;
+			Result r = method == "InitView" ? child.InvokeInitView(args ?? new object[0]) : AppletHost.Invoke(child, method, args);
+			if (caller.Host.IsOpen(child)) child.SaveStateSettingsInternal();
+			return r;
 		}
 
 		#region Child applets
@@ -415,7 +516,7 @@ namespace Welririx.UI.Web
 		public Result OpenErrorBox(Exception error) { Host.Messages.Add(error.Message); return Result.Fail(error); }
 
 		/// <summary>A question on the next page; the handler gets the answer ("YES", "NO", "OK") when a button posts it.</summary>
-		public Result OpenMessageBox(string text, CmdShowMessageBox.MessageBoxType type, EventDelegate handler, CmdShowMessageBox.MessageBoxButton[] buttons)
+		public Result OpenMessageBox(string text, CmdShowMessageBox.MessageBoxType type, EventDelegate handler, params CmdShowMessageBox.MessageBoxButton[] buttons)
 		{
 			MessageBox = text;
 			MessageBoxAnswers = type == CmdShowMessageBox.MessageBoxType.OK ? new[] { "OK" } : type == CmdShowMessageBox.MessageBoxType.YesNo ? new[] { "YES", "NO" } : new[] { "YES", "NO", "CANCEL" };
@@ -438,6 +539,8 @@ namespace Welririx.UI.Web
 		public Result OpenErrorBox(Result result) { Host.Messages.Add(result.ToString()); return result; }
 
 		public string LoadLocalString(string key) { return ServerApp.Strings.LoadLocalString(key, this); }
+		public string LoadLocalString(string key, params object[] args) { return ServerApp.Strings.LoadLocalString(key, this, args); }
+		public Result LoadLocalString(ref string text, string key, params string[] args) { return ServerApp.Strings.LoadLocalString(ref text, this, key, args); }
 		public string LoadLocalString(string key, object args) { return ServerApp.Strings.LoadLocalString(key, this, args); }
 		public Result LoadLocalString(ref string text, string key) { return ServerApp.Strings.LoadLocalString(ref text, this, key); }
 		public Result LoadLocalString(ref string text, string key, object args) { return ServerApp.Strings.LoadLocalString(ref text, this, key, args); }
@@ -452,6 +555,12 @@ namespace Welririx.UI.Web
 
 namespace Welririx.UI.Web
 {
+	/// <summary>Names a running applet: its ID and moniker.</summary>
+	public class VisualDelegate
+	{
+		public string AppletID, Moniker;
+	}
+
 	public class BusObjPageItem
 	{
 		public string Page, Applet, CompListId;

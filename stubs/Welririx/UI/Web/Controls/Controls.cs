@@ -33,7 +33,8 @@ namespace Welririx.UI.Web.Controls
 		}
 		private bool enabled = true;
 
-		protected VisualApplet Applet { get { Page p = Page as Page; return p == null ? null : p.Applet; } }
+		/// <summary>The applet the control belongs to (an embedded applet's for a control of its view).</summary>
+		protected VisualApplet Applet { get { Page p = Page as Page; return p == null ? null : p.OwnerOf(this); } }
 
 		/// <summary>A control that code renames inside a swapped view keeps its new ID whenever the view is shown again.</summary>
 		public override string ID
@@ -318,6 +319,9 @@ namespace Welririx.UI.Web.Controls
 	}
 
 	public class TabPage : GroupBox { }
+
+	/// <summary>Tab pages; all of them show, one after the other.</summary>
+	public class TabPane : GroupBox { }
 
 	/// <summary>The place a SwapView puts a user control.</summary>
 	public class UserControlContainer : AppletControl

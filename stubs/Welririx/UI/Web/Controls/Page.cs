@@ -58,11 +58,33 @@ namespace Welririx.UI.Web.Controls
 			Context.ApplicationInstance.CompleteRequest();
 		}
 
-		/// <summary>Loads the user controls that SwapView put into the containers.</summary>
+		/// <summary>The containers whose views are embedded applets', by container ID.</summary>
+		private readonly Dictionary<string, VisualApplet> owners = new Dictionary<string, VisualApplet>();
+
+		/// <summary>The applet a control belongs to: the embedded applet whose view holds it, else the page's.</summary>
+		public VisualApplet OwnerOf(System.Web.UI.Control control)
+		{
+			for (System.Web.UI.Control c = control; c != null; c = c.Parent)
+			{
+				VisualApplet owner;
+				if (c is UserControlContainer && c.ID != null && owners.TryGetValue(c.ID, out owner)) return owner;
+			}
+			return Applet;
+		}
+
+		private static IEnumerable<VisualApplet> WithEmbedded(VisualApplet a)
+		{
+			yield return a;
+			foreach (VisualApplet e in a.Embedded) foreach (VisualApplet d in WithEmbedded(e)) yield return d;
+		}
+
+		/// <summary>Loads the user controls that SwapView put into the containers (the page applet's and its embedded applets').</summary>
 		internal void ShowViews()
 		{
-			foreach (KeyValuePair<string, string> v in Applet.Views.ToList())
+			foreach (VisualApplet applet in WithEmbedded(Applet).ToList())
+			foreach (KeyValuePair<string, string> v in applet.Views.ToList())
 			{
+				if (applet != Applet) owners[v.Key] = applet;
 				string shown;
 				if (shownViews.TryGetValue(v.Key, out shown) && shown == v.Value) continue;
 				System.Web.UI.Control container = FindAppletControl(v.Key);
@@ -74,7 +96,7 @@ namespace Welririx.UI.Web.Controls
 				foreach (AppletControl c in All(view).OfType<AppletControl>().ToList())
 				{
 					object renamed;
-					if (c.ID != null && Applet.ClientState.TryGetValue("id:" + v.Key + ":" + c.ID, out renamed)) c.ID = (string)renamed;
+					if (c.ID != null && applet.ClientState.TryGetValue("id:" + v.Key + ":" + c.ID, out renamed)) c.ID = (string)renamed;
 				}
 			}
 		}

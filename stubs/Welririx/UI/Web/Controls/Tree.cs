@@ -203,7 +203,7 @@ namespace Welririx.UI.Web.Controls
 	public class CmdShowMessageBox
 	{
 		public enum MessageBoxType { OK, YesNo, YesNoCancel }
-		public enum MessageBoxButton { One, Two, Three }
+		public enum MessageBoxButton { One, Two, Three, Yes, No, OK }
 	}
 
 	/// <summary>Grids render from their data on every page, so a refresh has nothing more to do.</summary>
