@@ -175,7 +175,7 @@ namespace Welririx.AssetManagement.Roadway
             // whose ExpireDateTime equals viewDate is therefore already out of view. The pair is
             // grouped the same way as the effective-date pair above.
             innerCol2.Add(new IDOperativeByCommonID("AssetManagement.Roadway", "RoadwayAsset.ExpireDateTime", ComparisonOperator.GreaterThan, viewDate));
-            innerCol2.Add(new IDOperativeByCommonID("AssetManagement.Roadway", "RoadwayAsset.ExpireDateTime", ComparisonOperator.IsNotNull, true));
+            innerCol2.Add(new IDOperativeByCommonID("AssetManagement.Roadway", "RoadwayAsset.ExpireDateTime", ComparisonOperator.IsNull, true));
             opCol.Add(new IDOpNestCollection(innerCol2, Concatinator.Or, Concatinator.And));
 
             // An empty key list means no routeway is configured, so every routeway on the roadway
@@ -308,7 +308,7 @@ namespace Welririx.AssetManagement.Roadway
             innerCol1.Add(new IDOperativeByCommonID("AssetManagement.Roadway", "RWAttribute.EffectiveDate", ComparisonOperator.IsNotNull, true));
             opCol.Add(new IDOpNestCollection(innerCol1, Concatinator.Or, Concatinator.And));
             innerCol2.Add(new IDOperativeByCommonID("AssetManagement.Roadway", "RWAttribute.ExpireDateTime", ComparisonOperator.GreaterThan, viewDate));
-            innerCol2.Add(new IDOperativeByCommonID("AssetManagement.Roadway", "RWAttribute.ExpireDateTime", ComparisonOperator.IsNotNull, true));
+            innerCol2.Add(new IDOperativeByCommonID("AssetManagement.Roadway", "RWAttribute.ExpireDateTime", ComparisonOperator.IsNull, true));
             opCol.Add(new IDOpNestCollection(innerCol2, Concatinator.Or, Concatinator.And));
 
             result += attrCol.Load(opCol);
@@ -375,7 +375,7 @@ namespace Welririx.AssetManagement.Roadway
             innerCol1.Add(new IDOperativeByCommonID("AssetManagement.Roadway", "Element.EffectiveDate", ComparisonOperator.IsNotNull, true));
             opCol.Add(new IDOpNestCollection(innerCol1, Concatinator.Or, Concatinator.And));
             innerCol2.Add(new IDOperativeByCommonID("AssetManagement.Roadway", "Element.ExpireDateTime", ComparisonOperator.GreaterThan, viewDate));
-            innerCol2.Add(new IDOperativeByCommonID("AssetManagement.Roadway", "Element.ExpireDateTime", ComparisonOperator.IsNotNull, true));
+            innerCol2.Add(new IDOperativeByCommonID("AssetManagement.Roadway", "Element.ExpireDateTime", ComparisonOperator.IsNull, true));
             opCol.Add(new IDOpNestCollection(innerCol2, Concatinator.Or, Concatinator.And));
 
             if (allViewedROWPkeys.Count > 0)
@@ -443,7 +443,7 @@ namespace Welririx.AssetManagement.Roadway
             innerCol1.Add(new IDOperativeByCommonID("AssetManagement.Roadway", "Lane.EffectiveDate", ComparisonOperator.IsNotNull, true));
             opCol.Add(new IDOpNestCollection(innerCol1, Concatinator.Or, Concatinator.And));
             innerCol2.Add(new IDOperativeByCommonID("AssetManagement.Roadway", "Lane.ExpireDateTime", ComparisonOperator.GreaterThan, viewDate));
-            innerCol2.Add(new IDOperativeByCommonID("AssetManagement.Roadway", "Lane.ExpireDateTime", ComparisonOperator.IsNotNull, true));
+            innerCol2.Add(new IDOperativeByCommonID("AssetManagement.Roadway", "Lane.ExpireDateTime", ComparisonOperator.IsNull, true));
             opCol.Add(new IDOpNestCollection(innerCol2, Concatinator.Or, Concatinator.And));
             #endregion
 

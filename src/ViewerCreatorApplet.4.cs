@@ -57,14 +57,14 @@ namespace Welririx.AssetManagement.Roadway
 
             // Each nested group ORs its own conditions and is ANDed onto the outer filter. The
             // effective test therefore reads (effective <= bound OR effective is null).
-            ops.Add(new IDOpNestCollection(orDate1Ops, Concatinator.AND, Concatinator.OR));
+            ops.Add(new IDOpNestCollection(orDate1Ops, Concatinator.OR, Concatinator.AND));
 
             // A record stays visible through its expiry moment; a null expiry means it never
             // expires.
             orDate2Ops.Add(new IDOperativeByCommonID("AssetManagement.Roadway", "Marking.ExpireDateTime", ComparisonOperator.GTEQ, newDateTime));
             orDate2Ops.Add(new IDOperativeByCommonID("AssetManagement.Roadway", "Marking.ExpireDateTime", ComparisonOperator.ISNULL, true));
     
-            ops.Add(new IDOpNestCollection(orDate2Ops, Concatinator.AND, Concatinator.OR));
+            ops.Add(new IDOpNestCollection(orDate2Ops, Concatinator.OR, Concatinator.AND));
 
             if (allViewedROWPkeys.Count > 0)
             {
@@ -145,12 +145,12 @@ namespace Welririx.AssetManagement.Roadway
             orDate1Ops.Add(new IDOperativeByCommonID("AssetManagement.Roadway", "AttachedDistanceMarker.EffectiveDate", ComparisonOperator.LTEQ, newDateTime.AddDays(1)));
             orDate1Ops.Add(new IDOperativeByCommonID("AssetManagement.Roadway", "AttachedDistanceMarker.EffectiveDate", ComparisonOperator.ISNULL, true));
 
-            ops.Add(new IDOpNestCollection(orDate1Ops, Concatinator.AND, Concatinator.OR));
+            ops.Add(new IDOpNestCollection(orDate1Ops, Concatinator.OR, Concatinator.AND));
 
             orDate2Ops.Add(new IDOperativeByCommonID("AssetManagement.Roadway", "AttachedDistanceMarker.ExpireDateTime", ComparisonOperator.GTEQ, newDateTime));
             orDate2Ops.Add(new IDOperativeByCommonID("AssetManagement.Roadway", "AttachedDistanceMarker.ExpireDateTime", ComparisonOperator.ISNULL, true));
     
-            ops.Add(new IDOpNestCollection(orDate2Ops, Concatinator.AND, Concatinator.OR));
+            ops.Add(new IDOpNestCollection(orDate2Ops, Concatinator.OR, Concatinator.AND));
 
             result += segDistanceMarkers.Load(ops);
 
@@ -204,7 +204,7 @@ namespace Welririx.AssetManagement.Roadway
             // roadway assets never reach the schematic.
             orTypeOps.Add(new IDOperativeByCommonID("AssetManagement.Roadway", "RoadwayAsset.AssociatedAsset.AssetType.AssetType", ComparisonOperator.Equal, 100));
             orTypeOps.Add(new IDOperativeByCommonID("AssetManagement.Roadway", "RoadwayAsset.AssociatedAsset.AssetType.AssetType", ComparisonOperator.Equal, 68));
-            ops.Add(new IDOpNestCollection(orTypeOps, Concatinator.AND, Concatinator.OR));
+            ops.Add(new IDOpNestCollection(orTypeOps, Concatinator.OR, Concatinator.AND));
 
             var orDate1Ops = new DBOperativeCollection();
             var orDate2Ops = new DBOperativeCollection();
@@ -212,12 +212,12 @@ namespace Welririx.AssetManagement.Roadway
             orDate1Ops.Add(new IDOperativeByCommonID("AssetManagement.Roadway", "RoadwayAsset.EffectiveDate", ComparisonOperator.LTEQ, newDateTime.AddDays(1)));
             orDate1Ops.Add(new IDOperativeByCommonID("AssetManagement.Roadway", "RoadwayAsset.EffectiveDate", ComparisonOperator.ISNULL, true));
 
-            ops.Add(new IDOpNestCollection(orDate1Ops, Concatinator.AND, Concatinator.OR));
+            ops.Add(new IDOpNestCollection(orDate1Ops, Concatinator.OR, Concatinator.AND));
 
             orDate2Ops.Add(new IDOperativeByCommonID("AssetManagement.Roadway", "RoadwayAsset.ExpireDateTime", ComparisonOperator.GTEQ, newDateTime));
             orDate2Ops.Add(new IDOperativeByCommonID("AssetManagement.Roadway", "RoadwayAsset.ExpireDateTime", ComparisonOperator.ISNULL, true));
     
-            ops.Add(new IDOpNestCollection(orDate2Ops, Concatinator.AND, Concatinator.OR));
+            ops.Add(new IDOpNestCollection(orDate2Ops, Concatinator.OR, Concatinator.AND));
 
             RWAs.Load(ops);
 
@@ -314,12 +314,12 @@ namespace Welririx.AssetManagement.Roadway
             orDate1Ops.Add(new IDOperativeByCommonID("AssetManagement.Roadway", "RWAttribute.EffectiveDate", ComparisonOperator.LTEQ, newDateTime.AddDays(1)));
             orDate1Ops.Add(new IDOperativeByCommonID("AssetManagement.Roadway", "RWAttribute.EffectiveDate", ComparisonOperator.ISNULL, true));
 
-            ops.Add(new IDOpNestCollection(orDate1Ops, Concatinator.AND, Concatinator.OR));
+            ops.Add(new IDOpNestCollection(orDate1Ops, Concatinator.OR, Concatinator.AND));
 
             orDate2Ops.Add(new IDOperativeByCommonID("AssetManagement.Roadway", "RWAttribute.ExpireDateTime", ComparisonOperator.GTEQ, newDateTime));
             orDate2Ops.Add(new IDOperativeByCommonID("AssetManagement.Roadway", "RWAttribute.ExpireDateTime", ComparisonOperator.ISNULL, true));
     
-            ops.Add(new IDOpNestCollection(orDate2Ops, Concatinator.AND, Concatinator.OR));
+            ops.Add(new IDOpNestCollection(orDate2Ops, Concatinator.OR, Concatinator.AND));
 
             RWAs.Load(ops);
 

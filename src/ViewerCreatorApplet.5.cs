@@ -465,9 +465,9 @@ namespace Welririx.AssetManagement.Roadway
 					string strService = "Service";
 					LoadLocalString(ref strService, strService);
 					Hashtable assetTypeList = new Hashtable();
-					IAssetTypeCollection atCollection = (IAssetTypeCollection)NewComponent("Welririx.AssetManagement.AssetTypeCollection");
+					Welririx.AssetManagement.IAssetTypeCollection atCollection = (Welririx.AssetManagement.IAssetTypeCollection)NewComponent("Welririx.AssetManagement.AssetTypeCollection");
 					atCollection.Load();
-					foreach (IAssetType aType in atCollection)
+					foreach (Welririx.AssetManagement.IAssetType aType in atCollection)
 					{
 						// The asset types are indexed by number as a string, to match the string
 						// entries in siInspsAssetList.

@@ -466,7 +466,7 @@ namespace Welririx.AssetManagement.Roadway
         /// </summary>
         protected bool HasWorkOrderAddAccess( int AssetType )
         {
-            IAssetType assetType = NewComponent<IAssetType>();
+            Welririx.AssetManagement.IAssetType assetType = NewComponent<Welririx.AssetManagement.IAssetType>();
             assetType.AssetType = AssetType;
             return assetType.HasWorkOrderAccess( AssetTypeAccessType.Add );
         }

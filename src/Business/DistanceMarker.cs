@@ -101,6 +101,11 @@ namespace Welririx.AssetManagement.Roadway
 		IDistanceMarker DistanceMarker { get; set; }
 		double FeetFromEntity { get; set; }
 		double FeetToEntity { get; set; }
+		/// <summary>The numbering of the stretch the marker stands for (mile 5 to 6).</summary>
+		double DistanceMarkerFrom { get; set; }
+		double DistanceMarkerTo { get; set; }
+		DateTime EffectiveDate { get; set; }
+		DateTime ExpireDateTime { get; set; }
 	}
 
 	[Table("ASSETMANAGEMENT_ROADWAY.RWATTDM")]
@@ -116,6 +121,10 @@ namespace Welririx.AssetManagement.Roadway
 		[Column("DMKEY")] public IDistanceMarker DistanceMarker { get { return Ref(ref marker); } set { marker = value; } }
 		[Column("FROMFT")] public double FeetFromEntity { get; set; }
 		[Column("TOFT")] public double FeetToEntity { get; set; }
+		[Column("DMFROM")] public double DistanceMarkerFrom { get; set; }
+		[Column("DMTO")] public double DistanceMarkerTo { get; set; }
+		[Column("EFFDTTM")] public DateTime EffectiveDate { get; set; } = NullDefault.DateTimeDefault;
+		[Column("EXPDTTM")] public DateTime ExpireDateTime { get; set; } = NullDefault.DateTimeDefault;
 	}
 
 	public interface IAttachedDistanceMarkerCollection : IComponentCollection

@@ -17,6 +17,12 @@ namespace Welririx.AssetManagement.Roadway
 		double FeetFromEntity { get; set; }
 		double FeetToEntity { get; set; }
 		bool IsExpired { get; set; }
+		IRoadwayROWP RightOfWayPosition { get; set; }
+		/// <summary>The symbol the viewer's schematic shows (NONE, INTERSECTION, INTERCHANGE …) and on which side (L, R, B).</summary>
+		string SchematicIcon { get; set; }
+		string Side { get; set; }
+		DateTime EffectiveDate { get; set; }
+		DateTime ExpireDateTime { get; set; }
 	}
 
 	[Table("ASSETMANAGEMENT_ROADWAY.RWCOMP")]
@@ -31,6 +37,12 @@ namespace Welririx.AssetManagement.Roadway
 		[Column("FROMFT")] public double FeetFromEntity { get; set; }
 		[Column("TOFT")] public double FeetToEntity { get; set; }
 		[Column("ISEXPIRED")] public bool IsExpired { get; set; }
+		[Column("ROWP")] public IRoadwayROWP RightOfWayPosition { get { return Ref(ref rowp); } set { rowp = value; } }
+		[Column("ICON")] public string SchematicIcon { get; set; } = "NONE";
+		[Column("SIDE")] public string Side { get; set; } = "B";
+		[Column("EFFDTTM")] public DateTime EffectiveDate { get; set; } = NullDefault.DateTimeDefault;
+		[Column("EXPDTTM")] public DateTime ExpireDateTime { get; set; } = NullDefault.DateTimeDefault;
+		private IRoadwayROWP rowp;
 	}
 
 	/// <summary>What the placed features of a roadway type's feature types have in common: the roadway, the stretch and a value.</summary>
@@ -42,6 +54,10 @@ namespace Welririx.AssetManagement.Roadway
 		[Column("FROMFT")] public double FeetFromEntity { get; set; }
 		[Column("TOFT")] public double FeetToEntity { get; set; }
 		[Column("CHARVALUE")] public string CharacterFieldValue { get; set; } = "";
+		[Column("ROWP")] public IRoadwayROWP RightOfWayPosition { get { return Ref(ref rowp); } set { rowp = value; } }
+		[Column("EFFDTTM")] public DateTime EffectiveDate { get; set; } = NullDefault.DateTimeDefault;
+		[Column("EXPDTTM")] public DateTime ExpireDateTime { get; set; } = NullDefault.DateTimeDefault;
+		private IRoadwayROWP rowp;
 	}
 
 	public interface IPlacedFeature : IComponent
@@ -50,6 +66,9 @@ namespace Welririx.AssetManagement.Roadway
 		double FeetFromEntity { get; set; }
 		double FeetToEntity { get; set; }
 		string CharacterFieldValue { get; set; }
+		IRoadwayROWP RightOfWayPosition { get; set; }
+		DateTime EffectiveDate { get; set; }
+		DateTime ExpireDateTime { get; set; }
 	}
 
 	/// <summary>An attribute value on a stretch of a roadway: text or list value, a number or a date by the attribute type.</summary>
@@ -58,6 +77,9 @@ namespace Welririx.AssetManagement.Roadway
 	public interface IRWAttribute : IRWAttributeBase
 	{
 		int RoadwayAttributeKey { get; set; }
+		/// <summary>The attribute type's data type (TEXT, NUMBER, DATE, LIST …), which says which value the attribute has.</summary>
+		string AttributeType { get; }
+		string SchematicIcon { get; set; }
 		double FloatFieldValue { get; set; }
 		DateTime DateFieldValue { get; set; }
 	}
@@ -71,6 +93,8 @@ namespace Welririx.AssetManagement.Roadway
 		[Column("ATTTYPEKEY")] public IAttributeType AttributeDefinition { get { return Ref(ref definition); } set { definition = value; } }
 		[Column("NUMVALUE")] public double FloatFieldValue { get; set; }
 		[Column("DATEVALUE")] public DateTime DateFieldValue { get; set; } = NullDefault.DateTimeDefault;
+		[Column("ICON")] public string SchematicIcon { get; set; } = "NONE";
+		public string AttributeType { get { return AttributeDefinition.AttributeType; } }
 	}
 
 	public interface IElementBase : IPlacedFeature { int ElementKey { get; set; } IElementType ElementDefinition { get; set; } }
@@ -109,21 +133,53 @@ namespace Welririx.AssetManagement.Roadway
 		[Column("MRKTYPEKEY")] public IMarkingType MarkingDefinition { get { return Ref(ref definition); } set { definition = value; } }
 	}
 
-	/// <summary>The placed features of one roadway.</summary>
+	/// <summary>The placed features of one roadway (and of one feature type).</summary>
 	public interface IPlacedFeatureCollection : IComponentCollection { int Roadway { get; set; } }
 
-	public interface IRoadwayAssetCollection : IPlacedFeatureCollection { }
-	public class RoadwayAssetCollection : ComponentCollection<IRoadwayAsset>, IRoadwayAssetCollection { [Column("COMPKEY")] public int Roadway { get; set; } }
+	public interface IRoadwayAssetCollection : IPlacedFeatureCollection
+	{
+		/// <summary>The roadway's assets of a host asset type.</summary>
+		Result GetRoadwayAssets(int roadwayKey, int assetType);
+	}
 
-	public interface IRWAttributeCollection : IPlacedFeatureCollection { }
-	public class RWAttributeCollection : ComponentCollection<IRWAttribute>, IRWAttributeCollection { [Column("COMPKEY")] public int Roadway { get; set; } }
+	public class RoadwayAssetCollection : ComponentCollection<IRoadwayAsset>, IRoadwayAssetCollection
+	{
+		[Column("COMPKEY")] public int Roadway { get; set; }
 
-	public interface IElementCollection : IPlacedFeatureCollection { }
-	public class ElementCollection : ComponentCollection<IElement>, IElementCollection { [Column("COMPKEY")] public int Roadway { get; set; } }
+		public Result GetRoadwayAssets(int roadwayKey, int assetType)
+		{
+			Roadway = roadwayKey;
+			Welririx.Core.Data.DBOperativeCollection ops = new Welririx.Core.Data.DBOperativeCollection();
+			ops.Add(new Welririx.Core.Data.IDOperativeByCommonID("AssetManagement.Roadway", "RoadwayAsset.AssociatedAsset.AssetType.AssetType", assetType));
+			return Load(ops);
+		}
+	}
 
-	public interface ILaneCollection : IPlacedFeatureCollection { }
-	public class LaneCollection : ComponentCollection<ILane>, ILaneCollection { [Column("COMPKEY")] public int Roadway { get; set; } }
+	public interface IRWAttributeCollection : IPlacedFeatureCollection { int AttributeDefinition { get; set; } }
+	public class RWAttributeCollection : ComponentCollection<IRWAttribute>, IRWAttributeCollection
+	{
+		[Column("COMPKEY")] public int Roadway { get; set; }
+		[Column("ATTTYPEKEY")] public int AttributeDefinition { get; set; }
+	}
 
-	public interface IMarkingCollection : IPlacedFeatureCollection { }
-	public class MarkingCollection : ComponentCollection<IMarking>, IMarkingCollection { [Column("COMPKEY")] public int Roadway { get; set; } }
+	public interface IElementCollection : IPlacedFeatureCollection { int ElementDefinition { get; set; } }
+	public class ElementCollection : ComponentCollection<IElement>, IElementCollection
+	{
+		[Column("COMPKEY")] public int Roadway { get; set; }
+		[Column("ELMTYPEKEY")] public int ElementDefinition { get; set; }
+	}
+
+	public interface ILaneCollection : IPlacedFeatureCollection { int LaneDefinition { get; set; } }
+	public class LaneCollection : ComponentCollection<ILane>, ILaneCollection
+	{
+		[Column("COMPKEY")] public int Roadway { get; set; }
+		[Column("LANETYPEKEY")] public int LaneDefinition { get; set; }
+	}
+
+	public interface IMarkingCollection : IPlacedFeatureCollection { int MarkingDefinition { get; set; } }
+	public class MarkingCollection : ComponentCollection<IMarking>, IMarkingCollection
+	{
+		[Column("COMPKEY")] public int Roadway { get; set; }
+		[Column("MRKTYPEKEY")] public int MarkingDefinition { get; set; }
+	}
 }

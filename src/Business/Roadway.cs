@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Data;
 using Welririx.Core;
 using Welririx.Core.Business;
@@ -23,6 +24,21 @@ namespace Welririx.AssetManagement.Roadway
 		bool IsCurrent { get; set; }
 		IAsset Asset { get; }
 		IRoadwayServiceInspectionCollection ServiceInspections { get; }
+		/// <summary>The features placed on the roadway; current: only those not expired before today.</summary>
+		IRoadwayAssetCollection RoadwayAssets(bool current);
+		IRWAttributeCollection Attributes(bool current);
+		IElementCollection Elements(bool current);
+		ILaneCollection Lanes(bool current);
+		IMarkingCollection Markings(bool current);
+		IAttachedDistanceMarkerCollection AttachedDistanceMarkers(bool current);
+		/// <summary>Makes a new current version of the source roadway with the chosen kinds of feature; this roadway becomes it.</summary>
+		Result VersionRoadway(IRoadway source, VersionDetails details);
+	}
+
+	/// <summary>The kinds of feature a new version of a roadway takes over.</summary>
+	public class VersionDetails
+	{
+		public bool CopyAssets, CopyAttributes, CopyElements, CopyLanes, CopyMarkings, CopyDistanceMarkers;
 	}
 
 	[Table("ASSETMANAGEMENT_ROADWAY.RWROAD")]
@@ -54,6 +70,64 @@ namespace Welririx.AssetManagement.Roadway
 				inspections.Load();
 				return inspections;
 			}
+		}
+
+		private T Features<T>(T features, bool current) where T : IComponentCollection
+		{
+			features.SetProperty("Roadway", AssetKey);
+			DBOperativeCollection ops = new DBOperativeCollection();
+			if (current)
+			{
+				DBOperativeCollection notExpired = new DBOperativeCollection();
+				notExpired.Add(new IDOperative("AssetManagement.Roadway", "EXPDTTM", ComparisonOperator.IsNull, null));
+				notExpired.Add(new IDOperative("AssetManagement.Roadway", "EXPDTTM", ComparisonOperator.GreaterThanOrEqual, ServerApp.GetDateToday()));
+				ops.Add(new IDOpNestCollection(notExpired, Concatinator.Or, Concatinator.And));
+			}
+			features.Load(ops);
+			return features;
+		}
+
+		public IRoadwayAssetCollection RoadwayAssets(bool current) { return Features(new RoadwayAssetCollection(), current); }
+		public IRWAttributeCollection Attributes(bool current) { return Features(new RWAttributeCollection(), current); }
+		public IElementCollection Elements(bool current) { return Features(new ElementCollection(), current); }
+		public ILaneCollection Lanes(bool current) { return Features(new LaneCollection(), current); }
+		public IMarkingCollection Markings(bool current) { return Features(new MarkingCollection(), current); }
+		public IAttachedDistanceMarkerCollection AttachedDistanceMarkers(bool current) { return Features(new AttachedDistanceMarkerCollection(), current); }
+
+		/// <summary>
+		/// Adds the next version of the source roadway (same ID and values, current) with copies of its current features of
+		/// the chosen kinds, and makes the source historic; this component then holds the new version.
+		/// </summary>
+		public Result VersionRoadway(IRoadway source, VersionDetails details)
+		{
+			Roadway old = new Roadway { AssetKey = source.AssetKey };
+			Result r = old.Load();
+			if (r.IsNoDataFound) return r;
+			List<IComponentCollection> copies = new List<IComponentCollection>();
+			if (details.CopyAssets) copies.Add(old.RoadwayAssets(true));
+			if (details.CopyAttributes) copies.Add(old.Attributes(true));
+			if (details.CopyElements) copies.Add(old.Elements(true));
+			if (details.CopyLanes) copies.Add(old.Lanes(true));
+			if (details.CopyMarkings) copies.Add(old.Markings(true));
+			if (details.CopyDistanceMarkers) copies.Add(old.AttachedDistanceMarkers(true));
+			r = BeginTransaction("VersionRoadway");
+			old.IsCurrent = false;
+			r += old.Update();
+			CopyFrom(old);
+			AssetKey = 0;
+			Version = old.Version + 1;
+			IsCurrent = true;
+			r += Add();
+			foreach (IComponentCollection features in copies)
+				foreach (Component feature in features)
+				{
+					feature.SetProperty("Roadway.AssetKey", AssetKey);
+					feature.AsNew();
+					r += feature.Add();
+				}
+			if (r.HasFailed) RollBackTransaction("VersionRoadway");
+			else r += CommitTransaction("VersionRoadway");
+			return r;
 		}
 
 		/// <summary>The current roadway of the ID.</summary>

@@ -122,7 +122,6 @@ namespace Welririx.UI.Web.Common { internal class NamespacePlaceholder { } }
 namespace Welririx.UI.Web.Controls { internal class NamespacePlaceholder { } }
 namespace Welririx.UI.Web.Controls.ErrorHandling { internal class NamespacePlaceholder { } }
 namespace Welririx.UI.Web.Controls.Layout { internal class NamespacePlaceholder { } }
-namespace Welririx.UI.Web.Controls.LinearAsset { internal class NamespacePlaceholder { } }
 namespace Welririx.UI.Web.Controls.Preferences { internal class NamespacePlaceholder { } }
 namespace Welririx.UI.Web.Controls.Search { internal class NamespacePlaceholder { } }
 namespace Welririx.UI.Web.Data { internal class NamespacePlaceholder { } }

@@ -13,9 +13,24 @@ namespace Welririx.AssetManagement
 		string Description { get; set; }
 	}
 
-	[Table("ASSETMANAGEMENT.COMPTYPE")]
-	public class AssetTypeBase : Component, IAssetTypeBase
+	public enum AssetTypeAccessType { View, Add, Edit, Delete }
+
+	/// <summary>An asset type as the host's forms see it: with the user's access to its work orders.</summary>
+	public interface IAssetType : IAssetTypeBase
 	{
+		bool HasWorkOrderAccess(AssetTypeAccessType access);
+	}
+
+	public interface IAssetTypeCollection : IComponentCollection { }
+
+	public class AssetTypeCollection : ComponentCollection<IAssetTypeBase>, IAssetTypeCollection { }
+
+	[Table("ASSETMANAGEMENT.COMPTYPE")]
+	public class AssetTypeBase : Component, IAssetType
+	{
+		/// <summary>Work orders belong to the work-management module, which this host does not have.</summary>
+		public bool HasWorkOrderAccess(AssetTypeAccessType access) { return false; }
+
 		[Column("COMPTYPE", Key = true)] public int AssetType { get; set; }
 		[Column("CODE", ID = true)] public string Code { get; set; } = "";
 		[Column("DESCRIPT")] public string Description { get; set; } = "";

@@ -72,7 +72,7 @@ namespace Welririx.AssetManagement
 		}
 
 		/// <summary>Embeds a child applet (the linear viewer) in this viewer's page.</summary>
-		protected Result AddChildApplet(string moniker, ref string error, object container, object context, object[] args)
+		protected Result AddChildApplet(string moniker, ref string error, object container, object context, params object[] args)
 		{
 			Result r = EmbedChildApplet(moniker, args);
 			if (r.HasFailed) error = r.ToString();

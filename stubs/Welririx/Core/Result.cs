@@ -29,6 +29,8 @@ namespace Welririx.Core
 		public static Result Fail(string message) { return new Result(Outcome.Failed, message); }
 		public static Result Fail(Exception error) { return new Result(Outcome.Failed, error.Message); }
 
+		/// <summary>The outcome as a number: 0 success, 1 no data found, 2 failed.</summary>
+		public long Code { get { return (long)outcome; } }
 		public bool IsSuccess { get { return outcome != Outcome.Failed; } }
 		public bool HasFailed { get { return outcome == Outcome.Failed; } }
 		public bool IsNoDataFound { get { return outcome == Outcome.NoDataFound; } }

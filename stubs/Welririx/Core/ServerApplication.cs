@@ -123,6 +123,8 @@ namespace Welririx.Core.ServerApplication
 	{
 		protected SysConfig() { }
 		public static bool OpenNewWindows { get { return false; } }
+		/// <summary>The culture numbers and dates are shown in.</summary>
+		public static System.Globalization.CultureInfo Culture { get { return System.Globalization.CultureInfo.CurrentCulture; } }
 	}
 
 	/// <summary>The string tables shipped in web/App_Data/Strings: "key=text" lines, {0} for arguments.</summary>
@@ -165,6 +167,8 @@ namespace Welririx.Core.ServerApplication
 
 		public static Result LoadLocalString(ref string text, string key) { return LoadLocalString(ref text, null, key, null); }
 		public static Result LoadLocalString(ref string text, object context, string key) { return LoadLocalString(ref text, context, key, null); }
+		public static Result LoadLocalString(ref string text, object context, string key, params object[] args) { return LoadLocalString(ref text, context, key, (object)args); }
+
 		public static Result LoadLocalString(ref string text, object context, string key, object args)
 		{
 			string found;

@@ -73,11 +73,13 @@ namespace Welririx.Core.Business
 	public interface IComponentCollection : IComponent, IEnumerable
 	{
 		int Count { get; }
+		IComponent this[int index] { get; }
+		Result Load(DBOperativeCollection tables, DBOperativeCollection operatives);
 		Result Load(bool all);
 		Result Load(DBOperativeCollection operatives);
 		Result Load(DBOperativeCollection operatives, bool all);
 		/// <summary>The order the next loads list the items in (a property of the items).</summary>
-		void SetOrderBy(string property, OrderByDirection direction);
+		Result SetOrderBy(string property, OrderByDirection direction);
 	}
 
 	/// <summary>Reads and writes properties by path and runs the named transactions; shared by components and collections.</summary>
@@ -262,6 +264,9 @@ namespace Welririx.Core.Business
 			loadedKey = -1;
 		}
 
+		/// <summary>Makes the component a new record (no key yet), to be added as a copy.</summary>
+		public void AsNew() { KeyValue = 0; loadedKey = -1; }
+
 		/// <summary>Copies the stored values of another component of the same kind.</summary>
 		public void CopyFrom(IComponent source)
 		{
@@ -359,6 +364,7 @@ namespace Welririx.Core.Business
 
 		public int Count { get { return items.Count; } }
 		public T this[int index] { get { return items[index]; } }
+		IComponent IComponentCollection.this[int index] { get { return items[index]; } }
 		public IEnumerator<T> GetEnumerator() { return items.GetEnumerator(); }
 		IEnumerator IEnumerable.GetEnumerator() { return items.GetEnumerator(); }
 		public void Add(T item) { items.Add(item); }
@@ -367,10 +373,14 @@ namespace Welririx.Core.Business
 		protected virtual Type ItemType { get { return ServerApp.FindType(typeof(T).FullName); } }
 
 		private string orderBy;
-		public void SetOrderBy(string property, OrderByDirection direction)
+		public Result SetOrderBy(string property, OrderByDirection direction)
 		{
 			orderBy = Component.ColumnOf(ItemType, new[] { property }) + (direction == OrderByDirection.Descending || direction == OrderByDirection.DESC ? " DESC" : "");
+			return Result.Success;
 		}
+
+		/// <summary>Loads with the conditions; the first collection names the table (the collection's own here).</summary>
+		public Result Load(DBOperativeCollection tables, DBOperativeCollection operatives) { return Load(operatives, false); }
 
 		public virtual Result Load() { return Load(null, false); }
 		public Result Load(bool all) { return Load(null, all); }

@@ -9,6 +9,12 @@ namespace Welririx.Core.Configuration
 	{
 		public string UnitName { get; set; }
 		public double FootMultiplier { get; set; }
+
+		/// <summary>A value in one unit in another (through feet).</summary>
+		public static double Convert(double value, UnitOfMeasure from, UnitOfMeasure to)
+		{
+			return value * from.FootMultiplier / to.FootMultiplier;
+		}
 	}
 
 	public class LinearUnit : UnitOfMeasure { }

@@ -193,14 +193,17 @@ namespace Welririx.Core.Data
 				(o.OrderBy == OrderByDirection.Descending || o.OrderBy == OrderByDirection.DESC ? " DESC" : "")));
 		}
 	}
+}
 
+namespace Welririx.Core
+{
 	/// <summary>Runs SQL that the module writes itself, as written.</summary>
 	public static class DataServices
 	{
 		public static DataSet ExecSQL(string sql)
 		{
 			DataSet ds = new DataSet();
-			ds.Tables.Add(Db.Query(sql));
+			ds.Tables.Add(Data.Db.Query(sql));
 			return ds;
 		}
 

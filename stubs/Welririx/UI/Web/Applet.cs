@@ -252,6 +252,7 @@ namespace Welririx.UI.Web
 		public readonly Dictionary<string, object> ClientState = new Dictionary<string, object>();
 
 		public Context VContext { get; } = new Context();
+		public Context Context { get { return VContext; } }
 		public CompList CompList { get; } = new CompList();
 
 		public User CurrentUser { get { return User.Configured; } }
@@ -350,6 +351,7 @@ namespace Welririx.UI.Web
 		}
 
 		public Result SetViewPage(string url) { return Show(url, null); }
+		public Result SetViewTabTitle(string title) { ViewTitle = title; return Result.Success; }
 
 		/// <summary>Back to a page the applet showed before, as it was left (its InitialLoad does not run again).</summary>
 		internal Result ReturnTo(string url, string title)
@@ -416,6 +418,7 @@ namespace Welririx.UI.Web
 		/// <summary>Embeds a child applet in this applet's page: its InitView puts its views into this page's containers.</summary>
 		protected Result EmbedChildApplet(string moniker, object[] args)
 		{
+			foreach (VisualApplet old in Embedded.Where(c => c.GetType().FullName == moniker).ToList()) { Embedded.Remove(old); Host.Close(old); }
 			VisualApplet child = Host.Create(moniker, this);
 			child.EmbeddedIn = this;
 			Embedded.Add(child);

@@ -254,18 +254,24 @@ namespace Welririx.UI.Web.Controls
 		private string text;
 		public bool AllowInternalLineBreak { get; set; }
 		public string Style { get; set; }
-		protected override void Render(HtmlTextWriter w) { w.Write("<div id=\"" + A(ID) + "\">" + H(Text) + "</div>"); }
+		protected override void Render(HtmlTextWriter w) { w.Write("<div id=\"" + A(ID) + "\">"); RenderCaption(w); w.Write(H(Text) + "</div>"); }
 	}
 
 	public class MenuCommand : System.Web.UI.Control
 	{
-		public MenuCommand() { IsInitiallyVisible = true; }
+		public MenuCommand() { }
 		public MenuCommand(string text, string rule) : this() { DisplayText = text; ServerRule = rule; }
 		public string DisplayText { get; set; }
 		public string ServerRule { get; set; }
 		/// <summary>The argument the rule gets.</summary>
 		public string Parameter { get; set; }
-		public bool IsInitiallyVisible { get; set; }
+		/// <summary>Whether the command is offered; what code sets is kept with the applet.</summary>
+		public bool IsInitiallyVisible
+		{
+			get { object v; VisualApplet a = (Page as Page)?.Applet; return a != null && ID != null && a.ClientState.TryGetValue("menu:" + ID, out v) ? (bool)v : visible; }
+			set { VisualApplet a = (Page as Page)?.Applet; if (a != null && ID != null) a.ClientState["menu:" + ID] = value; else visible = value; }
+		}
+		private bool visible = true;
 		protected override void Render(HtmlTextWriter w) { }
 	}
 
@@ -273,7 +279,7 @@ namespace Welririx.UI.Web.Controls
 
 	public class Button : AppletControl
 	{
-		public enum PredefinedButtons { None, NextAsset, PrevAsset, Action, Save, Close, Cancel }
+		public enum PredefinedButtons { None, NextAsset, PrevAsset, Action, Save, Close, Cancel, eCancel, eAdHoc, eLevelDown, eHelp }
 		private MenuCommandCollection menu;
 		public string Text { get; set; }
 		public string ServerRule { get; set; }
@@ -303,7 +309,17 @@ namespace Welririx.UI.Web.Controls
 
 	public class NavigationBar : AppletControl
 	{
-		public IEnumerable<Button> Items { get { return Controls.OfType<Button>(); } }
+		/// <summary>The bar's buttons; removing one takes it off the bar.</summary>
+		public ButtonList Items { get { return new ButtonList(this); } }
+
+		public class ButtonList : IEnumerable<Button>
+		{
+			private readonly NavigationBar bar;
+			internal ButtonList(NavigationBar bar) { this.bar = bar; }
+			public void Remove(Button button) { bar.Controls.Remove(button); }
+			public IEnumerator<Button> GetEnumerator() { return bar.Controls.OfType<Button>().ToList().GetEnumerator(); }
+			IEnumerator IEnumerable.GetEnumerator() { return GetEnumerator(); }
+		}
 		protected override void Render(HtmlTextWriter w) { w.Write("<div class=\"nav\">"); RenderChildren(w); w.Write("</div>"); }
 	}
 

@@ -11,13 +11,19 @@ using System.Web.UI;
 using Welririx.Core;
 using Welririx.Core.Configuration;
 
-namespace Welririx.UI.Web.Controls
+namespace Welririx.UI.Web.Controls.LinearAsset
 {
+	/// <summary>What a viewer row shows.</summary>
 	public enum FeatureRowType
 	{
 		Normal, Attribute, Element, Lane, Marking, DistanceMarker, WorkOrderType, InspectionType, RW_InspType, SR_FEATURE_0,
 		RWINFORMATION_FEATURE_1, CDRProj, Linear, Activity, ActivityWithAssociatedAsset, HistoryRow, Label
 	}
+}
+
+namespace Welririx.UI.Web.Controls
+{
+	using Welririx.UI.Web.Controls.LinearAsset;
 
 	public enum MenuParams { None }
 
@@ -207,4 +213,25 @@ namespace Welririx.UI.Web.Controls
 
 	/// <summary>The roadway's viewer.</summary>
 	public class RoadwayViewer : LinearAssetViewer { }
+
+	/// <summary>The condition viewer: a row per inspection type with its inspections, a row per condition index with its ratings.</summary>
+	public class RoadwayConditionViewer : LinearAssetViewer
+	{
+		public void AddInspectionType(string rowId, string label, FeatureRowType type) { AddAssetType(rowId, label, type); }
+
+		public void AddInspection(string rowId, string inspectionId, DateTime completed, double from, double to, string tooltip)
+		{
+			AddFeature(rowId, inspectionId, from, to, tooltip + " " + AppletControl.Format(completed));
+		}
+
+		public void AddConditionIndex(string indexId, string name, double low, double high)
+		{
+			AddAssetType("Index." + indexId, name + " (" + low + "–" + high + ")", FeatureRowType.Label, 1000);
+		}
+
+		public void AddConditionIndexData(string indexId, double from, double to, double value, DateTime date)
+		{
+			AddFeature("Index." + indexId, value.ToString(CultureInfo.InvariantCulture), from, to, AppletControl.Format(date));
+		}
+	}
 }
