@@ -108,7 +108,8 @@ namespace Welririx.Core.Prefs
 			lock (store) return store.TryGetValue(user + "/" + application + "/" + section + "/" + key, out v) ? v : null;
 		}
 
-		public void Set(string application, string section, string key, object value)
+		/// <summary>Keeps a value (the value first, as the module passes it) under application, section and key.</summary>
+		public void Set(object value, string application, string section, string key)
 		{
 			Read();
 			lock (store) store[user + "/" + application + "/" + section + "/" + key] = value;
@@ -136,6 +137,18 @@ namespace Welririx.Core.Prefs
 	public class ObjectPreferences : UserPreferences
 	{
 		public ObjectPreferences(string user) : base(user) { }
+	}
+}
+
+namespace Welririx.Core
+{
+	public static class UserPreferencesExtensions
+	{
+		/// <summary>Set with the value last (as the host's own applets pass it).</summary>
+		public static void Set(this Prefs.UserPreferences preferences, string application, string section, string key, object value)
+		{
+			preferences.Set(value, application, section, key);
+		}
 	}
 }
 

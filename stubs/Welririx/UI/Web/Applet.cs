@@ -227,7 +227,7 @@ namespace Welririx.UI.Web
 		}
 	}
 
-	public abstract class VisualApplet
+	public abstract partial class VisualApplet
 	{
 		/// <summary>The server application, as applets name it.</summary>
 		public class ServerApplication : ServerApp { }
