@@ -112,7 +112,7 @@ namespace Welririx.AssetManagement
 			if (r.HasFailed) return r;
 			DataTablePager table = pager.Tables[0];
 			while (MaxRecords > 0 && table.Rows.Count > MaxRecords) table.Rows.RemoveAt(table.Rows.Count - 1);
-			return LoadGridData(table, grid.State(this));
+			return LoadGridData(table, grid.StateOf(this));
 		}
 
 		/// <summary>Shows the found rows as they are.</summary>

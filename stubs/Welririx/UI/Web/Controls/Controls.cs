@@ -147,6 +147,8 @@ namespace Welririx.UI.Web.Controls
 	{
 		public string Text { get; set; }
 		public bool Checked { get { return Converter.StringToObject(Value, typeof(bool)) is bool b && b; } set { Value = value; } }
+		/// <summary>The rule posted when the box is checked or unchecked.</summary>
+		public string ChangeRule { get; set; }
 
 		/// <summary>An unchecked box posts nothing: its marker field (ID__shown) says the form had it.</summary>
 		public void Post(VisualApplet applet, string value) { PostValue(applet, value != null); }
@@ -154,7 +156,8 @@ namespace Welririx.UI.Web.Controls
 		protected override void Render(HtmlTextWriter w)
 		{
 			w.Write("<div><input type=\"hidden\" name=\"" + A(ID) + "__shown\" value=\"1\"><label><input type=\"checkbox\" name=\"" + A(ID) + "\" value=\"Y\"" +
-				(Checked ? " checked" : "") + "> " + H(Text ?? Caption) + "</label>");
+				(Checked ? " checked" : "") + (string.IsNullOrEmpty(ChangeRule) ? "" : " onchange=\"wx('" + A(Js(ChangeRule)) + "','" + A(Js(ID)) + "','')\"") +
+				"> " + H(Text ?? Caption) + "</label>");
 			RenderValidation(w);
 			w.Write("</div>");
 		}
@@ -206,6 +209,24 @@ namespace Welririx.UI.Web.Controls
 			}
 		}
 
+		/// <summary>Adds a choice (kept with the applet, as Items.Add).</summary>
+		public void AddItem(DropDownItem item) { Items.Add(item); }
+
+		/// <summary>
+		/// The user picks a choice or types text of their own: the box posts the text, and its value is a
+		/// DropDownExtendedValue (the value of the item of that text, else "", and the text).
+		/// </summary>
+		public bool Editable { get; set; }
+
+		/// <summary>The text an editable box shows for its value.</summary>
+		private string DisplayText(object v)
+		{
+			DropDownExtendedValue x = v as DropDownExtendedValue;
+			if (x != null) return x.DisplayValue.Length > 0 || x.Value.Length == 0 ? x.DisplayValue : AllItems.Where(i => i.Value == x.Value).Select(i => i.Text).FirstOrDefault() ?? "";
+			string s = Format(v);
+			return AllItems.Where(i => i.Value == s).Select(i => i.Text).FirstOrDefault() ?? s;
+		}
+
 		/// <summary>The rule posted when the choice changes.</summary>
 		public string ChangeRule { get; set; }
 		public string SelectedValue { get { return Format(Value); } set { Value = value; } }
@@ -216,10 +237,31 @@ namespace Welririx.UI.Web.Controls
 			set { Applet.ClientState["default:" + ID] = value; }
 		}
 		public string Text { get { return SelectedValue; } set { SelectedValue = value; } }
-		public void Post(VisualApplet applet, string value) { PostValue(applet, value); }
+		public void Post(VisualApplet applet, string value)
+		{
+			if (!Editable) { PostValue(applet, value); return; }
+			DropDownItem item = AllItems.FirstOrDefault(i => i.Text == value);
+			PostValue(applet, new DropDownExtendedValue(item == null ? "" : item.Value, value));
+		}
+
+		/// <summary>An editable box: a text field with its choices as suggestions; choosing one posts the change rule.</summary>
+		private void RenderEditable(HtmlTextWriter w)
+		{
+			string list = ID + "__list";
+			w.Write("<div>");
+			RenderCaption(w);
+			w.Write("<input type=\"text\" id=\"" + A(ID) + "\" name=\"" + A(ID) + "\" list=\"" + A(list) + "\" value=\"" + A(DisplayText(Value)) + "\"" +
+				(string.IsNullOrEmpty(ChangeRule) ? "" : " onchange=\"var v=this.value;if(Array.prototype.some.call(this.list.options,function(o){return o.value==v}))wx('" +
+					A(Js(ChangeRule)) + "','" + A(Js(ID)) + "','')\"") + "><datalist id=\"" + A(list) + "\">");
+			foreach (DropDownItem i in AllItems) w.Write("<option value=\"" + A(i.Text) + "\"></option>");
+			w.Write("</datalist>");
+			RenderValidation(w);
+			w.Write("</div>");
+		}
 
 		protected override void Render(HtmlTextWriter w)
 		{
+			if (Editable) { RenderEditable(w); return; }
 			string v = Format(Value);
 			if (!AllItems.Any(i => i.Value == v) && DefaultValue != null) v = DefaultValue;
 			w.Write("<div>");
@@ -318,7 +360,15 @@ namespace Welririx.UI.Web.Controls
 		}
 	}
 
-	public class TabPage : GroupBox { }
+	public class TabPage : GroupBox
+	{
+		/// <summary>Loads a user control into the tab page (kept with the applet, as a swapped view); it is in place at once.</summary>
+		public Result LoadContent(string url)
+		{
+			VisualApplet a = Applet;
+			return a == null ? Result.Fail("No applet") : a.SwapView(ID, url);
+		}
+	}
 
 	/// <summary>Tab pages; all of them show, one after the other.</summary>
 	public class TabPane : GroupBox { }
@@ -344,6 +394,19 @@ namespace Welririx.UI.Web.Controls
 	public class SearchRange : AppletControl, IPostedControl
 	{
 		public EditBox this[int index] { get { return Controls.OfType<EditBox>().ElementAt(index); } }
+
+		/// <summary>The from and to boxes as text boxes: their Text is the edit box's.</summary>
+		public List<System.Web.UI.WebControls.TextBox> Items
+		{
+			get { return Controls.OfType<EditBox>().Select(b => (System.Web.UI.WebControls.TextBox)new BoxText(b)).ToList(); }
+		}
+
+		private sealed class BoxText : System.Web.UI.WebControls.TextBox
+		{
+			private readonly EditBox box;
+			public BoxText(EditBox box) { this.box = box; ID = box.ID; }
+			public override string Text { get { return box.Text; } set { box.Text = value; } }
+		}
 
 		public void Post(VisualApplet applet, string value) { applet.VContext.ControlValues[ID] = this; }
 

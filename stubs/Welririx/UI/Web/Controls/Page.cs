@@ -49,7 +49,13 @@ namespace Welririx.UI.Web.Controls
 		}
 
 		public System.Web.UI.Control FindAppletControl(string id) { return All(this).FirstOrDefault(c => c.ID == id); }
-		public IEnumerable<IPostedControl> PostedControls() { return All(this).OfType<IPostedControl>().ToList(); }
+		/// <summary>The controls whose fields a form posts: the page's, and the editable cells of its grids.</summary>
+		public IEnumerable<IPostedControl> PostedControls()
+		{
+			List<IPostedControl> posted = All(this).OfType<IPostedControl>().ToList();
+			foreach (Grid g in All(this).OfType<Grid>().ToList()) posted.AddRange(g.CellEditors());
+			return posted;
+		}
 
 		private void Go(string url)
 		{
