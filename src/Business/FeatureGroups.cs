@@ -21,6 +21,9 @@ namespace Welririx.AssetManagement.Roadway
 		[Column("GROUPKEY", Key = true)] public int GroupKey { get; set; }
 		[Column("GROUPNAME", ID = true)] public string GroupName { get; set; } = "";
 		[Column("USERKEY")] public int UserKey { get; set; }
+
+		/// <summary>By its key; a group without one by its user and name (as a user's "&lt; Current &gt;" group is found).</summary>
+		public override Result Load() { return GroupKey > 1 ? base.Load() : LoadBy("UserKey", "GroupName"); }
 	}
 
 	public interface IFeatureGroupCollection : IComponentCollection { }
