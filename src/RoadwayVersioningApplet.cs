@@ -129,8 +129,8 @@ namespace Welririx.AssetManagement.Roadway
 
             IRoadway theRoadway = this.CompList.GetById<IRoadway>("Roadway");
 
-            // Closes with no key, unlike a save.
-            return this.CloseView(true);
+            // Closes with no key and no callback, unlike a save.
+            return this.CloseView(false);
         }
 
         /// <summary>
