@@ -10,6 +10,8 @@ using Welririx.UI.Web.Controls;
 using Welririx.Core.ServerApplication;
 using Welririx.Content;
 using Welririx.UI.Web;
+using Page = Welririx.UI.Web.Controls.Page;
+using Button = Welririx.UI.Web.Controls.Button;
 
 namespace Welririx.AssetManagement.Roadway
 {

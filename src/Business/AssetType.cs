@@ -14,6 +14,10 @@ namespace Welririx.AssetManagement.Roadway
 		int RoadwayType { get; set; }
 		string AttachmentMethod { get; set; }
 		string DetailPage { get; set; }
+		/// <summary>The right-of-way positioning trait (A any, R required, N none).</summary>
+		string RightOfWayPositioning { get; set; }
+		/// <summary>The host asset type's code.</summary>
+		string Code { get; }
 		void CopyFrom(IComponent source);
 	}
 
@@ -27,6 +31,8 @@ namespace Welririx.AssetManagement.Roadway
 		[Column("RWTYPEKEY", Key = true)] public int RoadwayType { get; set; }
 		[Column("ATTACHMETH")] public string AttachmentMethod { get; set; } = "";
 		[Column("DETAILPG")] public string DetailPage { get; set; } = "";
+		[Column("ROWPTRAIT")] public string RightOfWayPositioning { get; set; } = "";
+		public string Code { get { return AssetTypeKey_Reference.Code; } }
 
 		/// <summary>By both keys; with no roadway type, the first roadway type's link of the asset type (the template a copy starts from).</summary>
 		public override Result LoadByKey() { return RoadwayType > 0 ? Load() : LoadBy("AssetTypeKey"); }

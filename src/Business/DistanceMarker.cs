@@ -101,11 +101,18 @@ namespace Welririx.AssetManagement.Roadway
 		IDistanceMarker DistanceMarker { get; set; }
 		double FeetFromEntity { get; set; }
 		double FeetToEntity { get; set; }
+		double MetersFromEntity { get; set; }
+		double MetersToEntity { get; set; }
 		/// <summary>The numbering of the stretch the marker stands for (mile 5 to 6).</summary>
 		double DistanceMarkerFrom { get; set; }
 		double DistanceMarkerTo { get; set; }
 		DateTime EffectiveDate { get; set; }
 		DateTime ExpireDateTime { get; set; }
+		string AddedBy { get; set; }
+		DateTime AddedDateTime { get; set; }
+		/// <summary>The business events of a new marker: its labels worked out, and whether it has a distance marker park.</summary>
+		Result FireSignalDMLabelLogic();
+		Result FireSignalHasDMPark();
 	}
 
 	[Table("ASSETMANAGEMENT_ROADWAY.RWATTDM")]
@@ -119,12 +126,19 @@ namespace Welririx.AssetManagement.Roadway
 		[Column("COMPKEY")] public IRoadway Roadway { get { return Ref(ref roadway); } set { roadway = value; } }
 		[Column("DMTYPEKEY")] public IDistanceMarkerType DistanceMarkerType { get { return Ref(ref type); } set { type = value; } }
 		[Column("DMKEY")] public IDistanceMarker DistanceMarker { get { return Ref(ref marker); } set { marker = value; } }
-		[Column("FROMFT")] public double FeetFromEntity { get; set; }
-		[Column("TOFT")] public double FeetToEntity { get; set; }
+		[Column("DISTFROMFT")] public double FeetFromEntity { get; set; }
+		[Column("DISTTOFT")] public double FeetToEntity { get; set; }
+		[Column("DISTFROMM")] public double MetersFromEntity { get; set; }
+		[Column("DISTTOM")] public double MetersToEntity { get; set; }
 		[Column("DMFROM")] public double DistanceMarkerFrom { get; set; }
 		[Column("DMTO")] public double DistanceMarkerTo { get; set; }
 		[Column("EFFDTTM")] public DateTime EffectiveDate { get; set; } = NullDefault.DateTimeDefault;
 		[Column("EXPDTTM")] public DateTime ExpireDateTime { get; set; } = NullDefault.DateTimeDefault;
+		[Column("ADDBY")] public string AddedBy { get; set; } = "";
+		[Column("ADDDTTM")] public DateTime AddedDateTime { get; set; } = NullDefault.DateTimeDefault;
+
+		public Result FireSignalDMLabelLogic() { return FireSignal("DMLabelLogic"); }
+		public Result FireSignalHasDMPark() { return FireSignal("HasDMPark"); }
 	}
 
 	public interface IAttachedDistanceMarkerCollection : IComponentCollection
@@ -140,6 +154,11 @@ namespace Welririx.AssetManagement.Roadway
 		[Column("DMTYPEKEY")] public int DistanceMarkerType { get; set; }
 		[Column("DMKEY")] public int DistanceMarker { get; set; }
 	}
+}
+
+namespace Welririx.UI.Web
+{
+	using Welririx.AssetManagement.Roadway;
 
 	/// <summary>
 	/// Distances along a roadway measured from a distance marker placed on it: a value counts from the marker's place in

@@ -43,8 +43,13 @@ namespace Welririx.AssetManagement.Roadway
 		int RoadwayType { get; set; }
 	}
 
-	public interface IElementTypeBase : IComponent { int ElementKey { get; set; } }
-	public interface IElementType : IFeatureType, IElementTypeBase { }
+	public interface IElementTypeBase : IComponent { int ElementKey { get; set; } string DetailPage { get; set; } }
+	public interface IElementType : IFeatureType, IElementTypeBase
+	{
+		new string DetailPage { get; set; }
+		/// <summary>The right-of-way positioning trait (A any, R required, N none).</summary>
+		string RightOfWayPosition { get; }
+	}
 	public interface IElementTypeCollection : IFeatureTypeCollection { }
 
 	[Table("ASSETMANAGEMENT_ROADWAY.RWELMTYPE")]
@@ -52,6 +57,7 @@ namespace Welririx.AssetManagement.Roadway
 	{
 		public static readonly string ComponentName = typeof(ElementType).FullName;
 		[Column("ELMTYPEKEY", Key = true)] public int ElementKey { get; set; }
+		public string RightOfWayPosition { get { return RightOfWayPositioningTrait; } }
 	}
 
 	public class ElementTypeCollection : ComponentCollection<IElementType>, IElementTypeCollection
@@ -100,6 +106,9 @@ namespace Welririx.AssetManagement.Roadway
 	public interface IAttributeType : IFeatureType, IAttributeTypeBase
 	{
 		string AttributeType { get; set; }
+		/// <summary>The most characters (digits) a value has; 0 for no limit.</summary>
+		int AttributeLength { get; set; }
+		int Decimals { get; set; }
 	}
 	public interface IAttributeTypeCollection : IFeatureTypeCollection { }
 
@@ -109,6 +118,8 @@ namespace Welririx.AssetManagement.Roadway
 		public static readonly string ComponentName = typeof(AttributeType).FullName;
 		[Column("ATTTYPEKEY", Key = true)] public int AttributeTypeKey { get; set; }
 		[Column("DATATYPE")] public string DataType { get; set; } = "";
+		[Column("ATTRLEN")] public int AttributeLength { get; set; }
+		[Column("DECIMALS")] public int Decimals { get; set; }
 		string IAttributeType.AttributeType { get { return DataType; } set { DataType = value; } }
 	}
 

@@ -16,6 +16,13 @@ namespace Welririx.AssetManagement.Roadway
 		IRoadway Roadway { get; set; }
 		double FeetFromEntity { get; set; }
 		double FeetToEntity { get; set; }
+		double MetersFromEntity { get; set; }
+		double MetersToEntity { get; set; }
+		/// <summary>The cross-road place: from and to, from the roadway's centre line.</summary>
+		double RWFromFeet { get; set; }
+		double RWToFeet { get; set; }
+		double RWFromMeters { get; set; }
+		double RWToMeters { get; set; }
 		bool IsExpired { get; set; }
 		IRoadwayROWP RightOfWayPosition { get; set; }
 		/// <summary>The symbol the viewer's schematic shows (NONE, INTERSECTION, INTERCHANGE …) and on which side (L, R, B).</summary>
@@ -23,6 +30,8 @@ namespace Welririx.AssetManagement.Roadway
 		string Side { get; set; }
 		DateTime EffectiveDate { get; set; }
 		DateTime ExpireDateTime { get; set; }
+		string AddedBy { get; set; }
+		DateTime AddedDateTime { get; set; }
 	}
 
 	[Table("ASSETMANAGEMENT_ROADWAY.RWCOMP")]
@@ -34,14 +43,22 @@ namespace Welririx.AssetManagement.Roadway
 		[Column("ATTACHKEY", Key = true)] public int AttachedAssetKey { get; set; }
 		[Column("COMPKEY")] public IRoadway Roadway { get { return Ref(ref roadway); } set { roadway = value; } }
 		[Column("ASSOCKEY")] public IBaseAsset AssociatedAsset { get { return Ref(ref asset); } set { asset = value; } }
-		[Column("FROMFT")] public double FeetFromEntity { get; set; }
-		[Column("TOFT")] public double FeetToEntity { get; set; }
+		[Column("DISTFROMFT")] public double FeetFromEntity { get; set; }
+		[Column("DISTTOFT")] public double FeetToEntity { get; set; }
+		[Column("DISTFROMM")] public double MetersFromEntity { get; set; }
+		[Column("DISTTOM")] public double MetersToEntity { get; set; }
+		[Column("RWFROMFT")] public double RWFromFeet { get; set; }
+		[Column("RWTOFT")] public double RWToFeet { get; set; }
+		[Column("RWFROMM")] public double RWFromMeters { get; set; }
+		[Column("RWTOM")] public double RWToMeters { get; set; }
 		[Column("ISEXPIRED")] public bool IsExpired { get; set; }
 		[Column("ROWP")] public IRoadwayROWP RightOfWayPosition { get { return Ref(ref rowp); } set { rowp = value; } }
 		[Column("ICON")] public string SchematicIcon { get; set; } = "NONE";
 		[Column("SIDE")] public string Side { get; set; } = "B";
 		[Column("EFFDTTM")] public DateTime EffectiveDate { get; set; } = NullDefault.DateTimeDefault;
 		[Column("EXPDTTM")] public DateTime ExpireDateTime { get; set; } = NullDefault.DateTimeDefault;
+		[Column("ADDBY")] public string AddedBy { get; set; } = "";
+		[Column("ADDDTTM")] public DateTime AddedDateTime { get; set; } = NullDefault.DateTimeDefault;
 		private IRoadwayROWP rowp;
 	}
 
@@ -51,8 +68,10 @@ namespace Welririx.AssetManagement.Roadway
 		private IRoadway roadway;
 
 		[Column("COMPKEY")] public IRoadway Roadway { get { return Ref(ref roadway); } set { roadway = value; } }
-		[Column("FROMFT")] public double FeetFromEntity { get; set; }
-		[Column("TOFT")] public double FeetToEntity { get; set; }
+		[Column("DISTFROMFT")] public double FeetFromEntity { get; set; }
+		[Column("DISTTOFT")] public double FeetToEntity { get; set; }
+		[Column("DISTFROMM")] public double MetersFromEntity { get; set; }
+		[Column("DISTTOM")] public double MetersToEntity { get; set; }
 		[Column("CHARVALUE")] public string CharacterFieldValue { get; set; } = "";
 		[Column("ROWP")] public IRoadwayROWP RightOfWayPosition { get { return Ref(ref rowp); } set { rowp = value; } }
 		[Column("EFFDTTM")] public DateTime EffectiveDate { get; set; } = NullDefault.DateTimeDefault;
@@ -65,6 +84,8 @@ namespace Welririx.AssetManagement.Roadway
 		IRoadway Roadway { get; set; }
 		double FeetFromEntity { get; set; }
 		double FeetToEntity { get; set; }
+		double MetersFromEntity { get; set; }
+		double MetersToEntity { get; set; }
 		string CharacterFieldValue { get; set; }
 		IRoadwayROWP RightOfWayPosition { get; set; }
 		DateTime EffectiveDate { get; set; }
@@ -78,10 +99,13 @@ namespace Welririx.AssetManagement.Roadway
 	{
 		int RoadwayAttributeKey { get; set; }
 		/// <summary>The attribute type's data type (TEXT, NUMBER, DATE, LIST …), which says which value the attribute has.</summary>
-		string AttributeType { get; }
+		string AttributeType { get; set; }
 		string SchematicIcon { get; set; }
 		double FloatFieldValue { get; set; }
 		DateTime DateFieldValue { get; set; }
+		/// <summary>Replaced by a later value (or cut back by one); kept as history.</summary>
+		bool IsExpired { get; set; }
+		void CopyFrom(IComponent source);
 	}
 
 	[Table("ASSETMANAGEMENT_ROADWAY.RWATTR")]
@@ -94,7 +118,10 @@ namespace Welririx.AssetManagement.Roadway
 		[Column("NUMVALUE")] public double FloatFieldValue { get; set; }
 		[Column("DATEVALUE")] public DateTime DateFieldValue { get; set; } = NullDefault.DateTimeDefault;
 		[Column("ICON")] public string SchematicIcon { get; set; } = "NONE";
-		public string AttributeType { get { return AttributeDefinition.AttributeType; } }
+		[Column("ISEXPIRED")] public bool IsExpired { get; set; }
+		/// <summary>The attribute type's data type, unless set.</summary>
+		public string AttributeType { get { return attributeType ?? AttributeDefinition.AttributeType; } set { attributeType = value; } }
+		private string attributeType;
 	}
 
 	public interface IElementBase : IPlacedFeature { int ElementKey { get; set; } IElementType ElementDefinition { get; set; } }
@@ -110,7 +137,13 @@ namespace Welririx.AssetManagement.Roadway
 	}
 
 	public interface ILaneBase : IPlacedFeature { int RoadwayLaneKey { get; set; } ILaneType LaneDefinition { get; set; } }
-	public interface ILane : ILaneBase { }
+	public interface ILane : ILaneBase
+	{
+		double StartWidthFeet { get; set; }
+		double EndWidthFeet { get; set; }
+		double StartWidthMeters { get; set; }
+		double EndWidthMeters { get; set; }
+	}
 
 	[Table("ASSETMANAGEMENT_ROADWAY.RWLN")]
 	public class Lane : PlacedFeature, ILane
@@ -119,6 +152,10 @@ namespace Welririx.AssetManagement.Roadway
 
 		[Column("LANEKEY", Key = true)] public int RoadwayLaneKey { get; set; }
 		[Column("LANETYPEKEY")] public ILaneType LaneDefinition { get { return Ref(ref definition); } set { definition = value; } }
+		[Column("STARTWFT")] public double StartWidthFeet { get; set; }
+		[Column("ENDWFT")] public double EndWidthFeet { get; set; }
+		[Column("STARTWM")] public double StartWidthMeters { get; set; }
+		[Column("ENDWM")] public double EndWidthMeters { get; set; }
 	}
 
 	public interface IMarkingBase : IPlacedFeature { int RoadwayMarkingKey { get; set; } IMarkingType MarkingDefinition { get; set; } }

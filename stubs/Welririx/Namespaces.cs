@@ -52,7 +52,6 @@ namespace Welririx.Core.Data.Paging { internal class NamespacePlaceholder { } }
 namespace Welririx.Core.Diagnostics { internal class NamespacePlaceholder { } }
 namespace Welririx.Core.Events { internal class NamespacePlaceholder { } }
 namespace Welririx.Core.Exceptions { internal class NamespacePlaceholder { } }
-namespace Welririx.Core.Extensions { internal class NamespacePlaceholder { } }
 namespace Welririx.Core.Formats { internal class NamespacePlaceholder { } }
 namespace Welririx.Core.Internationalization { internal class NamespacePlaceholder { } }
 namespace Welririx.Core.Log { internal class NamespacePlaceholder { } }

@@ -109,7 +109,7 @@ namespace Roadway.Tests
 		{
 			int elementType = (int)Db.Insert("INSERT INTO ASSETMANAGEMENT_ROADWAY.RWELMTYPE (RWTYPEKEY, CODE) VALUES (@p0, @p1)", roadwayType, Session.Unique("E"));
 			for (int i = 0; i < fromTo.Length; i += 2)
-				Db.Execute("INSERT INTO ASSETMANAGEMENT_ROADWAY.RWELM (COMPKEY, ELMTYPEKEY, FROMFT, TOFT, CHARVALUE) VALUES (@p0, @p1, @p2, @p3, @p4)",
+				Db.Execute("INSERT INTO ASSETMANAGEMENT_ROADWAY.RWELM (COMPKEY, ELMTYPEKEY, DISTFROMFT, DISTTOFT, CHARVALUE) VALUES (@p0, @p1, @p2, @p3, @p4)",
 					roadway.AssetKey, elementType, fromTo[i], fromTo[i + 1], value);
 			return elementType;
 		}
@@ -142,7 +142,7 @@ namespace Roadway.Tests
 			IRoadway roadway = Create(Session.Unique("R"), type, 0, 20000);
 			long markerType = Db.Insert("INSERT INTO ASSETMANAGEMENT_ROADWAY.RWDMTYPE (CODE, UOM) VALUES (@p0, 'Miles')", Session.Unique("MP"));
 			long marker = Db.Insert("INSERT INTO ASSETMANAGEMENT_ROADWAY.RWDM (DMTYPEKEY, NAME) VALUES (@p0, '6')", markerType);
-			Db.Execute("INSERT INTO ASSETMANAGEMENT_ROADWAY.RWATTDM (COMPKEY, DMTYPEKEY, DMKEY, FROMFT) VALUES (@p0, @p1, @p2, 5280)", roadway.AssetKey, markerType, marker);
+			Db.Execute("INSERT INTO ASSETMANAGEMENT_ROADWAY.RWATTDM (COMPKEY, DMTYPEKEY, DMKEY, DISTFROMFT) VALUES (@p0, @p1, @p2, 5280)", roadway.AssetKey, markerType, marker);
 
 			Session s = Lookup();
 			s.Submit("OnSelectRWType", "SearchCombo_ddbRoadwayType", null, "SearchCombo_ddbRoadwayType=" + type);

@@ -26,7 +26,7 @@ namespace Roadway.Tests
 		/// <summary>A placed element or marking, in effect since yesterday, expired yesterday if so.</summary>
 		private static long Place(string table, string typeColumn, int roadway, int type, double from, double to, string value, bool expired = false)
 		{
-			return Db.Insert("INSERT INTO ASSETMANAGEMENT_ROADWAY." + table + " (COMPKEY, " + typeColumn + ", FROMFT, TOFT, CHARVALUE, EFFDTTM, EXPDTTM) VALUES (@p0, @p1, @p2, @p3, @p4, @p5, @p6)",
+			return Db.Insert("INSERT INTO ASSETMANAGEMENT_ROADWAY." + table + " (COMPKEY, " + typeColumn + ", DISTFROMFT, DISTTOFT, CHARVALUE, EFFDTTM, EXPDTTM) VALUES (@p0, @p1, @p2, @p3, @p4, @p5, @p6)",
 				roadway, type, from, to, value, DateTime.Today.AddDays(-2), expired ? (object)DateTime.Today.AddDays(-1) : null);
 		}
 

@@ -15,6 +15,8 @@
     <w:DropDownItem runat="server" ID="hdtDDItem2" Text="Point with offset" Value="P" />
     <w:DropDownItem runat="server" ID="hdtDDItem3" Text="Extent with offset" Value="R" />
   </w:DropDownBox>
+  <w:EditBox runat="server" ID="EditBox1" Caption="Length" Bind="AttributeType.AttributeLength" />
+  <w:EditBox runat="server" ID="EditBox2" Caption="Decimals" Bind="AttributeType.Decimals" />
   <w:CheckBox runat="server" ID="chkValRequired" Text="Value required" Bind="AttributeType.IsValueRequired" />
   <w:EditBox runat="server" ID="ebDBTableID" Caption="Validation list" Bind="Table.CommonID" PopupRule="ValidationListPopup" />
   <w:EditBox runat="server" ID="ebDetailPage" Caption="Detail page" Bind="AttributeType.DetailPage" ReadOnly="true" PopupRule="CallDetailPagePopup" />

@@ -31,19 +31,6 @@ namespace Welririx.AssetManagement
 		}
 	}
 
-	/// <summary>An applet's preferences of the user, by key.</summary>
-	public class AppletPreferences
-	{
-		private readonly VisualApplet applet;
-		public AppletPreferences(VisualApplet applet) { this.applet = applet; }
-
-		public object this[string key]
-		{
-			get { return applet.CurrentUser.Preferences.Get("Welririx8", applet.GetType().Name, key); }
-			set { applet.CurrentUser.Preferences.Set("Welririx8", applet.GetType().Name, key, value); }
-		}
-	}
-
 	/// <summary>
 	/// Searches the assets of one kind (AssetMoniker): the asset type's search control (with its "SearchEdit_" boxes and
 	/// the result grid gdSearch) on the host's lookup page. A search selects the grid's columns that are the asset's
@@ -61,7 +48,6 @@ namespace Welririx.AssetManagement
 		protected System.Web.UI.Control FirstFocusControl { get; set; }
 		/// <summary>The most rows a search shows; 0 for all.</summary>
 		protected int MaxRecords { get; set; }
-		protected AppletPreferences Preferences { get { return new AppletPreferences(this); } }
 
 		private string Module { get { string[] p = AssetMoniker.Split('.'); return string.Join(".", p.Skip(1).Take(p.Length - 2)); } }
 		private string ClassName { get { return AssetMoniker.Split('.').Last(); } }
@@ -119,16 +105,6 @@ namespace Welririx.AssetManagement
 		protected virtual Result LoadGridData(DataTablePager table, GridState gdState)
 		{
 			return gdState.AddData(table);
-		}
-
-		/// <summary>Keeps the assets not expired before today (one that expires today still counts).</summary>
-		protected Result AddExpireOperative(DBOperativeCollection where, string module, string className, string property)
-		{
-			DBOperativeCollection notExpired = new DBOperativeCollection();
-			notExpired.Add(new IDOperativeByCommonID(module, className + "." + property, ComparisonOperator.IsNull, null));
-			notExpired.Add(new IDOperativeByCommonID(module, className + "." + property, ComparisonOperator.GreaterThanOrEqual, ServerApplication.GetDateToday()));
-			where.Add(new IDOpNestCollection(notExpired, Concatinator.Or, Concatinator.And));
-			return Result.Success;
 		}
 
 		/// <summary>Expires the asset the confirmation page is about; an asset type's lookup says how.</summary>

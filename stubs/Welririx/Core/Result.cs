@@ -5,7 +5,7 @@ using System.Globalization;
 
 namespace Welririx.Core
 {
-	public enum ResultSeverity { Informational, Warning, Error }
+	public enum ResultSeverity { Informational, Warning, Error, Critical }
 
 	/// <summary>Outcome of a call: success, success with no data found, or failure with messages.</summary>
 	public class Result
@@ -13,15 +13,19 @@ namespace Welririx.Core
 		private enum Outcome { Success, NoDataFound, Failed }
 		private readonly Outcome outcome;
 		public readonly List<string> Messages = new List<string>();
+		/// <summary>The gravest severity reported: a failure is at least an error.</summary>
+		public ResultSeverity Severity { get; private set; }
 
-		private Result(Outcome outcome, string message = null)
+		private Result(Outcome outcome, string message = null, ResultSeverity severity = ResultSeverity.Informational)
 		{
 			this.outcome = outcome;
+			Severity = outcome == Outcome.Failed && severity < ResultSeverity.Error ? ResultSeverity.Error : severity;
 			if (message != null) Messages.Add(message);
 		}
 
 		/// <summary>An outcome reported by a source with a code: an error fails, anything else succeeds.</summary>
-		public Result(object source, long code, ResultSeverity severity, string message) : this(severity == ResultSeverity.Error ? Outcome.Failed : Outcome.Success, message) { }
+		public Result(object source, long code, ResultSeverity severity, string message) : this(severity >= ResultSeverity.Error ? Outcome.Failed : Outcome.Success, message, severity) { }
+		public Result(long code, ResultSeverity severity, Exception error) : this(severity >= ResultSeverity.Error ? Outcome.Failed : Outcome.Success, error.Message, severity) { }
 
 		public static Result Success { get { return new Result(Outcome.Success); } }
 		public static Result NoDataFound { get { return new Result(Outcome.NoDataFound); } }
@@ -34,6 +38,7 @@ namespace Welririx.Core
 		public bool IsSuccess { get { return outcome != Outcome.Failed; } }
 		public bool HasFailed { get { return outcome == Outcome.Failed; } }
 		public bool IsNoDataFound { get { return outcome == Outcome.NoDataFound; } }
+		public string Description { get { return string.Join("; ", Messages); } }
 
 		/// <summary>A failure wins; otherwise "no data found" is kept once either side has it.</summary>
 		public static Result operator +(Result a, Result b)
@@ -41,7 +46,7 @@ namespace Welririx.Core
 			if (a == null) return b; if (b == null) return a;
 			Outcome o = a.outcome == Outcome.Failed || b.outcome == Outcome.Failed ? Outcome.Failed
 				: a.outcome == Outcome.NoDataFound || b.outcome == Outcome.NoDataFound ? Outcome.NoDataFound : Outcome.Success;
-			Result r = new Result(o);
+			Result r = new Result(o, null, a.Severity > b.Severity ? a.Severity : b.Severity);
 			r.Messages.AddRange(a.Messages); r.Messages.AddRange(b.Messages);
 			return r;
 		}

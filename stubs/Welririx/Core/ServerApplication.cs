@@ -3,6 +3,7 @@
 // ServerApplication: the namespace Welririx.Core.ServerApplication (Strings, UnitsOfMeasureConfig, SysConfig) and,
 // in applets and pages, the class ServerApplication their base classes hold (ServerApp's members).
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -91,6 +92,14 @@ namespace Welririx.Core
 			}
 		}
 
+		/// <summary>The page extensions (the agency's detail pages' fields) of the named pages; the stand-in host defines no fields.</summary>
+		public static Result GetPageExtensionCollection(ArrayList pageNames, ref AgencyPageExtensionColl extensions)
+		{
+			extensions = new AgencyPageExtensionColl();
+			foreach (object name in pageNames) extensions.Add(Converter.CastToString(name));
+			return Result.Success;
+		}
+
 		public static IComponent NewComponent(string moniker) { return NewComponent(moniker, null); }
 		/// <summary>With the component it is made for (not needed here) and the user.</summary>
 		public static IComponent NewComponent(string moniker, object owner, User user) { return NewComponent(moniker, user); }
@@ -98,6 +107,8 @@ namespace Welririx.Core
 		public static IComponent NewComponent(string moniker, User user)
 		{
 			Type t = FindType(moniker);
+			// "Welririx.MetaData.TABLE": a code of the code table TABLE.
+			if (t == null && moniker.StartsWith("Welririx.MetaData.")) return new MetaData.CodeValue { TableID = moniker.Substring("Welririx.MetaData.".Length) };
 			if (t == null) throw new ArgumentException("No component " + moniker);
 			return (IComponent)Activator.CreateInstance(t);
 		}
@@ -109,6 +120,12 @@ namespace Welririx.Core
 		public class UnitsOfMeasureConfig : ServerApplication.UnitsOfMeasureConfig { }
 		public class SysConfig : ServerApplication.SysConfig { }
 	}
+}
+
+namespace Welririx.Core
+{
+	/// <summary>The detail pages that extend a dialog, by name.</summary>
+	public class AgencyPageExtensionColl : List<string> { }
 }
 
 namespace Welririx.Core.ServerApplication

@@ -5,6 +5,7 @@ using System.Linq;
 using Welririx.Core;
 using Welririx.Core.Business;
 using Welririx.Core.Data;
+using Welririx.Core.Data.Paging;
 using Welririx.UI.Web;
 using Welririx.UI.Web.Controls;
 
@@ -34,7 +35,7 @@ namespace Welririx.Search
 
 		public virtual Result PerformSearch() { return PerformSearch(null, false); }
 
-		public Result PerformSearch(DBOperativeCollection operatives, bool all)
+		protected virtual Result PerformSearch(DBOperativeCollection operatives, bool all)
 		{
 			Grid grid = Page.PostedControls().OfType<Grid>().FirstOrDefault(g => !string.IsNullOrEmpty(g.SearchComponent));
 			if (grid == null) return Result.NoDataFound;
@@ -52,6 +53,21 @@ namespace Welririx.Search
 			return r;
 		}
 
+		/// <summary>Runs a query the applet built and shows its rows in the search grid (LoadGridData may change them first).</summary>
+		protected Result PerformSearch(DBOperativeCollection operatives, SqlBuilder builder, UnionType union)
+		{
+			if (operatives != null) builder.WhereOperatives.AddRange(operatives);
+			DataSetPager pager = null;
+			Result r = builder.ExecuteSql(ref pager);
+			if (r.HasFailed) return r;
+			Grid grid = Page.PostedControls().OfType<Grid>().FirstOrDefault(g => !string.IsNullOrEmpty(g.SearchComponent)) ?? Page.PostedControls().OfType<Grid>().First();
+			GridState state = grid.StateOf(this);
+			state.ClearData();
+			return r + LoadGridData(pager.Tables[0], state);
+		}
+
+		protected virtual Result LoadGridData(DataTablePager table, GridState gdState) { return gdState.AddData(table); }
+
 		/// <summary>The criteria typed into the page's "SearchEdit_" boxes: the property each names begins with the text.</summary>
 		public static void AddSearchEdits(Welririx.UI.Web.Controls.Page page, string module, string cls, DBOperativeCollection ops)
 		{
@@ -67,7 +83,28 @@ namespace Welririx.Search
 			if (state == null || state.SelectedRows.Count == 0) return OpenMessageBox(LoadLocalString("SelectOnlyOneItem"));
 			return CloseModalView(true, state.SelectedKey);
 		}
+
+		/// <summary>
+		/// The user's preferred units, from the roadway unit chosen ("UnitOfMeasure": a length unit's name or "DM:" and a
+		/// distance marker's): UoM2 the length unit's foot multiplier, UoM3 the marker; null where not chosen.
+		/// </summary>
+		protected object UoMUserPreference
+		{
+			get
+			{
+				string chosen = Converter.CastToString(CurrentUser.Preferences.Get("Welririx8", "Roadway", "UnitOfMeasure"));
+				if (chosen.StartsWith("DM:")) return new UoM { UoM3 = new UoM.Marker { Name = chosen.Substring(3) } };
+				Welririx.Core.Configuration.LinearUnit unit = ServerApp.UnitsOfMeasureConfig.GetLinearUnit(chosen);
+				return new UoM { UoM2 = unit == null ? null : (object)unit.FootMultiplier };
+			}
+		}
 	}
+}
+
+namespace Welririx.Search
+{
+	/// <summary>How a query's rows join those of another: here a query stands alone.</summary>
+	public enum UnionType { NoData, Union, UnionAll }
 
 	/// <summary>The components of one type that a search found; a search grid shows them.</summary>
 	public class SearchCollection : ComponentCollection<IComponent>
@@ -75,5 +112,13 @@ namespace Welririx.Search
 		private readonly System.Type itemType;
 		public SearchCollection(System.Type itemType) { this.itemType = itemType; }
 		protected override System.Type ItemType { get { return itemType; } }
+	}
+
+	/// <summary>Preferred units of measure: UoM2 the length unit's, UoM3 the distance marker's.</summary>
+	public class UoM
+	{
+		public class Marker { public string Name { get; set; } }
+		public object UoM2 { get; set; }
+		public Marker UoM3 { get; set; }
 	}
 }

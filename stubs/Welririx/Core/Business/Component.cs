@@ -50,7 +50,19 @@ namespace Welririx.Core.Business
 		CDBProvider GetProvider();
 	}
 
-	public interface IComponent : IReadOnlyComponent
+	/// <summary>Components kept by id.</summary>
+	public interface IComponentList
+	{
+		IComponent GetByID(string id);
+	}
+
+	/// <summary>A component whose values are set by name.</summary>
+	public interface IBase : IReadOnlyComponent
+	{
+		Result SetDataValue(string name, object value);
+	}
+
+	public interface IComponent : IBase
 	{
 		bool ProcessCollectionsRecursively { get; set; }
 		Result LoadByKey();
@@ -67,7 +79,7 @@ namespace Welririx.Core.Business
 		/// <summary>The moniker the component was made by: its class's full name.</summary>
 		string MonikerName { get; }
 		/// <summary>Back to the values of a new component.</summary>
-		void Clear();
+		Result Clear();
 	}
 
 	public interface IComponentCollection : IComponent, IEnumerable
@@ -115,6 +127,7 @@ namespace Welririx.Core.Business
 		}
 
 		public T GetProperty<T>(string path) { return (T)Converter.StringToObject(GetProperty(path), typeof(T)); }
+		public Result SetDataValue(string name, object value) { SetProperty(name, value); return Result.Success; }
 
 		public void SetProperty(string path, object value)
 		{
@@ -258,14 +271,36 @@ namespace Welririx.Core.Business
 			if (Mapping.Key != null) loadedKey = KeyValue;
 		}
 
-		public void Clear()
+		public Result Clear()
 		{
 			CopyFrom((IComponent)Activator.CreateInstance(GetType()));
 			loadedKey = -1;
+			return Result.Success;
 		}
 
 		/// <summary>Makes the component a new record (no key yet), to be added as a copy.</summary>
 		public void AsNew() { KeyValue = 0; loadedKey = -1; }
+
+		/// <summary>
+		/// Fires the component's business event of that name: runs the handlers registered for it, each a public static
+		/// method ("Namespace.Class.Method") that takes the component.
+		/// </summary>
+		protected Result FireSignal(string eventName)
+		{
+			WelririxEvent evt = new WelririxEvent { ProductFamilyName = Moniker.GetFamilyName(MonikerName), BusinessObjectName = Moniker.GetCompName(MonikerName), Name = eventName };
+			if (evt.Load().IsNoDataFound) return Result.Success;
+			evt.AssociatedEvents.Load();
+			Result r = Result.Success;
+			foreach (IEventHandler handler in evt.AssociatedEvents)
+			{
+				string name = handler.HandlerDisplayName;
+				int dot = name.LastIndexOf('.');
+				Type t = dot < 0 ? null : ServerApp.FindType(name.Substring(0, dot));
+				MethodInfo m = t == null ? null : t.GetMethod(name.Substring(dot + 1), BindingFlags.Public | BindingFlags.Static, null, new[] { typeof(IComponent) }, null);
+				r += m == null ? Result.Fail("No handler method " + name) : (Result)m.Invoke(null, new object[] { this });
+			}
+			return r;
+		}
 
 		/// <summary>Copies the stored values of another component of the same kind.</summary>
 		public void CopyFrom(IComponent source)
@@ -368,7 +403,7 @@ namespace Welririx.Core.Business
 		public IEnumerator<T> GetEnumerator() { return items.GetEnumerator(); }
 		IEnumerator IEnumerable.GetEnumerator() { return items.GetEnumerator(); }
 		public void Add(T item) { items.Add(item); }
-		public void Clear() { items.Clear(); }
+		public Result Clear() { items.Clear(); return Result.Success; }
 
 		protected virtual Type ItemType { get { return ServerApp.FindType(typeof(T).FullName); } }
 

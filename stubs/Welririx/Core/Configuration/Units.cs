@@ -1,5 +1,5 @@
-// Stand-in for the host platform: units of measure from AssetManagement.config (UNITS/<kind>/UNIT with name and
-// footmultiplier), and loading an XML file.
+// Stand-in for the host platform: units of measure from AssetManagement.config (UNITS/<kind>/UNIT with name,
+// footmultiplier and abbreviation), and loading an XML file.
 using System.Xml;
 using Welririx.Core.Configuration;
 
@@ -17,7 +17,11 @@ namespace Welririx.Core.Configuration
 		}
 	}
 
-	public class LinearUnit : UnitOfMeasure { }
+	public class LinearUnit : UnitOfMeasure
+	{
+		/// <summary>The short name a distance is written with ("ft").</summary>
+		public string Abbreviation { get; set; }
+	}
 
 	public static class UnitsConfig
 	{
@@ -34,7 +38,7 @@ namespace Welririx.Core.Configuration
 		public static LinearUnit Linear(string kind, string name)
 		{
 			XmlElement e = Find(kind, name);
-			return e == null ? null : new LinearUnit { UnitName = name, FootMultiplier = Converter.CastToDouble(e.GetAttribute("footmultiplier")) };
+			return e == null ? null : new LinearUnit { UnitName = name, FootMultiplier = Converter.CastToDouble(e.GetAttribute("footmultiplier")), Abbreviation = e.GetAttribute("abbreviation") };
 		}
 	}
 }

@@ -24,8 +24,16 @@ namespace Welririx.Core.Data
 
 		public void SetAllSelectColumns(DBOperativeCollection columns) { select = columns; }
 		public void SetAllWhereOperatives(DBOperativeCollection operatives) { where = operatives; }
-		public void AddTableToQuery(string module, string cls) { component = ServerApp.FindType("Welririx." + module + "." + cls); }
+		/// <summary>The component the query reads; a path ("RoadwayAsset.AssociatedAsset") names its first component.</summary>
+		public void AddTableToQuery(string module, string cls)
+		{
+			if (component == null) component = ServerApp.FindType("Welririx." + module + "." + cls.Split('.')[0]);
+		}
 		public void AddOrderBy(string module, string path) { order.Add(new IDOperativeByCommonID(module, path, OrderByDirection.Ascending)); }
+		public void AddOrderBy(IDOperativeByCommonID column) { order.Add(column); }
+		public void AddWhereIDOperativeByCommonID(IDOperativeByCommonID condition) { where.Add(condition); }
+		/// <summary>The query's conditions, to add to.</summary>
+		public DBOperativeCollection WhereOperatives { get { return where; } }
 		public void AddSelectColumn(string module, string path) { AddSelectOperativeByCommonID(new IDOperativeByCommonID(module, path)); }
 
 		/// <summary>A column to select; the first one names the table where none was added.</summary>
@@ -37,6 +45,7 @@ namespace Welririx.Core.Data
 
 		public Result ExecuteSql(ref DataSetPager pager)
 		{
+			if (component == null) component = where.OfType<IDOperativeByCommonID>().Select(w => w.Component(null)).FirstOrDefault(t => t != null);
 			List<object> args = new List<object>();
 			string columns = select.Count == 0 ? "*" : string.Join(", ", select.Select(c => c.Column(component)));
 			string w = where.Where(component, args);

@@ -11,6 +11,7 @@ using System.Web;
 using System.Web.SessionState;
 using Welririx.Core;
 using Welririx.Core.Business;
+using Welririx.Core.Data;
 using Welririx.Core.Security;
 using Welririx.UI.Web.Controls;
 using Welririx.UI.Web.Events;
@@ -20,7 +21,7 @@ namespace Welririx.UI.Web
 	
 
 	/// <summary>An applet's components by id.</summary>
-	public class CompList
+	public class CompList : IComponentList
 	{
 		private readonly Dictionary<string, IComponent> items = new Dictionary<string, IComponent>();
 
@@ -44,6 +45,19 @@ namespace Welririx.UI.Web
 			int dot = bind.IndexOf('.');
 			IComponent c = dot < 0 ? null : GetByID(bind.Substring(0, dot));
 			if (c != null) c.SetProperty(bind.Substring(dot + 1), value);
+		}
+	}
+
+	/// <summary>An applet's preferences of the user, by key.</summary>
+	public class AppletPreferences
+	{
+		private readonly VisualApplet applet;
+		public AppletPreferences(VisualApplet applet) { this.applet = applet; }
+
+		public object this[string key]
+		{
+			get { return applet.CurrentUser.Preferences.Get("Welririx8", applet.GetType().Name, key); }
+			set { applet.CurrentUser.Preferences.Set("Welririx8", applet.GetType().Name, key, value); }
 		}
 	}
 
@@ -414,6 +428,34 @@ namespace Welririx.UI.Web
 		public T GetStateValueFromParent<T>(string key) { return Parent == null ? default(T) : Parent.GetStateValue<T>(key); }
 
 		public bool HasRight(int right) { return CurrentUser.HasAccess(right); }
+
+		/// <summary>Keeps the assets not expired before today (one that expires today still counts).</summary>
+		protected Result AddExpireOperative(DBOperativeCollection where, string module, string className, string property)
+		{
+			DBOperativeCollection notExpired = new DBOperativeCollection();
+			notExpired.Add(new IDOperativeByCommonID(module, className + "." + property, ComparisonOperator.IsNull, null));
+			notExpired.Add(new IDOperativeByCommonID(module, className + "." + property, ComparisonOperator.GreaterThanOrEqual, ServerApp.GetDateToday()));
+			where.Add(new IDOpNestCollection(notExpired, Concatinator.Or, Concatinator.And));
+			return Result.Success;
+		}
+
+
+		protected AppletPreferences Preferences { get { return new AppletPreferences(this); } }
+
+		protected Result SetControlAttribute(string controlId, string attribute, object value) { return Page.AddCommand(new CmdSetControlAttribute(controlId, attribute, value)); }
+
+		/// <summary>Adds the fields of the agency's detail pages to the page; the stand-in host defines none, so there are none to add.</summary>
+		protected Result AddPageExtensionCollection(string pageUrl, AgencyPageExtensionColl extensions) { return Result.Success; }
+
+		/// <summary>The checks of the child applets embedded in the page; the dialogs here embed none with checks of their own.</summary>
+		protected Result ValidateChildApplets() { return Result.Success; }
+
+		/// <summary>The host's popup search of a component's rows: the picked row's value at the path goes into the control that asked.</summary>
+		protected Result SystemPopupSearch(string moniker, string returnPath)
+		{
+			string target = VContext.SourceID;
+			return CallChildApplet("Welririx.Search.SystemPopupSearchApplet", values => SetControlValue(target, values[0]), moniker, returnPath);
+		}
 
 		/// <summary>Embeds a child applet in this applet's page: its InitView puts its views into this page's containers.</summary>
 		protected Result EmbedChildApplet(string moniker, object[] args)

@@ -22,16 +22,33 @@ namespace Welririx.UI.Web.Controls
 	public abstract class AppletControl : System.Web.UI.Control
 	{
 		/// <summary>Bind path "CompListId.Property": the component property the control shows and sets.</summary>
-		public string Bind { get; set; }
+		public string Bind { get { return Attr("Bind", bind); } set { SetAttr("Bind", value, ref bind); } }
+		private string bind;
 		public string Caption { get; set; }
+		/// <summary>The caption as code changes it.</summary>
+		public string LabelText { get { return Attr("LabelText", Caption); } set { string c = Caption; SetAttr("LabelText", value, ref c); Caption = c; } }
 		public string Width { get; set; }
 		/// <summary>Whether the control takes input; what code sets is kept with the applet.</summary>
-		public bool Enabled
-		{
-			get { object v; return Applet != null && Applet.ClientState.TryGetValue("attr:" + ID + ":Enabled", out v) ? (bool)v : enabled; }
-			set { if (Applet != null) Applet.ClientState["attr:" + ID + ":Enabled"] = value; else enabled = value; }
-		}
+		public bool Enabled { get { return Attr("Enabled", enabled); } set { SetAttr("Enabled", value, ref enabled); } }
 		private bool enabled = true;
+		public bool IsVisible { get { return Attr("Visible", visible); } set { SetAttr("Visible", value, ref visible); } }
+		private bool visible = true;
+		public override bool Visible { get { return IsVisible; } set { IsVisible = value; } }
+		/// <summary>The browser asks for a value before the form posts.</summary>
+		public bool Required { get { return Attr("Required", required); } set { SetAttr("Required", value, ref required); } }
+		private bool required;
+
+		/// <summary>An attribute that code sets (or CmdSetControlAttribute) is kept with the applet; markup sets the field.</summary>
+		protected T Attr<T>(string name, T markup)
+		{
+			object v;
+			return Applet != null && Applet.ClientState.TryGetValue("attr:" + ID + ":" + name, out v) && v is T ? (T)v : markup;
+		}
+
+		protected void SetAttr<T>(string name, T value, ref T markup)
+		{
+			if (Applet != null) Applet.ClientState["attr:" + ID + ":" + name] = value; else markup = value;
+		}
 
 		/// <summary>The applet the control belongs to (an embedded applet's for a control of its view).</summary>
 		protected VisualApplet Applet { get { Page p = Page as Page; return p == null ? null : p.OwnerOf(this); } }
@@ -57,9 +74,7 @@ namespace Welririx.UI.Web.Controls
 		/// <summary>A control that CmdSetControlAttribute made invisible renders nothing.</summary>
 		public override void RenderControl(HtmlTextWriter w)
 		{
-			object visible;
-			if (Applet != null && Applet.ClientState.TryGetValue("attr:" + ID + ":Visible", out visible) && visible is bool && !(bool)visible) return;
-			base.RenderControl(w);
+			if (IsVisible) base.RenderControl(w);
 		}
 
 		protected static string H(object v) { return HttpUtility.HtmlEncode(Format(v)); }
@@ -107,7 +122,7 @@ namespace Welririx.UI.Web.Controls
 
 		protected void RenderCaption(HtmlTextWriter w)
 		{
-			if (!string.IsNullOrEmpty(Caption)) w.Write("<label for=\"" + A(ID) + "\">" + H(Caption) + "</label> ");
+			if (!string.IsNullOrEmpty(LabelText)) w.Write("<label for=\"" + A(ID) + "\">" + H(LabelText) + "</label> ");
 		}
 
 		protected void RenderValidation(HtmlTextWriter w)
@@ -127,6 +142,16 @@ namespace Welririx.UI.Web.Controls
 		/// <summary>The type a posted value is taken as ("Double", "Int32", "DateTime"); text where none is given.</summary>
 		public string DataType { get; set; }
 		public string Text { get { return Format(Value); } set { Value = value; } }
+		public enum TextFormats { TEXT, NUMBER, DATE }
+		/// <summary>What the box takes: a number renders as a number field with DecimalPlaces.</summary>
+		public TextFormats FormatType { get { return Attr("FormatType", TextFormats.TEXT); } set { TextFormats m = TextFormats.TEXT; SetAttr("FormatType", value, ref m); } }
+		public short DecimalPlaces { get { return Attr("DecimalPlaces", (short)0); } set { short m = 0; SetAttr("DecimalPlaces", value, ref m); } }
+		public int MaxLength { get { return Attr("MaxLength", maxLength); } set { SetAttr("MaxLength", value, ref maxLength); } }
+		private int maxLength;
+		/// <summary>A popup button ("…") that posts OnPopupSelectedRule (else PopupRule).</summary>
+		public bool HasPopupButton { get { return Attr("HasPopupButton", !string.IsNullOrEmpty(PopupRule)); } set { bool m = false; SetAttr("HasPopupButton", value, ref m); } }
+		public string OnPopupSelectedRule { get { return Attr("OnPopupSelectedRule", PopupRule); } set { string m = null; SetAttr("OnPopupSelectedRule", value, ref m); } }
+
 		public void Post(VisualApplet applet, string value)
 		{
 			if (!ReadOnly) PostValue(applet, string.IsNullOrEmpty(DataType) ? value : Converter.StringToObject(value, System.Type.GetType("System." + DataType)));
@@ -136,8 +161,11 @@ namespace Welririx.UI.Web.Controls
 		{
 			w.Write("<div>");
 			RenderCaption(w);
-			w.Write("<input type=\"text\" id=\"" + A(ID) + "\" name=\"" + A(ID) + "\" value=\"" + A(Value) + "\"" + (ReadOnly || !Enabled ? " readonly" : "") + ">");
-			if (!string.IsNullOrEmpty(PopupRule)) w.Write(" <button type=\"button\" onclick=\"return wx('" + A(Js(PopupRule)) + "','" + A(Js(ID)) + "','')\">…</button>");
+			bool number = FormatType == TextFormats.NUMBER;
+			w.Write("<input type=\"" + (number ? "number\" step=\"" + A(Math.Pow(10, -DecimalPlaces)) : "text") + "\" id=\"" + A(ID) + "\" name=\"" + A(ID) + "\" value=\"" + A(Value) + "\"" +
+				(ReadOnly || !Enabled ? " readonly" : "") + (Required ? " required" : "") + (MaxLength > 0 && !number ? " maxlength=\"" + MaxLength + "\"" : "") +
+				(Applet != null && Equals(Applet.ClientState.ContainsKey("focus") ? Applet.ClientState["focus"] : null, ID) ? " autofocus" : "") + ">");
+			if (HasPopupButton && !string.IsNullOrEmpty(OnPopupSelectedRule)) w.Write(" <button type=\"button\" onclick=\"return wx('" + A(Js(OnPopupSelectedRule)) + "','" + A(Js(ID)) + "','')\">…</button>");
 			RenderValidation(w);
 			w.Write("</div>");
 		}
@@ -266,7 +294,7 @@ namespace Welririx.UI.Web.Controls
 			if (!AllItems.Any(i => i.Value == v) && DefaultValue != null) v = DefaultValue;
 			w.Write("<div>");
 			RenderCaption(w);
-			w.Write("<select id=\"" + A(ID) + "\" name=\"" + A(ID) + "\"" + (string.IsNullOrEmpty(ChangeRule) ? "" : " onchange=\"return wx('" + A(Js(ChangeRule)) + "','" + A(Js(ID)) + "','')\"") + ">");
+			w.Write("<select id=\"" + A(ID) + "\" name=\"" + A(ID) + "\"" + (Required ? " required" : "") + (string.IsNullOrEmpty(ChangeRule) ? "" : " onchange=\"return wx('" + A(Js(ChangeRule)) + "','" + A(Js(ID)) + "','')\"") + ">");
 			foreach (DropDownItem i in AllItems)
 				w.Write("<option value=\"" + A(i.Value) + "\"" + (i.Value == v ? " selected" : "") + ">" + H(i.Text) + "</option>");
 			w.Write("</select>");

@@ -182,6 +182,22 @@ namespace Welririx.UI.Web.Controls
 		internal override void Apply(VisualApplet a) { a.ClientState["attr:" + controlId + ":" + attribute] = value; }
 	}
 
+	public class CmdSetControlValue : ClientCommand
+	{
+		private readonly string controlId;
+		private readonly object value;
+		public CmdSetControlValue(string controlId, object value) { this.controlId = controlId; this.value = value; }
+		internal override void Apply(VisualApplet a) { a.SetControlValue(controlId, value); }
+	}
+
+	/// <summary>The control the browser puts the cursor in.</summary>
+	public class CmdSetFocus : ClientCommand
+	{
+		private readonly string controlId;
+		public CmdSetFocus(string controlId) { this.controlId = controlId; }
+		internal override void Apply(VisualApplet a) { a.ClientState["focus"] = controlId; }
+	}
+
 	/// <summary>Replaces the choices of a drop-down box.</summary>
 	public class CmdSetDropDownBoxSelections : ClientCommand
 	{
