@@ -1,0 +1,25 @@
+using System;
+using Welririx.Core;
+using Welririx.Core.Business;
+
+namespace Welririx.AssetManagement.Roadway
+{
+	public interface IElementBase : IPlacedFeature { int ElementKey { get; set; } IElementType ElementDefinition { get; set; } }
+	public interface IElement : IElementBase { }
+
+	[Table("ASSETMANAGEMENT_ROADWAY.RWELM")]
+	public class Element : PlacedFeature, IElement
+	{
+		private IElementType definition;
+
+		[Column("ELMKEY", Key = true)] public int ElementKey { get; set; }
+		[Column("ELMTYPEKEY")] public IElementType ElementDefinition { get { return Ref(ref definition); } set { definition = value; } }
+	}
+
+	public interface IElementCollection : IPlacedFeatureCollection { int ElementDefinition { get; set; } }
+	public class ElementCollection : ComponentCollection<IElement>, IElementCollection
+	{
+		[Column("COMPKEY")] public int Roadway { get; set; }
+		[Column("ELMTYPEKEY")] public int ElementDefinition { get; set; }
+	}
+}
