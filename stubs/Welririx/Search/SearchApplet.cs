@@ -84,6 +84,15 @@ namespace Welririx.Search
 			return CloseModalView(true, state.SelectedKey);
 		}
 
+		/// <summary>Returns the chosen rows of the results (the grid's state: the chosen row's key and cells) to the caller.</summary>
+		public Result SearchReturnRowsRule()
+		{
+			Grid grid = Page.PostedControls().OfType<Grid>().FirstOrDefault(g => !string.IsNullOrEmpty(g.SearchComponent)) ?? Page.PostedControls().OfType<Grid>().FirstOrDefault();
+			GridState state = grid == null ? null : GetControlValue(grid.ID) as GridState;
+			if (state == null || state.SelectedRows.Count == 0) return OpenMessageBox(LoadLocalString("SelectOnlyOneItem"));
+			return CloseModalView(true, state);
+		}
+
 		/// <summary>
 		/// The user's preferred units, from the roadway unit chosen ("UnitOfMeasure": a length unit's name or "DM:" and a
 		/// distance marker's): UoM2 the length unit's foot multiplier, UoM3 the marker; null where not chosen.

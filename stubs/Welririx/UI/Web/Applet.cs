@@ -141,6 +141,7 @@ namespace Welririx.UI.Web
 			if (!applet.Loaded)
 			{
 				applet.RetrieveStateSettingsInternal();
+				applet.ShownChoices();
 				r = applet.InitialLoadInternal();
 				if (IsOpen(applet)) applet.SaveStateSettingsInternal();
 			}
@@ -312,6 +313,15 @@ namespace Welririx.UI.Web
 		protected virtual void CleanUpStateSettings() { }
 
 		internal Result SetDefaultValuesInternal() { return SetDefaultValues(); }
+
+		/// <summary>Before the page has posted, a drop-down box of its markup that is not bound has the choice it shows (its first).</summary>
+		internal void ShownChoices()
+		{
+			Controls.Page p = Page;
+			foreach (DropDownBox box in Controls.Page.All(p).OfType<DropDownBox>().Where(b => b.ID != null && string.IsNullOrEmpty(b.Bind) && !b.Editable).ToList())
+				if (p.OwnerOf(box) == this && !VContext.ControlValues.ContainsKey(box.ID) && box.Items.Count > 0) VContext.ControlValues[box.ID] = box.Items[0].Value;
+		}
+
 		internal Result InitialLoadInternal() { Loaded = true; return InitialLoad(); }
 		internal void RetrieveStateSettingsInternal() { RetrieveStateSettings(); }
 		internal void SaveStateSettingsInternal() { SaveStateSettings(false); }
