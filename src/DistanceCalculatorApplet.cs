@@ -358,7 +358,7 @@ namespace Welririx.AssetManagement.Roadway
 					result += elementTypes.Load();
 					if (result.IsSuccess)
 					{
-						SetControlAttribute("ebFeatId", "Bind", "Element.Code");
+						SetControlAttribute("ebFeatId", "Bind", "Element.CharacterFieldValue");
 
 						CmdSetDropDownBoxSelections dbElement = new CmdSetDropDownBoxSelections("ddbFeatType");
 						//Add the descriptions to the popup and key as value to the ddb
@@ -383,7 +383,7 @@ namespace Welririx.AssetManagement.Roadway
 					result += laneTypes.Load();
 					if (result.IsSuccess)
 					{
-						SetControlAttribute("ebFeatId", "Bind", "Lane.Code");
+						SetControlAttribute("ebFeatId", "Bind", "Lane.CharacterFieldValue");
 
 						CmdSetDropDownBoxSelections dbLane = new CmdSetDropDownBoxSelections("ddbFeatType");
 						//Add the descriptions to the popup and key as value to the ddb
@@ -408,7 +408,7 @@ namespace Welririx.AssetManagement.Roadway
 					result += markingTypes.Load();
 					if (result.IsSuccess)
 					{
-						SetControlAttribute("ebFeatId", "Bind", "Marking.Code");
+						SetControlAttribute("ebFeatId", "Bind", "Marking.CharacterFieldValue");
 
 						CmdSetDropDownBoxSelections dbMarking = new CmdSetDropDownBoxSelections("ddbFeatType");
 						//Add the descriptions to the popup and key as value to the ddb
