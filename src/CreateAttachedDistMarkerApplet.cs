@@ -618,9 +618,7 @@ namespace Welririx.AssetManagement.Roadway
 				//these softer, lighterweight validations are the updated way to work with validations, so that
 				//on the first page you don't get an error.
                 var err = ServerApplication.Strings.LoadLocalString("CreateAttachedDistMarkerApplet_RangeOverlap", roadway);
-                // Reported against a box this page does not declare; it shows only if the page has
-                // that control.
-                var setError = new CmdSetValidationMsg("ebDMStartNum", err);
+                var setError = new CmdSetValidationMsg("ebDMStarNum", err);
                 this.Page.AddCommand(setError);
 			}
 

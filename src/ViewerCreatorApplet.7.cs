@@ -368,7 +368,7 @@ namespace Welririx.AssetManagement.Roadway
             }
             else if (featureType.StartsWith("DistMarkerType."))
             {
-                result += CallChildApplet("Welririx.AssetManagement.Roadway.CreateAttachedDistMarkerApplet", new EventDelegate(RefreshViewer), prms);
+                result += CallChildApplet("Welririx.AssetManagement.Roadway.CreateAttachedDistMarkerApplet", new EventDelegate(RefreshViewer), key, mainROWP);
             }
             else if (featureType.StartsWith("WorkOrderType."))
             {
