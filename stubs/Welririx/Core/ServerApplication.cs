@@ -144,7 +144,7 @@ namespace Welririx.Core.ServerApplication
 		public static System.Globalization.CultureInfo Culture { get { return System.Globalization.CultureInfo.CurrentCulture; } }
 	}
 
-	/// <summary>The string tables shipped in web/App_Data/Strings: "key=text" lines, {0} for arguments.</summary>
+	/// <summary>The string tables shipped in web/App_Data/Strings: "key=text" lines, {0} for arguments; a text keeps its trailing spaces (code appends to some).</summary>
 	public class Strings
 	{
 		protected Strings() { }
@@ -162,7 +162,7 @@ namespace Welririx.Core.ServerApplication
 						foreach (string line in File.ReadAllLines(file))
 						{
 							int eq = line.IndexOf('=');
-							if (eq > 0 && !line.StartsWith("#")) t[line.Substring(0, eq).Trim()] = line.Substring(eq + 1).Trim();
+							if (eq > 0 && !line.StartsWith("#")) t[line.Substring(0, eq).Trim()] = line.Substring(eq + 1).TrimStart();
 						}
 				table = t;
 			}
