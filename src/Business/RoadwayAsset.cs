@@ -10,7 +10,7 @@ namespace Welririx.AssetManagement.Roadway
 		IBaseAsset AssociatedAsset { get; set; }
 	}
 
-	/// <summary>A host asset placed on a roadway from FeetFromEntity to FeetToEntity (RWCOMP: COMPKEY the roadway, ASSOCKEY the asset).</summary>
+	/// <summary>A host asset placed on a roadway from FeetFromEntity to FeetToEntity (RWCOMP: COMPKEY the roadway, ASSOCKEY the asset; an asset is placed on a roadway once).</summary>
 	public interface IRoadwayAsset : IRoadwayAssetBase
 	{
 		IRoadway Roadway { get; set; }
@@ -41,8 +41,8 @@ namespace Welririx.AssetManagement.Roadway
 		private IBaseAsset asset;
 
 		[Column("ATTACHKEY", Key = true)] public int AttachedAssetKey { get; set; }
-		[Column("COMPKEY")] public IRoadway Roadway { get { return Ref(ref roadway); } set { roadway = value; } }
-		[Column("ASSOCKEY")] public IBaseAsset AssociatedAsset { get { return Ref(ref asset); } set { asset = value; } }
+		[Column("COMPKEY", Unique = true)] public IRoadway Roadway { get { return Ref(ref roadway); } set { roadway = value; } }
+		[Column("ASSOCKEY", Unique = true)] public IBaseAsset AssociatedAsset { get { return Ref(ref asset); } set { asset = value; } }
 		[Column("DISTFROMFT")] public double FeetFromEntity { get; set; }
 		[Column("DISTTOFT")] public double FeetToEntity { get; set; }
 		[Column("DISTFROMM")] public double MetersFromEntity { get; set; }

@@ -16,7 +16,6 @@ namespace Welririx.UI.Web.Controls
 		public string AssetListID { get { return Kept("list") ?? ""; } set { Keep("list", value); } }
 		/// <summary>The asset types (keys, comma-separated) the asset may be of.</summary>
 		public string AssetTypeList { get { return Kept("types") ?? ""; } set { Keep("types", value); } }
-		public string LabelText { get { return Kept("label") ?? Caption; } set { Keep("label", value); } }
 
 		private string Kept(string what) { object v = null; return Applet != null && Applet.ClientState.TryGetValue("asset:" + ID + ":" + what, out v) ? (string)v : null; }
 		private void Keep(string what, string value) { if (Applet != null) Applet.ClientState["asset:" + ID + ":" + what] = value; }
