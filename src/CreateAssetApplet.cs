@@ -1346,7 +1346,7 @@ namespace Welririx.AssetManagement.Roadway
 						// Message - already exists
 						IRoadway rdwy = (IRoadway)NewComponent("Welririx.AssetManagement.Roadway.Roadway");
 						string msg = ServerApplication.Strings.LoadLocalString("CreateAssetApplet_AssetCodeTaken", roadway);
-						result = Page.AddCommand(new CmdSetValidationMsg("ebMRKtypeCode", msg));
+						result = Page.AddCommand(new CmdSetValidationMsg("AssetControl1", msg));
 					}
 					else
 					{

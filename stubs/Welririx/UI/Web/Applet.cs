@@ -447,8 +447,13 @@ namespace Welririx.UI.Web
 		/// <summary>Adds the fields of the agency's detail pages to the page; the stand-in host defines none, so there are none to add.</summary>
 		protected Result AddPageExtensionCollection(string pageUrl, AgencyPageExtensionColl extensions) { return Result.Success; }
 
-		/// <summary>The checks of the child applets embedded in the page; the dialogs here embed none with checks of their own.</summary>
-		protected Result ValidateChildApplets() { return Result.Success; }
+		/// <summary>The checks of the host's child controls in the page: each asset control must hold an asset of its types.</summary>
+		protected Result ValidateChildApplets()
+		{
+			Result r = Result.Success;
+			foreach (AssetControl c in Controls.Page.All(Page).OfType<AssetControl>().ToList()) r += c.Validate(this);
+			return r;
+		}
 
 		/// <summary>The host's popup search of a component's rows: the picked row's value at the path goes into the control that asked.</summary>
 		protected Result SystemPopupSearch(string moniker, string returnPath)

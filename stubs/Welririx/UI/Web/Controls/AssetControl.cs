@@ -1,6 +1,7 @@
 // Stand-in for the host platform (Welririx.UI.Web.Controls): the asset control, where the user names a host asset of
 // the listed asset types by its ID. Bound to a component property that holds a host asset (Bind), it sets that
-// property to the asset of the ID; an ID no asset of those types has gets a message and changes nothing.
+// property to the asset of the ID; an ID no asset of those types has gets a message and changes nothing, and the
+// applet's ValidateChildApplets refuses it (as it does a control left without an asset).
 using System.Linq;
 using System.Web.UI;
 using Welririx.AssetManagement;
@@ -28,6 +29,7 @@ namespace Welririx.UI.Web.Controls
 		public void Post(VisualApplet applet, string value)
 		{
 			string id = (value ?? "").Trim();
+			applet.ClientState.Remove("msg:" + ID);
 			if (id.Length == 0 || (Asset != null && Asset.ID == id)) return;
 			DBOperativeCollection ops = new DBOperativeCollection();
 			ops.Add(new IDOperativeByCommonID("AssetManagement", "BaseAsset.ID", ComparisonOperator.Equal, id));
@@ -36,6 +38,17 @@ namespace Welririx.UI.Web.Controls
 			found.Load(ops);
 			if (found.Count == 0) { applet.ClientState["msg:" + ID] = "No asset " + id + " of this type."; return; }
 			applet.CompList.SetValue(Bind, found[0]);
+		}
+
+		/// <summary>Refuses a control that holds no asset, or whose typed ID named none.</summary>
+		public Result Validate(VisualApplet applet)
+		{
+			if (!applet.ClientState.ContainsKey("msg:" + ID))
+			{
+				if (Asset != null && Asset.AssetKey > 1) return Result.Success;
+				applet.ClientState["msg:" + ID] = "Enter the ID of an asset of this type.";
+			}
+			return Result.Fail((string)applet.ClientState["msg:" + ID]);
 		}
 
 		protected override void Render(HtmlTextWriter w)
