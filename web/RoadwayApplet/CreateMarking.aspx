@@ -1,0 +1,24 @@
+<%@ Page Language="C#" Inherits="Welririx.AssetManagement.Roadway.CreateMarkingPage" %>
+<w:GroupBox runat="server" ID="gbCreateActivityDefinition">
+  <w:EditBox runat="server" ID="ebMRKtypeCode" Caption="Marking type" Bind="MarkingType.Code" ReadOnly="true" />
+  <w:DropDownBox runat="server" ID="ddbMeasFrom" Caption="Measure from">
+    <w:DropDownItem runat="server" ID="hdtDDItem1" Text="Roadway start" Value="RS" />
+    <w:DropDownItem runat="server" ID="hdtDDItem2" Text="Roadway end" Value="RE" />
+  </w:DropDownBox>
+  <w:EditBox runat="server" ID="ebRefPoint" Caption="Reference point" ReadOnly="true" />
+  <w:EditBox runat="server" ID="distStartBox" Caption="From" DataType="Double" PopupRule="DistCalcStartBox" />
+  <w:DropDownBox runat="server" ID="ddbFromUOM" Caption="Unit" ChangeRule="ConvertFromUnit" />
+  <w:EditBox runat="server" ID="distEndBox" Caption="To" DataType="Double" PopupRule="DistCalcEndBox" />
+  <w:DropDownBox runat="server" ID="ddbToUOM" Caption="Unit" ChangeRule="ConvertToUnit" />
+  <w:EditBox runat="server" ID="ebOffset" Caption="Offset from" DataType="Double" />
+  <w:EditBox runat="server" ID="ebOffsetTo" Caption="Offset to" DataType="Double" />
+  <w:DropDownBox runat="server" ID="ddbOffsetUOM" Caption="Offset unit" />
+  <w:EditBox runat="server" ID="ebValue" Caption="Value" Bind="Marking.CharacterFieldValue" />
+  <w:EditBox runat="server" ID="ebROWP" Caption="Right of way position" Bind="Marking.RightOfWayPosition.ROWP" PopupRule="PopupROWPSelector" />
+  <w:EditBox runat="server" ID="ebEffective" Caption="Effective" Bind="Marking.EffectiveDate" DataType="DateTime" />
+  <w:EditBox runat="server" ID="ebExpire" Caption="Expires" Bind="Marking.ExpireDateTime" DataType="DateTime" />
+</w:GroupBox>
+<w:NavigationBar runat="server" ID="NavigationBar1">
+  <w:Button runat="server" ID="button1" Text="Save" ServerRule="CreateMarkingSaveRule" />
+  <w:Button runat="server" ID="button2" Text="Close" ServerRule="CreateMarkingCloseRule" />
+</w:NavigationBar>
