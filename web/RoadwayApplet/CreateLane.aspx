@@ -23,6 +23,6 @@
   <w:EditBox runat="server" ID="ebExpire" Caption="Expires" Bind="Lane.ExpireDateTime" DataType="DateTime" />
 </w:GroupBox>
 <w:NavigationBar runat="server" ID="NavigationBar1">
-  <w:Button runat="server" ID="button1" Text="Save" ServerRule="CreateLaneSaveRule" />
+  <w:Button runat="server" ID="button1" Text="Save" ServerRule="CreateLaneSaveRule" PredefinedType="Save" />
   <w:Button runat="server" ID="button2" Text="Close" ServerRule="CreateLaneCloseRule" />
 </w:NavigationBar>

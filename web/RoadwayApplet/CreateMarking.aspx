@@ -19,6 +19,6 @@
   <w:EditBox runat="server" ID="ebExpire" Caption="Expires" Bind="Marking.ExpireDateTime" DataType="DateTime" />
 </w:GroupBox>
 <w:NavigationBar runat="server" ID="NavigationBar1">
-  <w:Button runat="server" ID="button1" Text="Save" ServerRule="CreateMarkingSaveRule" />
+  <w:Button runat="server" ID="button1" Text="Save" ServerRule="CreateMarkingSaveRule" PredefinedType="Save" />
   <w:Button runat="server" ID="button2" Text="Close" ServerRule="CreateMarkingCloseRule" />
 </w:NavigationBar>
