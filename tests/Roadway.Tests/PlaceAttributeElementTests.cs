@@ -31,6 +31,18 @@ namespace Roadway.Tests
 				type, code, dataType, attach, required ? "Y" : "N", table);
 		}
 
+		private int ElementType(string code, string attach = "R", bool required = false, string list = null)
+		{
+			object table = list == null ? (object)0 : Db.Query("SELECT TABLEKEY FROM METADATA.TBLDEFN WHERE COMMONID = @p0", list).Rows[0][0];
+			return (int)Db.Insert("INSERT INTO ASSETMANAGEMENT_ROADWAY.RWELMTYPE (RWTYPEKEY, CODE, ATTACHMETH, ROWPTRAIT, VALREQ, VALLIST) VALUES (@p0, @p1, @p2, 'A', @p3, @p4)",
+				type, code, attach, required ? "Y" : "N", table);
+		}
+
+		private static int Rowp(int roadwayType, string code)
+		{
+			return (int)Db.Insert("INSERT INTO ASSETMANAGEMENT_ROADWAY.RWROWP (ROWP, RWTYPEKEY) VALUES (@p0, @p1)", code, roadwayType);
+		}
+
 		private Session OpenViewer()
 		{
 			Session s = new Session();
@@ -73,6 +85,62 @@ namespace Roadway.Tests
 			Assert.Equal("12.5", s.Current.Page.FindAppletControl("ebValue") is EditBox b ? b.Text : null);
 			Save(s, "CreateAttributeSaveRule", "1", "distStartBox=1500", "distEndBox=3000", "ebValue=14");
 			Assert.Equal(new[] { key + " 1500-3000" }, Shown(s, row));
+		}
+	
+		[Fact]
+		public void PlaceAndEditAnElement()
+		{
+			int curb = ElementType("CURB", list: "SURFACETYPE");
+			int left = Rowp(type, "LEFT");
+			string row = "ElementType." + curb;
+			Session s = OpenViewer();
+			s.Post("AddFeature", "RoadwayViewer1", row + "|");
+			Assert.IsType<CreateElementApplet>(s.Current);
+			s.Show();
+			Save(s, "CreateElementSaveRule", "1", "distStartBox=200", "distEndBox=900", "ebValue=CONC", "ebROWP=LEFT");
+			Assert.IsType<RoadwayInfoViewerApplet>(s.Current);
+			var saved = Db.Query("SELECT ELMKEY, ROWP, DISTTOM FROM ASSETMANAGEMENT_ROADWAY.RWELM WHERE COMPKEY = @p0", roadway.AssetKey).Rows[0];
+			Assert.Equal(left, saved["ROWP"]);
+			Assert.Equal(900 * 0.3048, (double)saved["DISTTOM"], 6);
+			Assert.Equal(new[] { saved["ELMKEY"] + " 200-900" }, Shown(s, row));
+
+			s.Post("EditFeature", "RoadwayViewer1", row + "|" + saved["ELMKEY"]);
+			s.Show();
+			Assert.Equal("LEFT", ((EditBox)s.Current.Page.FindAppletControl("ebROWP")).Text);
+			Save(s, "CreateElementSaveRule", "1", "distStartBox=300", "distEndBox=900", "ebValue=ASPH");
+			Assert.Equal(new[] { saved["ELMKEY"] + " 300-900" }, Shown(s, row));
+			Assert.Equal(1, Session.Count("RWELM", "COMPKEY = @p0 AND CHARVALUE = 'ASPH'", roadway.AssetKey));
+		}
+	
+		private Session Add(string row)
+		{
+			Session s = OpenViewer();
+			s.Post("AddFeature", "RoadwayViewer1", row + "|");
+			return s.Show();
+		}
+
+		[Fact]
+		public void AListValueIsPickedFromItsCodeTableAndEditedFromTheAttributeList()
+		{
+			int surface = AttributeType("SURFACE", "LIST", list: "SURFACETYPE");
+			Session s = Add("AttributeType." + surface);
+			s.Post("ValidationTablePopup", "ebValue");
+			Assert.IsType<Welririx.Search.SystemPopupSearchApplet>(s.Current);
+			s.Show();
+			s.Post("OnPick", "gRows", Convert.ToString(Db.Query("SELECT CODEKEY FROM METADATA.CODEVALUE WHERE TABLEID = 'SURFACETYPE' AND CODE = 'GRVL'").Rows[0][0]));
+			Assert.IsType<CreateAttributeApplet>(s.Current);
+			Assert.Equal("GRVL", ((EditBox)s.Current.Page.FindAppletControl("ebValue")).Text);
+			Save(s, "CreateAttributeSaveRule", "1", "distStartBox=0", "distEndBox=4000");
+			IRWAttribute placed = new RWAttribute { RoadwayAttributeKey = Convert.ToInt32(Db.Query("SELECT ATTRKEY FROM ASSETMANAGEMENT_ROADWAY.RWATTR WHERE COMPKEY = @p0 AND CHARVALUE = 'GRVL'", roadway.AssetKey).Rows[0][0]) };
+			placed.LoadByKey();
+
+			// The host's list of the roadway's attributes edits one through the viewer.
+			((RoadwayInfoViewerApplet)s.Current).OnClickViewEditAttribute(placed);
+			Assert.IsType<CreateAttributeApplet>(s.Current);
+			s.Show();
+			Save(s, "CreateAttributeSaveRule", "1", "distStartBox=0", "distEndBox=4000", "ebValue=ASPH");
+			Assert.Equal(new[] { placed.RoadwayAttributeKey + " 0-4000" }, Shown(s, "AttributeType." + surface));
+			Assert.Equal(1, Session.Count("RWATTR", "ATTRKEY = @p0 AND CHARVALUE = 'ASPH'", placed.RoadwayAttributeKey));
 		}
 	}
 }

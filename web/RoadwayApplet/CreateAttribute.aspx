@@ -6,7 +6,7 @@
     <w:DropDownItem runat="server" ID="hdtDDItem1" Text="Roadway start" Value="RS" />
     <w:DropDownItem runat="server" ID="hdtDDItem2" Text="Roadway end" Value="RE" />
   </w:DropDownBox>
-  <w:EditBox runat="server" ID="distStartBox" Caption="From" DataType="Double" PopupRule="DistCalcStartBox" />
+  <w:EditBox runat="server" ID="distStartBox" Caption="From" DataType="Double" PopupRule="DistCalcStartBox" ChangeRule="OnStartBoxChange" />
   <w:DropDownBox runat="server" ID="ddbFromUOM" Caption="Unit" ChangeRule="ConvertFromUnit" />
   <w:EditBox runat="server" ID="distEndBox" Caption="To" DataType="Double" PopupRule="DistCalcEndBox" />
   <w:DropDownBox runat="server" ID="ddbToUOM" Caption="Unit" ChangeRule="ConvertToUnit" />
@@ -16,6 +16,6 @@
   <w:EditBox runat="server" ID="ebExpire" Caption="Expires" Bind="RWAttribute.ExpireDateTime" />
 </w:GroupBox>
 <w:NavigationBar runat="server" ID="NavigationBar1">
-  <w:Button runat="server" ID="button1" Text="Save" ServerRule="CreateAttributeSaveRule" />
+  <w:Button runat="server" ID="button1" Text="Save" ServerRule="CreateAttributeSaveRule" PredefinedType="Save" />
   <w:Button runat="server" ID="button2" Text="Close" ServerRule="CreateAttributeCloseRule" />
 </w:NavigationBar>

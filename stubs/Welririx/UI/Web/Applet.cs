@@ -186,6 +186,17 @@ namespace Welririx.UI.Web
 					if (fields.TryGetValue(c.ID, out v) || (c is Controls.CheckBox && fields.ContainsKey(c.ID + "__shown"))) c.Post(page.OwnerOf((System.Web.UI.Control)c), v);
 				}
 			if (string.IsNullOrEmpty(rule)) return res;
+			// A Save button's rule runs only when every required box shown has a value; each empty one says so.
+			if (!string.IsNullOrEmpty(control) && page.FindAppletControl(control) is Controls.Button && ((Controls.Button)page.FindAppletControl(control)).PredefinedType == Controls.Button.PredefinedButtons.Save)
+			{
+				foreach (Controls.AppletControl c in page.PostedControls().OfType<Controls.AppletControl>().Where(c => c.Required && c.IsVisible).ToList())
+				{
+					string v;
+					if (fields == null || !fields.TryGetValue(c.ID, out v)) v = c is Controls.EditBox ? ((Controls.EditBox)c).Text : c is Controls.DropDownBox ? ((Controls.DropDownBox)c).SelectedValue : "-";
+					if (string.IsNullOrWhiteSpace(v)) res += Result.Failure + page.OwnerOf(c).SetValidationMessage(c.ID, ServerApp.Strings.LoadLocalString("ValueRequired", null));
+				}
+				if (res.HasFailed) return res;
+			}
 			object arg = args;
 			if (!string.IsNullOrEmpty(control))
 			{

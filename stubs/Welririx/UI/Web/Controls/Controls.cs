@@ -151,6 +151,8 @@ namespace Welririx.UI.Web.Controls
 		/// <summary>A popup button ("…") that posts OnPopupSelectedRule (else PopupRule).</summary>
 		public bool HasPopupButton { get { return Attr("HasPopupButton", !string.IsNullOrEmpty(PopupRule)); } set { bool m = false; SetAttr("HasPopupButton", value, ref m); } }
 		public string OnPopupSelectedRule { get { return Attr("OnPopupSelectedRule", PopupRule); } set { string m = null; SetAttr("OnPopupSelectedRule", value, ref m); } }
+		/// <summary>The rule posted when the user changes the text.</summary>
+		public string ChangeRule { get; set; }
 
 		public void Post(VisualApplet applet, string value)
 		{
@@ -164,7 +166,8 @@ namespace Welririx.UI.Web.Controls
 			bool number = FormatType == TextFormats.NUMBER;
 			w.Write("<input type=\"" + (number ? "number\" step=\"" + A(Math.Pow(10, -DecimalPlaces)) : "text") + "\" id=\"" + A(ID) + "\" name=\"" + A(ID) + "\" value=\"" + A(Value) + "\"" +
 				(ReadOnly || !Enabled ? " readonly" : "") + (Required ? " required" : "") + (MaxLength > 0 && !number ? " maxlength=\"" + MaxLength + "\"" : "") +
-				(Applet != null && Equals(Applet.ClientState.ContainsKey("focus") ? Applet.ClientState["focus"] : null, ID) ? " autofocus" : "") + ">");
+				(Applet != null && Equals(Applet.ClientState.ContainsKey("focus") ? Applet.ClientState["focus"] : null, ID) ? " autofocus" : "") +
+				(string.IsNullOrEmpty(ChangeRule) ? "" : " onchange=\"return wx('" + A(Js(ChangeRule)) + "','" + A(Js(ID)) + "','')\"") + ">");
 			if (HasPopupButton && !string.IsNullOrEmpty(OnPopupSelectedRule)) w.Write(" <button type=\"button\" onclick=\"return wx('" + A(Js(OnPopupSelectedRule)) + "','" + A(Js(ID)) + "','')\">…</button>");
 			RenderValidation(w);
 			w.Write("</div>");
