@@ -146,10 +146,14 @@ namespace Roadway.Tests
 			Assert.Equal(1, Session.Count("RWATTR", "ATTRKEY = @p0 AND CHARVALUE = 'ASPH'", placed.RoadwayAttributeKey));
 		}
 
-		/// <summary>Saves the open dialog with the fields; it must stay open with the message on the box, and save nothing.</summary>
+		/// <summary>The text of a string table's key, as the code loads it.</summary>
+		private static string Text(string key, object arg = null) { return Welririx.Core.ServerApplication.Strings.LoadLocalString(key, null, arg); }
+
+		/// <summary>Saves the open dialog with the fields; it must stay open with the message (a text, not a bare key) on the box, and save nothing.</summary>
 		private void Refused(Session s, string rule, string table, string box, string message, params string[] fields)
 		{
 			Save(s, rule, "1", fields);
+			Assert.Contains(" ", message);
 			Assert.Equal(message, s.Message(box));
 			Assert.Equal(0, Session.Count(table, "COMPKEY = @p0", roadway.AssetKey));
 			Assert.NotNull(s.Current.Page.FindAppletControl(box));
@@ -160,10 +164,10 @@ namespace Roadway.Tests
 		{
 			Session s = Add("AttributeType." + AttributeType("SURFACE", "LIST", required: true, list: "SURFACETYPE"));
 			string rule = "CreateAttributeSaveRule";
-			Refused(s, rule, "RWATTR", "distEndBox", "The distance is not on the roadway.", "distStartBox=10500", "distEndBox=11000", "ebValue=ASPH");
-			Refused(s, rule, "RWATTR", "distEndBox", "The end distance must not come before the start distance.", "distStartBox=3000", "distEndBox=2000", "ebValue=ASPH");
-			Refused(s, rule, "RWATTR", "ebValue", "A value is required.", "distStartBox=1000", "distEndBox=2000", "ebValue=");
-			Refused(s, rule, "RWATTR", "ebValue", "The code is not in the list SURFACETYPE.", "distStartBox=1000", "distEndBox=2000", "ebValue=MUD");
+			Refused(s, rule, "RWATTR", "distEndBox", Text("NotOnRoadway"), "distStartBox=10500", "distEndBox=11000", "ebValue=ASPH");
+			Refused(s, rule, "RWATTR", "distEndBox", Text("CreateAttributeApplet_RangeValue"), "distStartBox=3000", "distEndBox=2000", "ebValue=ASPH");
+			Refused(s, rule, "RWATTR", "ebValue", Text("ValueRequired"), "distStartBox=1000", "distEndBox=2000", "ebValue=");
+			Refused(s, rule, "RWATTR", "ebValue", Text("InvalidCode", "SURFACETYPE"), "distStartBox=1000", "distEndBox=2000", "ebValue=MUD");
 		}
 
 		[Fact]
@@ -174,15 +178,15 @@ namespace Roadway.Tests
 			int curb = ElementType("CURB", required: true);
 			Session s = Add("ElementType." + curb);
 			string rule = "CreateElementSaveRule";
-			Refused(s, rule, "RWELM", "distEndBox", "The distance is not on the roadway.", "distStartBox=10500", "distEndBox=11000", "ebValue=GRANITE");
-			Refused(s, rule, "RWELM", "distEndBox", "The end distance must not come before the start distance.", "distStartBox=3000", "distEndBox=2000", "ebValue=GRANITE");
-			Refused(s, rule, "RWELM", "ebValue", "A value is required.", "distStartBox=1000", "distEndBox=2000", "ebValue=");
-			Refused(s, rule, "RWELM", "ebROWP", "The right-of-way position is not one of this roadway type's.", "distStartBox=1000", "distEndBox=2000", "ebValue=GRANITE", "ebROWP=MEDIAN");
+			Refused(s, rule, "RWELM", "distEndBox", Text("NotOnRoadway"), "distStartBox=10500", "distEndBox=11000", "ebValue=GRANITE");
+			Refused(s, rule, "RWELM", "distEndBox", Text("CreateElementApplet_CheckRangeValue"), "distStartBox=3000", "distEndBox=2000", "ebValue=GRANITE");
+			Refused(s, rule, "RWELM", "ebValue", Text("ValueRequired"), "distStartBox=1000", "distEndBox=2000", "ebValue=");
+			Refused(s, rule, "RWELM", "ebROWP", Text("CreateElementApplet_CheckPositioningCode"), "distStartBox=1000", "distEndBox=2000", "ebValue=GRANITE", "ebROWP=MEDIAN");
 
 			// One of its type is already placed over that stretch.
 			Db.Insert("INSERT INTO ASSETMANAGEMENT_ROADWAY.RWELM (COMPKEY, ELMTYPEKEY, DISTFROMFT, DISTTOFT) VALUES (@p0, @p1, 4000, 5000)", roadway.AssetKey, curb);
 			Save(s, rule, "1", "distStartBox=4000", "distEndBox=5000", "ebValue=GRANITE", "ebROWP=");
-			Assert.Equal("An element of this type is already placed there.", s.Message("ebMRKtypeCode"));
+			Assert.Equal(Text("CreateElementApplet_ElementCodeTaken"), s.Message("ebMRKtypeCode"));
 			Assert.Equal(1, Session.Count("RWELM", "COMPKEY = @p0", roadway.AssetKey));
 		}
 
