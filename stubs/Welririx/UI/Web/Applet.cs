@@ -187,7 +187,8 @@ namespace Welririx.UI.Web
 				}
 			if (string.IsNullOrEmpty(rule)) return res;
 			// A Save button's rule runs only when every required box shown has a value; each empty one says so.
-			if (!string.IsNullOrEmpty(control) && page.FindAppletControl(control) is Controls.Button && ((Controls.Button)page.FindAppletControl(control)).PredefinedType == Controls.Button.PredefinedButtons.Save)
+			Controls.Button button = string.IsNullOrEmpty(control) ? null : page.FindAppletControl(control) as Controls.Button;
+			if (button != null && button.PredefinedType == Controls.Button.PredefinedButtons.Save)
 			{
 				foreach (Controls.AppletControl c in page.PostedControls().OfType<Controls.AppletControl>().Where(c => c.Required && c.IsVisible).ToList())
 				{
