@@ -126,7 +126,7 @@ namespace Roadway.Tests
 			Open(s, "AddFeature", "AssetType.101|", "1");
 
 			Assert.Equal("No asset NOSIGN of this type.", Refused(s, "AssetControl1", "AssetControl1=NOSIGN", "distStartBox=500", "distEndBox=600"));
-			Assert.Equal("The place is not on the roadway.", Refused(s, "distEndBox", "AssetControl1=" + sign, "distStartBox=10500", "distEndBox="));
+			Assert.Equal("The distance is not on the roadway.", Refused(s, "distEndBox", "AssetControl1=" + sign, "distStartBox=10500", "distEndBox="));
 			Assert.Equal("The end of the asset must not come before its start.", Refused(s, "distEndBox", "distStartBox=500", "distEndBox=400"));
 			Assert.Equal("No such right-of-way position for this roadway's type.", Refused(s, "ebROWP", "distEndBox=600", "ebROWP=" + foreign));
 			Assert.Equal("", Placed(roadway.AssetKey));

@@ -126,7 +126,7 @@ namespace Roadway.Tests
 			Session s = Menu(OpenViewer(roadway), "AddFeature", row);
 
 			s.Submit(save, "button1", null, "distStartBox=10500", "distEndBox=0", "ebValue=X");
-			Assert.Equal("The position is not on the roadway.", s.Message("distEndBox"));
+			Assert.Equal("The distance is not on the roadway.", s.Message("distEndBox"));
 			s.Submit(save, "button1", null, "distStartBox=3000", "distEndBox=2000");
 			Assert.Equal("The end must not come before the start.", s.Message("distEndBox"));
 			s.Submit(save, "button1", null, "distStartBox=1000", "distEndBox=2000", "ebROWP=RIGHT");
