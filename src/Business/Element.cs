@@ -16,11 +16,7 @@ namespace Welririx.AssetManagement.Roadway
 		[Column("ELMTYPEKEY")] public IElementType ElementDefinition { get { return Ref(ref definition); } set { definition = value; } }
 
 		/// <summary>Whether an element of the same type is already placed on the roadway over the same stretch at the same right-of-way position.</summary>
-		public override Result Inquire()
-		{
-			Element placed = new Element { Roadway = Roadway, ElementDefinition = ElementDefinition, FeetFromEntity = FeetFromEntity, FeetToEntity = FeetToEntity, RightOfWayPosition = RightOfWayPosition };
-			return placed.LoadBy("Roadway", "ElementDefinition", "FeetFromEntity", "FeetToEntity", "RightOfWayPosition");
-		}
+		public override Result Inquire() { return PlacedAlready("Roadway", "ElementDefinition", "FeetFromEntity", "FeetToEntity", "RightOfWayPosition"); }
 	}
 
 	public interface IElementCollection : IPlacedFeatureCollection { int ElementDefinition { get; set; } }

@@ -19,6 +19,14 @@ namespace Welririx.AssetManagement.Roadway
 		[Column("EFFDTTM")] public DateTime EffectiveDate { get; set; } = NullDefault.DateTimeDefault;
 		[Column("EXPDTTM")] public DateTime ExpireDateTime { get; set; } = NullDefault.DateTimeDefault;
 		private IRoadwayROWP rowp;
+
+		/// <summary>Whether a feature of the same kind is already placed with this one's values of the properties.</summary>
+		protected Result PlacedAlready(params string[] properties)
+		{
+			PlacedFeature placed = (PlacedFeature)Activator.CreateInstance(GetType());
+			placed.CopyFrom(this);
+			return placed.LoadBy(properties);
+		}
 	}
 
 	public interface IPlacedFeature : IComponent

@@ -26,11 +26,7 @@ namespace Welririx.AssetManagement.Roadway
 		[Column("ENDWM")] public double EndWidthMeters { get; set; }
 
 		/// <summary>Whether a lane of the same type is already placed on the roadway over the same stretch.</summary>
-		public override Result Inquire()
-		{
-			Lane placed = new Lane { Roadway = Roadway, LaneDefinition = LaneDefinition, FeetFromEntity = FeetFromEntity, FeetToEntity = FeetToEntity };
-			return placed.LoadBy("Roadway", "LaneDefinition", "FeetFromEntity", "FeetToEntity");
-		}
+		public override Result Inquire() { return PlacedAlready("Roadway", "LaneDefinition", "FeetFromEntity", "FeetToEntity"); }
 	}
 
 	public interface ILaneCollection : IPlacedFeatureCollection { int LaneDefinition { get; set; } }

@@ -16,11 +16,7 @@ namespace Welririx.AssetManagement.Roadway
 		[Column("MRKTYPEKEY")] public IMarkingType MarkingDefinition { get { return Ref(ref definition); } set { definition = value; } }
 
 		/// <summary>Whether a marking of the same type is already placed on the roadway over the same stretch.</summary>
-		public override Result Inquire()
-		{
-			Marking placed = new Marking { Roadway = Roadway, MarkingDefinition = MarkingDefinition, FeetFromEntity = FeetFromEntity, FeetToEntity = FeetToEntity };
-			return placed.LoadBy("Roadway", "MarkingDefinition", "FeetFromEntity", "FeetToEntity");
-		}
+		public override Result Inquire() { return PlacedAlready("Roadway", "MarkingDefinition", "FeetFromEntity", "FeetToEntity"); }
 	}
 
 	public interface IMarkingCollection : IPlacedFeatureCollection { int MarkingDefinition { get; set; } }

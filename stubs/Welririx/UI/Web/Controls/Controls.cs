@@ -141,7 +141,8 @@ namespace Welririx.UI.Web.Controls
 		public string PopupRule { get; set; }
 		/// <summary>The type a posted value is taken as ("Double", "Int32", "DateTime"); text where none is given.</summary>
 		public string DataType { get; set; }
-		public string Text { get { return Format(Value); } set { Value = value; } }
+		/// <summary>The box's text; the value it gives is of the box's DataType, as a posted one is.</summary>
+		public string Text { get { return Format(Value); } set { Value = Typed(value); } }
 		public enum TextFormats { TEXT, NUMBER, DATE }
 		/// <summary>What the box takes: a number renders as a number field with DecimalPlaces.</summary>
 		public TextFormats FormatType { get { return Attr("FormatType", TextFormats.TEXT); } set { TextFormats m = TextFormats.TEXT; SetAttr("FormatType", value, ref m); } }
@@ -156,8 +157,10 @@ namespace Welririx.UI.Web.Controls
 
 		public void Post(VisualApplet applet, string value)
 		{
-			if (!ReadOnly) PostValue(applet, string.IsNullOrEmpty(DataType) ? value : Converter.StringToObject(value, System.Type.GetType("System." + DataType)));
+			if (!ReadOnly) PostValue(applet, Typed(value));
 		}
+
+		private object Typed(string value) { return string.IsNullOrEmpty(DataType) ? value : Converter.StringToObject(value, System.Type.GetType("System." + DataType)); }
 
 		protected override void Render(HtmlTextWriter w)
 		{
