@@ -35,7 +35,7 @@ namespace Roadway.Tests
 		}
 
 		/// <summary>
-		/// Posts a rule as a browser submits the page's form: every control's value as the page shows it, with the
+		/// Posts a rule as a browser submits the page's form: every shown control's value as the page shows it, with the
 		/// given fields ("controlId=value") over them.
 		/// </summary>
 		public Result Submit(string rule, string control = null, string args = null, params string[] fields)
@@ -43,6 +43,7 @@ namespace Roadway.Tests
 			var form = new System.Collections.Generic.Dictionary<string, string>();
 			foreach (IPostedControl c in Current.Page.PostedControls())
 			{
+				if (c is AppletControl && !((AppletControl)c).IsVisible) continue;
 				if (c is Welririx.UI.Web.Controls.CheckBox) { form[c.ID + "__shown"] = "1"; if (((Welririx.UI.Web.Controls.CheckBox)c).Checked) form[c.ID] = "Y"; }
 				else if (c is DropDownBox) form[c.ID] = Shown((DropDownBox)c);
 				else if (c is EditBox) form[c.ID] = ((EditBox)c).Text;
