@@ -195,7 +195,7 @@ namespace Welririx.AssetManagement.Roadway
             {
                 // A roadway with the null-default expiry never expires. One that expires today is
                 // still accepted.
-                if ((road.ExpireDateTime == Business.NullDefault.DateTimeDefault) || (road.ExpireDateTime.Date >= ServerApplication.GetDateToday()))
+                if ((road.ExpireDateTime == Welririx.Core.Business.NullDefault.DateTimeDefault) || (road.ExpireDateTime.Date >= ServerApplication.GetDateToday()))
                 {
                     //Make sure the new Start Position is somewhere between the current roadway's startdistance and end distance
                     if (((road.StartDistanceFeet + road.RoadwayLengthInFeet) > m_dStart) && (road.StartDistanceFeet <= m_dStart))

@@ -91,7 +91,7 @@ namespace Welririx.AssetManagement.Roadway
             {
                 // A roadway with the null-default expiry never expires. One that expires today
                 // still counts as current.
-                if ((road.ExpireDateTime == Business.NullDefault.DateTimeDefault) || (road.ExpireDateTime.Date >= ServerApplication.GetDateToday()))
+                if ((road.ExpireDateTime == Welririx.Core.Business.NullDefault.DateTimeDefault) || (road.ExpireDateTime.Date >= ServerApplication.GetDateToday()))
                 {
                     //Check to see if the old roadway has any open Work Orders or Service Requests
                     bool bOpenWO_SR;

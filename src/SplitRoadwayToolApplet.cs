@@ -165,7 +165,7 @@ namespace Welririx.AssetManagement.Roadway
             {
                 // A roadway with the null-default expiry never expires. One that expires today
                 // still counts as current.
-                if (oldRoad.ExpireDateTime != Business.NullDefault.DateTimeDefault)
+                if (oldRoad.ExpireDateTime != Welririx.Core.Business.NullDefault.DateTimeDefault)
                 {
                     if (oldRoad.ExpireDateTime.Date < ServerApplication.GetDateToday())
                     {
@@ -272,8 +272,8 @@ namespace Welririx.AssetManagement.Roadway
                 else
                 {
                     // The split point must be strictly above the start distance and strictly below
-                    // the roadway's length, both in feet. Neither end point is accepted.
-                    if ((m_dSplit < oldRoad.RoadwayLengthInFeet) && (m_dSplit > oldRoad.StartDistanceFeet))
+                    // the roadway's end, both in feet. Neither end point is accepted.
+                    if ((m_dSplit < oldRoad.StartDistanceFeet + oldRoad.RoadwayLengthInFeet) && (m_dSplit > oldRoad.StartDistanceFeet))
                     {
                         //Check to see if the old roadway has any open Work Orders or Service Requests
                         bool bOpenWO_SR;

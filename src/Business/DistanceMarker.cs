@@ -90,20 +90,13 @@ namespace Welririx.AssetManagement.Roadway
 	/// <summary>A distance marker placed on a roadway at FeetFromEntity (to FeetToEntity).</summary>
 	public interface IAttachedDistanceMarkerBase : IComponent { IDistanceMarkerType DistanceMarkerType { get; set; } }
 
-	public interface IAttachedDistanceMarker : IAttachedDistanceMarkerBase
+	public interface IAttachedDistanceMarker : IAttachedDistanceMarkerBase, ILinearFeature
 	{
 		int AttachedDistMarkKey { get; set; }
-		IRoadway Roadway { get; set; }
 		IDistanceMarker DistanceMarker { get; set; }
-		double FeetFromEntity { get; set; }
-		double FeetToEntity { get; set; }
-		double MetersFromEntity { get; set; }
-		double MetersToEntity { get; set; }
 		/// <summary>The numbering of the stretch the marker stands for (mile 5 to 6).</summary>
 		double DistanceMarkerFrom { get; set; }
 		double DistanceMarkerTo { get; set; }
-		DateTime EffectiveDate { get; set; }
-		DateTime ExpireDateTime { get; set; }
 		string AddedBy { get; set; }
 		DateTime AddedDateTime { get; set; }
 		/// <summary>The business events of a new marker: its labels worked out, and whether it has a distance marker park.</summary>

@@ -29,17 +29,22 @@ namespace Welririx.AssetManagement.Roadway
 		}
 	}
 
-	public interface IPlacedFeature : IComponent
+	/// <summary>What every feature placed on a roadway has: the roadway, the stretch in feet and metres, when it is in effect.</summary>
+	public interface ILinearFeature : IComponent
 	{
 		IRoadway Roadway { get; set; }
 		double FeetFromEntity { get; set; }
 		double FeetToEntity { get; set; }
 		double MetersFromEntity { get; set; }
 		double MetersToEntity { get; set; }
-		string CharacterFieldValue { get; set; }
-		IRoadwayROWP RightOfWayPosition { get; set; }
 		DateTime EffectiveDate { get; set; }
 		DateTime ExpireDateTime { get; set; }
+	}
+
+	public interface IPlacedFeature : ILinearFeature
+	{
+		string CharacterFieldValue { get; set; }
+		IRoadwayROWP RightOfWayPosition { get; set; }
 	}
 
 	/// <summary>The placed features of one roadway (and of one feature type).</summary>

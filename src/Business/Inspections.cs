@@ -46,7 +46,7 @@ namespace Welririx.AssetManagement.Roadway
 		[Column("TOFT")] public double LinearToFeet { get; set; }
 	}
 
-	public interface IRoadwayServiceInspectionCollection : IComponentCollection
+	public interface IRoadwayServiceInspectionCollection : IComponentCollection, System.Collections.Generic.IEnumerable<IRoadwayServiceInspection>
 	{
 		int Asset { get; set; }
 	}

@@ -24,7 +24,7 @@ namespace Welririx.AssetManagement.Roadway
 		bool IsCurrent { get; set; }
 		IAsset Asset { get; }
 		IRoadwayServiceInspectionCollection ServiceInspections { get; }
-		/// <summary>The features placed on the roadway; current: only those not expired before today.</summary>
+		/// <summary>The features placed on the roadway; current: only those in effect after today began (not expired by today).</summary>
 		IRoadwayAssetCollection RoadwayAssets(bool current);
 		IRWAttributeCollection Attributes(bool current);
 		IElementCollection Elements(bool current);
@@ -33,6 +33,13 @@ namespace Welririx.AssetManagement.Roadway
 		IAttachedDistanceMarkerCollection AttachedDistanceMarkers(bool current);
 		/// <summary>Makes a new current version of the source roadway with the chosen kinds of feature; this roadway becomes it.</summary>
 		Result VersionRoadway(IRoadway source, VersionDetails details);
+		/// <summary>The roadway tools (RoadwayTools.cs): history keeps the old roadway and features as history.</summary>
+		Result SplitRoadway(bool history, Welririx.Core.Security.User user, double at, bool oldIdFirst, bool oldIdSecond, string firstId, string secondId);
+		Result MergeRoadway(bool history, Welririx.Core.Security.User user, IRoadway first, IRoadway second, bool oldIdFirst, bool oldIdSecond, string newId);
+		Result ReverseRoadway(bool history, Welririx.Core.Security.User user);
+		Result AddRoadwayLength(bool history, Welririx.Core.Security.User user, double length, double at);
+		Result RemoveRoadwayLength(bool history, Welririx.Core.Security.User user, double length, double at);
+		Result AlterRoadwayStart(bool history, Welririx.Core.Security.User user, double start);
 	}
 
 	/// <summary>The kinds of feature a new version of a roadway takes over.</summary>
@@ -42,7 +49,7 @@ namespace Welririx.AssetManagement.Roadway
 	}
 
 	[Table("ASSETMANAGEMENT_ROADWAY.RWROAD")]
-	public class Roadway : BaseAsset, IRoadway
+	public partial class Roadway : BaseAsset, IRoadway
 	{
 		public static readonly string ComponentName = typeof(Roadway).FullName;
 		private IRoadwayType definition;
@@ -80,7 +87,7 @@ namespace Welririx.AssetManagement.Roadway
 			{
 				DBOperativeCollection notExpired = new DBOperativeCollection();
 				notExpired.Add(new IDOperative("AssetManagement.Roadway", "EXPDTTM", ComparisonOperator.IsNull, null));
-				notExpired.Add(new IDOperative("AssetManagement.Roadway", "EXPDTTM", ComparisonOperator.GreaterThanOrEqual, ServerApp.GetDateToday()));
+				notExpired.Add(new IDOperative("AssetManagement.Roadway", "EXPDTTM", ComparisonOperator.GreaterThan, ServerApp.GetDateToday()));
 				ops.Add(new IDOpNestCollection(notExpired, Concatinator.Or, Concatinator.And));
 			}
 			features.Load(ops);

@@ -11,13 +11,8 @@ namespace Welririx.AssetManagement.Roadway
 	}
 
 	/// <summary>A host asset placed on a roadway from FeetFromEntity to FeetToEntity (RWCOMP: COMPKEY the roadway, ASSOCKEY the asset; an asset is placed on a roadway once).</summary>
-	public interface IRoadwayAsset : IRoadwayAssetBase
+	public interface IRoadwayAsset : IRoadwayAssetBase, ILinearFeature
 	{
-		IRoadway Roadway { get; set; }
-		double FeetFromEntity { get; set; }
-		double FeetToEntity { get; set; }
-		double MetersFromEntity { get; set; }
-		double MetersToEntity { get; set; }
 		/// <summary>The cross-road place: from and to, from the roadway's centre line.</summary>
 		double RWFromFeet { get; set; }
 		double RWToFeet { get; set; }
@@ -28,8 +23,6 @@ namespace Welririx.AssetManagement.Roadway
 		/// <summary>The symbol the viewer's schematic shows (NONE, INTERSECTION, INTERCHANGE …) and on which side (L, R, B).</summary>
 		string SchematicIcon { get; set; }
 		string Side { get; set; }
-		DateTime EffectiveDate { get; set; }
-		DateTime ExpireDateTime { get; set; }
 		string AddedBy { get; set; }
 		DateTime AddedDateTime { get; set; }
 	}

@@ -127,6 +127,9 @@ namespace Welririx.CDR.Building
 	}
 
 	public interface IBuildingApplicationCollection : IComponentCollection { }
+	/// <summary>A place (asset) an application is also about.</summary>
+	public interface IAssociatedProperty : IComponent { IBuildingApplication BuildingApplication { get; } }
+	public interface IAssociatedPropertyCollection : IComponentCollection { }
 
 	public interface IApplicationType : IComponent
 	{
@@ -155,6 +158,9 @@ namespace Welririx.CDR.BusinessLicense
 	}
 
 	public interface ILicenseApplicationCollection : IComponentCollection { }
+	/// <summary>A place (asset) an application is also about.</summary>
+	public interface IAssociatedProperty : IComponent { ILicenseApplication LicenseApplication { get; } }
+	public interface IAssociatedPropertyCollection : IComponentCollection { }
 
 	public interface ILicenseType : IComponent
 	{
@@ -183,6 +189,9 @@ namespace Welririx.CDR.CodeEnforcement
 	}
 
 	public interface ICaseCollection : IComponentCollection { }
+	/// <summary>A place (asset) an application is also about.</summary>
+	public interface IAssociatedProperty : IComponent { ICase Case { get; } }
+	public interface IAssociatedPropertyCollection : IComponentCollection { }
 
 	public interface ICaseType : IComponent
 	{
@@ -211,6 +220,9 @@ namespace Welririx.CDR.Planning
 	}
 
 	public interface IPlanningApplicationCollection : IComponentCollection { }
+	/// <summary>A place (asset) an application is also about.</summary>
+	public interface IAssociatedProperty : IComponent { IPlanningApplication PlanningApplication { get; } }
+	public interface IAssociatedPropertyCollection : IComponentCollection { }
 
 	public interface IApplicationType : IComponent
 	{
@@ -239,6 +251,9 @@ namespace Welririx.CDR.Project
 	}
 
 	public interface IProjectApplicationCollection : IComponentCollection { }
+	/// <summary>A place (asset) an application is also about.</summary>
+	public interface IAssociatedProperty : IComponent { IProjectApplication ProjectApplication { get; } }
+	public interface IAssociatedPropertyCollection : IComponentCollection { }
 
 	public interface IApplicationType : IComponent
 	{
@@ -269,6 +284,9 @@ namespace Welririx.CDR.Use
 	}
 
 	public interface IUseApplicationCollection : IComponentCollection { }
+	/// <summary>A place (asset) an application is also about.</summary>
+	public interface IAssociatedProperty : IComponent { IUseApplication UseApplication { get; } }
+	public interface IAssociatedPropertyCollection : IComponentCollection { }
 
 	public class UseApplicationCollection : ComponentCollection<IUseApplication>, IUseApplicationCollection { }
 

@@ -320,7 +320,7 @@ namespace Welririx.UI.Web
 		protected virtual Result SetDefaultValues() { return Result.Success; }
 		protected virtual Result InitialLoad() { return Result.Success; }
 		protected virtual Result RetrieveStateSettings() { return Result.Success; }
-		protected virtual Result SaveStateSettings() { return Result.Success; }
+		protected virtual void SaveStateSettings() { }
 		protected virtual void SaveStateSettings(bool final) { SaveStateSettings(); }
 		protected virtual void CleanUpStateSettings() { }
 
@@ -394,11 +394,15 @@ namespace Welririx.UI.Web
 		{
 			Show(url, title);
 			Loaded = true;
+			modalOverPage = false;
 			return Result.Success;
 		}
 		public Result OpenWindow(string url, int width, int height) { return Show(url, null); }
-		public Result OpenModalWindow(string url, int width, int height, string title) { return Show(url, title); }
-		public Result OpenModalWindow(string url, int width, int height) { return Show(url, null); }
+		public Result OpenModalWindow(string url, int width, int height, string title) { modalOverPage = Loaded; return Show(url, title); }
+		public Result OpenModalWindow(string url, int width, int height) { modalOverPage = Loaded; return Show(url, null); }
+
+		/// <summary>A modal window the applet opened over its own page: closing it goes back to that page.</summary>
+		private bool modalOverPage;
 
 		/// <summary>Puts a user control into a container of the page; it is in place at once.</summary>
 		public Result SwapView(string container, string url)
@@ -423,6 +427,13 @@ namespace Welririx.UI.Web
 
 		private Result Close(bool ok, object[] values)
 		{
+			if (modalOverPage)
+			{
+				// Back on its page, the applet runs the rule the modal window names on closing ("SplitRoadway").
+				ReturnTo(PreviousViewUrl, PreviousViewTitle);
+				MethodInfo rule = ok && values.Length == 1 && values[0] is string ? GetType().GetMethod((string)values[0], System.Type.EmptyTypes) : null;
+				return rule == null ? Result.Success : (Result)rule.Invoke(this, null);
+			}
 			CleanUpStateSettings();
 			Host.Close(this);
 			Result res = Result.Success;

@@ -27,7 +27,7 @@ namespace Welririx.UI.Web.Controls
 		public string Caption { get; set; }
 		/// <summary>The caption as code changes it.</summary>
 		public string LabelText { get { return Attr("LabelText", Caption); } set { string c = Caption; SetAttr("LabelText", value, ref c); Caption = c; } }
-		public string Width { get; set; }
+		public int Width { get; set; }
 		/// <summary>Whether the control takes input; what code sets is kept with the applet.</summary>
 		public bool Enabled { get { return Attr("Enabled", enabled); } set { SetAttr("Enabled", value, ref enabled); } }
 		private bool enabled = true;
@@ -329,7 +329,8 @@ namespace Welririx.UI.Web.Controls
 		public string Text { get { return Value == null ? text : Format(Value); } set { text = value; Value = value; } }
 		private string text;
 		public bool AllowInternalLineBreak { get; set; }
-		public string Style { get; set; }
+		/// <summary>Style settings (position …); the plain page lays labels out in order and uses none.</summary>
+		public Dictionary<string, string> Style { get; } = new Dictionary<string, string>();
 		protected override void Render(HtmlTextWriter w) { w.Write("<div id=\"" + A(ID) + "\">"); RenderCaption(w); w.Write(H(Text) + "</div>"); }
 	}
 
