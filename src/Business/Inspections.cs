@@ -4,22 +4,6 @@ using Welririx.Core.Business;
 
 namespace Welririx.AssetManagement.Roadway
 {
-	/// <summary>A kind of roadway service inspection, by its code.</summary>
-	public interface IServiceInspectionType : IComponent
-	{
-		int InspectionTypeKey { get; set; }
-		string InspectionType { get; set; }
-		string Description { get; set; }
-	}
-
-	[Table("ASSETMANAGEMENT_ROADWAY.RWINSPTYPE")]
-	public class ServiceInspectionType : Component, IServiceInspectionType
-	{
-		[Column("INSPTYPEKEY", Key = true)] public int InspectionTypeKey { get; set; }
-		[Column("INSPTYPE", ID = true)] public string InspectionType { get; set; } = "";
-		[Column("DESCRIPT")] public string Description { get; set; } = "";
-	}
-
 	/// <summary>A service inspection of a roadway; it is open until it has a completed date.</summary>
 	public interface IRoadwayServiceInspection : IComponent
 	{
