@@ -588,7 +588,8 @@ namespace Welririx.UI.Web
 		/// <summary>The name a control's value goes by: its ID.</summary>
 		public string GetDecoratedName(string id) { return id; }
 
-		public Result SetValidationMessage(string controlId, string message) { return Page.AddCommand(new CmdSetValidationMsg(controlId, message)); }
+		/// <summary>A message beside a control of this applet (of its view in the page, where it is embedded in another's).</summary>
+		public Result SetValidationMessage(string controlId, string message) { new CmdSetValidationMsg(controlId, message).Apply(this); return Result.Success; }
 
 		public System.Web.UI.Control FindControl(string id) { return Page.FindAppletControl(id); }
 		public T FindControl<T>(string id) where T : class { return FindControl(id) as T; }

@@ -166,7 +166,8 @@ namespace Welririx.UI.Web.Controls
 				"<input type=\"hidden\" name=\"__rule\"><input type=\"hidden\" name=\"__control\"><input type=\"hidden\" name=\"__args\">\n");
 			base.Render(w);
 			w.Write("\n</form></body></html>");
-			foreach (string k in Applet.ClientState.Keys.Where(k => k.StartsWith("set:") || k.StartsWith("msg:")).ToList()) Applet.ClientState.Remove(k);
+			foreach (VisualApplet a in WithEmbedded(Applet).ToList())
+				foreach (string k in a.ClientState.Keys.Where(k => k.StartsWith("set:") || k.StartsWith("msg:")).ToList()) a.ClientState.Remove(k);
 		}
 	}
 }
