@@ -1,0 +1,8 @@
+<%@ Page Language="C#" Inherits="Welririx.UI.Web.Controls.Page" %>
+<w:NavigationBar runat="server" ID="InspTypeNavBar">
+  <w:Button runat="server" ID="btnCloseInspTypes" Text="Close" ServerRule="CloseRule" />
+</w:NavigationBar>
+<table><tr>
+  <td style="vertical-align:top;width:320px"><w:Tree runat="server" ID="condInspTree" /></td>
+  <td style="vertical-align:top"><w:UserControlContainer runat="server" ID="InspectionDetailContainer" /></td>
+</tr></table>
