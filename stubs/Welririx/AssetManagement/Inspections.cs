@@ -33,6 +33,8 @@ namespace Welririx.AssetManagement
 		[Column("COMPTYPE")] public IAssetTypeBase AssetType { get { return Ref(ref assetType); } set { assetType = value; } }
 		[Column("SRC")] public string Source { get; set; } = "S";
 		[Column("INSPTYPE")] public string InspectionType { get; set; } = "";
+		/// <summary>The key of the module's own record of the inspection (service inspections: the inspection number).</summary>
+		[Column("COMMONKEY")] public int CommonKey { get; set; }
 		[Column("SCHEDDTTM")] public DateTime ScheduledDateTime { get; set; } = NullDefault.DateTimeDefault;
 		[Column("COMPLETEDDTTM")] public DateTime CompletedDateTime { get; set; } = NullDefault.DateTimeDefault;
 		[Column("FROMFT")] public double LinearFromFeet { get; set; }
@@ -78,6 +80,10 @@ namespace Welririx.AssetManagement
 		double LowRange { get; set; }
 		double HighRange { get; set; }
 		bool ShowLifeHistory { get; set; }
+		/// <summary>The order the indexes are calculated and listed in.</summary>
+		int CalculationOrder { get; set; }
+		/// <summary>Whether an inspection shows its ratings of the index.</summary>
+		bool ShowInspection { get; set; }
 	}
 
 	[Table("ASSETMANAGEMENT.INSPINDEX")]
@@ -89,6 +95,8 @@ namespace Welririx.AssetManagement
 		[Column("LOWRANGE")] public double LowRange { get; set; }
 		[Column("HIGHRANGE")] public double HighRange { get; set; }
 		[Column("LIFEHIST")] public bool ShowLifeHistory { get; set; }
+		[Column("CALCORDER")] public int CalculationOrder { get; set; }
+		[Column("SHOWINSP")] public bool ShowInspection { get; set; } = true;
 	}
 
 	public interface IAssetInspectionIndexCollection : IComponentCollection { int AssetType { get; set; } }

@@ -5,7 +5,7 @@ using System.Globalization;
 
 namespace Welririx.Core
 {
-	public enum ResultSeverity { Informational, Warning, Error, Critical }
+	public enum ResultSeverity { Informational, Information = Informational, Warning, Error, Critical }
 
 	/// <summary>Outcome of a call: success, success with no data found, or failure with messages.</summary>
 	public class Result

@@ -65,6 +65,8 @@ namespace Welririx.Core.Business
 	public interface IComponent : IBase
 	{
 		bool ProcessCollectionsRecursively { get; set; }
+		/// <summary>Loads what meets the conditions (a component: the first such record).</summary>
+		Result Load(DBOperativeCollection operatives);
 		Result LoadByKey();
 		Result LoadByID();
 		Result Inquire();
@@ -80,6 +82,8 @@ namespace Welririx.Core.Business
 		string MonikerName { get; }
 		/// <summary>Back to the values of a new component.</summary>
 		Result Clear();
+		/// <summary>Takes the stored values of another component of the same kind.</summary>
+		Result CopyFrom(IComponent source);
 	}
 
 	public interface IComponentCollection : IComponent, IEnumerable
@@ -92,6 +96,8 @@ namespace Welririx.Core.Business
 		Result Load(DBOperativeCollection operatives, bool all);
 		/// <summary>The order the next loads list the items in (a property of the items).</summary>
 		Result SetOrderBy(string property, OrderByDirection direction);
+		/// <summary>Puts a component into the collection (stored when the collection or its owner is).</summary>
+		void Add(IComponent item);
 	}
 
 	/// <summary>Reads and writes properties by path and runs the named transactions; shared by components and collections.</summary>
@@ -309,6 +315,8 @@ namespace Welririx.Core.Business
 				if (c.Key.CanWrite) c.Key.SetValue(this, c.Key.GetValue(source, null), null);
 		}
 
+		Result IComponent.CopyFrom(IComponent source) { CopyFrom(source); return Result.Success; }
+
 		private Result LoadWhere(IEnumerable<KeyValuePair<PropertyInfo, ColumnAttribute>> columns)
 		{
 			List<object> args = new List<object>();
@@ -328,6 +336,16 @@ namespace Welririx.Core.Business
 		private IEnumerable<KeyValuePair<PropertyInfo, ColumnAttribute>> Keys { get { return Mapping.Columns.Where(c => c.Value.Key); } }
 
 		public virtual Result Load() { return LoadWhere(Keys); }
+
+		public Result Load(DBOperativeCollection operatives)
+		{
+			List<object> args = new List<object>();
+			string where = operatives == null ? "" : operatives.Where(GetType(), args);
+			DataTable t = Db.Query("SELECT * FROM " + Mapping.Table + (where.Length > 0 ? " WHERE " + where : ""), args.ToArray());
+			if (t.Rows.Count == 0) return Result.NoDataFound;
+			Fill(t.Rows[0]);
+			return Result.Success;
+		}
 		public virtual Result LoadByKey() { return Load(); }
 
 		/// <summary>Loads by the ID column where the component has one, else by its key.</summary>
@@ -403,7 +421,16 @@ namespace Welririx.Core.Business
 		public IEnumerator<T> GetEnumerator() { return items.GetEnumerator(); }
 		IEnumerator IEnumerable.GetEnumerator() { return items.GetEnumerator(); }
 		public void Add(T item) { items.Add(item); }
+		void IComponentCollection.Add(IComponent item) { items.Add((T)item); }
 		public Result Clear() { items.Clear(); return Result.Success; }
+
+		/// <summary>Takes the items of another collection of the same kind.</summary>
+		public Result CopyFrom(IComponent source)
+		{
+			items.Clear();
+			items.AddRange((IEnumerable<T>)source);
+			return Result.Success;
+		}
 
 		protected virtual Type ItemType { get { return ServerApp.FindType(typeof(T).FullName); } }
 
