@@ -14,6 +14,7 @@
     <w:MenuCommand runat="server" ID="menuCommand2" DisplayText="Expire" ServerRule="RoadwayExpireRule" />
     <w:MenuCommand runat="server" ID="menuCommand3" DisplayText="Re-activate" ServerRule="ActivateRWRule" />
     <w:MenuCommand runat="server" ID="mcVersion" DisplayText="New version" ServerRule="OnCreateNewVersion" />
+    <w:MenuCommand runat="server" ID="mcCreateInsp" DisplayText="Create inspection" ServerRule="OnCreateServiceInsp" />
   </w:Button>
   <w:Button runat="server" ID="button2" Text="Refresh" ServerRule="RefreshRoadwayViewer" />
   <w:Button runat="server" ID="button3" Text="Close" ServerRule="DefaultCloseRule" />
