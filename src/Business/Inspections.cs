@@ -1,5 +1,4 @@
 using System;
-using System.Linq;
 using System.Xml;
 using Welririx.Core;
 using Welririx.Core.Business;
