@@ -12,6 +12,8 @@ using Welririx.UI.Web;
 using Welririx.UI.Web.Controls;
 using Welririx.UI.Web.Controls.Search;
 using Welririx.UI.Web.Events;
+using Label = Welririx.UI.Web.Controls.Label;
+using Button = Welririx.UI.Web.Controls.Button;
 
 namespace Welririx.AssetManagement.Roadway
 {

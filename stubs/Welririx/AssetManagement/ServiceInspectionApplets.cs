@@ -365,7 +365,8 @@ namespace Welririx.AssetManagement
 			SaveStateValue("PARENT_KEY", m_ParentKey);
 		}
 
-		protected Result PerformSearchAddingWhereOps(DBOperativeCollection operatives)
+		/// <summary>Searches the subclass's component (m_MONIKER) rather than the grid's.</summary>
+		protected new Result PerformSearchAddingWhereOps(DBOperativeCollection operatives)
 		{
 			System.Type type = ServerApp.FindType(m_MONIKER);
 			AddSearchEdits(Page, type.Namespace.Substring(type.Namespace.IndexOf('.') + 1), type.Name, operatives);

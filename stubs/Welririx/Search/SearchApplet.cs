@@ -53,6 +53,9 @@ namespace Welririx.Search
 			return r;
 		}
 
+		/// <summary>Searches the grid's component with these conditions and the page's "SearchEdit_" boxes.</summary>
+		protected Result PerformSearchAddingWhereOps(DBOperativeCollection operatives) { return PerformSearch(operatives, false); }
+
 		/// <summary>Runs a query the applet built and shows its rows in the search grid (LoadGridData may change them first).</summary>
 		protected Result PerformSearch(DBOperativeCollection operatives, SqlBuilder builder, UnionType union)
 		{

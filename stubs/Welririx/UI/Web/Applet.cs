@@ -71,6 +71,8 @@ namespace Welririx.UI.Web
 		public User CurrentUser { get { return User.Configured; } }
 		/// <summary>Values kept for the browser session (applets share them).</summary>
 		public SessionValues Session { get; internal set; }
+		/// <summary>The page the applet shows.</summary>
+		public Controls.Page Page { get { return Applet == null ? null : Applet.Page; } }
 	}
 
 	/// <summary>The session's values: the ASP.NET session in a web request, else values of the applet host.</summary>
@@ -447,8 +449,11 @@ namespace Welririx.UI.Web
 		public Result CloseRule() { return CloseView(); }
 		#endregion
 
-		/// <summary>The callback of the applet that called this one; null for an applet started on its own.</summary>
-		protected EventDelegate ParentDelegate { get { return Callback; } }
+		/// <summary>The applet that called this one (its ID and moniker), when it gave a callback; null for an applet started on its own.</summary>
+		protected VisualDelegate ParentDelegate
+		{
+			get { return Callback == null || Parent == null ? null : new VisualDelegate { AppletID = Parent.VContext.InstanceId, Moniker = Parent.GetType().FullName }; }
+		}
 
 		/// <summary>The pages the applet shows its main business object with, for the host's navigation.</summary>
 		public virtual Result GetMainBusObjPageCollection(out BusObjPageCollection BusObjColl)
@@ -634,6 +639,13 @@ namespace Welririx.UI.Web
 	public abstract class ChildVisualApplet : VisualApplet
 	{
 		public virtual Result InitView(object key) { return InitView(); }
+
+		/// <summary>Embeds a child applet in this applet's page (a new one in place of one of the moniker); outputId names its output (none here).</summary>
+		protected Result AddChildApplet(string moniker, out string outputId, object container, object context, params object[] args)
+		{
+			outputId = null;
+			return EmbedChildApplet(moniker, args);
+		}
 	}
 }
 

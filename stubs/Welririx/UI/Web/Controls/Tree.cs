@@ -190,6 +190,13 @@ namespace Welririx.UI.Web.Controls
 		internal override void Apply(VisualApplet a) { a.SetControlValue(controlId, value); }
 	}
 
+	/// <summary>A script for the host's client-side map viewer; the stand-in pages have no such viewer, so none is run.</summary>
+	public class CmdRenderScript : ClientCommand
+	{
+		public CmdRenderScript(string script) { }
+		internal override void Apply(VisualApplet a) { }
+	}
+
 	/// <summary>The control the browser puts the cursor in.</summary>
 	public class CmdSetFocus : ClientCommand
 	{
