@@ -1,6 +1,6 @@
 // Stand-in for the host platform (Welririx.AssetManagement): the asset information viewer (a page with the asset's
 // actions and, embedded in it, a linear viewer applet that draws the asset's diagram) and the linear viewer applet
-// base, which finds its viewer control and has the subclass fill it.
+// base, which finds its viewer control and has the subclass fill it; its map panel shows the asset on the host's map.
 using System;
 using System.Collections.Generic;
 using Welririx.Core;
@@ -40,6 +40,16 @@ namespace Welririx.AssetManagement
 			if (viewer == null) return Result.NoDataFound;
 			viewer.Clear();
 			return InitializeViewer(viewer);
+		}
+
+		/// <summary>The viewer's map panel: the host's map (a roadway map module) with the viewer's asset.</summary>
+		public Result ShowMapRule()
+		{
+			LinearAssetViewer viewer = FindControl<LinearAssetViewer>(GetViewerControlId());
+			IComponent asset = NewComponent(GetAssetMoniker());
+			asset.SetProperty("AssetKey", viewer == null ? 0 : viewer.AssetKey);
+			Result r = asset.LoadByKey();
+			return r + CallChildApplet("Welririx.GIS.MainMapApplet", null, "AM.RoadwayMapModule", "0", new List<IComponent> { asset });
 		}
 	}
 

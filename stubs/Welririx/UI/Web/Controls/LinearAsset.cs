@@ -2,7 +2,8 @@
 // diagram). What the applet puts into it (rows, features from-to feet, menu commands, rulers, distance marker sections,
 // intersections, the visible range) is kept with the applet; it renders as an HTML table: a ruler, a row per feature
 // type with its features drawn at their places and listed with their menu commands, which post their rule with
-// "row|feature" as the argument.
+// "row|feature" as the argument; unless the map panel is collapsed, a link that shows the asset on the host's map. The
+// condition viewer adds a chart per condition index of its ratings over time.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -43,12 +44,17 @@ namespace Welririx.UI.Web.Controls
 		public class Command { public string RowId, Label, Rule; public bool FeatureLevel; public int SecurityId; }
 		public class Intersection { public double At; public IntersectionType Type; public NodeSide Side; public string Text; }
 		public class MarkingSection { public string Name; public double From, To, MarkerFrom, MarkerTo; }
+		/// <summary>A condition index the viewer charts (its ratings run from Low to High), and a rating of a stretch on a date.</summary>
+		public class ConditionIndex { public string Id, Name; public double Low, High; }
+		public class Rating { public string IndexId; public double From, To, Value; public DateTime Date; }
 
 		public readonly List<Row> Rows = new List<Row>();
 		public readonly List<Feature> Features = new List<Feature>();
 		public readonly List<Command> Commands = new List<Command>();
 		public readonly List<Intersection> Intersections = new List<Intersection>();
 		public readonly List<MarkingSection> MarkingSections = new List<MarkingSection>();
+		public readonly List<ConditionIndex> Indexes = new List<ConditionIndex>();
+		public readonly List<Rating> Ratings = new List<Rating>();
 		public int ControlActualWidth = 800, AssetKey;
 		public bool GISViewCollapsed, SchematicViewCollapsed, ShowTopDistanceMarkers, ShowBottomDistanceMarkers, CreateWorkOrderFromRuler;
 		public LinearUnit TopLineageRulerUnit, BottomLineageRulerUnit, NeutralUnit;
@@ -143,10 +149,10 @@ namespace Welririx.UI.Web.Controls
 
 		public void Post(VisualApplet applet, string value) { applet.VContext.ControlValues[ID] = value; }
 
-		private static string Num(double v) { return v.ToString("0.####", CultureInfo.InvariantCulture); }
+		protected static string Num(double v) { return v.ToString("0.####", CultureInfo.InvariantCulture); }
 
 		/// <summary>A distance in a ruler's unit.</summary>
-		private static string InUnit(double feet, LinearUnit unit)
+		protected static string InUnit(double feet, LinearUnit unit)
 		{
 			return unit == null || unit.FootMultiplier == 0 ? Num(feet) + " ft" : Num(feet / unit.FootMultiplier) + " " + unit.UnitName;
 		}
@@ -201,6 +207,8 @@ namespace Welririx.UI.Web.Controls
 			}
 			RenderRuler(w, m, m.ShowBottomDistanceMarkers, m.BottomLineageRulerUnit, scale);
 			w.Write("</table>");
+			// The map panel: the host's map, showing the asset.
+			if (!m.GISViewCollapsed && m.AssetKey > 1) w.Write("<p>Map: " + RuleLink("ShowMapRule", ID, "", "Show on the map") + "</p>");
 			if (m.Intersections.Count > 0)
 			{
 				w.Write("<p>Intersections: ");
@@ -214,7 +222,10 @@ namespace Welririx.UI.Web.Controls
 	/// <summary>The roadway's viewer.</summary>
 	public class RoadwayViewer : LinearAssetViewer { }
 
-	/// <summary>The condition viewer: a row per inspection type with its inspections, a row per condition index with its ratings.</summary>
+	/// <summary>
+	/// The condition viewer: a row per inspection type with its inspections drawn along the stretch, and under them a chart
+	/// per condition index of its ratings over time (the ratings of stretches in view, by date, each a bar from low to high).
+	/// </summary>
 	public class RoadwayConditionViewer : LinearAssetViewer
 	{
 		public void AddInspectionType(string rowId, string label, FeatureRowType type) { AddAssetType(rowId, label, type); }
@@ -226,12 +237,33 @@ namespace Welririx.UI.Web.Controls
 
 		public void AddConditionIndex(string indexId, string name, double low, double high)
 		{
-			AddAssetType("Index." + indexId, name + " (" + low + "–" + high + ")", FeatureRowType.Label, 1000);
+			Model.Indexes.RemoveAll(i => i.Id == indexId);
+			Model.Indexes.Add(new LinearViewerModel.ConditionIndex { Id = indexId, Name = name, Low = low, High = high });
 		}
 
 		public void AddConditionIndexData(string indexId, double from, double to, double value, DateTime date)
 		{
-			AddFeature("Index." + indexId, value.ToString(CultureInfo.InvariantCulture), from, to, AppletControl.Format(date));
+			Model.Ratings.Add(new LinearViewerModel.Rating { IndexId = indexId, From = from, To = to, Value = value, Date = date });
+		}
+
+		protected override void Render(HtmlTextWriter w)
+		{
+			base.Render(w);
+			LinearViewerModel m = Model;
+			foreach (LinearViewerModel.ConditionIndex index in m.Indexes)
+			{
+				List<LinearViewerModel.Rating> ratings = m.Ratings.Where(r => r.IndexId == index.Id && r.To >= m.BeginLineage && r.From <= m.EndLineage)
+					.OrderBy(r => r.Date).ThenBy(r => r.From).ToList();
+				w.Write("<table class=\"grid\"><caption>" + H(index.Name + " (" + Num(index.Low) + "–" + Num(index.High) + ")") + "</caption>" +
+					"<tr><th>Date</th><th>From</th><th>To</th><th>Rating</th><th></th></tr>");
+				foreach (LinearViewerModel.Rating r in ratings)
+				{
+					double share = index.High > index.Low ? Math.Max(0, Math.Min(1, (r.Value - index.Low) / (index.High - index.Low))) : 0;
+					w.Write("<tr><td>" + H(r.Date) + "</td><td>" + H(InUnit(r.From, m.TopLineageRulerUnit)) + "</td><td>" + H(InUnit(r.To, m.TopLineageRulerUnit)) +
+						"</td><td>" + H(Num(r.Value)) + "</td><td><div style=\"background:#69c;height:10px;width:" + (int)(share * 200) + "px\"></div></td></tr>");
+				}
+				w.Write("</table>");
+			}
 		}
 	}
 }
