@@ -169,6 +169,12 @@ namespace Welririx.Core.ServerApplication
 			return table.TryGetValue(key ?? "", out text);
 		}
 
+		/// <summary>A key of the context's own strings ("ClassName.key", as a class has its own resources) before the shared one.</summary>
+		private static bool TryGet(string key, object context, out string text)
+		{
+			return (context != null && TryGet(context.GetType().Name + "." + key, out text)) || TryGet(key, out text);
+		}
+
 		private static string Format(string text, object args)
 		{
 			object[] a = args is string[] ? ((string[])args).Cast<object>().ToArray() : args is object[] ? (object[])args : args == null ? new object[0] : new[] { args };
@@ -179,7 +185,7 @@ namespace Welririx.Core.ServerApplication
 		public static string LoadLocalString(string key, object context, object args)
 		{
 			string text;
-			return TryGet(key, out text) ? Format(text, args) : key;
+			return TryGet(key, context, out text) ? Format(text, args) : key;
 		}
 
 		public static Result LoadLocalString(ref string text, string key) { return LoadLocalString(ref text, null, key, null); }
@@ -189,7 +195,7 @@ namespace Welririx.Core.ServerApplication
 		public static Result LoadLocalString(ref string text, object context, string key, object args)
 		{
 			string found;
-			if (!TryGet(key, out found)) return Result.NoDataFound;
+			if (!TryGet(key, context, out found)) return Result.NoDataFound;
 			text = Format(found, args);
 			return Result.Success;
 		}

@@ -263,7 +263,17 @@ namespace Welririx.UI.Web.Controls
 
 		/// <summary>The rule posted when the choice changes.</summary>
 		public string ChangeRule { get; set; }
-		public string SelectedValue { get { return Format(Value); } set { Value = value; } }
+		public string SelectedValue { get { return Editable ? Format(Value) : Chosen; } set { Value = value; } }
+
+		/// <summary>The choice a box that is not editable shows: an extended value with no value set by code shows the item of its text.</summary>
+		private string Chosen
+		{
+			get
+			{
+				DropDownExtendedValue x = Value as DropDownExtendedValue;
+				return x == null || x.Value.Length > 0 ? Format(Value) : AllItems.Where(i => i.Text == x.DisplayValue).Select(i => i.Value).FirstOrDefault() ?? "";
+			}
+		}
 		/// <summary>The choice shown while the value is none of the choices.</summary>
 		public string DefaultValue
 		{
@@ -296,7 +306,7 @@ namespace Welririx.UI.Web.Controls
 		protected override void Render(HtmlTextWriter w)
 		{
 			if (Editable) { RenderEditable(w); return; }
-			string v = Format(Value);
+			string v = Chosen;
 			if (!AllItems.Any(i => i.Value == v) && DefaultValue != null) v = DefaultValue;
 			w.Write("<div>");
 			RenderCaption(w);
