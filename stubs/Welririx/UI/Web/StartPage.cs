@@ -1,7 +1,8 @@
 // Stand-in for the host platform's navigation: the start page lists the module's top-level applets
 // (App_Data/StartMenu.txt) and starts the chosen one as the host does, then shows its page. A menu line is
 // "moniker|arg|arg=title" (an empty argument is null, a number an int); a line that begins with @ starts the applet
-// from a caller stand-in, which passes the value typed on its page for {value} and shows what comes back.
+// from a caller stand-in, which passes the value typed on its page for {value} (for {sampleunits} the table of sample units
+// that the host's condition inspection passes) and shows what comes back.
 using System;
 using System.IO;
 using System.Linq;
@@ -76,7 +77,8 @@ namespace Welririx.UI.Web
 		public Result CallRule()
 		{
 			object typed = GetControlValue("ebValue");
-			object[] args = GetStateValue<object[]>("Caller.Args").Select(a => (a as string) == "{value}" ? Converter.CastToString(typed) : a).ToArray();
+			object[] args = GetStateValue<object[]>("Caller.Args").Select(a => (a as string) == "{value}" ? Converter.CastToString(typed)
+				: (a as string) == "{sampleunits}" ? Welririx.AssetManagement.ConditionInspectionSampleUnits.Table() : a).ToArray();
 			SetControlValue("lbReturned", "");
 			return CallChildApplet(GetStateValue<string>("Caller.Moniker"), new EventDelegate(Returned), args);
 		}
