@@ -63,8 +63,8 @@ namespace Welririx.AssetManagement.Roadway
 			SaveStateValue(m_DataTable, dt);
 			// The search boxes start as a single space, which the filter treats as blank, so the
 			// first load lists every row.
-			SaveStateValue(m_SampleNum, " ");
-			SaveStateValue(m_SampleDesc, " ");
+			SetControlValue(GetDecoratedName("sampleNumEditBox"), " ");
+			SetControlValue(GetDecoratedName("descEditBox"), " ");
 			if (result.IsSuccess)
 				result += OpenModalWindow(PageUrl, 550,436, "Condition Inspection Sample Unit Search");			
 			return result;

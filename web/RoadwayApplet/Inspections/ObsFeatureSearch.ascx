@@ -1,0 +1,10 @@
+<%@ Control Language="C#" Inherits="System.Web.UI.UserControl" %>
+<w:EditBox runat="server" ID="SearchEdit_ebCode" Caption="Observation" SearchField="ObservationCode" />
+<w:EditBox runat="server" ID="SearchEdit_ebDescription" Caption="Description" SearchField="Description" />
+<w:Grid runat="server" ID="gdSearch" SearchComponent="Welririx.AssetManagement.Roadway.FeatureInspectionTypeObservation" KeyColumn="ObservationDefinitionKey" SelectRule="SearchSelectRule">
+  <w:GridColumn runat="server" ID="gcCode" Bind="ObservationCode" HeaderText="Observation" />
+  <w:GridColumn runat="server" ID="gcDescription" Bind="Description" HeaderText="Description" />
+</w:Grid>
+<w:NavigationBar runat="server" ID="nbSearch">
+  <w:Button runat="server" ID="btnSearch" Text="Search" ServerRule="PerformSearch" />
+</w:NavigationBar>
