@@ -37,9 +37,9 @@ namespace Welririx.AssetManagement.Roadway
 		{
 			if (Converter.CastToInt(Db.Query("SELECT COUNT(*) FROM ASSETMANAGEMENT_ROADWAY.RWSERVINSP WHERE INSPTYPEKEY = @p0", InspectionTypeKey).Rows[0][0]) > 0)
 				return Result.Fail(ServerApp.Strings.LoadLocalString("InspType_InUse", this, InspectionType));
-			Result r = BeginTransaction("DeleteInspectionType");
-			try
+			return InTransaction("DeleteInspectionType", () =>
 			{
+				Result r = Result.Success;
 				RWServiceInspectionTypeObservationCollection observations = new RWServiceInspectionTypeObservationCollection { InspectionType = InspectionTypeKey };
 				observations.Load();
 				foreach (IRWServiceInspectionTypeObservation observation in observations) r += observation.Delete();
@@ -49,14 +49,8 @@ namespace Welririx.AssetManagement.Roadway
 				ServiceInspTypeDetailLinkCollection links = new ServiceInspTypeDetailLinkCollection { InspectionType = InspectionTypeKey };
 				links.Load();
 				r += links.Delete();
-				r += base.Delete();
-			}
-			catch
-			{
-				RollBackTransaction("DeleteInspectionType");
-				throw;
-			}
-			return r.HasFailed ? r + RollBackTransaction("DeleteInspectionType") : r + CommitTransaction("DeleteInspectionType");
+				return r + base.Delete();
+			});
 		}
 	}
 
@@ -95,20 +89,12 @@ namespace Welririx.AssetManagement.Roadway
 		/// <summary>Deletes the observation definition with its severities, in one transaction.</summary>
 		public override Result Delete()
 		{
-			Result r = BeginTransaction("DeleteObservationDefinition");
-			try
+			return InTransaction("DeleteObservationDefinition", () =>
 			{
 				RWServiceInspectionTypeObSeverityCollection severities = new RWServiceInspectionTypeObSeverityCollection { ObservationDefinitionKey = ObservationDefinitionKey };
 				severities.Load();
-				r += severities.Delete();
-				r += base.Delete();
-			}
-			catch
-			{
-				RollBackTransaction("DeleteObservationDefinition");
-				throw;
-			}
-			return r.HasFailed ? r + RollBackTransaction("DeleteObservationDefinition") : r + CommitTransaction("DeleteObservationDefinition");
+				return severities.Delete() + base.Delete();
+			});
 		}
 	}
 

@@ -79,7 +79,7 @@ namespace Welririx.AssetManagement.Roadway
 		/// </summary>
 		public override Result Add()
 		{
-			return InTransaction(() =>
+			return InTransaction("RoadwayServiceInspection", () =>
 			{
 				if (LinearToFeet <= LinearFromFeet)
 				{
@@ -93,11 +93,11 @@ namespace Welririx.AssetManagement.Roadway
 			});
 		}
 
-		public override Result Update() { return InTransaction(() => base.Update() + HostInspection().Update() + SaveObservations()); }
+		public override Result Update() { return InTransaction("RoadwayServiceInspection", () => base.Update() + HostInspection().Update() + SaveObservations()); }
 
 		public override Result Delete()
 		{
-			return InTransaction(() => Observations.Delete() + new AssetInspection { InspectionNumber = InspectionNumber }.Delete() + base.Delete());
+			return InTransaction("RoadwayServiceInspection", () => Observations.Delete() + new AssetInspection { InspectionNumber = InspectionNumber }.Delete() + base.Delete());
 		}
 
 		/// <summary>Stores the observations taken with the inspection (those that were read are stored again).</summary>
@@ -110,16 +110,6 @@ namespace Welririx.AssetManagement.Roadway
 				observation.InspectionKey = this;
 				r += observation.ObservationKey > 1 ? observation.Update() : observation.Add();
 			}
-			return r;
-		}
-
-		private Result InTransaction(Func<Result> work)
-		{
-			Result r = BeginTransaction("RoadwayServiceInspection");
-			try { r += work(); }
-			catch { RollBackTransaction("RoadwayServiceInspection"); throw; }
-			if (r.HasFailed) RollBackTransaction("RoadwayServiceInspection");
-			else r += CommitTransaction("RoadwayServiceInspection");
 			return r;
 		}
 	}

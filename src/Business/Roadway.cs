@@ -117,24 +117,24 @@ namespace Welririx.AssetManagement.Roadway
 			if (details.CopyLanes) copies.Add(old.Lanes(true));
 			if (details.CopyMarkings) copies.Add(old.Markings(true));
 			if (details.CopyDistanceMarkers) copies.Add(old.AttachedDistanceMarkers(true));
-			r = BeginTransaction("VersionRoadway");
-			old.IsCurrent = false;
-			r += old.Update();
-			CopyFrom(old);
-			AssetKey = 0;
-			Version = old.Version + 1;
-			IsCurrent = true;
-			r += Add();
-			foreach (IComponentCollection features in copies)
-				foreach (Component feature in features)
-				{
-					feature.SetProperty("Roadway.AssetKey", AssetKey);
-					feature.AsNew();
-					r += feature.Add();
-				}
-			if (r.HasFailed) RollBackTransaction("VersionRoadway");
-			else r += CommitTransaction("VersionRoadway");
-			return r;
+			return InTransaction("VersionRoadway", () =>
+			{
+				old.IsCurrent = false;
+				Result changed = old.Update();
+				CopyFrom(old);
+				AssetKey = 0;
+				Version = old.Version + 1;
+				IsCurrent = true;
+				changed += Add();
+				foreach (IComponentCollection features in copies)
+					foreach (Component feature in features)
+					{
+						feature.SetProperty("Roadway.AssetKey", AssetKey);
+						feature.AsNew();
+						changed += feature.Add();
+					}
+				return changed;
+			});
 		}
 
 		/// <summary>The current roadway of the ID.</summary>

@@ -117,24 +117,13 @@ namespace Welririx.AssetManagement.Roadway
 			return entry.Add();
 		}
 
-		/// <summary>Runs a tool's changes in one transaction.</summary>
-		private Result InTransaction(Func<Result> tool)
-		{
-			Result r = BeginTransaction("RoadwayTool");
-			try { r += tool(); }
-			catch { RollBackTransaction("RoadwayTool"); throw; }
-			if (r.HasFailed) RollBackTransaction("RoadwayTool");
-			else r += CommitTransaction("RoadwayTool");
-			return r;
-		}
-
 		/// <summary>
 		/// Splits the roadway at a distance into a first and a second roadway, each with the old ID or a new one; each
 		/// feature goes to the roadway it lies on, one across the point is cut in two. The second starts at the point.
 		/// </summary>
 		public Result SplitRoadway(bool history, User user, double at, bool oldIdFirst, bool oldIdSecond, string firstId, string secondId)
 		{
-			return InTransaction(() =>
+			return InTransaction("RoadwayTool", () =>
 			{
 				List<ILinearFeature> features = CurrentFeatures();
 				double end = StartDistanceFeet + RoadwayLengthInFeet;
@@ -162,7 +151,7 @@ namespace Welririx.AssetManagement.Roadway
 		{
 			Roadway first = (Roadway)firstRoadway, second = (Roadway)secondRoadway;
 			string id = oldIdFirst ? first.ID : oldIdSecond ? second.ID : newId;
-			return InTransaction(() =>
+			return InTransaction("RoadwayTool", () =>
 			{
 				List<ILinearFeature> firstFeatures = first.CurrentFeatures(), secondFeatures = second.CurrentFeatures();
 				double join = first.StartDistanceFeet + first.RoadwayLengthInFeet, offset = join - second.StartDistanceFeet;
@@ -187,7 +176,7 @@ namespace Welririx.AssetManagement.Roadway
 		/// </summary>
 		public Result ReverseRoadway(bool history, User user)
 		{
-			return InTransaction(() =>
+			return InTransaction("RoadwayTool", () =>
 			{
 				double mirror = 2 * StartDistanceFeet + RoadwayLengthInFeet;
 				IDirection from = FromDirection;
@@ -231,7 +220,7 @@ namespace Welririx.AssetManagement.Roadway
 		/// <summary>Inserts a length at a distance: features past it move on by the length, one across it grows by it.</summary>
 		public Result AddRoadwayLength(bool history, User user, double length, double at)
 		{
-			return InTransaction(() =>
+			return InTransaction("RoadwayTool", () =>
 			{
 				Measure(StartDistanceFeet, RoadwayLengthInFeet + length);
 				Result r = Update();
@@ -251,7 +240,7 @@ namespace Welririx.AssetManagement.Roadway
 		{
 			double end = at + length;
 			Func<double, double> close = x => x <= at ? x : x >= end ? x - length : at;
-			return InTransaction(() =>
+			return InTransaction("RoadwayTool", () =>
 			{
 				Measure(StartDistanceFeet, RoadwayLengthInFeet - length);
 				Result r = Update();
@@ -266,7 +255,7 @@ namespace Welririx.AssetManagement.Roadway
 		public Result AlterRoadwayStart(bool history, User user, double start)
 		{
 			double shift = start - StartDistanceFeet;
-			return InTransaction(() =>
+			return InTransaction("RoadwayTool", () =>
 			{
 				Measure(start, RoadwayLengthInFeet);
 				Result r = Update();

@@ -112,6 +112,17 @@ namespace Welririx.Core.Business
 		public Result CommitTransaction(string name) { return Db.Commit(name); }
 		public Result RollBackTransaction(string name) { return Db.RollBack(name); }
 
+		/// <summary>Runs the work in the named transaction: committed when it succeeds, rolled back when it fails or throws.</summary>
+		protected Result InTransaction(string name, Func<Result> work)
+		{
+			Result r = BeginTransaction(name);
+			try { r += work(); }
+			catch { RollBackTransaction(name); throw; }
+			if (r.HasFailed) RollBackTransaction(name);
+			else r += CommitTransaction(name);
+			return r;
+		}
+
 		/// <summary>A public property of the object's class, or one of its interfaces implemented explicitly.</summary>
 		internal static PropertyInfo PropertyOf(object o, string name)
 		{
