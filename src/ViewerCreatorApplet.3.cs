@@ -169,7 +169,7 @@ namespace Welririx.AssetManagement.Roadway
             // day N+1, so a row effective at 15:30 on day N is kept. The pair is joined by Or, and
             // the whole group is joined to the rest of the query by And.
             innerCol1.Add(new IDOperativeByCommonID("AssetManagement.Roadway", "RoadwayAsset.EffectiveDate", ComparisonOperator.LessThan, viewDate.AddDays(1.0)));
-            innerCol1.Add(new IDOperativeByCommonID("AssetManagement.Roadway", "RoadwayAsset.EffectiveDate", ComparisonOperator.IsNotNull, true));
+            innerCol1.Add(new IDOperativeByCommonID("AssetManagement.Roadway", "RoadwayAsset.EffectiveDate", ComparisonOperator.IsNull, true));
             opCol.Add(new IDOpNestCollection(innerCol1, Concatinator.Or, Concatinator.And));
             // The expiry bound is strict against the view date itself, not the next day. A row
             // whose ExpireDateTime equals viewDate is therefore already out of view. The pair is
@@ -305,7 +305,7 @@ namespace Welririx.AssetManagement.Roadway
             DBOperativeCollection innerCol1 = new DBOperativeCollection();
             DBOperativeCollection innerCol2 = new DBOperativeCollection();
             innerCol1.Add(new IDOperativeByCommonID("AssetManagement.Roadway", "RWAttribute.EffectiveDate", ComparisonOperator.LessThan, viewDate.AddDays(1.0)));
-            innerCol1.Add(new IDOperativeByCommonID("AssetManagement.Roadway", "RWAttribute.EffectiveDate", ComparisonOperator.IsNotNull, true));
+            innerCol1.Add(new IDOperativeByCommonID("AssetManagement.Roadway", "RWAttribute.EffectiveDate", ComparisonOperator.IsNull, true));
             opCol.Add(new IDOpNestCollection(innerCol1, Concatinator.Or, Concatinator.And));
             innerCol2.Add(new IDOperativeByCommonID("AssetManagement.Roadway", "RWAttribute.ExpireDateTime", ComparisonOperator.GreaterThan, viewDate));
             innerCol2.Add(new IDOperativeByCommonID("AssetManagement.Roadway", "RWAttribute.ExpireDateTime", ComparisonOperator.IsNull, true));
@@ -372,7 +372,7 @@ namespace Welririx.AssetManagement.Roadway
             DBOperativeCollection innerCol1 = new DBOperativeCollection();
             DBOperativeCollection innerCol2 = new DBOperativeCollection();
             innerCol1.Add(new IDOperativeByCommonID("AssetManagement.Roadway", "Element.EffectiveDate", ComparisonOperator.LessThan, viewDate.AddDays(1.0)));
-            innerCol1.Add(new IDOperativeByCommonID("AssetManagement.Roadway", "Element.EffectiveDate", ComparisonOperator.IsNotNull, true));
+            innerCol1.Add(new IDOperativeByCommonID("AssetManagement.Roadway", "Element.EffectiveDate", ComparisonOperator.IsNull, true));
             opCol.Add(new IDOpNestCollection(innerCol1, Concatinator.Or, Concatinator.And));
             innerCol2.Add(new IDOperativeByCommonID("AssetManagement.Roadway", "Element.ExpireDateTime", ComparisonOperator.GreaterThan, viewDate));
             innerCol2.Add(new IDOperativeByCommonID("AssetManagement.Roadway", "Element.ExpireDateTime", ComparisonOperator.IsNull, true));
@@ -440,7 +440,7 @@ namespace Welririx.AssetManagement.Roadway
             DBOperativeCollection innerCol1 = new DBOperativeCollection();
             DBOperativeCollection innerCol2 = new DBOperativeCollection();
             innerCol1.Add(new IDOperativeByCommonID("AssetManagement.Roadway", "Lane.EffectiveDate", ComparisonOperator.LessThan, viewDate.AddDays(1.0)));
-            innerCol1.Add(new IDOperativeByCommonID("AssetManagement.Roadway", "Lane.EffectiveDate", ComparisonOperator.IsNotNull, true));
+            innerCol1.Add(new IDOperativeByCommonID("AssetManagement.Roadway", "Lane.EffectiveDate", ComparisonOperator.IsNull, true));
             opCol.Add(new IDOpNestCollection(innerCol1, Concatinator.Or, Concatinator.And));
             innerCol2.Add(new IDOperativeByCommonID("AssetManagement.Roadway", "Lane.ExpireDateTime", ComparisonOperator.GreaterThan, viewDate));
             innerCol2.Add(new IDOperativeByCommonID("AssetManagement.Roadway", "Lane.ExpireDateTime", ComparisonOperator.IsNull, true));

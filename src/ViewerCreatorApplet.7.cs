@@ -332,7 +332,8 @@ namespace Welririx.AssetManagement.Roadway
             int key = System.Int32.Parse(featureMoniker);
             int mainROWP = (int)this.GetStateValue("RoadwayKey");
             // Creator applets get the feature key and the segment key. When a reference point is
-            // set, they also get its position and ID as a four-item array.
+            // set, they also get its position and ID as a four-item array; the distance marker
+            // dialog always gets the two.
             object[] prms = { key, mainROWP };
             Object defaultRef = this.GetStateValue("ReferencePt");
             if(defaultRef != null)

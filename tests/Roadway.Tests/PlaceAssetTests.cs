@@ -161,6 +161,17 @@ namespace Roadway.Tests
 		}
 
 		[Fact]
+		public void AnAssetWithoutAUnitTypeGetsNoSubRow()
+		{
+			int type;
+			IRoadway roadway = NewRoadway(101, "P", out type);
+			Session s = OpenViewer(roadway);
+			Open(s, "AddFeature", "AssetType.101|", "1");
+			s.Submit("CreateAssetSaveRule", "button1", null, "AssetControl1=" + Sign(), "distStartBox=1500");
+			Assert.Equal(new[] { "AssetType.101" }, Viewer(s).Rows.Where(r => r.Id.StartsWith("AssetType.101")).Select(r => r.Id).ToArray());
+		}
+
+		[Fact]
 		public void APointMeasuredFromADistanceMarker()
 		{
 			int type;

@@ -31,11 +31,11 @@ namespace Roadway.Tests
 				type, code, dataType, attach, required ? "Y" : "N", table);
 		}
 
-		private int ElementType(string code, string attach = "R", bool required = false, string list = null)
+		private int ElementType(string code, string attach = "R", bool required = false, string list = null, string rowp = "A")
 		{
 			object table = list == null ? (object)0 : Db.Query("SELECT TABLEKEY FROM METADATA.TBLDEFN WHERE COMMONID = @p0", list).Rows[0][0];
-			return (int)Db.Insert("INSERT INTO ASSETMANAGEMENT_ROADWAY.RWELMTYPE (RWTYPEKEY, CODE, ATTACHMETH, ROWPTRAIT, VALREQ, VALLIST) VALUES (@p0, @p1, @p2, 'A', @p3, @p4)",
-				type, code, attach, required ? "Y" : "N", table);
+			return (int)Db.Insert("INSERT INTO ASSETMANAGEMENT_ROADWAY.RWELMTYPE (RWTYPEKEY, CODE, ATTACHMETH, ROWPTRAIT, VALREQ, VALLIST) VALUES (@p0, @p1, @p2, @p5, @p3, @p4)",
+				type, code, attach, required ? "Y" : "N", table, rowp);
 		}
 
 		private static int Rowp(int roadwayType, string code)
@@ -120,6 +120,28 @@ namespace Roadway.Tests
 			Save(s, "CreateElementSaveRule", "1", "distStartBox=300", "distEndBox=900", "ebValue=ASPH");
 			Assert.Equal(new[] { saved["ELMKEY"] + " 300-900" }, Shown(s, row));
 			Assert.Equal(1, Session.Count("RWELM", "COMPKEY = @p0 AND CHARVALUE = 'ASPH'", roadway.AssetKey));
+		}
+
+		[Fact]
+		public void AnElementOfATypeWithNoRightOfWayPositionIsPlacedWithNone()
+		{
+			string row = "ElementType." + ElementType("CURB", rowp: "N");
+			Session s = Add(row);
+			Assert.False(((EditBox)s.Current.Page.FindAppletControl("ebROWP")).IsVisible);
+			Save(s, "CreateElementSaveRule", "1", "distStartBox=100", "distEndBox=500", "ebValue=CONC");
+			Assert.IsType<RoadwayInfoViewerApplet>(s.Current);
+			Assert.Equal(new[] { "100-500" }, Stretches(s, row));
+			Assert.Equal(0, Db.Query("SELECT ROWP FROM ASSETMANAGEMENT_ROADWAY.RWELM WHERE COMPKEY = @p0", roadway.AssetKey).Rows[0][0]);
+		}
+
+		[Fact]
+		public void AnElementThatTakesEffectNextYearIsNotShownToday()
+		{
+			string row = "ElementType." + ElementType("CURB");
+			Session s = Add(row);
+			Save(s, "CreateElementSaveRule", "1", "distStartBox=1000", "distEndBox=2000", "ebEffective=" + DateTime.Today.AddYears(1).ToString("yyyy-MM-dd"));
+			Assert.Equal(1, Session.Count("RWELM", "COMPKEY = @p0", roadway.AssetKey));
+			Assert.Empty(Shown(s, row));
 		}
 
 		[Fact]

@@ -1,4 +1,5 @@
 <%@ Page Language="C#" Inherits="Welririx.UI.Web.Controls.Page" %>
+<%-- Stand-in for the host's page that confirms expiring an asset, with its open inspections and work orders. --%>
 <w:EditBox runat="server" ID="ebExpiredBy" Caption="Expired by" />
 <w:EditBox runat="server" ID="ebExpiredDate" Caption="Expire date" />
 <w:Label runat="server" ID="lbInsp" />

@@ -1,4 +1,5 @@
 <%@ Page Language="C#" Inherits="Welririx.UI.Web.Controls.Page" %>
+<%-- Stand-in for the host's asset lookup page, around an asset type's lookup. --%>
 <w:NavigationBar runat="server" ID="LookupNavBar">
   <w:Button runat="server" ID="btnSearch" Text="Search" ServerRule="PerformSearch" />
   <w:Button runat="server" ID="btnSelectAsset" Text="Select" ServerRule="SelectAssetRule" />

@@ -1,4 +1,5 @@
 <%@ Control Language="C#" Inherits="System.Web.UI.UserControl" %>
+<%-- Stand-in for the host's observation search. --%>
 <w:EditBox runat="server" ID="SearchEdit_ebCode" Caption="Observation" SearchField="ObservationCode" />
 <w:Grid runat="server" ID="gdSearch" Bind="SearchResults" KeyColumn="ObservationDefinitionKey" SelectRule="ObsSelectRule">
   <w:GridColumn runat="server" ID="gcCode" Bind="ObservationCode" HeaderText="Observation" />

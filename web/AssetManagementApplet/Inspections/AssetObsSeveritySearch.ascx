@@ -1,4 +1,5 @@
 <%@ Control Language="C#" Inherits="System.Web.UI.UserControl" %>
+<%-- Stand-in for the host's severity search. --%>
 <w:EditBox runat="server" ID="SearchEdit_ebCode" Caption="Severity" SearchField="SeverityCode" />
 <w:Grid runat="server" ID="gdSearch" Bind="SearchResults" KeyColumn="SeverityKey" SelectRule="ObsSelectRule">
   <w:GridColumn runat="server" ID="gcObservation" Bind="ObservationDefinitionKey.ObservationCode" HeaderText="Observation" />

@@ -1,4 +1,5 @@
 <%@ Page Language="C#" Inherits="Welririx.UI.Web.Controls.Page" %>
+<%-- Stand-in for the host's page that links a detail page to an inspection type. --%>
 <w:GroupBox runat="server" ID="gbDetailLink">
   <w:Label runat="server" ID="lbInspType" Caption="Inspection type" Bind="DetailLink.InspectionType.InspectionType" />
   <w:EditBox runat="server" ID="ebDetailPage" Caption="Detail page" Bind="ServiceInspDetail.DetailPage" ReadOnly="true" PopupRule="ChooseDetailRule" />

@@ -1,4 +1,5 @@
 <%@ Control Language="C#" Inherits="System.Web.UI.UserControl" %>
+<%-- Stand-in for the host's panel of a rated condition index. --%>
 <w:GroupBox runat="server" ID="gbIndex" Text="Condition index">
   <w:Label runat="server" ID="lbIndexName" Caption="Index" Bind="AssetInspectionIndex.InspectionIndex" />
   <w:Label runat="server" ID="lbIndexLow" Caption="From" Bind="AssetInspectionIndex.LowRange" />

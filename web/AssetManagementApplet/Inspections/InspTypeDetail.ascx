@@ -1,4 +1,5 @@
 <%@ Control Language="C#" Inherits="System.Web.UI.UserControl" %>
+<%-- Stand-in for the host's inspection type panel. --%>
 <w:GroupBox runat="server" ID="gbInspType" Text="Inspection type">
   <w:EditBox runat="server" ID="ebInspType" Caption="Code" Bind="InspType.InspectionType" />
   <w:EditBox runat="server" ID="ebDescription" Caption="Description" Bind="InspType.Description" />

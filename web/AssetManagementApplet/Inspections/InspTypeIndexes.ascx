@@ -1,4 +1,5 @@
 <%@ Control Language="C#" Inherits="System.Web.UI.UserControl" %>
+<%-- Stand-in for the host's panel of the condition indexes an inspection type rates. --%>
 <w:Grid runat="server" ID="gdIndexes" Bind="InspIndexes" KeyColumn="TypeIndexKey" Title="Condition indexes rated">
   <w:GridColumn runat="server" ID="gcIndexName" Bind="Index.InspectionIndex" HeaderText="Index" />
   <w:GridColumn runat="server" ID="gcIndexLow" Bind="Index.LowRange" HeaderText="From" />

@@ -1,4 +1,5 @@
 <%@ Control Language="C#" Inherits="System.Web.UI.UserControl" %>
+<%-- Stand-in for the host's inspection types panel. --%>
 <w:Grid runat="server" ID="gdInspTypes" Bind="InspTypes" KeyColumn="InspectionTypeKey" Title="Inspection types">
   <w:GridColumn runat="server" ID="gcInspType" Bind="InspectionType" HeaderText="Code" />
   <w:GridColumn runat="server" ID="gcInspTypeDesc" Bind="Description" HeaderText="Description" />

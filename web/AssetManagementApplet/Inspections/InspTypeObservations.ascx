@@ -1,4 +1,5 @@
 <%@ Control Language="C#" Inherits="System.Web.UI.UserControl" %>
+<%-- Stand-in for the host's panel of an inspection type's observations. --%>
 <w:Grid runat="server" ID="gdObservations" Bind="ServInspTypeObservations" KeyColumn="ObservationDefinitionKey" Title="Observations">
   <w:GridColumn runat="server" ID="gcObsCode" Bind="ObservationCode" HeaderText="Code" />
   <w:GridColumn runat="server" ID="gcObsDesc" Bind="Description" HeaderText="Description" />

@@ -1,4 +1,5 @@
 <%@ Control Language="C#" Inherits="System.Web.UI.UserControl" %>
+<%-- Stand-in for the host's panel of an observation's severities. --%>
 <w:Label runat="server" ID="lbObservation" Caption="Observation" Bind="NewSeverity.ObservationDefinitionKey.ObservationCode" />
 <w:Grid runat="server" ID="gdSeverities" Bind="ObsSeverity" KeyColumn="SeverityKey" DeleteRule="DeleteSeverityRule" Title="Severities">
   <w:GridColumn runat="server" ID="gcSevCode" Bind="SeverityCode" HeaderText="Code" />

@@ -1,4 +1,5 @@
 <%@ Page Language="C#" Inherits="Welririx.UI.Web.Controls.Page" %>
+<%-- Stand-in for the host's inspection types page: the tree and the node's panel. --%>
 <w:NavigationBar runat="server" ID="InspTypeNavBar">
   <w:Button runat="server" ID="btnCloseInspTypes" Text="Close" ServerRule="CloseRule" />
 </w:NavigationBar>

@@ -1,4 +1,5 @@
 <%@ Page Language="C#" Inherits="Welririx.UI.Web.Controls.Page" %>
+<%-- Stand-in for the host's detail page chooser. --%>
 <w:Grid runat="server" ID="gdDetails" Bind="Details" KeyColumn="DetailKey" SelectRule="SelectDetailRule" Title="Detail pages">
   <w:GridColumn runat="server" ID="gcPage" Bind="DetailPage" HeaderText="Page" />
   <w:GridColumn runat="server" ID="gcPageDesc" Bind="Description" HeaderText="Description" />

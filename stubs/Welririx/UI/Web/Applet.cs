@@ -566,7 +566,13 @@ namespace Welririx.UI.Web
 		public T GetStateValue<T>(string key) { object v = GetStateValue(key); return v is T ? (T)v : default(T); }
 		public Result ClearStateValue(string key) { state.Remove(key); return Result.Success; }
 
-		public object GetControlValue(string id) { return VContext.ControlValues[id]; }
+		/// <summary>A control's value; an edit box that the page hid (so the browser posted nothing) gives its text.</summary>
+		public object GetControlValue(string id)
+		{
+			if (VContext.ControlValues.ContainsKey(id) || ViewUrl == null) return VContext.ControlValues[id];
+			Controls.EditBox box = Page.FindAppletControl(id) as Controls.EditBox;
+			return box != null && !box.IsVisible ? box.Text : null;
+		}
 		public T GetControlValue<T>(string id) { object v = GetControlValue(id); return v is T ? (T)v : default(T); }
 
 		/// <summary>The ID of the page's control named so, or else whose ID contains the name (the host decorates IDs).</summary>
