@@ -1450,8 +1450,8 @@ namespace Welririx.AssetManagement.Roadway
                 {
                     int intFType = Converter.CastToInt(strFType);
 
-                    // 1 is None
-                    if (intFType > 1)
+                    // -1 is None
+                    if (intFType != -1)
                     {
                         IAttributeType attributeType = (IAttributeType)this.NewComponent("Welririx.AssetManagement.Roadway.AttributeType");
                         if (attributeType != null)
