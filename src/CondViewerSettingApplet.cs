@@ -336,7 +336,7 @@ namespace Welririx.AssetManagement.Roadway
             string zoomers = (string)(GetControlValue("zoomDropDown"));
 
             // double.Parse throws if the zoom drop-down has no value; it uses the current culture.
-            CurrentUser.Preferences.Set((object)double.Parse(zoomers), "Welririx8", "Roadway", "ZoomPercent");
+            CurrentUser.Preferences.Set((object)(double.Parse(zoomers) * 100.0), "Welririx8", "Roadway", "ZoomPercent");
             ((ObjectPreferences)CurrentUser.Preferences).Save();
 
             // Converted back to feet with each box's own unit, e.g. 100 in a metres box is stored

@@ -149,8 +149,8 @@ namespace Roadway.Tests
 			Assert.IsType<CondViewerSettingApplet>(s.Show().Current);
 			Assert.Equal(roadway.ID, s.Current.FindControl<EditBox>("roadwayEditBox").Text);
 			Assert.Equal("10000", s.Current.FindControl<EditBox>("toEditBox").Text);
-			Assert.Equal("100", s.Current.FindControl<DropDownBox>("zoomDropDown").SelectedValue);
-			s.Submit("SaveSetting", "saveButton", null, "fromEditBox=3000", "toEditBox=5000", "measureDropDown=Miles", "zoomDropDown=200", "cbShowRoadway=Y", "inspTypeGrid=" + typeKey);
+			Assert.Equal("1", s.Current.FindControl<DropDownBox>("zoomDropDown").SelectedValue);
+			s.Submit("SaveSetting", "saveButton", null, "fromEditBox=3000", "toEditBox=5000", "measureDropDown=Miles", "zoomDropDown=2", "cbShowRoadway=Y", "inspTypeGrid=" + typeKey);
 
 			Assert.IsType<RoadwayInspViewerApplet>(s.Current);
 			LinearViewerModel chart = Chart(s.Show());

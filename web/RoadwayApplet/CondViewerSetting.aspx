@@ -17,15 +17,15 @@
   <w:Label runat="server" ID="Label2" Text="These are saved as your viewer preferences." />
   <w:DropDownBox runat="server" ID="measureDropDown" Caption="Ruler unit" />
   <w:DropDownBox runat="server" ID="zoomDropDown" Caption="Zoom (1 = 100 %)">
-    <w:DropDownItem runat="server" Text="1" Value="100" />
-    <w:DropDownItem runat="server" Text="0.25" Value="25" />
-    <w:DropDownItem runat="server" Text="0.5" Value="50" />
-    <w:DropDownItem runat="server" Text="0.75" Value="75" />
-    <w:DropDownItem runat="server" Text="1.5" Value="150" />
-    <w:DropDownItem runat="server" Text="2" Value="200" />
-    <w:DropDownItem runat="server" Text="3" Value="300" />
-    <w:DropDownItem runat="server" Text="4" Value="400" />
-    <w:DropDownItem runat="server" Text="5" Value="500" />
+    <w:DropDownItem runat="server" Text="1" Value="1" />
+    <w:DropDownItem runat="server" Text="0.25" Value="0.25" />
+    <w:DropDownItem runat="server" Text="0.5" Value="0.5" />
+    <w:DropDownItem runat="server" Text="0.75" Value="0.75" />
+    <w:DropDownItem runat="server" Text="1.5" Value="1.5" />
+    <w:DropDownItem runat="server" Text="2" Value="2" />
+    <w:DropDownItem runat="server" Text="3" Value="3" />
+    <w:DropDownItem runat="server" Text="4" Value="4" />
+    <w:DropDownItem runat="server" Text="5" Value="5" />
   </w:DropDownBox>
   <w:CheckBox runat="server" ID="cbShowRoadway" Text="Show the roadway map" />
 </w:GroupBox>
