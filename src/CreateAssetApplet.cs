@@ -204,7 +204,7 @@ namespace Welririx.AssetManagement.Roadway
 
 				// Show/Hide the "From" and "To" road-way width dropdown/text-box
 				// according to whether its a DRAINS or GUARD RAILS
-				if (atl.AssetTypeKey != 100)
+				if (atl.AssetTypeKey != 100 && atl.AssetTypeKey != 68)
 				{
 					page.CrossRWfromUOMBox.IsVisible = false;
 					page.CrossRWtoUOMBox.IsVisible = false;
