@@ -357,7 +357,7 @@ namespace Welririx.AssetManagement.Roadway
 					IDistanceMarkerCollection distanceMarkerColl = (IDistanceMarkerCollection) NewComponent("Welririx.AssetManagement.Roadway.DistanceMarkerCollection");
 					distanceMarkerColl.DistMarkTypeKey = distanceMarkerTypeKey;
 					result += distanceMarkerColl.Load();
-					if (result.IsSuccess)
+					if (result.IsSuccess && distanceMarkerColl.Count > 0)
 					{
 						int fromDistMarkKey = 0, toDistMarkKey = 0;
 						//start loc
@@ -377,6 +377,16 @@ namespace Welririx.AssetManagement.Roadway
 						ebToUOMBox.DefaultValue = "DM:" + toDistMarkKey;
 						SaveStateValue("CurrentFromUnitOfMeasure", "DM:" + fromDistMarkKey.ToString() );
 						SaveStateValue("CurrentToUnitOfMeasure", "DM:" + toDistMarkKey.ToString() );
+					}
+					else if (result.IsSuccess)
+					{
+						// No markers of this type: the distances are shown in feet.
+						startConverted = System.Math.Round(distStartVal, 4);
+						endConvert = System.Math.Round(distEndVal, 4);
+						ebFromUOMBox.DefaultValue = (1.0d).ToString();
+						ebToUOMBox.DefaultValue = (1.0d).ToString();
+						SaveStateValue("CurrentFromUnitOfMeasure", (1.0d).ToString());
+						SaveStateValue("CurrentToUnitOfMeasure", (1.0d).ToString());
 					}
 			}			
 			else
@@ -1261,16 +1271,15 @@ namespace Welririx.AssetManagement.Roadway
 					case "RS":
 						// from the start of the roadway; use defauts
 						break;
-					// Measuring from the end subtracts the distance from the roadway length. This
-					// does not add the roadway's start distance, while the range check in the save
-					// rule does include StartDistanceFeet.
+					// Measuring from the end subtracts the distance from the roadway's end, its
+					// start distance plus its length, matching the range check in the save rule.
 					case "RE":
 					{
 						// from the end of the roadway; should be the length
 						IRoadway roadway = (IRoadway) NewComponent("Welririx.AssetManagement.Roadway.Roadway");
 						roadway.AssetKey = (int) GetStateValue("RoadwayKey");
 						roadway.LoadByKey();
-						offset = roadway.RoadwayLengthInFeet;
+						offset = roadway.RoadwayLengthInFeet + roadway.StartDistanceFeet;
 						addDistance = false;
 						break;
 					}
@@ -1358,7 +1367,7 @@ namespace Welririx.AssetManagement.Roadway
 						IRoadway roadway = (IRoadway) NewComponent("Welririx.AssetManagement.Roadway.Roadway");
 						roadway.AssetKey = (int) GetStateValue("RoadwayKey");
 						roadway.LoadByKey();
-						offset = roadway.RoadwayLengthInFeet;
+						offset = roadway.RoadwayLengthInFeet + roadway.StartDistanceFeet;
 						addDistance = false;
 						break;
 					}
