@@ -430,7 +430,7 @@ distMarkerList.DistMarkTypeKey = distMarkerType;
 				retValue += distMarkerList.Load();
 
 				// Set the Measure From Value
-				if (retValue.IsSuccess)
+				if (retValue.IsSuccess && distMarkerList.Count > 0)
 				{
 					// get the first measure
 					int slamCoda = 0;
@@ -468,6 +468,16 @@ distMarkerList.DistMarkTypeKey = distMarkerType;
 					this.SaveStateValue("CurrentFromUnitOfMeasure", "DM:" + slamCoda.ToString());
 					this.SaveStateValue("CurrentToUnitOfMeasure", "DM:" + eamCoda.ToString());
 				} // if retValue.IsSuccess 
+				else if (retValue.IsSuccess)
+				{
+					// No markers of this type: the distances are shown in feet.
+					distStart = Math.Round(feetStart, 4);
+					distEnd = Math.Round(feetEnd, 4);
+					fromUOMBox.DefaultValue = (1.0d).ToString();
+					toUOMBox.DefaultValue = (1.0d).ToString();
+					this.SaveStateValue("CurrentFromUnitOfMeasure", (1.0d).ToString());
+					this.SaveStateValue("CurrentToUnitOfMeasure", (1.0d).ToString());
+				}
 			}
 			else
 			{
