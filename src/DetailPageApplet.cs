@@ -151,7 +151,8 @@ namespace Welririx.AssetManagement.Roadway
 
         /// <summary>
         /// True when a feature type of the same category other than the current one (FeatTypeKey)
-        /// uses this page; the matching text gathered in SummaryCheck is never returned.
+        /// uses this page, or when the check cannot be completed; the matching text gathered in
+        /// SummaryCheck is never returned.
         /// </summary>
         private bool IsPageInUse(string page)
         {
@@ -170,7 +171,7 @@ namespace Welririx.AssetManagement.Roadway
             {
                 string featCat = (string)GetStateValue("featCat");
                 // Unboxing to int needs the value InitView saved; if the state is gone this
-                // throws, the catch drops it, and the method returns false.
+                // throws, the catch drops it, and the method returns true.
                 int featKey = (int)GetStateValue("FeatTypeKey");
 
                 SummaryCheck = m_FEATTYPEFOUND;
@@ -338,10 +339,15 @@ namespace Welririx.AssetManagement.Roadway
                         }
                         break;
                 }
+
+                if (!result.IsSuccess)
+                {
+                    myResult = true;
+                }
             }
             catch (Exception ex)
             {
-
+                myResult = true;
             }
 
             return myResult;
