@@ -79,8 +79,7 @@ namespace Welririx.AssetManagement.Roadway
         }
 
         /// <summary>
-        /// This overload saves no featCat, and LoadDetailType then calls ToLower on null; that
-        /// exception is not caught by this try.
+        /// This overload saves no featCat, so LoadDetailType leaves the grid empty.
         /// </summary>
         public override Result InitView()
         {
@@ -181,6 +180,10 @@ namespace Welririx.AssetManagement.Roadway
             DataSetPager pager = null;
 
             string featCat = (string)GetStateValue("featCat");
+            if (featCat == null)
+            {
+                return myResult;
+            }
             SqlBuilder sql = new SqlBuilder(CurrentUser.UserInfo.UsersDefaultProvider);
 
             sql.InitializeQuery();
