@@ -355,31 +355,6 @@ namespace Welririx.AssetManagement.Roadway
             {
                 var featureGroup = (DropDownExtendedValue)this.GetControlValueContaining("GroupDDB");
 
-                // Unfortunately Foreign Keys will not all ow updates so we will just delete and recreate
-                var deleteGroup = (IGroupFeatureCollection)this.NewComponent("Welririx.AssetManagement.Roadway.GroupFeatureCollection");
-                deleteGroup.GroupKey = groupKey;
-                deleteGroup.Load();
-                foreach (IGroupFeature gFeat in deleteGroup)
-                {
-                    res += gFeat.BeginTransaction("DeleteFeatureGroup");
-                    if (res.IsSuccess)
-                    {
-                        res += gFeat.Delete();
-                        if (res.IsSuccess)
-                        {
-                            res += gFeat.CommitTransaction("DeleteFeatureGroup");
-                        }
-                        else
-                        {
-                            res += gFeat.RollBackTransaction("DeleteFeatureGroup");
-                        }
-                    }
-                    else
-                    {
-                        res += gFeat.RollBackTransaction("DeleteFeatureGroup");
-                    }
-                }
-
                 // Update Group name in case it changed
                 var upFeatGrp = (IFeatureGroup)this.NewComponent("Welririx.AssetManagement.Roadway.FeatureGroup");
                 upFeatGrp.GroupKey = groupKey;
@@ -403,6 +378,32 @@ namespace Welririx.AssetManagement.Roadway
                 else
                 {
                     res += upFeatGrp.RollBackTransaction("UpdateFeatureGroup");
+                }
+
+                // Unfortunately Foreign Keys will not all ow updates so we will just delete and recreate
+                var deleteGroup = (IGroupFeatureCollection)this.NewComponent("Welririx.AssetManagement.Roadway.GroupFeatureCollection");
+                deleteGroup.GroupKey = groupKey;
+                deleteGroup.Load();
+                if (res.IsSuccess)
+                foreach (IGroupFeature gFeat in deleteGroup)
+                {
+                    res += gFeat.BeginTransaction("DeleteFeatureGroup");
+                    if (res.IsSuccess)
+                    {
+                        res += gFeat.Delete();
+                        if (res.IsSuccess)
+                        {
+                            res += gFeat.CommitTransaction("DeleteFeatureGroup");
+                        }
+                        else
+                        {
+                            res += gFeat.RollBackTransaction("DeleteFeatureGroup");
+                        }
+                    }
+                    else
+                    {
+                        res += gFeat.RollBackTransaction("DeleteFeatureGroup");
+                    }
                 }
 
                 var fGrid = (GridState)this.GetControlValueContaining("FeatGrid");
@@ -463,6 +464,7 @@ namespace Welririx.AssetManagement.Roadway
                             catch
                             {
                                 res += feat.RollBackTransaction("AddNewFeature");
+                                throw;
                             }
                         }
                     }
@@ -495,6 +497,7 @@ namespace Welririx.AssetManagement.Roadway
         public Result DeleteGroup()
         {
             Result result = Result.Success;
+            bool groupDeleted = false;
 
             var featureGroup = (DropDownExtendedValue)this.GetControlValueContaining("GroupDDB");
 
@@ -546,6 +549,7 @@ namespace Welririx.AssetManagement.Roadway
                             if (result.IsSuccess)
                             {
                                 result += testGroup.CommitTransaction("DeleteFeatureGroup");
+                                groupDeleted = true;
                             }
                             else
                             {
@@ -562,7 +566,7 @@ namespace Welririx.AssetManagement.Roadway
             // The dropdown is refreshed even when the delete was skipped or failed.
             result += this.RefreshDropDownBox();
 
-            if (result.IsSuccess)
+            if (result.IsSuccess && groupDeleted)
             {
                 // The dropdown and the stored state are both reset to -1 so that a later modify or
                 // delete cannot target the group that was just removed.

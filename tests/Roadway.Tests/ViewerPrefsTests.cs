@@ -235,6 +235,10 @@ namespace Roadway.Tests
 			Assert.Equal(0, Session.Count("RWFEATGRP", "GROUPKEY = @p0", key));
 			Assert.Equal(0, Session.Count("RWGRPFEAT", "GROUPKEY = @p0", key));
 			Assert.DoesNotContain(((DropDownBox)s.Current.FindControl("GroupDDB")).Items, i => i.Text == renamed);
+			// Delete with no group chosen deletes nothing and says nothing.
+			int messages = s.Host.Messages.Count;
+			s.Post("DeleteGroup", "button1", null, "GroupDDB=");
+			Assert.Equal(messages, s.Host.Messages.Count);
 		}
 
 		[Fact]
