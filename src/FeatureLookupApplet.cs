@@ -237,6 +237,7 @@ namespace Welririx.AssetManagement.Roadway
                                         uomString = uomPreferView.UoM3.Name;
  					ddbUOM.SelectedValue = "DM:"+ uomString;
 					ddbToUOM.SelectedValue = "DM:"+ uomString;
+					uomString = "DM:" + uomString;
                                 }
                                 else
                                 {
