@@ -149,6 +149,10 @@ namespace Welririx.AssetManagement.Roadway
 
             oMergeRoadwayBO.ID = strMerge_Roadway;
             LResult += oMergeRoadwayBO.LoadByID();
+            if (!LResult.IsSuccess)
+            {
+                bSuccessful = false;
+            }
             // Each roadway is checked on its own, so messages for both fields can show after a
             // single submit.
             if (LResult.IsSuccess && LResult.IsNoDataFound)
@@ -177,10 +181,15 @@ namespace Welririx.AssetManagement.Roadway
             }
 
             oRoadwayBO.ID = strRoadway_With;
-            // Plain assignment replaces the result so far, so any messages or failures added for
-            // the first roadway are dropped from the returned result.
-            LResult = oRoadwayBO.LoadByID();
-            if (LResult.IsSuccess && LResult.IsNoDataFound)
+            // The load result is added to the result so far, so messages or failures for the
+            // first roadway are kept in the returned result.
+            Result oWithResult = oRoadwayBO.LoadByID();
+            LResult += oWithResult;
+            if (!oWithResult.IsSuccess)
+            {
+                bSuccessful = false;
+            }
+            if (oWithResult.IsSuccess && oWithResult.IsNoDataFound)
             {
                 bSuccessful = false;
                 string sInvalidRW = "InvalidRoadway";
@@ -224,9 +233,10 @@ namespace Welririx.AssetManagement.Roadway
                 oTempRoadway.ID = m_sNewRoadwayID;
                 // Any other new ID must not be in use yet; a load that finds data marks it as
                 // already taken.
-                LResult = oTempRoadway.LoadByID();
+                Result oTempResult = oTempRoadway.LoadByID();
+                LResult += oTempResult;
                 
-                if (LResult.IsSuccess && !LResult.IsNoDataFound)
+                if (oTempResult.IsSuccess && !oTempResult.IsNoDataFound)
                 {
                     bSuccessful = false;
                     string sExistingID = "RoadwayIDAlreadyUsed";
