@@ -816,12 +816,14 @@ namespace Welririx.AssetManagement.Roadway
 
             if (result.IsSuccess)
             {
-              rw.CommitTransaction("UpdateRoadway");
-
-              string message = base.LoadLocalString("RoadwayIDExpired", rw.ID);
-              this.Page.AddCommand(new CmdSetPageLevelMsg(string.Empty, message, true));
-              // The viewer is refreshed so the expired state shows without reopening the page.
-              result = result + this.RefreshRoadwayViewer();
+              result = rw.CommitTransaction("UpdateRoadway");
+              if (result.IsSuccess)
+              {
+                string message = base.LoadLocalString("RoadwayIDExpired", rw.ID);
+                this.Page.AddCommand(new CmdSetPageLevelMsg(string.Empty, message, true));
+                // The viewer is refreshed so the expired state shows without reopening the page.
+                result = result + this.RefreshRoadwayViewer();
+              }
             }
             else
             {
