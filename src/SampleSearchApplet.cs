@@ -101,8 +101,8 @@ namespace Welririx.AssetManagement.Roadway
 
 			GridState localState = GetControlValueContaining("gSampleUnits") as GridState;
 			// Text is upper-cased and only the part before the first '%' is used, so "AB%C"
-			// searches for "AB" anywhere. Row values are not upper-cased, so matching is
-			// case-sensitive against stored text.
+			// searches for "AB" anywhere. Row values are upper-cased too, so matching
+			// ignores case.
 			string[] sampleNum = ((object) GetControlValue(GetDecoratedName("sampleNumEditBox"))).ToString().ToUpper().Split('%');
 			string[] desc = ((object) GetControlValue(GetDecoratedName("descEditBox"))).ToString().ToUpper().Split('%');
 
@@ -123,9 +123,9 @@ namespace Welririx.AssetManagement.Roadway
 					DataRow newDr = destinationTable.NewRow();
 					// A blank or space-only term matches every row. A row is kept only if both the
 					// number and the description match.
-					if (sourceRow["gridSampleNum"].ToString().IndexOf(sampleNum[0]) > -1 || sampleNum[0].Trim().Equals(""))
+					if (sourceRow["gridSampleNum"].ToString().ToUpper().IndexOf(sampleNum[0]) > -1 || sampleNum[0].Trim().Equals(""))
 					{
-						if (sourceRow["gridDesc"].ToString().IndexOf(desc[0]) > -1 || desc[0].Trim().Equals(""))
+						if (sourceRow["gridDesc"].ToString().ToUpper().IndexOf(desc[0]) > -1 || desc[0].Trim().Equals(""))
 						{
 							newDr["gridSampleKey"] = sourceRow["gridSampleKey"];
 							newDr["gridDesc"] = sourceRow["gridDesc"];

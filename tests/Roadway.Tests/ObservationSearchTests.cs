@@ -104,7 +104,7 @@ namespace Roadway.Tests
 
 		/// <summary>
 		/// The sample filter: a row is kept when its number holds the number typed and its description the description typed
-		/// (each upper-cased, up to a '%'; blank: any); the rows' own text is not upper-cased.
+		/// (each upper-cased, up to a '%'; blank: any), whatever the case of the rows' own text.
 		/// </summary>
 		[Fact]
 		public void TheSampleFilterMatchesNumberAndDescription()
@@ -132,7 +132,7 @@ namespace Roadway.Tests
 			Assert.Equal(new[] { "SU-01", "SU-02" }, Filter("su", " "));
 			Assert.Equal(new[] { "SU-02" }, Filter("SU", "south"));
 			Assert.Equal(new[] { "SU-01" }, Filter("su%2", "nor%th"));
-			Assert.Equal(new[] { "SU-01" }, Filter("", "north"));
+			Assert.Equal(new[] { "SU-01", "XA-01" }, Filter("", "north"));
 		}
 	}
 }
