@@ -199,11 +199,11 @@ namespace Welririx.AssetManagement.Roadway
                 m_bUseOldIDForFirstHalf = false;
 
                 newRWFirstHalf.ID = m_sNewRWFirstHalf_ID;
-                // This uses =, not +=, so messages gathered so far in result are replaced by this
-                // load's result.
-                result = newRWFirstHalf.LoadByID();
+                // This load's result is added to the messages gathered so far in result.
+                Result firstLoadResult = newRWFirstHalf.LoadByID();
+                result += firstLoadResult;
                 // Finding an existing roadway with this ID means the ID is already used.
-                if (result.IsSuccess && !result.IsNoDataFound)
+                if (firstLoadResult.IsSuccess && !firstLoadResult.IsNoDataFound)
                 {
                     bContinue = false;
 
@@ -224,9 +224,10 @@ namespace Welririx.AssetManagement.Roadway
                 m_bUseOldIDForSecondHalf = false;
 
                 newRWSecondHalf.ID = m_sNewRWSecondHalf_ID;
-                // This also uses =, so the first-half outcome held in result is replaced.
-                result = newRWSecondHalf.LoadByID();
-                if (result.IsSuccess && !result.IsNoDataFound)
+                // This load's result is also added, so the first-half outcome held in result is kept.
+                Result secondLoadResult = newRWSecondHalf.LoadByID();
+                result += secondLoadResult;
+                if (secondLoadResult.IsSuccess && !secondLoadResult.IsNoDataFound)
                 {
                     bContinue = false;
 
