@@ -316,6 +316,13 @@ namespace Welririx.AssetManagement.Roadway
 						// schedules are.
 						if (this.CheckAttachedAssetMaintSchedules())
 						{
+							foreach (IRoadwayAsset rwa in rwaCollection)
+							{
+								if (!AWOAssetList.Contains(rwa.AssociatedAsset.AssetKey))
+								{
+									AWOAssetList.Add(rwa.AssociatedAsset.AssetKey);
+								}
+							}
 							dboWhere.Add(new IDOperative("AssetManagement", "SMUNIT.COMPKEY", ComparisonOperator.In, AWOAssetList));
 						}
 						else
