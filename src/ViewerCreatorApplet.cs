@@ -318,10 +318,11 @@ namespace Welririx.AssetManagement.Roadway {
           strSQL = strSQL + ") AND (COMPKEY in (select ASSOCKEY from ASSETMANAGEMENT_ROADWAY.RWCOMP where COMPKEY = ";
           strSQL = strSQL + oKey.ToString();
           strSQL = strSQL + ")) order by UNITTYPE";
-          result += DataServices.ExecSQL(CurrentUser.UserInfo.UsersDefaultProvider, strSQL, null, ref pDataSet);
+          Result queryResult = DataServices.ExecSQL(CurrentUser.UserInfo.UsersDefaultProvider, strSQL, null, ref pDataSet);
+          result += queryResult;
           // If the query fails for one asset type, that type gets no row. The loop still goes on
           // with the remaining types.
-          if (result.IsSuccess) {
+          if (queryResult.IsSuccess) {
             RWviewer.AddAssetType("AssetType." + assetType.AssetTypeKey,
                   assetType.AssetTypeKey_Reference.Description,
                   FeatureRowType.Normal, (viewGroup != -1 ? viewIndex : viewOrder++), "");
