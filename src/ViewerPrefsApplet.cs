@@ -1376,7 +1376,7 @@ namespace Welririx.AssetManagement.Roadway
             // is read as a fraction and turned into a percent. For example, "0.75" becomes 75.
             // Zero, negative and non-numeric text are rejected.
             if (zoomVal.Value.Length > 0)
-                zoom = double.Parse(zoomVal.Value);
+                zoom = double.Parse(zoomVal.Value) * 100;
             else
             {
                 try

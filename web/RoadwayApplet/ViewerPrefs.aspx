@@ -9,15 +9,15 @@
   <w:DropDownBox runat="server" ID="ddbRulerUOM" Caption="Top ruler" />
   <w:DropDownBox runat="server" ID="ddbBottomRulerUOM" Caption="Bottom ruler" />
   <w:DropDownBox runat="server" ID="ddbZoom" Caption="Zoom (1 = 100 %)" Editable="true">
-    <w:DropDownItem runat="server" ID="dropDownItem1" Text="0.25" Value="25" />
-    <w:DropDownItem runat="server" ID="dropDownItem2" Text="0.5" Value="50" />
-    <w:DropDownItem runat="server" ID="dropDownItem3" Text="0.75" Value="75" />
-    <w:DropDownItem runat="server" ID="dropDownItem4" Text="1" Value="100" />
-    <w:DropDownItem runat="server" ID="dropDownItem5" Text="1.5" Value="150" />
-    <w:DropDownItem runat="server" ID="dropDownItem6" Text="2" Value="200" />
-    <w:DropDownItem runat="server" ID="dropDownItem7" Text="3" Value="300" />
-    <w:DropDownItem runat="server" ID="dropDownItem8" Text="4" Value="400" />
-    <w:DropDownItem runat="server" ID="dropDownItem9" Text="5" Value="500" />
+    <w:DropDownItem runat="server" ID="dropDownItem1" Text="0.25" Value="0.25" />
+    <w:DropDownItem runat="server" ID="dropDownItem2" Text="0.5" Value="0.5" />
+    <w:DropDownItem runat="server" ID="dropDownItem3" Text="0.75" Value="0.75" />
+    <w:DropDownItem runat="server" ID="dropDownItem4" Text="1" Value="1" />
+    <w:DropDownItem runat="server" ID="dropDownItem5" Text="1.5" Value="1.5" />
+    <w:DropDownItem runat="server" ID="dropDownItem6" Text="2" Value="2" />
+    <w:DropDownItem runat="server" ID="dropDownItem7" Text="3" Value="3" />
+    <w:DropDownItem runat="server" ID="dropDownItem8" Text="4" Value="4" />
+    <w:DropDownItem runat="server" ID="dropDownItem9" Text="5" Value="5" />
   </w:DropDownBox>
   <w:EditBox runat="server" ID="ebViewDate" Caption="View date" DataType="DateTime" />
   <w:CheckBox runat="server" ID="cbShowRoadway" Text="Show the roadway map" />
