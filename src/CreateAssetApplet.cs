@@ -774,7 +774,7 @@ namespace Welririx.AssetManagement.Roadway
 						IRoadway rdwy = (IRoadway)this.NewComponent("Welririx.AssetManagement.Roadway.Roadway");
 						rdwy.AssetKey = (int)GetStateValue("RoadwayKey");
 						rdwy.LoadByKey();
-						roadwayLength = rdwy.RoadwayLengthInFeet;
+						roadwayLength = rdwy.RoadwayLengthInFeet + rdwy.StartDistanceFeet;
 						add = false;
 						break;
 
@@ -849,7 +849,7 @@ namespace Welririx.AssetManagement.Roadway
 						IRoadway rdwy = (IRoadway)this.NewComponent("Welririx.AssetManagement.Roadway.Roadway");
 						rdwy.AssetKey = (int)GetStateValue("RoadwayKey");
 						rdwy.LoadByKey();
-						roadwayLength = rdwy.RoadwayLengthInFeet;
+						roadwayLength = rdwy.RoadwayLengthInFeet + rdwy.StartDistanceFeet;
 						add = false;
 						break;
 

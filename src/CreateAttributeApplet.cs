@@ -565,7 +565,7 @@ namespace Welririx.AssetManagement.Roadway
 							IRoadway roadway = (IRoadway)NewComponent("Welririx.AssetManagement.Roadway.Roadway");
 							roadway.AssetKey = (int)this.GetStateValue("RoadwayKey");
 							roadway.LoadByKey();
-							origin = roadway.RoadwayLengthInFeet;
+							origin = roadway.RoadwayLengthInFeet + roadway.StartDistanceFeet;
 							addForward = false;
 						}
 						break;
@@ -642,7 +642,7 @@ namespace Welririx.AssetManagement.Roadway
 							IRoadway roadway = (IRoadway)NewComponent("Welririx.AssetManagement.Roadway.Roadway");
 							roadway.AssetKey = (int)this.GetStateValue("RoadwayKey");
 							roadway.LoadByKey();
-							origin = roadway.RoadwayLengthInFeet;
+							origin = roadway.RoadwayLengthInFeet + roadway.StartDistanceFeet;
 							addForward = false;
 						}
 						break;

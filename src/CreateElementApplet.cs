@@ -606,7 +606,7 @@ namespace Welririx.AssetManagement.Roadway {
                 bool addDistances = true;
                 double roadwayStart = 0.0;
                 double distance = 0.0;
-                // "RS" adds the distance to 0. "RE" subtracts it from the roadway length. "RPTS"
+                // "RS" adds the distance to 0. "RE" subtracts it from the roadway's end. "RPTS"
                 // subtracts it from the reference point, and "RPTE" adds it to the reference
                 // point. Any other code behaves like "RS".
                 switch (measureFrom) {
@@ -617,7 +617,7 @@ namespace Welririx.AssetManagement.Roadway {
                         Welririx.AssetManagement.Roadway.IRoadway Roadway = ((Welririx.AssetManagement.Roadway.IRoadway)(this.NewComponent("Welririx.AssetManagement.Roadway.Roadway")));
                         Roadway.AssetKey = ((int)(this.GetStateValue("RoadwayKey")));
                         ((Welririx.Core.Business.IComponent)(Roadway)).LoadByKey();
-                        roadwayStart = Roadway.RoadwayLengthInFeet;
+                        roadwayStart = Roadway.RoadwayLengthInFeet + Roadway.StartDistanceFeet;
                         addDistances = false;
                         break;
                     case "RPTS":
@@ -679,7 +679,7 @@ namespace Welririx.AssetManagement.Roadway {
                         Welririx.AssetManagement.Roadway.IRoadway Roadway = ((Welririx.AssetManagement.Roadway.IRoadway)(this.NewComponent("Welririx.AssetManagement.Roadway.Roadway")));
                         Roadway.AssetKey = ((int)(this.GetStateValue("RoadwayKey")));
                         ((Welririx.Core.Business.IComponent)(Roadway)).LoadByKey();
-                        roadwayStart = Roadway.RoadwayLengthInFeet;
+                        roadwayStart = Roadway.RoadwayLengthInFeet + Roadway.StartDistanceFeet;
                         addDistances = false;
                         break;
                     case "RPTS":

@@ -757,7 +757,7 @@ distMarkerList.DistMarkTypeKey = distMarkerType;
 						IRoadway rw = (IRoadway) this.NewComponent("Welririx.AssetManagement.Roadway.Roadway");
 						rw.AssetKey = (int)this.GetStateValue("RoadwayKey");
 						rw.LoadByKey();
-						offset = rw.RoadwayLengthInFeet;
+						offset = rw.RoadwayLengthInFeet + rw.StartDistanceFeet;
 						distanceLeft = false; // distances are from the right
 						break;
 
@@ -854,7 +854,7 @@ distMarkerList.DistMarkTypeKey = distMarkerType;
 					IRoadway rw = (IRoadway) this.NewComponent("Welririx.AssetManagement.Roadway.Roadway");
 					rw.AssetKey = (int)this.GetStateValue("RoadwayKey");
 					rw.LoadByKey();
-					offset = rw.RoadwayLengthInFeet;
+					offset = rw.RoadwayLengthInFeet + rw.StartDistanceFeet;
 					distanceLeft = false; // distances are from the right
 					break;
 
