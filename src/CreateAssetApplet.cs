@@ -396,7 +396,7 @@ namespace Welririx.AssetManagement.Roadway
 				IDistanceMarkerCollection coll = (IDistanceMarkerCollection)this.NewComponent("Welririx.AssetManagement.Roadway.DistanceMarkerCollection");
 				coll.DistMarkTypeKey = distMarkTypeKey;
 				result += coll.Load();
-				if (result.IsSuccess)
+				if (result.IsSuccess && coll.Count > 0)
 				{
 					int temp = 0;
 					int temp2 = 0;
@@ -424,6 +424,22 @@ namespace Welririx.AssetManagement.Roadway
 					this.SaveStateValue("CurrentToUnitOfMeasure", "DM:" + temp2);
 					this.SaveStateValue("CurrentCrossFromUnitOfMeasure", "DM:" + temp3);
 					this.SaveStateValue("CurrentCrossToUnitOfMeasure", "DM:" + temp4);
+				}
+				else if (result.IsSuccess)
+				{
+					// No markers of this type: the distances are shown in feet.
+					distStartValue = Math.Round(feetFrom, 4);
+					distEndValue = Math.Round(feetTo, 4);
+					crossStartValue = Math.Round(crossFrom, 4);
+					crossEndValue = Math.Round(crossTo, 4);
+					fromUOMBox.DefaultValue = (1.0d).ToString();
+					toUOMBox.DefaultValue = (1.0d).ToString();
+					fromCrossUOMBox.DefaultValue = (1.0d).ToString();
+					toCrossUOMBox.DefaultValue = (1.0d).ToString();
+					this.SaveStateValue("CurrentFromUnitOfMeasure", (1.0d).ToString());
+					this.SaveStateValue("CurrentToUnitOfMeasure", (1.0d).ToString());
+					this.SaveStateValue("CurrentCrossFromUnitOfMeasure", (1.0d).ToString());
+					this.SaveStateValue("CurrentCrossToUnitOfMeasure", (1.0d).ToString());
 				}
 			}
 			else

@@ -325,7 +325,7 @@ namespace Welririx.AssetManagement.Roadway
 				distanceMarkerColl.DistMarkTypeKey = distanceMarkKey;
 				result += distanceMarkerColl.Load();
 
-				if (result.IsSuccess)
+				if (result.IsSuccess && distanceMarkerColl.Count > 0)
 				{
 					int curMarkKey = 0;
 					int curMarkKeyTo = 0;
@@ -341,6 +341,16 @@ namespace Welririx.AssetManagement.Roadway
 					distToEndUOMBox.DefaultValue = "DM:" + curMarkKeyTo;
 					this.SaveStateValue("CurrentFromUnitOfMeasure", "DM:" + curMarkKey);
 					this.SaveStateValue("CurrentToUnitOfMeasure", "DM:" + curMarkKeyTo);
+				}
+				else if (result.IsSuccess)
+				{
+					// No markers of this type: the distances are shown in feet.
+					fromLinearDistance = Math.Round(startFromFeet, 4);
+					toLinearDistance = Math.Round(endToFeet, 4);
+					distFromUOMBox.DefaultValue = (1.0d).ToString();
+					distToEndUOMBox.DefaultValue = (1.0d).ToString();
+					this.SaveStateValue("CurrentFromUnitOfMeasure", (1.0d).ToString());
+					this.SaveStateValue("CurrentToUnitOfMeasure", (1.0d).ToString());
 				}
 			}
 			else

@@ -372,10 +372,9 @@ namespace Welririx.AssetManagement.Roadway {
                 Welririx.AssetManagement.Roadway.IDistanceMarkerCollection distMarkLst = ((Welririx.AssetManagement.Roadway.IDistanceMarkerCollection)(this.NewComponent("Welririx.AssetManagement.Roadway.DistanceMarkerCollection")));
                 distMarkLst.DistMarkTypeKey = distanceMarkerTypeKey;
                 result = result + ((Welririx.Core.Business.IReadOnlyComponent)(distMarkLst)).Load();
-                if (result.IsSuccess) {
+                if (result.IsSuccess && distMarkLst.Count > 0) {
                     int startDistanceMarkerKey = 0;
                     int toDistanceMarkerKey = 0;
-                    // Indexing [0] assumes the marker type has at least one marker loaded.
                     Welririx.AssetManagement.Roadway.IDistanceMarker distanceMarker = ((Welririx.AssetManagement.Roadway.IDistanceMarker)(distMarkLst[0]));
                     // Convert to from feet
                     result = result + Welririx.UI.Web.LinearAssetUtils.GetDistanceMarkerPointFromFeet(element.Roadway.AssetKey, distanceMarker.DistanceMarkerKey, fromFeet, this.CurrentUser, out startDistanceMarkerKey, out multiplier);
@@ -391,6 +390,15 @@ namespace Welririx.AssetManagement.Roadway {
                     // Reset current status vars for the conversion methods.
                     this.SaveStateValue("CurrentFromUnitOfMeasure", ("DM:" + startDistanceMarkerKey.ToString()));
                     this.SaveStateValue("CurrentToUnitOfMeasure", ("DM:" + toDistanceMarkerKey.ToString()));
+                }
+                else if (result.IsSuccess) {
+                    // No markers of this type: the distances are shown in feet.
+                    multiplier = Math.Round(fromFeet, 4);
+                    temp2 = Math.Round(toFeet, 4);
+                    startDDB.DefaultValue = ((1.0d).ToString());
+                    endDDB.DefaultValue = ((1.0d).ToString());
+                    this.SaveStateValue("CurrentFromUnitOfMeasure", ((1.0d).ToString()));
+                    this.SaveStateValue("CurrentToUnitOfMeasure", ((1.0d).ToString()));
                 }
             }
             else {
