@@ -168,5 +168,31 @@ namespace Roadway.Tests
 			s.Submit("CreateLaneSaveRule", "button1", null, "distStartBox=0.5", "distEndBox=1");
 			Assert.Equal(new[] { "4640-7280", "8100-8600" }, Shown(s, lanes).Select(f => f.Split(' ')[1]).OrderBy(f => f).ToArray());
 		}
+
+		/// <summary>
+		/// With a distance marker type that has no markers as the unit, each place dialog shows and takes feet; on a roadway
+		/// from 1000 to 11000 ft, 1000 to 3000 ft from its end is 8000 to 10000 ft.
+		/// </summary>
+		[Theory]
+		[InlineData("LaneType", "RWLANETYPE", "CreateLaneSaveRule")]
+		[InlineData("MarkingType", "RWMRKTYPE", "CreateMarkingSaveRule")]
+		[InlineData("ElementType", "RWELMTYPE", "CreateElementSaveRule")]
+		[InlineData("AttributeType", "RWATTTYPE", "CreateAttributeSaveRule")]
+		public void ADialogWithAMarkerTypeOfNoMarkersAsTheUnitPlacesInFeetFromTheStartOrTheEnd(string kind, string table, string save)
+		{
+			int type = (int)Db.Insert("INSERT INTO ASSETMANAGEMENT_ROADWAY.RWTYPE (RWTYPE) VALUES (@p0)", Session.Unique("RT"));
+			string row = kind + "." + Db.Insert("INSERT INTO ASSETMANAGEMENT_ROADWAY." + table + " (RWTYPEKEY, CODE, ATTACHMETH) VALUES (@p0, 'X', 'E')", type);
+			IRoadway roadway = new Welririx.AssetManagement.Roadway.Roadway { ID = Session.Unique("R"), RoadwayLengthInFeet = 10000, StartDistanceFeet = 1000 };
+			roadway.RoadwayDefinition.RoadwayTypeKey = type;
+			roadway.AssetType.AssetType = 100;
+			roadway.Add();
+			int markerType = (int)Db.Insert("INSERT INTO ASSETMANAGEMENT_ROADWAY.RWDMTYPE (CODE, UOM) VALUES (@p0, 'Miles')", Session.Unique("MP"));
+			User.Configured.Preferences.Set("DM:" + markerType, "Welririx8", "Roadway", "UnitOfMeasure");
+			Session s = Menu(OpenViewer(roadway), "AddFeature", row);
+			s.Submit(save, "button1", null, "distStartBox=1500", "distEndBox=2500", "ebValue=X");
+			Menu(s, "AddFeature", row);
+			s.Submit(save, "button1", null, "ddbMeasFrom=RE", "distStartBox=1000", "distEndBox=3000", "ebValue=Y");
+			Assert.Equal(new[] { "1500-2500", "8000-10000" }, Shown(s, row).Select(f => f.Split(' ')[1]).OrderBy(f => f).ToArray());
+		}
 	}
 }
