@@ -1020,7 +1020,7 @@ namespace Welririx.AssetManagement.Roadway
 
                     if (result.IsSuccess)
                     {
-                        rw.CommitTransaction("UpdateRoadway");
+                        result = rw.CommitTransaction("UpdateRoadway");
                     }
                     else
                     {
@@ -1127,7 +1127,7 @@ namespace Welririx.AssetManagement.Roadway
 
                         if (result.IsSuccess)
                         {
-                            rw.CommitTransaction("UpdateRoadway");
+                            result = rw.CommitTransaction("UpdateRoadway");
                         }
                         else
                         {
