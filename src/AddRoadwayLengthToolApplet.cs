@@ -208,15 +208,15 @@ namespace Welririx.AssetManagement.Roadway
             {
                 // The dropdown value is the feet multiplier set in InitialLoad. For example, 100
                 // entered with a multiplier of 3.28084 gives 328.084 ft.
-                double dMultipy = Converter.CastToDouble(oData);
+                double dFootMultiplier = Converter.CastToDouble(oData);
 
-                m_dLength = m_dLength * dMultipy;
+                m_dLength = m_dLength * dFootMultiplier;
                 // Rounding to 6 decimals removes float noise from the multiplication before the
                 // values are compared and saved.
                 m_dLength = System.Math.Round(m_dLength, 6);
 
                 // also multiply info before hand
-                m_dStart = m_dStart * dMultipy;
+                m_dStart = m_dStart * dFootMultiplier;
                 // The start is converted with the same multiplier as the length, so both are
                 // compared in feet with the roadway's feet fields.
                 m_dStart = System.Math.Round(m_dStart, 6);

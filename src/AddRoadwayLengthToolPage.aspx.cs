@@ -36,9 +36,8 @@ namespace Welririx.AssetManagement.Roadway
 		{
             // A fresh Roadway component is created only so the localized tab title can be looked
             // up in its context.
-            string tabTitle = ServerApplication.Strings.LoadLocalString("AddRoadwayLengthToolPage_TabTitle", (IComponent)ServerApplication.NewComponent("Welririx.AssetManagement.Roadway.Roadway", this.CurrentUser));
 			// The header title is set on every load, postbacks included.
-			this.HeaderTitle = tabTitle;
+			this.HeaderTitle = ServerApplication.Strings.LoadLocalString("AddRoadwayLengthToolPage_TabTitle", ServerApplication.NewComponent("Welririx.AssetManagement.Roadway.Roadway", this.CurrentUser));
 		}
 
 		/// <summary>

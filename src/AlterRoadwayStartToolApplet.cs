@@ -171,10 +171,10 @@ namespace Welririx.AssetManagement.Roadway
             {
                 // For example, 30 entered with a multiplier of 3.28084 becomes 98.4252 ft after
                 // rounding to 6 decimals.
-                double dMultipy = Converter.CastToDouble(oData);
+                double dFootMultiplier = Converter.CastToDouble(oData);
 
                 // also multiply info before hand
-                m_dStart = m_dStart * dMultipy;
+                m_dStart = m_dStart * dFootMultiplier;
                 m_dStart = System.Math.Round(m_dStart, 6);
 
             }

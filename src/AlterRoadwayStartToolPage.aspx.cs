@@ -35,8 +35,7 @@ namespace Welririx.AssetManagement.Roadway
 		private void Page_Load(object sender, System.EventArgs e)
 		{
             // A Roadway component is created only to give the localized title lookup its context.
-            string tabTitle = ServerApplication.Strings.LoadLocalString("AlterRoadwayStartToolPage_TabTitle", (IComponent)ServerApplication.NewComponent("Welririx.AssetManagement.Roadway.Roadway", this.CurrentUser));
-            this.HeaderTitle = tabTitle;
+            this.HeaderTitle = ServerApplication.Strings.LoadLocalString("AlterRoadwayStartToolPage_TabTitle", ServerApplication.NewComponent("Welririx.AssetManagement.Roadway.Roadway", this.CurrentUser));
 		}
 
 		/// <summary>

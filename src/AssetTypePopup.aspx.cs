@@ -36,8 +36,7 @@ namespace Welririx.AssetManagement.Roadway
 		{
 			// The tab title is looked up as a localized string, using a new Roadway component as
 			// the string source for the current user.
-			string strHeader = ServerApplication.Strings.LoadLocalString("AssetTypePopup_TabTitle", ServerApplication.NewComponent("Welririx.AssetManagement.Roadway.Roadway", CurrentUser));
-			HeaderTitle = strHeader;
+			HeaderTitle = ServerApplication.Strings.LoadLocalString("AssetTypePopup_TabTitle", ServerApplication.NewComponent("Welririx.AssetManagement.Roadway.Roadway", CurrentUser));
 		}
 
 		#region Web Form Designer generated code

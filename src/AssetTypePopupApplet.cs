@@ -32,16 +32,16 @@ namespace Welririx.AssetManagement.Roadway
         /// </summary>
         public void LoadChildrenRule()
         {
-            Result failure = Result.Success;
+            Result result = Result.Success;
             try
             {
                 TreeSelectionState controlValue = base.GetControlValue("Tree1") as TreeSelectionState;
                 if (controlValue != null)
                 {
-                    failure = this.LoadChildNodes(controlValue.ActionNodeId);
-                    if (failure.HasFailed)
+                    result = this.LoadChildNodes(controlValue.ActionNodeId);
+                    if (result.HasFailed)
                     {
-                        base.OpenErrorBox(failure);
+                        base.OpenErrorBox(result);
                     }
                 }
             }
@@ -57,7 +57,7 @@ namespace Welririx.AssetManagement.Roadway
         /// </summary>
         private Result LoadChildNodes(string sNodeId)
         {
-            Result noDataFound = Result.NoDataFound;
+            Result result = Result.NoDataFound;
             try
             {
                 // The node's existing children are cleared first so that expanding it again does
@@ -68,12 +68,12 @@ namespace Welririx.AssetManagement.Roadway
                     IRoadwayTypeCollection component = (IRoadwayTypeCollection) base.NewComponent("Welririx.AssetManagement.Roadway.RoadwayTypeCollection");
                     if (component != null)
                     {
-                        int num = 0;
+                        int assetTypeCount = 0;
                         // A key of 0 together with Load(true) is passed for the root listing of
                         // all roadway types.
                         component.RoadwayTypeKey = 0;
-                        noDataFound = component.Load(true);
-                        if (noDataFound.IsSuccess)
+                        result = component.Load(true);
+                        if (result.IsSuccess)
                         {
                             foreach (IRoadwayType type in component)
                             {
@@ -82,11 +82,11 @@ namespace Welririx.AssetManagement.Roadway
                                 // Each roadway type's asset types are loaded here only to count
                                 // them, so roadway types with no asset types are left out of the
                                 // tree.
-                                IAssetTypeCollection assets2 = (IAssetTypeCollection) base.NewComponent("Welririx.AssetManagement.Roadway.AssetTypeCollection");
-                                assets2.RoadwayType = type.RoadwayTypeKey;
-                                ((IReadOnlyComponent) assets2).Load();
-                                num = assets2.Count;
-                                if (num > 0)
+                                IAssetTypeCollection assetTypes = (IAssetTypeCollection) base.NewComponent("Welririx.AssetManagement.Roadway.AssetTypeCollection");
+                                assetTypes.RoadwayType = type.RoadwayTypeKey;
+                                assetTypes.Load();
+                                assetTypeCount = assetTypes.Count;
+                                if (assetTypeCount > 0)
                                 {
                                     MenuCommandCollection mmc = new MenuCommandCollection();
                                     CmdAddTreeContextMenuCommands commands2 = new CmdAddTreeContextMenuCommands("Tree1", nodeId, true, mmc);
@@ -94,7 +94,7 @@ namespace Welririx.AssetManagement.Roadway
                                     base.Page.AddCommand(commands2);
                                     // The count is reset for the next roadway type, although it is
                                     // also overwritten on every pass.
-                                    num = 0;
+                                    assetTypeCount = 0;
                                 }
                             }
                         }
@@ -111,7 +111,7 @@ namespace Welririx.AssetManagement.Roadway
             {
                 base.OpenErrorBox(exception);
             }
-            return noDataFound;
+            return result;
         }
 
         /// <summary>
@@ -119,13 +119,13 @@ namespace Welririx.AssetManagement.Roadway
         /// </summary>
         private void LoadRWTypeNode(string sNodeId, string RdTypeKey)
         {
-            Result noDataFound = Result.NoDataFound;
+            Result result = Result.NoDataFound;
             if (sNodeId.IndexOf("RoadwayType.") == 0)
             {
                 base.Page.AddCommand(new CmdResetNode("Tree1", sNodeId));
                 IAssetTypeCollection assets = (IAssetTypeCollection) base.NewComponent("Welririx.AssetManagement.Roadway.AssetTypeCollection");
                 assets.RoadwayType = int.Parse(RdTypeKey);
-                ((IReadOnlyComponent) assets).Load();
+                assets.Load();
                 foreach (IAssetType type in assets)
                 {
                     string label = type.AssetTypeKey_Reference.Description;
@@ -206,26 +206,26 @@ namespace Welririx.AssetManagement.Roadway
                     string[] strArray = controlValue.ActionNodeId.Split(new char[] { '.' });
                     // The second segment is the asset type key: "AssetType.5.12" gives 5.
                     int key = int.Parse(strArray[1]);
-                    IAssetType compList = (IAssetType) base.CompList.GetByID("AssetType");
-                    compList.AssetTypeKey = key;
+                    IAssetType assetType = (IAssetType) base.CompList.GetByID("AssetType");
+                    assetType.AssetTypeKey = key;
                     base.CloseModalView(new object[] { key });
                 }
                 if (controlValue.ActionNodeId.IndexOf("Root") == 0)
                 {
                     IRoadway component = (IRoadway) base.NewComponent("Welririx.AssetManagement.Roadway.Roadway");
-                    string str = "";
-                    ServerApplication.Strings.LoadLocalString(ref str, component, "SelectElementTypeDefinition", new string[0]);
-                    base.OpenMessageBox(str);
+                    string message = "";
+                    ServerApplication.Strings.LoadLocalString(ref message, component, "SelectElementTypeDefinition", new string[0]);
+                    base.OpenMessageBox(message);
                 }
                 if (controlValue.ActionNodeId.IndexOf("RoadwayType") == 0)
                 {
                     // The roadway key is put into the hint message text.
                     string strKey = controlValue.ActionNodeId.Substring(controlValue.ActionNodeId.IndexOf(".") + 1);
                     IRoadway roadway2 = (IRoadway) base.NewComponent("Welririx.AssetManagement.Roadway.Roadway");
-                    string str3 = "";
+                    string message = "";
                     string[] subValues = new string[] { strKey };
-                    ServerApplication.Strings.LoadLocalString(ref str3, roadway2, "AssetTypePopupApplet_SelectAssetDefinition", subValues);
-                    base.OpenMessageBox(str3);
+                    ServerApplication.Strings.LoadLocalString(ref message, roadway2, "AssetTypePopupApplet_SelectAssetDefinition", subValues);
+                    base.OpenMessageBox(message);
                 }
             }
             return success;
@@ -237,11 +237,11 @@ namespace Welririx.AssetManagement.Roadway
         /// </summary>
         private void ShowTaskGrid()
         {
-            Result noDataFound = Result.NoDataFound;
+            Result result = Result.NoDataFound;
             IAssetTypeCollection component = (IAssetTypeCollection) base.NewComponent("Welririx.AssetManagement.Roadway.AssetTypeCollection");
-            IRoadwayType compList = (IRoadwayType) base.CompList.GetByID("RoadwayType");
-            component.RoadwayType = compList.RoadwayTypeKey;
-            ((IReadOnlyComponent) component).Load();
+            IRoadwayType roadwayType = (IRoadwayType) base.CompList.GetByID("RoadwayType");
+            component.RoadwayType = roadwayType.RoadwayTypeKey;
+            component.Load();
             IAssetTypeCollection assets2 = (IAssetTypeCollection) base.CompList.GetByID("AssetTypeCollection");
             if (assets2 != null)
             {
@@ -259,7 +259,7 @@ namespace Welririx.AssetManagement.Roadway
         /// </summary>
         private void UpdateInfoPanel(string sNodeId)
         {
-            Result noDataFound = Result.NoDataFound;
+            Result result = Result.NoDataFound;
             try
             {
                 if (sNodeId.IndexOf("RoadwayType") == 0)
@@ -267,29 +267,29 @@ namespace Welririx.AssetManagement.Roadway
                     // This throws for a node such as "RoadwayType" with no dot, and the exception
                     // ends up in the error box.
                     int roadwayTypeKey = int.Parse(sNodeId.Substring(sNodeId.IndexOf(".") + 1));
-                    IRoadwayType compList = null;
+                    IRoadwayType selectedType = null;
                     IRoadwayType roadwayType = (IRoadwayType) base.CompList.GetByID("RoadwayType");
                     if (roadwayType != null)
                     {
                         if (roadwayType.RoadwayTypeKey != roadwayTypeKey)
                         {
                             base.CompList.Remove(roadwayType, "RoadwayType");
-                            compList = (IRoadwayType) base.NewComponent("Welririx.AssetManagement.Roadway.RoadwayType");
-                            compList.RoadwayTypeKey = roadwayTypeKey;
-                            compList.LoadByID();
-                            base.CompList.Add(compList, "RoadwayType");
+                            selectedType = (IRoadwayType) base.NewComponent("Welririx.AssetManagement.Roadway.RoadwayType");
+                            selectedType.RoadwayTypeKey = roadwayTypeKey;
+                            selectedType.LoadByID();
+                            base.CompList.Add(selectedType, "RoadwayType");
                         }
                         else
                         {
-                            compList = roadwayType;
+                            selectedType = roadwayType;
                         }
                     }
                     else
                     {
-                        compList = (IRoadwayType) base.NewComponent("Welririx.AssetManagement.Roadway.RoadwayType");
-                        compList.RoadwayTypeKey = roadwayTypeKey;
-                        compList.LoadByID();
-                        base.CompList.Add(compList, "RoadwayType");
+                        selectedType = (IRoadwayType) base.NewComponent("Welririx.AssetManagement.Roadway.RoadwayType");
+                        selectedType.RoadwayTypeKey = roadwayTypeKey;
+                        selectedType.LoadByID();
+                        base.CompList.Add(selectedType, "RoadwayType");
                     }
                     this.ShowTaskGrid();
                 }

@@ -36,8 +36,7 @@ namespace Welririx.AssetManagement.Roadway
 		{
 			// The tab title is a localized string, looked up through a new Roadway component
 			// created for the current user.
-			string strHeader = ServerApplication.Strings.LoadLocalString("AttributeTypePopup_TabTitle", ServerApplication.NewComponent("Welririx.AssetManagement.Roadway.Roadway", CurrentUser));
-            HeaderTitle = strHeader;
+            HeaderTitle = ServerApplication.Strings.LoadLocalString("AttributeTypePopup_TabTitle", ServerApplication.NewComponent("Welririx.AssetManagement.Roadway.Roadway", CurrentUser));
 		}
 
 		#region Web Form Designer generated code

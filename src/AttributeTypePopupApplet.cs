@@ -31,16 +31,16 @@ namespace Welririx.AssetManagement.Roadway
         /// </summary>
         public void LoadChildrenRule()
         {
-            Result failure = Result.Success;
+            Result result = Result.Success;
             try
             {
                 TreeSelectionState controlValue = base.GetControlValue("Tree1") as TreeSelectionState;
                 if (controlValue != null)
                 {
-                    failure = this.LoadChildNodes(controlValue.ActionNodeId);
-                    if (failure.HasFailed)
+                    result = this.LoadChildNodes(controlValue.ActionNodeId);
+                    if (result.HasFailed)
                     {
-                        base.OpenErrorBox(failure);
+                        base.OpenErrorBox(result);
                     }
                 }
             }
@@ -56,7 +56,7 @@ namespace Welririx.AssetManagement.Roadway
         /// </summary>
         private Result LoadChildNodes(string sNodeId)
         {
-            Result noDataFound = Result.NoDataFound;
+            Result result = Result.NoDataFound;
             try
             {
                 // The node's children are cleared first so that expanding it again does not add
@@ -69,20 +69,20 @@ namespace Welririx.AssetManagement.Roadway
                     {
                         int num = 0;
                         component.RoadwayTypeKey = 0;
-                        noDataFound = component.Load(true);
-                        if (noDataFound.IsSuccess)
+                        result = component.Load(true);
+                        if (result.IsSuccess)
                         {
                             foreach (IRoadwayType type in component)
                             {
                                 string nodeId = "RoadwayType." + type.RoadwayTypeKey;
                                 string label = type.RoadwayType;
-                                IAttributeTypeCollection assets2 = (IAttributeTypeCollection) base.NewComponent("Welririx.AssetManagement.Roadway.AttributeTypeCollection");
-                                assets2.RoadwayType = type.RoadwayTypeKey;
-                                ((IReadOnlyComponent) assets2).Load();
+                                IAttributeTypeCollection attributeTypes = (IAttributeTypeCollection) base.NewComponent("Welririx.AssetManagement.Roadway.AttributeTypeCollection");
+                                attributeTypes.RoadwayType = type.RoadwayTypeKey;
+                                attributeTypes.Load();
                                 // A roadway type is shown only if at least one of its attribute
                                 // types has a non-empty Code. The loop stops at the first one it
                                 // finds.
-                                foreach (IAttributeType type2 in assets2)
+                                foreach (IAttributeType type2 in attributeTypes)
                                 {
                                     if (type2.Code.Length > 0)
                                     {
@@ -114,7 +114,7 @@ namespace Welririx.AssetManagement.Roadway
             {
                 base.OpenErrorBox(exception);
             }
-            return noDataFound;
+            return result;
         }
 
         /// <summary>
@@ -128,10 +128,10 @@ namespace Welririx.AssetManagement.Roadway
                 base.Page.AddCommand(new CmdResetNode("Tree1", sNodeId));
                 string nodeId = "";
                 string label = "";
-                IAttributeTypeCollection assets = (IAttributeTypeCollection) base.NewComponent("Welririx.AssetManagement.Roadway.AttributeTypeCollection");
-                assets.RoadwayType = int.Parse(RdTypeKey);
-                ((IReadOnlyComponent) assets).Load();
-                foreach (IAttributeType type in assets)
+                IAttributeTypeCollection attributeTypes = (IAttributeTypeCollection) base.NewComponent("Welririx.AssetManagement.Roadway.AttributeTypeCollection");
+                attributeTypes.RoadwayType = int.Parse(RdTypeKey);
+                attributeTypes.Load();
+                foreach (IAttributeType type in attributeTypes)
                 {
                     // Unlike asset nodes, this id holds only the attribute key, for example
                     // "AttributeType.7".
@@ -193,8 +193,8 @@ namespace Welririx.AssetManagement.Roadway
                 base.CompList.Add(component, "RoadwayType");
                 IAttributeType type2 = (IAttributeType) base.NewComponent("Welririx.AssetManagement.Roadway.AttributeType");
                 base.CompList.Add(type2, "AttributeType");
-                IAttributeTypeCollection assets = (IAttributeTypeCollection) base.NewComponent("Welririx.AssetManagement.Roadway.AttributeTypeCollection");
-                base.CompList.Add(assets, "AttributeTypeCollection");
+                IAttributeTypeCollection attributeTypes = (IAttributeTypeCollection) base.NewComponent("Welririx.AssetManagement.Roadway.AttributeTypeCollection");
+                base.CompList.Add(attributeTypes, "AttributeTypeCollection");
             }
             return success;
         }
@@ -213,8 +213,8 @@ namespace Welririx.AssetManagement.Roadway
                 {
                     // Everything after the first dot is parsed, so "AttributeType.7" gives 7.
                     int key = int.Parse(controlValue.ActionNodeId.Substring(controlValue.ActionNodeId.IndexOf(".") + 1));
-                    IAttributeType compList = (IAttributeType) base.CompList.GetByID("AttributeType");
-                    compList.AttributeTypeKey = key;
+                    IAttributeType attributeType = (IAttributeType) base.CompList.GetByID("AttributeType");
+                    attributeType.AttributeTypeKey = key;
                     base.CloseModalView(new object[] { key });
                 }
                 if (controlValue.ActionNodeId.IndexOf("Root") == 0)
@@ -246,15 +246,15 @@ namespace Welririx.AssetManagement.Roadway
         {
             Result noDataFound = Result.NoDataFound;
             IAttributeTypeCollection component = (IAttributeTypeCollection) base.NewComponent("Welririx.AssetManagement.Roadway.AttributeTypeCollection");
-            IRoadwayType compList = (IRoadwayType) base.CompList.GetByID("RoadwayType");
-            component.RoadwayType = compList.RoadwayTypeKey;
-            ((IReadOnlyComponent) component).Load();
-            IAttributeTypeCollection assets2 = (IAttributeTypeCollection) base.CompList.GetByID("AttributeTypeCollection");
-            if (assets2 != null)
+            IRoadwayType roadwayType = (IRoadwayType) base.CompList.GetByID("RoadwayType");
+            component.RoadwayType = roadwayType.RoadwayTypeKey;
+            component.Load();
+            IAttributeTypeCollection attributeTypes = (IAttributeTypeCollection) base.CompList.GetByID("AttributeTypeCollection");
+            if (attributeTypes != null)
             {
                 // The old entry is removed first so that only one collection is registered under
                 // this ID.
-                base.CompList.Remove(assets2, "AttributeTypeCollection");
+                base.CompList.Remove(attributeTypes, "AttributeTypeCollection");
             }
             base.CompList.Add(component, "AttributeTypeCollection");
             this.SwapView("UserControlContainer1", base.PagePath + "/AttributeGrid.ascx");
@@ -274,29 +274,29 @@ namespace Welririx.AssetManagement.Roadway
                     // A node id without a key after the dot makes int.Parse throw, and the
                     // exception is shown in the error box.
                     int roadwayTypeKey = int.Parse(sNodeId.Substring(sNodeId.IndexOf(".") + 1));
-                    IRoadwayType compList = null;
+                    IRoadwayType selectedType = null;
                     IRoadwayType roadwayType = (IRoadwayType) base.CompList.GetByID("RoadwayType");
                     if (roadwayType != null)
                     {
                         if (roadwayType.RoadwayTypeKey != roadwayTypeKey)
                         {
                             base.CompList.Remove(roadwayType, "RoadwayType");
-                            compList = (IRoadwayType) base.NewComponent("Welririx.AssetManagement.Roadway.RoadwayType");
-                            compList.RoadwayTypeKey = roadwayTypeKey;
-                            compList.LoadByID();
-                            base.CompList.Add(compList, "RoadwayType");
+                            selectedType = (IRoadwayType) base.NewComponent("Welririx.AssetManagement.Roadway.RoadwayType");
+                            selectedType.RoadwayTypeKey = roadwayTypeKey;
+                            selectedType.LoadByID();
+                            base.CompList.Add(selectedType, "RoadwayType");
                         }
                         else
                         {
-                            compList = roadwayType;
+                            selectedType = roadwayType;
                         }
                     }
                     else
                     {
-                        compList = (IRoadwayType) base.NewComponent("Welririx.AssetManagement.Roadway.RoadwayType");
-                        compList.RoadwayTypeKey = roadwayTypeKey;
-                        compList.LoadByID();
-                        base.CompList.Add(compList, "RoadwayType");
+                        selectedType = (IRoadwayType) base.NewComponent("Welririx.AssetManagement.Roadway.RoadwayType");
+                        selectedType.RoadwayTypeKey = roadwayTypeKey;
+                        selectedType.LoadByID();
+                        base.CompList.Add(selectedType, "RoadwayType");
                     }
                     this.ShowTaskGrid();
                 }

@@ -70,11 +70,7 @@ namespace Welririx.AssetManagement.Roadway
         #region Event handlers
         protected override Result SetDefaultValues()
         {
-            Result result = Result.Success;
-
-            result = base.SetDefaultValues(BaseLookupRoadwayApplet.m_ASSET);
-
-            return result;
+            return base.SetDefaultValues(BaseLookupRoadwayApplet.m_ASSET);
         }
 
         // OSM Support: Fixes GetDecoratedName for the SearchCombos when they display in the OSM tree
@@ -234,8 +230,8 @@ namespace Welririx.AssetManagement.Roadway
                             // because we are now checking if the UOM is a DM, we need to make sure all the footmultipliers are preserved regardless of rounding issues
                             string footMult = configUOM.FootMultiplier.ToString();
                             
-                            ddbUOMLow.Items.Add(new DropDownItem(configUOM.UnitName, footMult.ToString()));
-                            ddbUOMHigh.Items.Add(new DropDownItem(configUOM.UnitName, footMult.ToString()));
+                            ddbUOMLow.Items.Add(new DropDownItem(configUOM.UnitName, footMult));
+                            ddbUOMHigh.Items.Add(new DropDownItem(configUOM.UnitName, footMult));
                         }
                     }
                 }
@@ -412,12 +408,12 @@ namespace Welririx.AssetManagement.Roadway
         private Result AddAssetCriteriaSubQuery(ref DBOperativeCollection where, int assetType, string assetID, double fromFt, double toFt)
         {
             Result result = Result.Success;
-            DBOperativeCollection dbos1;
-            DBOperativeCollection dbos2 = new DBOperativeCollection();
+            DBOperativeCollection criteria;
+            DBOperativeCollection selectColumns = new DBOperativeCollection();
             string tableName = "AssetManagement.Roadway";
-            dbos2.Add(new IDOperativeByCommonID(tableName, "RoadwayAsset.Roadway.AssetKey"));
-            result += AddAssetCriteria(out dbos1, assetType, assetID, fromFt, toFt);
-            DBSubQuery subquery = new DBSubQuery(dbos2, dbos1, null, null);
+            selectColumns.Add(new IDOperativeByCommonID(tableName, "RoadwayAsset.Roadway.AssetKey"));
+            result += AddAssetCriteria(out criteria, assetType, assetID, fromFt, toFt);
+            DBSubQuery subquery = new DBSubQuery(selectColumns, criteria, null, null);
             where.Add(new IDOperativeByCommonID(tableName, COLUMN_ROADWAYKEY, ComparisonOperator.SubqueryContains, subquery));
             return result;
         }
@@ -482,13 +478,13 @@ namespace Welririx.AssetManagement.Roadway
         private Result AddRoadwayCriteriaSubQuery(ref DBOperativeCollection where, int criteriaTypeKey, string criteriaValue, string criteriaTable, string criteriaTableTypeColumn, double fromFt, double toFt)
         {
             Result result = Result.Success;
-            DBOperativeCollection dbos1 = new DBOperativeCollection();
-            DBOperativeCollection dbos2;
+            DBOperativeCollection selectColumns = new DBOperativeCollection();
+            DBOperativeCollection criteria;
             string tableName = "AssetManagement.Roadway";
 
-            dbos1.Add(new IDOperativeByCommonID(tableName, criteriaTable + ".Roadway"));
-            result += AddRoadwayCriteria(out dbos2, criteriaTypeKey, criteriaValue, criteriaTable, criteriaTableTypeColumn, fromFt, toFt);
-            DBSubQuery subquery = new DBSubQuery(dbos1, dbos2, null, null);
+            selectColumns.Add(new IDOperativeByCommonID(tableName, criteriaTable + ".Roadway"));
+            result += AddRoadwayCriteria(out criteria, criteriaTypeKey, criteriaValue, criteriaTable, criteriaTableTypeColumn, fromFt, toFt);
+            DBSubQuery subquery = new DBSubQuery(selectColumns, criteria, null, null);
             where.Add(new IDOperativeByCommonID(tableName, COLUMN_ROADWAYKEY, ComparisonOperator.SubqueryContains, subquery));
             return result;
         }
@@ -521,13 +517,13 @@ namespace Welririx.AssetManagement.Roadway
         private Result AddAttributeCriteriaSubQuery(ref DBOperativeCollection where, int attributeTypeKey, string attributeValue, double fromFt, double toFt, int criteriaIteration)
         {
             Result result = Result.Success;
-            DBOperativeCollection dbos1 = new DBOperativeCollection();
-            DBOperativeCollection dbos2;
+            DBOperativeCollection selectColumns = new DBOperativeCollection();
+            DBOperativeCollection criteria;
             string tableName = "AssetManagement.Roadway";
 
-            dbos1.Add(new IDOperativeByCommonID(tableName, "RWAttribute.Roadway"));
-            result += AddAttributeCriteria(out dbos2, attributeTypeKey, attributeValue, fromFt, toFt, criteriaIteration);
-            DBSubQuery subquery = new DBSubQuery(dbos1, dbos2, null, null);
+            selectColumns.Add(new IDOperativeByCommonID(tableName, "RWAttribute.Roadway"));
+            result += AddAttributeCriteria(out criteria, attributeTypeKey, attributeValue, fromFt, toFt, criteriaIteration);
+            DBSubQuery subquery = new DBSubQuery(selectColumns, criteria, null, null);
             where.Add(new IDOperativeByCommonID(tableName, COLUMN_ROADWAYKEY, ComparisonOperator.SubqueryContains, subquery));
             return result;
         }
@@ -1177,8 +1173,8 @@ namespace Welririx.AssetManagement.Roadway
         {
             Result result = Result.Success;
 
-            string description = "";
-            string maint_method = "";
+            string code = "";
+            string roadwayTypeCode = "";
             int tempKey = 0;
             bool writeCode = false;
 
@@ -1192,37 +1188,37 @@ namespace Welririx.AssetManagement.Roadway
                     // already written as a key value.
                     if (!itemList.Contains(component.GetProperty<Int32>(keyProperty)))
                     {
-                        // if descrition is zero then the first record
-                        if (description.Length == 0)
+                        // if code is zero then the first record
+                        if (code.Length == 0)
                         {
-                            description = component.GetProperty<string>(codeProperty);
-                            maint_method = component.GetProperty<string>(roadwayTypeProperty);
+                            code = component.GetProperty<string>(codeProperty);
+                            roadwayTypeCode = component.GetProperty<string>(roadwayTypeProperty);
                             tempKey = component.GetProperty<Int32>(keyProperty);
                             writeCode = false;
                         }
                         else
                         {
                             // check to see if it is the same as the last one - if so combine and use it next time around
-                            if (String.Compare(component.GetProperty<string>(codeProperty).ToUpper(), description.ToUpper()) == 0)
+                            if (String.Compare(component.GetProperty<string>(codeProperty).ToUpper(), code.ToUpper()) == 0)
                             {
-                                itemList.Add(description + "  ( " + maint_method + " )");
+                                itemList.Add(code + "  ( " + roadwayTypeCode + " )");
                                 writeCode = true;
                             }
                             else
                             {
                                 if (writeCode)
                                 {
-                                    itemList.Add(description + "  ( " + maint_method + " )");
+                                    itemList.Add(code + "  ( " + roadwayTypeCode + " )");
                                 }
                                 else
                                 {
-                                    itemList.Add(description);
+                                    itemList.Add(code);
                                 }
                                 writeCode = false;
                             }
                             itemList.Add(tempKey);
-                            description = component.GetProperty<string>(codeProperty);
-                            maint_method = component.GetProperty<string>(roadwayTypeProperty);
+                            code = component.GetProperty<string>(codeProperty);
+                            roadwayTypeCode = component.GetProperty<string>(roadwayTypeProperty);
                             tempKey = component.GetProperty<Int32>(keyProperty);
                         }
                     }
@@ -1231,11 +1227,11 @@ namespace Welririx.AssetManagement.Roadway
                 // written when the next one is seen.
                 if (writeCode)
                 {
-                    itemList.Add(description + "  ( " + maint_method + " )");
+                    itemList.Add(code + "  ( " + roadwayTypeCode + " )");
                 }
                 else
                 {
-                    itemList.Add(description);
+                    itemList.Add(code);
                 }
                 itemList.Add(tempKey);
             }
@@ -1382,54 +1378,42 @@ namespace Welririx.AssetManagement.Roadway
         }
         public Result OnSelectCriteria1Type()
         {
-            Result result = OnSelectCriteriaType("ddbCriteria1Type", "ddbFeatureType1", "1");
-            return result;
+            return OnSelectCriteriaType("ddbCriteria1Type", "ddbFeatureType1", "1");
         }
 
         public Result OnSelectCriteria2Type()
         {
-            Result result = OnSelectCriteriaType("ddbCriteria2Type", "ddbFeatureType2", "2");
-            return result;
+            return OnSelectCriteriaType("ddbCriteria2Type", "ddbFeatureType2", "2");
         }
 
         public Result OnSelectCriteria3Type()
         {
-            Result result = OnSelectCriteriaType("ddbCriteria3Type", "ddbFeatureType3", "3");
-            return result;
+            return OnSelectCriteriaType("ddbCriteria3Type", "ddbFeatureType3", "3");
         }
 
         public Result OnSelectCriteria4Type()
         {
-            Result result = OnSelectCriteriaType("ddbCriteria4Type", "ddbFeatureType4", "4");
-            return result;
+            return OnSelectCriteriaType("ddbCriteria4Type", "ddbFeatureType4", "4");
         }
 
         public Result OnSelectFeature1Type()
         {
-            Result result = Result.Success;
-            result = OnSelectFeatureType("ddbCriteria1Type", "ddbFeatureType1", "1");
-            return result;
+            return OnSelectFeatureType("ddbCriteria1Type", "ddbFeatureType1", "1");
         }
 
         public Result OnSelectFeature2Type()
         {
-            Result result = Result.Success;
-            result = OnSelectFeatureType("ddbCriteria2Type", "ddbFeatureType2", "2");
-            return result;
+            return OnSelectFeatureType("ddbCriteria2Type", "ddbFeatureType2", "2");
         }
 
         public Result OnSelectFeature3Type()
         {
-            Result result = Result.Success;
-            result = OnSelectFeatureType("ddbCriteria3Type", "ddbFeatureType3", "3");
-            return result;
+            return OnSelectFeatureType("ddbCriteria3Type", "ddbFeatureType3", "3");
         }
 
         public Result OnSelectFeature4Type()
         {
-            Result result = Result.Success;
-            result = OnSelectFeatureType("ddbCriteria4Type", "ddbFeatureType4", "4");
-            return result;
+            return OnSelectFeatureType("ddbCriteria4Type", "ddbFeatureType4", "4");
         }
 
         protected Result OnSelectFeatureType(string featCategoryDDB_ID, string featTypeDDB_ID, string CritNumber)
@@ -1667,7 +1651,7 @@ namespace Welririx.AssetManagement.Roadway
             gdState.ClearData();
 
             int comp_key;
-            double startingSegmentFt = (double)0.0d;
+            double startingSegmentFt = 0.0d;
             double endingSegmentFt;
             double endingFt;
             string id;

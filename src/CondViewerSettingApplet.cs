@@ -130,7 +130,6 @@ namespace Welririx.AssetManagement.Roadway
         /// </summary>
         public Result InitView(Hashtable initInfo)
         {
-            Result rslt = Result.Success;
             String sTitle = "";
             roadInfo = initInfo;
 
@@ -139,9 +138,7 @@ namespace Welririx.AssetManagement.Roadway
             // A Roadway component is created only to supply the resource context for the localized
             // title.
             ServerApplication.Strings.LoadLocalString(ref sTitle, rdyTemp, "CondViewerSettingApplet_Setup");
-            rslt = OpenModalWindow(this.PageUrl, 700, 536, sTitle);//pass in the title of the page
-
-            return rslt;
+            return OpenModalWindow(this.PageUrl, 700, 536, sTitle);//pass in the title of the page
         }
 
 
@@ -209,13 +206,13 @@ namespace Welririx.AssetManagement.Roadway
 
                     if (rslt.IsSuccess)
                     {
-                        object enableZoomPref = CurrentUser.Preferences.Get("Welririx8", "Roadway", "ZoomPercent");
-                        if (enableZoomPref != null)
+                        object zoomPercentPref = CurrentUser.Preferences.Get("Welririx8", "Roadway", "ZoomPercent");
+                        if (zoomPercentPref != null)
                         {
                             string text = "";
                             // The stored percent becomes a fraction, e.g. 150 becomes 1.5, to
                             // match the drop-down item values.
-                            double value = (double)enableZoomPref / 100.0;
+                            double value = (double)zoomPercentPref / 100.0;
                             DropDownExtendedValue dropValue = new DropDownExtendedValue(text, value.ToString());
                             SetControlValue("zoomDropDown", dropValue);
                         }
@@ -254,9 +251,9 @@ namespace Welririx.AssetManagement.Roadway
                     {
                         CondViewerSetting p = Page as CondViewerSetting;
 
-                        DropDownBox UOMBody = p.UOMbox;
-                        DropDownBox UOMBody1 = p.UOMbox1;
-                        DropDownBox UOMBody2 = p.UOMbox2;
+                        DropDownBox uomBox = p.UOMbox;
+                        DropDownBox fromUomBox = p.UOMbox1;
+                        DropDownBox toUomBox = p.UOMbox2;
 
                         String text;
                         UnitOfMeasure unit;
@@ -282,31 +279,31 @@ namespace Welririx.AssetManagement.Roadway
                                 // appear in the file yet not in the lists.
                                 if (unit != null)
                                 {
-                                    UOMBody.Items.Add(new DropDownItem(unit.UnitName, text, ""));
-                                    UOMBody1.Items.Add(new DropDownItem(unit.UnitName, text, ""));
-                                    UOMBody2.Items.Add(new DropDownItem(unit.UnitName, text, ""));
+                                    uomBox.Items.Add(new DropDownItem(unit.UnitName, text, ""));
+                                    fromUomBox.Items.Add(new DropDownItem(unit.UnitName, text, ""));
+                                    toUomBox.Items.Add(new DropDownItem(unit.UnitName, text, ""));
                                 }
                             }
                         }
 
                         // Run even when the config load failed, so the defaults are set on empty
                         // lists.
-                        SetControlValue(UOMBody.ClientID, defMeasure);
-                        SetControlValue(UOMBody1.ClientID, defMeasure1);
-                        SetControlValue(UOMBody2.ClientID, defMeasure2);
+                        SetControlValue(uomBox.ClientID, defMeasure);
+                        SetControlValue(fromUomBox.ClientID, defMeasure1);
+                        SetControlValue(toUomBox.ClientID, defMeasure2);
                     }
 
                     if (rslt.IsSuccess)
                     {
 
                         // show or hide toolbar
-                        object enableToolBarPref = CurrentUser.Preferences.Get("Welririx8", "Roadway", "ShowRoadwayMap");
+                        object showRoadwayMapPref = CurrentUser.Preferences.Get("Welririx8", "Roadway", "ShowRoadwayMap");
 
-                        if (enableToolBarPref != null)
+                        if (showRoadwayMapPref != null)
                         {
                             // cbShowRoadway is set but not declared on the page class; it is found
                             // by ID.
-                            this.SetControlValue("cbShowRoadway", (bool)enableToolBarPref);
+                            this.SetControlValue("cbShowRoadway", (bool)showRoadwayMapPref);
                         }
 
                     }
@@ -333,10 +330,10 @@ namespace Welririx.AssetManagement.Roadway
 
             CurrentUser.Preferences.Set(measure, "Welririx8", "Roadway", "UnitOfMeasure");
 
-            string zoomers = (string)(GetControlValue("zoomDropDown"));
+            string zoomValue = (string)(GetControlValue("zoomDropDown"));
 
             // double.Parse throws if the zoom drop-down has no value; it uses the current culture.
-            CurrentUser.Preferences.Set((object)(double.Parse(zoomers) * 100.0), "Welririx8", "Roadway", "ZoomPercent");
+            CurrentUser.Preferences.Set(double.Parse(zoomValue) * 100.0, "Welririx8", "Roadway", "ZoomPercent");
             ((ObjectPreferences)CurrentUser.Preferences).Save();
 
             // Converted back to feet with each box's own unit, e.g. 100 in a metres box is stored

@@ -398,32 +398,32 @@ namespace Welririx.AssetManagement.Roadway
 				result += coll.Load();
 				if (result.IsSuccess && coll.Count > 0)
 				{
-					int temp = 0;
-					int temp2 = 0;
-					int temp3 = 0;
-					int temp4 = 0;
+					int fromMarkerKey = 0;
+					int toMarkerKey = 0;
+					int crossFromMarkerKey = 0;
+					int crossToMarkerKey = 0;
 					// The first marker of the preferred type is only a starting point. Each lookup
 					// returns the marker actually nearest its own value.
-					IDistanceMarker dm = (IDistanceMarker)coll[0];
-					result += LinearAssetUtils.GetDistanceMarkerPointFromFeet((this.CompList.GetByID(bo_Asset) as IRoadwayAsset).Roadway.AssetKey, dm.DistanceMarkerKey, feetFrom, (IAccessUser)this.CurrentUser, out temp, out distStartValue);
-					result += LinearAssetUtils.GetDistanceMarkerPointFromFeet((this.CompList.GetByID(bo_Asset) as IRoadwayAsset).Roadway.AssetKey, dm.DistanceMarkerKey, feetTo, (IAccessUser)this.CurrentUser, out temp2, out distEndValue);
-					result += LinearAssetUtils.GetDistanceMarkerPointFromFeet((this.CompList.GetByID(bo_Asset) as IRoadwayAsset).Roadway.AssetKey, dm.DistanceMarkerKey, crossFrom, (IAccessUser)this.CurrentUser, out temp3, out crossStartValue);
-					result += LinearAssetUtils.GetDistanceMarkerPointFromFeet((this.CompList.GetByID(bo_Asset) as IRoadwayAsset).Roadway.AssetKey, dm.DistanceMarkerKey, crossTo, (IAccessUser)this.CurrentUser, out temp4, out crossEndValue);
+					IDistanceMarker dm = coll[0];
+					result += LinearAssetUtils.GetDistanceMarkerPointFromFeet((this.CompList.GetByID(bo_Asset) as IRoadwayAsset).Roadway.AssetKey, dm.DistanceMarkerKey, feetFrom, this.CurrentUser, out fromMarkerKey, out distStartValue);
+					result += LinearAssetUtils.GetDistanceMarkerPointFromFeet((this.CompList.GetByID(bo_Asset) as IRoadwayAsset).Roadway.AssetKey, dm.DistanceMarkerKey, feetTo, this.CurrentUser, out toMarkerKey, out distEndValue);
+					result += LinearAssetUtils.GetDistanceMarkerPointFromFeet((this.CompList.GetByID(bo_Asset) as IRoadwayAsset).Roadway.AssetKey, dm.DistanceMarkerKey, crossFrom, this.CurrentUser, out crossFromMarkerKey, out crossStartValue);
+					result += LinearAssetUtils.GetDistanceMarkerPointFromFeet((this.CompList.GetByID(bo_Asset) as IRoadwayAsset).Roadway.AssetKey, dm.DistanceMarkerKey, crossTo, this.CurrentUser, out crossToMarkerKey, out crossEndValue);
 
 					distStartValue = Math.Round(distStartValue, 4);
 					distEndValue = Math.Round(distEndValue, 4);
 					crossStartValue = Math.Round(crossStartValue, 4);
 					crossEndValue = Math.Round(crossEndValue, 4);
 
-					fromUOMBox.DefaultValue = "DM:" + temp;
-					toUOMBox.DefaultValue = "DM:" + temp2;
-					fromCrossUOMBox.DefaultValue = "DM:" + temp3;
-					toCrossUOMBox.DefaultValue = "DM:" + temp4;
+					fromUOMBox.DefaultValue = "DM:" + fromMarkerKey;
+					toUOMBox.DefaultValue = "DM:" + toMarkerKey;
+					fromCrossUOMBox.DefaultValue = "DM:" + crossFromMarkerKey;
+					toCrossUOMBox.DefaultValue = "DM:" + crossToMarkerKey;
 
-					this.SaveStateValue("CurrentFromUnitOfMeasure", "DM:" + temp);
-					this.SaveStateValue("CurrentToUnitOfMeasure", "DM:" + temp2);
-					this.SaveStateValue("CurrentCrossFromUnitOfMeasure", "DM:" + temp3);
-					this.SaveStateValue("CurrentCrossToUnitOfMeasure", "DM:" + temp4);
+					this.SaveStateValue("CurrentFromUnitOfMeasure", "DM:" + fromMarkerKey);
+					this.SaveStateValue("CurrentToUnitOfMeasure", "DM:" + toMarkerKey);
+					this.SaveStateValue("CurrentCrossFromUnitOfMeasure", "DM:" + crossFromMarkerKey);
+					this.SaveStateValue("CurrentCrossToUnitOfMeasure", "DM:" + crossToMarkerKey);
 				}
 				else if (result.IsSuccess)
 				{
@@ -518,8 +518,8 @@ namespace Welririx.AssetManagement.Roadway
 						IRoadwayAsset roadAssetBO = (IRoadwayAsset)CompList.GetByID(bo_Asset);
 						double feetFrom = GetFromFeet();
 						int dmKey;
-						int distMarkTypeKey = (int)Converter.StringToObject(toUnit.Substring(3), "System.Int32");
-						result = LinearAssetUtils.GetDistanceMarkerPointFromFeet(roadAssetBO.Roadway.AssetKey, distMarkTypeKey, feetFrom, (IAccessUser)this.CurrentUser, out dmKey, out converted);
+						int distMarkKey = (int)Converter.StringToObject(toUnit.Substring(3), "System.Int32");
+						result = LinearAssetUtils.GetDistanceMarkerPointFromFeet(roadAssetBO.Roadway.AssetKey, distMarkKey, feetFrom, this.CurrentUser, out dmKey, out converted);
 						if (result.IsSuccess)
 						{
 							// The marker lookup returns the marker nearest the point, so the
@@ -533,8 +533,8 @@ namespace Welririx.AssetManagement.Roadway
 						}
 						else
 						{
-							CmdSetValidationMsg cRslt = new CmdSetValidationMsg("distStartBox", result.Description);
-							this.Page.AddCommand(cRslt);
+							CmdSetValidationMsg validationCmd = new CmdSetValidationMsg("distStartBox", result.Description);
+							this.Page.AddCommand(validationCmd);
 
 
 							// After a failed marker conversion, further automatic conversion is
@@ -590,8 +590,8 @@ namespace Welririx.AssetManagement.Roadway
 						IRoadwayAsset roadAssetBO = (IRoadwayAsset)CompList.GetByID(bo_Asset);
 						double feetTo = GetToFeet();
 						int dmKey;
-						int distMarkTypeKey = (int)Converter.StringToObject(toUnit.Substring(3), "System.Int32");
-						result = LinearAssetUtils.GetDistanceMarkerPointFromFeet(roadAssetBO.Roadway.AssetKey, distMarkTypeKey, feetTo, (IAccessUser)this.CurrentUser, out dmKey, out converted);
+						int distMarkKey = (int)Converter.StringToObject(toUnit.Substring(3), "System.Int32");
+						result = LinearAssetUtils.GetDistanceMarkerPointFromFeet(roadAssetBO.Roadway.AssetKey, distMarkKey, feetTo, this.CurrentUser, out dmKey, out converted);
 						if (result.IsSuccess)
 						{
 							toUnit = "DM:" + dmKey;
@@ -602,8 +602,8 @@ namespace Welririx.AssetManagement.Roadway
 						}
 						else
 						{
-							CmdSetValidationMsg cRslt = new CmdSetValidationMsg("distEndBox", result.Description);
-							this.Page.AddCommand(cRslt);
+							CmdSetValidationMsg validationCmd = new CmdSetValidationMsg("distEndBox", result.Description);
+							this.Page.AddCommand(validationCmd);
 
 							this.SaveStateValue("ConvertToOnUnitChange", false);
 						}
@@ -654,8 +654,8 @@ namespace Welririx.AssetManagement.Roadway
 						int assetKey = roadAssetBO.AssociatedAsset.AssetKey;
 						double feet = GetCrossFromFeet();
 						int dmKey;
-						int distMarkTypeKey = (int)Converter.StringToObject(toUnit.Substring(3), "System.Int32");
-						result = LinearAssetUtils.GetDistanceMarkerPointFromFeet(assetKey, distMarkTypeKey, feet, (IAccessUser)this.CurrentUser, out dmKey, out converted);
+						int distMarkKey = (int)Converter.StringToObject(toUnit.Substring(3), "System.Int32");
+						result = LinearAssetUtils.GetDistanceMarkerPointFromFeet(assetKey, distMarkKey, feet, this.CurrentUser, out dmKey, out converted);
 						if (result.IsSuccess)
 						{
 							toUnit = "DM:" + dmKey;
@@ -666,8 +666,8 @@ namespace Welririx.AssetManagement.Roadway
 						}
 						else
 						{
-							CmdSetValidationMsg cRslt = new CmdSetValidationMsg("ebCrossFrom", result.Description);
-							this.Page.AddCommand(cRslt);
+							CmdSetValidationMsg validationCmd = new CmdSetValidationMsg("ebCrossFrom", result.Description);
+							this.Page.AddCommand(validationCmd);
 
 							this.SaveStateValue("ConvertCrossFromOnUnitChange", false);
 						}
@@ -716,8 +716,8 @@ namespace Welririx.AssetManagement.Roadway
 						int assetKey = roadAssetBO.AssociatedAsset.AssetKey;
 						double feet = GetCrossToFeet();
 						int dmKey;
-						int distMarkTypeKey = (int)Converter.StringToObject(toUnit.Substring(3), "System.Int32");
-						result = LinearAssetUtils.GetDistanceMarkerPointFromFeet(assetKey, distMarkTypeKey, feet, (IAccessUser)this.CurrentUser, out dmKey, out converted);
+						int distMarkKey = (int)Converter.StringToObject(toUnit.Substring(3), "System.Int32");
+						result = LinearAssetUtils.GetDistanceMarkerPointFromFeet(assetKey, distMarkKey, feet, this.CurrentUser, out dmKey, out converted);
 						if (result.IsSuccess)
 						{
 							toUnit = "DM:" + dmKey;
@@ -728,8 +728,8 @@ namespace Welririx.AssetManagement.Roadway
 						}
 						else
 						{
-							CmdSetValidationMsg cRslt = new CmdSetValidationMsg("ebCrossTo", result.Description);
-							this.Page.AddCommand(cRslt);
+							CmdSetValidationMsg validationCmd = new CmdSetValidationMsg("ebCrossTo", result.Description);
+							this.Page.AddCommand(validationCmd);
 
 							this.SaveStateValue("ConvertCrossToOnUnitChange", false);
 						}
@@ -764,8 +764,8 @@ namespace Welririx.AssetManagement.Roadway
 			if (fromUnit.StartsWith("DM:"))
 			{
 				IRoadwayAsset roadAssetBO = (IRoadwayAsset)CompList.GetByID(bo_Asset);
-				int distMarkTypeKey = (int)Converter.StringToObject(fromUnit.Substring(3), "System.Int32");
-				Result result = LinearAssetUtils.GetFeetFromDistanceMarker(roadAssetBO.Roadway.AssetKey, distMarkTypeKey, amt, (IAccessUser)this.CurrentUser, out feetFrom);
+				int distMarkKey = (int)Converter.StringToObject(fromUnit.Substring(3), "System.Int32");
+				Result result = LinearAssetUtils.GetFeetFromDistanceMarker(roadAssetBO.Roadway.AssetKey, distMarkKey, amt, this.CurrentUser, out feetFrom);
 				if (result.Severity == ResultSeverity.Error)
 				{
 					if (showValidationError)
@@ -840,8 +840,8 @@ namespace Welririx.AssetManagement.Roadway
 			if (toUnit.StartsWith("DM:"))
 			{
 				IRoadwayAsset roadAssetBO = (IRoadwayAsset)CompList.GetByID(bo_Asset);
-				int distMarkTypeKey = (int)Converter.StringToObject(toUnit.Substring(3), "System.Int32");
-				Result result = LinearAssetUtils.GetFeetFromDistanceMarker(roadAssetBO.Roadway.AssetKey, distMarkTypeKey, amt, (IAccessUser)this.CurrentUser, out feetTo);
+				int distMarkKey = (int)Converter.StringToObject(toUnit.Substring(3), "System.Int32");
+				Result result = LinearAssetUtils.GetFeetFromDistanceMarker(roadAssetBO.Roadway.AssetKey, distMarkKey, amt, this.CurrentUser, out feetTo);
 				if (result.Severity == ResultSeverity.Error)
 				{
 					var ctrl = new CmdSetValidationMsg("distEndBox", result.Description);
@@ -902,8 +902,8 @@ namespace Welririx.AssetManagement.Roadway
 			if (fromUnit.StartsWith("DM:"))
 			{
 				IRoadwayAsset roadAssetBO = (IRoadwayAsset)CompList.GetByID(bo_Asset);
-				int distMarkTypeKey = (int)Converter.StringToObject(fromUnit.Substring(3), "System.Int32");
-				Result r = LinearAssetUtils.GetFeetFromDistanceMarker(roadAssetBO.AssociatedAsset.AssetKey, distMarkTypeKey, amt, (IAccessUser)this.CurrentUser, out result);
+				int distMarkKey = (int)Converter.StringToObject(fromUnit.Substring(3), "System.Int32");
+				Result r = LinearAssetUtils.GetFeetFromDistanceMarker(roadAssetBO.AssociatedAsset.AssetKey, distMarkKey, amt, this.CurrentUser, out result);
 				if (r.Severity == ResultSeverity.Error)
 				{
 					var ctrl = new CmdSetValidationMsg("ebCrossFrom", r.Description);
@@ -928,8 +928,8 @@ namespace Welririx.AssetManagement.Roadway
 			if (toUnit.StartsWith("DM:"))
 			{
 				IRoadwayAsset roadAssetBO = (IRoadwayAsset)CompList.GetByID(bo_Asset);
-				int distMarkTypeKey = (int)Converter.StringToObject(toUnit.Substring(3), "System.Int32");
-				Result r = LinearAssetUtils.GetFeetFromDistanceMarker(roadAssetBO.AssociatedAsset.AssetKey, distMarkTypeKey, amt, (IAccessUser)this.CurrentUser, out result);
+				int distMarkKey = (int)Converter.StringToObject(toUnit.Substring(3), "System.Int32");
+				Result r = LinearAssetUtils.GetFeetFromDistanceMarker(roadAssetBO.AssociatedAsset.AssetKey, distMarkKey, amt, this.CurrentUser, out result);
 				if (r.Severity == ResultSeverity.Error)
 				{
 					var ctrl = new CmdSetValidationMsg("ebCrossTo", r.Description);
@@ -973,16 +973,16 @@ namespace Welririx.AssetManagement.Roadway
 				string toUnit = (string)this.GetControlValue("ddbFromUOM");
 				if (toUnit.StartsWith("DM:"))
 				{
-					int distMarkTypeKey = (int)Converter.StringToObject(toUnit.Substring(3), "System.Int32");
+					int distMarkKey = (int)Converter.StringToObject(toUnit.Substring(3), "System.Int32");
 					IDistanceMarker dm = (IDistanceMarker)this.NewComponent("Welririx.AssetManagement.Roadway.DistanceMarker");
 					// The marker key is taken from the dropdown value, and the lookup then
 					// replaces it with the marker nearest the returned distance.
-					dm.DistanceMarkerKey = distMarkTypeKey;
+					dm.DistanceMarkerKey = distMarkKey;
 					result += dm.Load();
 					if (result.IsSuccess)
 					{
 						int dmKey = 0;
-						result += LinearAssetUtils.GetDistanceMarkerPointFromFeet((this.CompList.GetByID(bo_Asset) as IRoadwayAsset).Roadway.AssetKey, dm.DistanceMarkerKey, feet, (IAccessUser)this.CurrentUser, out dmKey, out converted);
+						result += LinearAssetUtils.GetDistanceMarkerPointFromFeet((this.CompList.GetByID(bo_Asset) as IRoadwayAsset).Roadway.AssetKey, dm.DistanceMarkerKey, feet, this.CurrentUser, out dmKey, out converted);
 						converted = Math.Round(converted, 4);
 						this.SetControlValue("ddbFromUOM", "DM:" + dmKey);
 						this.SaveStateValue("CurrentFromUnitOfMeasure", "DM:" + dmKey);
@@ -1015,14 +1015,14 @@ namespace Welririx.AssetManagement.Roadway
 				string toUnit = (string)this.GetControlValue("ddbToUOM");
 				if (toUnit.StartsWith("DM:"))
 				{
-					int distMarkTypeKey = (int)Converter.StringToObject(toUnit.Substring(3), "System.Int32");
+					int distMarkKey = (int)Converter.StringToObject(toUnit.Substring(3), "System.Int32");
 					IDistanceMarker dm = (IDistanceMarker)this.NewComponent("Welririx.AssetManagement.Roadway.DistanceMarker");
-					dm.DistanceMarkerKey = distMarkTypeKey;
+					dm.DistanceMarkerKey = distMarkKey;
 					result += dm.Load();
 					if (result.IsSuccess)
 					{
 						int dmKey = 0;
-						result += LinearAssetUtils.GetDistanceMarkerPointFromFeet((this.CompList.GetByID(bo_Asset) as IRoadwayAsset).Roadway.AssetKey, dm.DistanceMarkerKey, feet, (IAccessUser)this.CurrentUser, out dmKey, out converted);
+						result += LinearAssetUtils.GetDistanceMarkerPointFromFeet((this.CompList.GetByID(bo_Asset) as IRoadwayAsset).Roadway.AssetKey, dm.DistanceMarkerKey, feet, this.CurrentUser, out dmKey, out converted);
 						converted = Math.Round(converted, 4);
 						this.SetControlValue("ddbToUOM", "DM:" + dmKey);
 						this.SaveStateValue("CurrentToUnitOfMeasure", "DM:" + dmKey);
@@ -1053,14 +1053,14 @@ namespace Welririx.AssetManagement.Roadway
 				string toUnit = (string)this.GetControlValue("ddbUOMcrossFrom");
 				if (toUnit.StartsWith("DM:"))
 				{
-					int distMarkTypeKey = (int)Converter.StringToObject(toUnit.Substring(3), "System.Int32");
+					int distMarkKey = (int)Converter.StringToObject(toUnit.Substring(3), "System.Int32");
 					IDistanceMarker dm = (IDistanceMarker)this.NewComponent("Welririx.AssetManagement.Roadway.DistanceMarker");
-					dm.DistanceMarkerKey = distMarkTypeKey;
+					dm.DistanceMarkerKey = distMarkKey;
 					result += dm.Load();
 					if (result.IsSuccess)
 					{
 						int dmKey = 0;
-						result += LinearAssetUtils.GetDistanceMarkerPointFromFeet((this.CompList.GetByID(bo_Asset) as IRoadwayAsset).Roadway.AssetKey, dm.DistanceMarkerKey, feet, (IAccessUser)this.CurrentUser, out dmKey, out converted);
+						result += LinearAssetUtils.GetDistanceMarkerPointFromFeet((this.CompList.GetByID(bo_Asset) as IRoadwayAsset).Roadway.AssetKey, dm.DistanceMarkerKey, feet, this.CurrentUser, out dmKey, out converted);
 						converted = Math.Round(converted, 4);
 						this.SetControlValue("ddbUOMcrossFrom", "DM:" + dmKey);
 						this.SaveStateValue("CurrentCrossFromUnitOfMeasure", "DM:" + dmKey);
@@ -1091,14 +1091,14 @@ namespace Welririx.AssetManagement.Roadway
 				string toUnit = (string)this.GetControlValue("ddbUOMcrossTo");
 				if (toUnit.StartsWith("DM:"))
 				{
-					int distMarkTypeKey = (int)Converter.StringToObject(toUnit.Substring(3), "System.Int32");
+					int distMarkKey = (int)Converter.StringToObject(toUnit.Substring(3), "System.Int32");
 					IDistanceMarker dm = (IDistanceMarker)this.NewComponent("Welririx.AssetManagement.Roadway.DistanceMarker");
-					dm.DistanceMarkerKey = distMarkTypeKey;
+					dm.DistanceMarkerKey = distMarkKey;
 					result += dm.Load();
 					if (result.IsSuccess)
 					{
 						int dmKey = 0;
-						result += LinearAssetUtils.GetDistanceMarkerPointFromFeet((this.CompList.GetByID(bo_Asset) as IRoadwayAsset).Roadway.AssetKey, dm.DistanceMarkerKey, feet, (IAccessUser)this.CurrentUser, out dmKey, out converted);
+						result += LinearAssetUtils.GetDistanceMarkerPointFromFeet((this.CompList.GetByID(bo_Asset) as IRoadwayAsset).Roadway.AssetKey, dm.DistanceMarkerKey, feet, this.CurrentUser, out dmKey, out converted);
 						converted = Math.Round(converted, 4);
 						this.SetControlValue("ddbUOMcrossTo", "DM:" + dmKey);
 						this.SaveStateValue("CurrentCrossToUnitOfMeasure", "DM:" + dmKey);
@@ -1121,15 +1121,15 @@ namespace Welririx.AssetManagement.Roadway
 
 		private void UpdateReferencePointBox(double itemFeet)
 		{
-			object objROW = GetStateValue("ReferencePt");
-			if (objROW != null)
+			object refPointValue = GetStateValue("ReferencePt");
+			if (refPointValue != null)
 			{
 				string rwUOM;
-				string roadwayID = (string)GetStateValue("ReferencePtID");
-				double roadwayFeet = (double)objROW;
+				string refPointID = (string)GetStateValue("ReferencePtID");
+				double refPointFeet = (double)refPointValue;
 				// A positive difference means the item lies before the reference point, so it is
 				// described with the roadway's FromDirection code. Otherwise it uses ToDirection.
-				double feetDifference = roadwayFeet - itemFeet;
+				double feetDifference = refPointFeet - itemFeet;
 				UserPreferences userPrefs = this.CurrentUser.Preferences;
 				object pref = userPrefs.Get("Welririx8", "Roadway", "UnitOfMeasure");
 				IRoadwayAsset roadAssetBO = (IRoadwayAsset)this.CompList.GetByID(bo_Asset);
@@ -1159,11 +1159,11 @@ namespace Welririx.AssetManagement.Roadway
 				string refPoint = Math.Abs(Math.Round(feetDifference / linearUnit.FootMultiplier, 4)).ToString() + ' ' + linearUnit.Abbreviation + ' ';
 				if (feetDifference > 0)
 				{
-					refPoint += rdwy.FromDirection.Code + " of " + roadwayID;
+					refPoint += rdwy.FromDirection.Code + " of " + refPointID;
 				}
 				else
 				{
-					refPoint += rdwy.ToDirection.Code + " of " + roadwayID;
+					refPoint += rdwy.ToDirection.Code + " of " + refPointID;
 				}
 
 				CmdSetControlValue cRefPoint = new CmdSetControlValue("ebRefPoint", refPoint);
@@ -1228,8 +1228,8 @@ namespace Welririx.AssetManagement.Roadway
 				ast.RWToFeet = GetCrossToFeet();
 				ast.RWToMeters = ast.RWToFeet * 0.3048;
 
-				string txt = (string)GetControlValue("ddbMeasFrom");
-				if (txt == "RE")
+				string measureFrom = (string)GetControlValue("ddbMeasFrom");
+				if (measureFrom == "RE")
 				{
 					ast.FeetToEntity = GetFromFeet();
 					ast.MetersToEntity = ast.FeetToEntity * 0.3048;
@@ -1243,7 +1243,7 @@ namespace Welririx.AssetManagement.Roadway
 				string toSelection = (string)GetControlValueContaining("ddbToUOM");
 				// When measuring from the road end, the start box fills FeetToEntity and the end
 				// box fills FeetFromEntity, so the pair is swapped relative to the other modes.
-				if (txt == "RE")
+				if (measureFrom == "RE")
 				{
 					if (assetType.AttachmentMethod == "P")
 					{
@@ -1294,8 +1294,8 @@ namespace Welririx.AssetManagement.Roadway
 				if (ast.FeetToEntity.CompareAbsTolerance(ast.FeetFromEntity) < 0)
 				{
 					valid = false;
-					var rslt = new CmdSetValidationMsg("distEndBox", ServerApplication.Strings.LoadLocalString("CreateAssetApplet_CheckRangeValue", roadway));
-					Page.AddCommand(rslt);
+					var validationCmd = new CmdSetValidationMsg("distEndBox", ServerApplication.Strings.LoadLocalString("CreateAssetApplet_CheckRangeValue", roadway));
+					Page.AddCommand(validationCmd);
 				}
 
 				if (valid)
@@ -1337,9 +1337,9 @@ namespace Welririx.AssetManagement.Roadway
 					if (!rowpResult.IsSuccess || rowpResult.IsNoDataFound)
 					{
 						valid = false;
-						string id = ServerApplication.Strings.LoadLocalString("CreateAssetApplet_CheckPosition", roadway);
-						CmdSetValidationMsg rslt = new CmdSetValidationMsg("ebROWP", id);
-						Page.AddCommand(rslt);
+						string message = ServerApplication.Strings.LoadLocalString("CreateAssetApplet_CheckPosition", roadway);
+						CmdSetValidationMsg validationCmd = new CmdSetValidationMsg("ebROWP", message);
+						Page.AddCommand(validationCmd);
 					}
 				}
 

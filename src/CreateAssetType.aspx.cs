@@ -38,8 +38,7 @@ using Welririx.AssetManagement.Roadway;
 			/// </summary>
 			void Page_Load(object sender, System.EventArgs e)
 			{
-				string sHeaderTitle = ServerApplication.Strings.LoadLocalString ("CreateAssetType_TabTitle", ServerApplication.NewComponent ("Welririx.AssetManagement.Roadway.Roadway", this.CurrentUser));
-				this.HeaderTitle = sHeaderTitle;
+				this.HeaderTitle = ServerApplication.Strings.LoadLocalString ("CreateAssetType_TabTitle", ServerApplication.NewComponent ("Welririx.AssetManagement.Roadway.Roadway", this.CurrentUser));
 			}
 
 			/// <summary>
@@ -75,8 +74,7 @@ using Welririx.AssetManagement.Roadway;
 			private void InitializeComponent()
 			{
 				// To customize the HeaderTitle of the tab
-				string sHeaderTitle = ServerApplication.Strings.LoadLocalString ("CreateAssetType_TabTitle", ServerApplication.NewComponent ("Welririx.AssetManagement.Roadway.Roadway", this.CurrentUser));
-				this.HeaderTitle = sHeaderTitle;
+				this.HeaderTitle = ServerApplication.Strings.LoadLocalString ("CreateAssetType_TabTitle", ServerApplication.NewComponent ("Welririx.AssetManagement.Roadway.Roadway", this.CurrentUser));
 				this.Load += new System.EventHandler(Page_Load);
 			}
 			#endregion

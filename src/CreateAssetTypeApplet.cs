@@ -106,7 +106,7 @@ namespace Welririx.AssetManagement.Roadway
 		/// </summary>
 		/// <param name="treeNodeID">The asset type currently selected when the "Create Base Asset Type" button was clicked.</param>
 		/// <returns></returns>
-		public Welririx.Core.Result InitView(string treeNodeID, Welririx.AssetManagement.Roadway.IAssetType elType)
+		public Welririx.Core.Result InitView(string treeNodeID, Welririx.AssetManagement.Roadway.IAssetType sourceType)
 		{
 			Welririx.Core.Result result = Welririx.Core.Result.Success;
 			
@@ -114,7 +114,7 @@ namespace Welririx.AssetManagement.Roadway
 			// instance instead of adding a new one.
 			Welririx.AssetManagement.Roadway.IAssetType assetType = (Welririx.AssetManagement.Roadway.IAssetType)this.CompList.GetByID(bo_AssetType);
 			this.CompList.Remove(assetType, bo_AssetType);
-			this.CompList.Add(elType, bo_AssetType);
+			this.CompList.Add(sourceType, bo_AssetType);
 
 			// InitView(string) sets updExisting to false. This overload runs it first and then
 			// sets the flag to true; reversing the order would turn an update into an add.
@@ -132,8 +132,7 @@ namespace Welririx.AssetManagement.Roadway
 		{
 			var assetList = ServerApplication.Resolve<Welririx.AssetManagement.IAssetList>();
 			assetList.ListId = m_typesList;
-			var allDescParentList = assetList.CreateAssetTypeList();
-			var assetTypeList = allDescParentList.PurchasedAssetTypes;
+			var assetTypeList = assetList.CreateAssetTypeList().PurchasedAssetTypes;
 			// When the list is empty, the drop-down keeps its existing items.
 			if (assetTypeList.Count() > 0)
 			{
@@ -227,7 +226,7 @@ namespace Welririx.AssetManagement.Roadway
 					// method returns.
 					result = newAssetType.CommitTransaction("UpdateMarkingType");
 
-					//CSR 54290 removing and old agency defined ASP.NET Page, to make room for a newer version
+					// Remove the old agency-defined page this type replaced, if any.
 					object o_Page = GetStateValue("PageToDelete");
 					// Runs only when DetailPageAppletClosed stored a non-empty page name for
 					// option 4.
@@ -280,12 +279,9 @@ namespace Welririx.AssetManagement.Roadway
 		/// <returns></returns>
 		public Welririx.Core.Result AssetTypePopupSearch()
 		{
-			Result result = Result.Success;
-			result = this.CallChildApplet(
+			return this.CallChildApplet(
 				"Welririx.AssetManagement.Roadway.AssetTypePopupApplet",
 				new EventDelegate(this.AssetTypePopupClosed), true);
-
-			return result;
 		}
 
 
@@ -303,15 +299,15 @@ namespace Welririx.AssetManagement.Roadway
 			// unchanged.
 			if (val.Length > 0)
 			{
-				Welririx.AssetManagement.Roadway.IAssetType elType = (Welririx.AssetManagement.Roadway.IAssetType)this.NewComponent("Welririx.AssetManagement.Roadway.AssetType");
-				elType.AssetTypeKey = (int)val[0];
-				result = elType.LoadByKey();
+				Welririx.AssetManagement.Roadway.IAssetType sourceType = (Welririx.AssetManagement.Roadway.IAssetType)this.NewComponent("Welririx.AssetManagement.Roadway.AssetType");
+				sourceType.AssetTypeKey = (int)val[0];
+				result = sourceType.LoadByKey();
 				// Any result other than no-data is treated as a successful load, and the copy is
 				// made.
 				if (!result.IsNoDataFound)
 				{
 					Welririx.AssetManagement.Roadway.IAssetType newAssetType = (Welririx.AssetManagement.Roadway.IAssetType)this.NewComponent("Welririx.AssetManagement.Roadway.AssetType");
-					newAssetType.CopyFrom(elType);
+					newAssetType.CopyFrom(sourceType);
 					// Key 0 makes the save insert a new row instead of changing the source type.
 					newAssetType.AssetTypeKey = 0; //give it a new id so it will be inserted in the Update()
 					// RoadwayType is cleared here and set from the tree node at save time.
@@ -345,11 +341,11 @@ namespace Welririx.AssetManagement.Roadway
 			// nothing. The casts assume val holds string, int, string.
 			if (val.Length > 0)
 			{
-				if ((int)val[1] == 1 || (int)val[1] == 3)
+				if ((int)val[1] == (int)Enumerators.eDetailPageUpdateActions.Add || (int)val[1] == (int)Enumerators.eDetailPageUpdateActions.Edit)
 				{
 					newAssetType.DetailPage = (string)val[0];
 				}
-				if ((int)val[1] == 4)
+				if ((int)val[1] == (int)Enumerators.eDetailPageUpdateActions.Delete)
 				{
 					newAssetType.DetailPage = (string)val[0];
 					if (((string)val[2]).Length > 0)
@@ -376,11 +372,10 @@ namespace Welririx.AssetManagement.Roadway
 		/// </summary>
 		/// <param name="PageClass"></param>
 		/// <returns></returns>
-		[Obsolete("CSR #90437, This process is no longer required, it's now handled by the AgencyUtils Applet.")]
+		[Obsolete("This process is no longer required, it's now handled by the AgencyUtils Applet.")]
 		private Welririx.Core.Result RemoveAgencyPageExtension(string PageClass)
 		{
-			Welririx.Core.Result result = Result.Success;
-			return result;
+			return Result.Success;
 		}
 		#endregion
 	}

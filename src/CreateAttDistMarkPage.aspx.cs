@@ -45,8 +45,7 @@ using Welririx.AssetManagement.Roadway;
 			/// </summary>
 			void Page_Load(object sender, System.EventArgs e)
 			{
-				string sHeaderTitle = ServerApplication.Strings.LoadLocalString ("CreateAttachedDistMarker_TabTitle", ServerApplication.NewComponent ("Welririx.AssetManagement.Roadway.Roadway", this.CurrentUser));
-				this.HeaderTitle = sHeaderTitle;
+				this.HeaderTitle = ServerApplication.Strings.LoadLocalString ("CreateAttachedDistMarker_TabTitle", ServerApplication.NewComponent ("Welririx.AssetManagement.Roadway.Roadway", this.CurrentUser));
 			}
 
 			/// <summary>

@@ -138,14 +138,14 @@ namespace Welririx.AssetManagement.Roadway
 			DropDownBox fromUOMBox = page.DistFromUOMBox;
 			DropDownBox toUOMBox = page.DistToEndUOMBox;
 
-			IDistanceMarkerType activityType = (IDistanceMarkerType)NewComponent("Welririx.AssetManagement.Roadway.DistanceMarkerType");
+			IDistanceMarkerType markerType = (IDistanceMarkerType)NewComponent("Welririx.AssetManagement.Roadway.DistanceMarkerType");
 			// Set in InitView; this cast fails if InitView did not run first.
-			activityType.DistMarkTypeKey = (int)GetStateValue("dmTypeKey");
-			Result result = activityType.LoadByKey();
+			markerType.DistMarkTypeKey = (int)GetStateValue("dmTypeKey");
+			Result result = markerType.LoadByKey();
 			// Without a loaded type, no units are listed and no values or state are set.
 			if (result != Result.NoDataFound)
 			{
-				CompList.Add(activityType, bo_DMType);
+				CompList.Add(markerType, bo_DMType);
 
 				IDistanceMarkerCollection dmCollection = (IDistanceMarkerCollection)NewComponent("Welririx.AssetManagement.Roadway.DistanceMarkerCollection");
 				dmCollection.DistMarkTypeKey = (int)GetStateValue("dmTypeKey");
@@ -158,18 +158,18 @@ namespace Welririx.AssetManagement.Roadway
 				toUOMBox.Items.Clear();
 				
 
-				XmlDocument configRulesDoc = null;
+				XmlDocument configDoc = null;
 				//Load up the unitsOfMeasures in both boxes
-				result += XmlUtils.LoadXMLDomFromFile(ServerApplication.Path + CONFIGFILENAME, ref configRulesDoc);
+				result += XmlUtils.LoadXMLDomFromFile(ServerApplication.Path + CONFIGFILENAME, ref configDoc);
 				if (result.IsSuccess)
 				{
 					//Load up the unitsOfMeasures in both boxes
-					XmlNodeList ruleNodeList = configRulesDoc.SelectNodes("//ROADWAY/UNITSOFMEASURE/UOM");
-					foreach (XmlNode ruleNode in ruleNodeList)
+					XmlNodeList uomNodes = configDoc.SelectNodes("//ROADWAY/UNITSOFMEASURE/UOM");
+					foreach (XmlNode uomNode in uomNodes)
 					{
 						// Only configured names that resolve to a length unit are listed, with the
 						// same items in both boxes.
-						UnitOfMeasure uom = AssetUnitsOfMeasure.GetConfigUOM("LENGTH", ruleNode.Attributes["name"].Value);
+						UnitOfMeasure uom = AssetUnitsOfMeasure.GetConfigUOM("LENGTH", uomNode.Attributes["name"].Value);
 						if (uom != null)
 						{
 							double multiplier = ((LinearUnit)uom).FootMultiplier;
@@ -354,9 +354,7 @@ namespace Welririx.AssetManagement.Roadway
 			double multiplierToFeetFrom = (double)GetStateValue("CurrentFromUnitOfMeasure");
 			double uomFromDist = (double)GetControlValue("distStartBox");
 
-			double offsetInFeet = uomFromDist * multiplierToFeetFrom;
-
-			return offsetInFeet;
+			return uomFromDist * multiplierToFeetFrom;
 		}
 
 		/// <summary>
@@ -366,12 +364,10 @@ namespace Welririx.AssetManagement.Roadway
 		private double GetToFeet()
 		{
 			// Same rule as GetFromFeet, using the "to" unit state kept by ConvertToUnit.
-			double multiplierToFeetFrom = (double)GetStateValue("CurrentToUnitOfMeasure");
-			double uomFromDist = (double)GetControlValue("distEndBox");
+			double multiplierToFeetTo = (double)GetStateValue("CurrentToUnitOfMeasure");
+			double uomToDist = (double)GetControlValue("distEndBox");
 
-			double offsetInFeet = uomFromDist * multiplierToFeetFrom;
-
-			return offsetInFeet;
+			return uomToDist * multiplierToFeetTo;
 		}
 
 		/// <summary>
@@ -462,7 +458,7 @@ namespace Welririx.AssetManagement.Roadway
 
 			//save to BO
 
-			IRoadway roadway = (IRoadway)NewComponent<IRoadway>();
+			IRoadway roadway = NewComponent<IRoadway>();
 
 			IAttachedDistanceMarker attDM = (IAttachedDistanceMarker)CompList.GetByID(bo_attDM);
 
@@ -582,7 +578,7 @@ namespace Welririx.AssetManagement.Roadway
 
 			//Because we allow multiple ADMs to exist with the same dist marker type, we can 
 			//flip start/end but not allow them to share locations or overlap locations
-			bool msmtOverlapExists = false;
+			bool numberingOverlapExists = false;
 			if (result.IsSuccess)
 			{
 				foreach (IAttachedDistanceMarker existingADM in myADMCollection)
@@ -604,14 +600,14 @@ namespace Welririx.AssetManagement.Roadway
 						if (MarkingNumberingOverlapExists(existingADM, attDM))
 						{
 
-							msmtOverlapExists = true;
+							numberingOverlapExists = true;
 							//Dont break, if no error msg and you move to 1st tab, you'll get a major error
 						}
 					}
 				}
 			}
 
-			if (msmtOverlapExists)
+			if (numberingOverlapExists)
 			{
                 validated = false;
 

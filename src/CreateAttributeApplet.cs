@@ -148,10 +148,10 @@ namespace Welririx.AssetManagement.Roadway
 			Result result = Result.Success;
 
 			// Load any page extensions in and add any additional page X
-			Object temp = this.GetStateValue("PageExtensions");
-			if (temp != null)
+			Object pageExtensionsState = this.GetStateValue("PageExtensions");
+			if (pageExtensionsState != null)
 			{
-				AgencyPageExtensionColl pageExtColl = (AgencyPageExtensionColl)temp;
+				AgencyPageExtensionColl pageExtColl = (AgencyPageExtensionColl)pageExtensionsState;
 				result += this.AddPageExtensionCollection(this.PageUrl, pageExtColl);
 			}
 
@@ -319,10 +319,10 @@ namespace Welririx.AssetManagement.Roadway
 			// that type seeds the lookup.
 			if (linearUnit.StartsWith("DM:"))
 			{
-				int distanceMarkKey = (int)Converter.StringToObject(linearUnit.Substring(3), "System.Int32");
+				int distMarkTypeKey = (int)Converter.StringToObject(linearUnit.Substring(3), "System.Int32");
 
 				IDistanceMarkerCollection distanceMarkerColl = (IDistanceMarkerCollection)NewComponent("Welririx.AssetManagement.Roadway.DistanceMarkerCollection");
-				distanceMarkerColl.DistMarkTypeKey = distanceMarkKey;
+				distanceMarkerColl.DistMarkTypeKey = distMarkTypeKey;
 				result += distanceMarkerColl.Load();
 
 				if (result.IsSuccess && distanceMarkerColl.Count > 0)
@@ -330,7 +330,7 @@ namespace Welririx.AssetManagement.Roadway
 					int curMarkKey = 0;
 					int curMarkKeyTo = 0;
 
-					IDistanceMarker distanceMarker = (IDistanceMarker)distanceMarkerColl[0];
+					IDistanceMarker distanceMarker = distanceMarkerColl[0];
 					result += LinearAssetUtils.GetDistanceMarkerPointFromFeet(((IRWAttribute)this.CompList.GetByID(bo_Attribute)).Roadway.AssetKey, distanceMarker.DistanceMarkerKey, startFromFeet, this.CurrentUser, out curMarkKey, out fromLinearDistance);
 					result += LinearAssetUtils.GetDistanceMarkerPointFromFeet(((IRWAttribute)this.CompList.GetByID(bo_Attribute)).Roadway.AssetKey, distanceMarker.DistanceMarkerKey, endToFeet, this.CurrentUser, out curMarkKeyTo, out toLinearDistance);
 
@@ -724,7 +724,7 @@ namespace Welririx.AssetManagement.Roadway
 
 				if (result.IsSuccess)
 				{
-					this.SetControlValue("distStartBox", (double)from);
+					this.SetControlValue("distStartBox", from);
 				}
 			}
 
@@ -767,7 +767,7 @@ namespace Welririx.AssetManagement.Roadway
 
 				if (result.IsSuccess)
 				{
-					this.SetControlValue("distEndBox", (double)to);
+					this.SetControlValue("distEndBox", to);
 				}
 			}
 
@@ -888,8 +888,7 @@ namespace Welririx.AssetManagement.Roadway
 				attribute.MetersFromEntity = attribute.FeetFromEntity * 0.3048;
 			}
 
-			string prefix = "ddbToUOM";
-			string uom = (string)this.GetControlValueContaining(prefix);
+			string uom = (string)this.GetControlValueContaining("ddbToUOM");
 			if (measFrom == "RE")
 			{
 				if (type.AttachmentMethod == "P")
@@ -1001,12 +1000,11 @@ namespace Welririx.AssetManagement.Roadway
 
 			if (validate)
 			{
-				bool insert = false;
-				// Keys above 1 are sent to Update, and any other key to Add. The flag name reads
-				// the other way round from what it does.
+				bool isUpdate = false;
+				// Keys above 1 are sent to Update, and any other key to Add.
 				if (attribute.RoadwayAttributeKey > 1)
 				{
-					insert = true;
+					isUpdate = true;
 				}
 
 				// The overlap adjustments and the save share one transaction, so a failure part
@@ -1029,7 +1027,7 @@ namespace Welririx.AssetManagement.Roadway
 							result += AdjustAndExpireAsNeeded(eaAttr, attribute);
 						}
 					}
-					if (insert)
+					if (isUpdate)
 					{
 						result += attribute.Update();
 					}
