@@ -40,10 +40,8 @@ namespace Welririx.AssetManagement.Roadway
 		private void Page_Load(Object sender, EventArgs e)
 		{
 			// Sets the header title again on load, after InitializeComponent has set it.
-			var str = ServerApplication.Strings.LoadLocalString("CreateAttribute_TabTitle", 
+			HeaderTitle = ServerApplication.Strings.LoadLocalString("CreateAttribute_TabTitle", 
 				ServerApplication.NewComponent("Welririx.AssetManagement.Roadway.Roadway", this.CurrentUser));
-            
-            HeaderTitle = str;
 		}
 
 
@@ -125,9 +123,8 @@ namespace Welririx.AssetManagement.Roadway
 		///	</summary>
 		private void InitializeComponent()
 		{
-			var str = ServerApplication.Strings.LoadLocalString("CreateAttribute_TabTitle", 
+			HeaderTitle = ServerApplication.Strings.LoadLocalString("CreateAttribute_TabTitle", 
 				ServerApplication.NewComponent("Welririx.AssetManagement.Roadway.Roadway", this.CurrentUser));
-            HeaderTitle = str;
             this.Load += new System.EventHandler(this.Page_Load);
 		}
 

@@ -39,9 +39,8 @@ namespace Welririx.AssetManagement.Roadway
 		/// </summary>
 		private void Page_Load(object sender, System.EventArgs e)
 		{
-			string title = Strings.LoadLocalString("CreateAttributeType_TabTitle", 
+			this.HeaderTitle = Strings.LoadLocalString("CreateAttributeType_TabTitle", 
 								ServerApplication.NewComponent("Welririx.AssetManagement.Roadway.Roadway", this.CurrentUser));
-			this.HeaderTitle = title;
 		}
 
 		#region Web Form Designer generated code
@@ -65,9 +64,8 @@ namespace Welririx.AssetManagement.Roadway
 		/// </summary>
 		private void InitializeComponent()
 		{
-			string title = Strings.LoadLocalString("CreateAttributeType_TabTitle", 
+			this.HeaderTitle = Strings.LoadLocalString("CreateAttributeType_TabTitle", 
 				ServerApplication.NewComponent("Welririx.AssetManagement.Roadway.Roadway", this.CurrentUser));
-			this.HeaderTitle = title;
 			this.Load += new System.EventHandler(this.Page_Load);
 
 		}

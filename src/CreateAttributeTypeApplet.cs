@@ -50,7 +50,7 @@ namespace Welririx.AssetManagement.Roadway
 		{
 		}
 
-		#region CR3224@Begin - new methods
+		#region InitView overloads
 
 		/// <summary>
 		/// Opens the CreateAttributeType.aspx page in a modal window and saves the treeNodeID in
@@ -83,24 +83,24 @@ namespace Welririx.AssetManagement.Roadway
 		/// it with the supplied AttributeType element.
 		/// </summary>
 		/// <param name="treeNodeID">the tree node to save in state</param>
-		/// <param name="elType">an initialised AttributeType element.</param>
+		/// <param name="attrType">an initialised AttributeType element.</param>
 		/// <returns>Result</returns>
-		public Result InitView(string treeNodeID, IAttributeType elType)
+		public Result InitView(string treeNodeID, IAttributeType attrType)
 		{
 			// Get rid of the existing element
-			IAttributeType existingET = (IAttributeType)this.CompList.GetByID(bo_AttributeType);
+			IAttributeType existingAttrType = (IAttributeType)this.CompList.GetByID(bo_AttributeType);
 			// Remove runs before Add so only one component is held under the AttributeType id.
-			this.CompList.Remove(existingET, bo_AttributeType);
+			this.CompList.Remove(existingAttrType, bo_AttributeType);
 
 			// Add our processed element
-			this.CompList.Add(elType, bo_AttributeType);
+			this.CompList.Add(attrType, bo_AttributeType);
 
 			// Delegates to the single-argument overload so the window opens and treeNodeID is
 			// stored the same way in both paths.
 			return InitView(treeNodeID);
 		}
 
-		#endregion CR3224@End - new methods
+		#endregion
 
 		/// <summary>
 		/// Set default values - create default elements  
@@ -111,16 +111,15 @@ namespace Welririx.AssetManagement.Roadway
 			// neither entry and later GetByID calls return nothing.
 			Result result = base.SetDefaultValues();
 
-			// CR3224 - added statement below re new pages CreateActivityType and ActivityStandard 
 			if (result.IsSuccess)
 			{
-				IAttributeType elType = (IAttributeType) this.NewComponent(
+				IAttributeType attrType = (IAttributeType) this.NewComponent(
 					"Welririx.AssetManagement.Roadway.AttributeType");
 				// AutoLoad is off so the empty element is not loaded from the database before a
 				// key is set.
-				elType.AutoLoad = false;
-				elType.ProcessCollectionsRecursively = true;
-				this.CompList.Add(elType, bo_AttributeType);
+				attrType.AutoLoad = false;
+				attrType.ProcessCollectionsRecursively = true;
+				this.CompList.Add(attrType, bo_AttributeType);
 				this.CompList.Add("Welririx.MetaData.Table", bo_DBTable);
 			}
 			return result;
@@ -191,7 +190,7 @@ namespace Welririx.AssetManagement.Roadway
                 // Codes are only checked against attribute types of the same roadway type, so the
                 // same code may exist under another roadway type.
                 Welririx.AssetManagement.Roadway.AttributeTypeCollection atc = 
-                    (Welririx.AssetManagement.Roadway.AttributeTypeCollection)(IAttributeTypeCollection)
+                    (Welririx.AssetManagement.Roadway.AttributeTypeCollection)
                     this.NewComponent("Welririx.AssetManagement.Roadway.AttributeTypeCollection");
                 atc.RoadwayType = Convert.ToInt32(
                     treeNodeID.Substring( treeNodeID.IndexOf(".") + 1));
@@ -252,7 +251,7 @@ namespace Welririx.AssetManagement.Roadway
                     // the view closes.
                     result = type.CommitTransaction("CreateAttributeType");
 
-                    // Check for Detail page removal (CSR #90437)
+                    // Check for Detail page removal
                     object PageToDelete = this.GetStateValue("PageToDelete");
                     if (PageToDelete != null && PageToDelete.ToString().Length > 0)
                         RemoveAgencyPageExtension(PageToDelete.ToString());
@@ -298,14 +297,11 @@ namespace Welririx.AssetManagement.Roadway
 
 		public Result AttributeTypePopupSearch()
 		{
-			Result result = Result.Success;
-			result = CallChildApplet(
+			return CallChildApplet(
 				"Welririx.AssetManagement.Roadway.AttributeTypePopupApplet",
 				new EventDelegate(AttributeTypePopupClosed), 
 				true	// single select
 				);
-
-			return result;
 		}
 		
 		public Result AttributeTypePopupClosed(params object[] val)
@@ -316,34 +312,34 @@ namespace Welririx.AssetManagement.Roadway
 			if(val.Length > 0)
 			{
 				// Populate the AttributeType in Session with the key from the popup
-				IAttributeType elTypeTemplate = (IAttributeType)this.NewComponent("Welririx.AssetManagement.Roadway.AttributeType");
+				IAttributeType attrTypeTemplate = (IAttributeType)this.NewComponent("Welririx.AssetManagement.Roadway.AttributeType");
 
 				// val[0] must be a boxed int; any other type throws InvalidCastException.
-				elTypeTemplate.AttributeTypeKey = (int)val[0];
-				result = elTypeTemplate.LoadByKey();
+				attrTypeTemplate.AttributeTypeKey = (int)val[0];
+				result = attrTypeTemplate.LoadByKey();
 				if (!result.IsNoDataFound)
 				{
 					// Use the Template as the AttributeTypeCollection
-					IAttributeType elType = (IAttributeType)this.NewComponent("Welririx.AssetManagement.Roadway.AttributeType");
-					elType.CopyFrom(elTypeTemplate);
+					IAttributeType attrType = (IAttributeType)this.NewComponent("Welririx.AssetManagement.Roadway.AttributeType");
+					attrType.CopyFrom(attrTypeTemplate);
 
 					// Null the key, as this is no longer a valid AttributeType in the database.
-					elType.AttributeTypeKey = 0;
+					attrType.AttributeTypeKey = 0;
 
 					// clear the RoadwayType, as the roadway we're working with
 					// may not be the same roadway type as the template.
-					elType.RoadwayType = (IRoadwayType)null;
+					attrType.RoadwayType = null;
 
 					// Remove the Element currently in AttributeTypeCollection
-					IAttributeType currentEl = (IAttributeType)this.CompList.GetByID(
+					IAttributeType currentAttrType = (IAttributeType)this.CompList.GetByID(
 						bo_AttributeType);
-					if (currentEl != null)
+					if (currentAttrType != null)
 					{
-						this.CompList.Remove(currentEl, bo_AttributeType);
+						this.CompList.Remove(currentAttrType, bo_AttributeType);
 					}
 					
 					// Add our processed element
-					this.CompList.Add(elType, bo_AttributeType);					
+					this.CompList.Add(attrType, bo_AttributeType);					
 				}
 
 			}
@@ -358,9 +354,9 @@ namespace Welririx.AssetManagement.Roadway
 			{
 				// val[1] is the popup's action code: 1 or 3 set the detail page; 4 also records,
 				// in val[2], a page to remove when saving.
-				if((int)val[1] == 1 || (int)val[1] == 3)
+				if((int)val[1] == (int)Enumerators.eDetailPageUpdateActions.Add || (int)val[1] == (int)Enumerators.eDetailPageUpdateActions.Edit)
 					type.DetailPage = (string)val[0];
-				if((int)val[1] == 4)
+				if((int)val[1] == (int)Enumerators.eDetailPageUpdateActions.Delete)
 				{
 					//Delete selected button was used so clear the code and save the name of the 
 					// page to delete in state
@@ -386,7 +382,7 @@ namespace Welririx.AssetManagement.Roadway
 				(IAttributeType)CompList.GetByID(bo_AttributeType));
 		}
 
-		[Obsolete("CSR #90437, This process is no longer required, it's now handled by the AgencyUtils Applet.")]
+		[Obsolete("This process is no longer required, it's now handled by the AgencyUtils Applet.")]
 		private Result RemoveAgencyPageExtension(string PageClass)
 		{
 			Result result = Result.Success;

@@ -27,9 +27,8 @@ namespace Welririx.AssetManagement.Roadway
 
 		private void Page_Load(object sender, System.EventArgs e)
 		{
-			string title = Strings.LoadLocalString("CreateDistMark_TabTitle", 
+			this.HeaderTitle = Strings.LoadLocalString("CreateDistMark_TabTitle", 
 				ServerApplication.NewComponent("Welririx.AssetManagement.Roadway.Roadway", this.CurrentUser));
-			this.HeaderTitle = title;
 		}
 
 		#region Web Form Designer generated code

@@ -30,7 +30,7 @@ namespace Welririx.AssetManagement.Roadway
 		{
 		}
 
-		#region CR3224@Begin - new methods
+		#region InitView overloads
 
 		/// <summary>
 		/// Opens the CreateDistMark.aspx page in a modal window and saves the treeNodeID in
@@ -66,9 +66,9 @@ namespace Welririx.AssetManagement.Roadway
 		public Result InitView(string treeNodeID, IDistanceMarker dm)
 		{
 			// Get rid of the existing element
-			IDistanceMarker existingET = (IDistanceMarker)this.CompList.GetByID(bo_DM);
+			IDistanceMarker existingDM = (IDistanceMarker)this.CompList.GetByID(bo_DM);
 			// Remove runs before Add so only one marker is held under the DM id.
-			this.CompList.Remove(existingET, bo_DM);
+			this.CompList.Remove(existingDM, bo_DM);
 
 			// Add our processed element
 			this.CompList.Add(dm, bo_DM);
@@ -76,7 +76,7 @@ namespace Welririx.AssetManagement.Roadway
 			return InitView(treeNodeID);
 		}
 
-		#endregion CR3224@End - new methods
+		#endregion
 
 		/// <summary>
 		/// Set default values - create default elements  
@@ -87,12 +87,12 @@ namespace Welririx.AssetManagement.Roadway
 
 			if (result.IsSuccess)
 			{
-				IDistanceMarker elType = (IDistanceMarker) this.NewComponent(
+				IDistanceMarker newDM = (IDistanceMarker) this.NewComponent(
 					"Welririx.AssetManagement.Roadway.DistanceMarker");
 				// AutoLoad is off so the empty marker is not loaded before a key is set.
-				elType.AutoLoad = false;
-				elType.ProcessCollectionsRecursively = true;
-				this.CompList.Add(elType, bo_DM);
+				newDM.AutoLoad = false;
+				newDM.ProcessCollectionsRecursively = true;
+				this.CompList.Add(newDM, bo_DM);
 			}
 			return result;
 		}
@@ -130,7 +130,6 @@ namespace Welririx.AssetManagement.Roadway
 				bIsUpdate = true;
 			}
 
-			// CR 3224
 			// The attribute type is assumed to always be based against the current roadway type
 			// this code doesn't override the classification or Section.
 			// (though this page is accessible from multiple places, so the treenode of it's location 
@@ -212,14 +211,11 @@ namespace Welririx.AssetManagement.Roadway
 		/// <returns>A result object.</returns>
 		public Result DistMarkPopupSearch()
 		{
-			Result result = Result.Success;
-			result = CallChildApplet(
+			return CallChildApplet(
 				"Welririx.AssetManagement.Roadway.DistanceMarkerPopupApplet",
 				new EventDelegate(DistMarkPopupClosed), 
 				true	// single select
 				);
-
-			return result;
 		}
 		
 		/// <summary>
@@ -250,7 +246,7 @@ namespace Welririx.AssetManagement.Roadway
 
 					// clear the DistMarkTypeKey, as the Distance Marker object
 					// may not be the same DistMarkTypeKey as the template.
-					dm.DistMarkTypeKey = (IDistanceMarkerType)null;
+					dm.DistMarkTypeKey = null;
 
 					// Remove the Element currently in DistanceMarkerCollection
 					IDistanceMarker currentDM = (IDistanceMarker)this.CompList.GetByID(

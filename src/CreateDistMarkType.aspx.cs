@@ -28,9 +28,8 @@ namespace Welririx.AssetManagement.Roadway
 
 		private void Page_Load(object sender, System.EventArgs e)
 		{
-			string title = Strings.LoadLocalString("CreateDistMarkType_TabTitle", 
+			this.HeaderTitle = Strings.LoadLocalString("CreateDistMarkType_TabTitle", 
 				ServerApplication.NewComponent("Welririx.AssetManagement.Roadway.Roadway", this.CurrentUser));
-			this.HeaderTitle = title;
 		}
 
 		/// <summary>

@@ -74,9 +74,7 @@ namespace Welririx.AssetManagement.Roadway
             this.CompList.Add(dmType, bo_DMType);
 
             // The title, popup and tree node state are handled by the single-argument overload.
-            Result result = InitView(treeNodeID);
-
-            return result;
+            return InitView(treeNodeID);
         }
 
         protected override Result SetDefaultValues()
@@ -278,12 +276,10 @@ namespace Welririx.AssetManagement.Roadway
         /// <returns>Result</returns>
         public Result DistMarkTypePopupSearch()
         {
-            Result result = Result.Success;
             object[] parms = { true };
             // Opens the type picker with a single true argument; DistMarkTypePopupClosed receives
             // the key that was picked.
-            result = CallChildApplet("Welririx.AssetManagement.Roadway.DistanceMarkerTypePopupApplet", new EventDelegate(DistMarkTypePopupClosed), parms);
-            return result;
+            return CallChildApplet("Welririx.AssetManagement.Roadway.DistanceMarkerTypePopupApplet", new EventDelegate(DistMarkTypePopupClosed), parms);
         }
 
         /// <summary>

@@ -68,10 +68,10 @@ namespace Welririx.AssetManagement.Roadway {
             int dialogHeightOffset = BASE_HEIGHT;
             // Load the elementtype object to get some property settings from it.
             Welririx.AssetManagement.Roadway.IElementType elementType = ((Welririx.AssetManagement.Roadway.IElementType)(this.NewComponent("Welririx.AssetManagement.Roadway.ElementType")));
-            ((Welririx.AssetManagement.Roadway.IElementTypeBase)(elementType)).ElementKey = ElementTypeKey;
+            elementType.ElementKey = ElementTypeKey;
             // The Result + operator gathers outcomes, so a failed type load carries through to the
             // caller. A failed load also skips the detail page setup.
-            result = result + ((Welririx.Core.Business.IComponent)(elementType)).LoadByKey();
+            result = result + elementType.LoadByKey();
             if (result.IsSuccess 
                         && ((Welririx.AssetManagement.Roadway.IElementTypeBase)(elementType)).DetailPage.Length > 0) {
                 // This extra height leaves room for the detail page extension that InitialLoad
@@ -112,8 +112,8 @@ namespace Welririx.AssetManagement.Roadway {
             // Edit path. The element is loaded by key first so the form shows the stored
             // positions.
             Welririx.AssetManagement.Roadway.IElement element = ((Welririx.AssetManagement.Roadway.IElement)(this.NewComponent("Welririx.AssetManagement.Roadway.Element")));
-            ((Welririx.AssetManagement.Roadway.IElementBase)(element)).ElementKey = ElementKey;
-            Welririx.Core.Result result = ((Welririx.Core.Business.IComponent)(element)).LoadByKey();
+            element.ElementKey = ElementKey;
+            Welririx.Core.Result result = element.LoadByKey();
             // If no stored row is found, the placeholder element stays in place and the session
             // behaves like a create, except that ElementKey is saved.
             if (!result.IsNoDataFound) {
@@ -213,7 +213,7 @@ namespace Welririx.AssetManagement.Roadway {
             }
             Welririx.AssetManagement.Roadway.IElementType elementType = ((Welririx.AssetManagement.Roadway.IElementType)(this.NewComponent("Welririx.AssetManagement.Roadway.ElementType")));
             elementType.ElementKey = ((int)(this.GetStateValue("ElementTypeKey")));
-            result = result + ((Welririx.Core.Business.IComponent)(elementType)).LoadByKey();
+            result = result + elementType.LoadByKey();
             // This compares the object reference to NoDataFound, not IsNoDataFound. Any other
             // result, including a failure, still runs the type-dependent setup.
             if (!object.ReferenceEquals(result, Welririx.Core.Result.NoDataFound)) {
@@ -363,8 +363,8 @@ namespace Welririx.AssetManagement.Roadway {
             Welririx.AssetManagement.Roadway.IElement element = ((Welririx.AssetManagement.Roadway.IElement)(this.CompList.GetByID(bo_Element)));
             double fromFeet = element.FeetFromEntity;
             double toFeet = element.FeetToEntity;
-            double multiplier = 0.0;
-            double temp2 = 0.0;
+            double shownFrom = 0.0;
+            double shownTo = 0.0;
             // A marker preference is stored as "DM:<marker type key>". It is converted using the
             // first marker of that type.
             if (unitOfMeasure.StartsWith("DM:")) {
@@ -377,11 +377,11 @@ namespace Welririx.AssetManagement.Roadway {
                     int toDistanceMarkerKey = 0;
                     Welririx.AssetManagement.Roadway.IDistanceMarker distanceMarker = ((Welririx.AssetManagement.Roadway.IDistanceMarker)(distMarkLst[0]));
                     // Convert to from feet
-                    result = result + Welririx.UI.Web.LinearAssetUtils.GetDistanceMarkerPointFromFeet(element.Roadway.AssetKey, distanceMarker.DistanceMarkerKey, fromFeet, this.CurrentUser, out startDistanceMarkerKey, out multiplier);
-                    result = result + Welririx.UI.Web.LinearAssetUtils.GetDistanceMarkerPointFromFeet(element.Roadway.AssetKey, distanceMarker.DistanceMarkerKey, toFeet, this.CurrentUser, out toDistanceMarkerKey, out temp2);
+                    result = result + Welririx.UI.Web.LinearAssetUtils.GetDistanceMarkerPointFromFeet(element.Roadway.AssetKey, distanceMarker.DistanceMarkerKey, fromFeet, this.CurrentUser, out startDistanceMarkerKey, out shownFrom);
+                    result = result + Welririx.UI.Web.LinearAssetUtils.GetDistanceMarkerPointFromFeet(element.Roadway.AssetKey, distanceMarker.DistanceMarkerKey, toFeet, this.CurrentUser, out toDistanceMarkerKey, out shownTo);
                     // Round the value for DM to 4 decimal places.
-                    multiplier = Math.Round(multiplier, 4);
-                    temp2 = Math.Round(temp2, 4);
+                    shownFrom = Math.Round(shownFrom, 4);
+                    shownTo = Math.Round(shownTo, 4);
                     // The list defaults are set to the chosen markers so they match the boxes. The
                     // current unit state must agree, or GetFromFeet would convert in a different
                     // unit.
@@ -393,8 +393,8 @@ namespace Welririx.AssetManagement.Roadway {
                 }
                 else if (result.IsSuccess) {
                     // No markers of this type: the distances are shown in feet.
-                    multiplier = Math.Round(fromFeet, 4);
-                    temp2 = Math.Round(toFeet, 4);
+                    shownFrom = Math.Round(fromFeet, 4);
+                    shownTo = Math.Round(toFeet, 4);
                     startDDB.DefaultValue = ((1.0d).ToString());
                     endDDB.DefaultValue = ((1.0d).ToString());
                     this.SaveStateValue("CurrentFromUnitOfMeasure", ((1.0d).ToString()));
@@ -415,8 +415,8 @@ namespace Welririx.AssetManagement.Roadway {
                 }
                 // The value in feet is divided by feet-per-unit. For example, 1320 ft shown in
                 // yards (3) gives 440. Values are rounded to 4 places.
-                multiplier = Math.Round(fromFeet / footMultiplier, 4);
-                temp2 = Math.Round(toFeet / footMultiplier, 4);
+                shownFrom = Math.Round(fromFeet / footMultiplier, 4);
+                shownTo = Math.Round(toFeet / footMultiplier, 4);
                 // The default is the multiplier text, which matches the linear item values added
                 // above.
                 startDDB.DefaultValue = (footMultiplier.ToString());
@@ -424,12 +424,12 @@ namespace Welririx.AssetManagement.Roadway {
                 this.SaveStateValue("CurrentFromUnitOfMeasure", (footMultiplier.ToString()));
                 this.SaveStateValue("CurrentToUnitOfMeasure", (footMultiplier.ToString()));
             }
-            startBox.Text = multiplier.ToString();
-            endBox.Text = temp2.ToString();
+            startBox.Text = shownFrom.ToString();
+            endBox.Text = shownTo.ToString();
             // The shown values are kept so the convert rules can tell if the user has typed over
             // them. Those rules compare with exact double equality.
-            this.SaveStateValue("OriginalFrom", multiplier);
-            this.SaveStateValue("OriginalTo", temp2);
+            this.SaveStateValue("OriginalFrom", shownFrom);
+            this.SaveStateValue("OriginalTo", shownTo);
             // The reference text is worked out from the stored feet, not from the rounded display
             // value.
             this.UpdateReferencePointBox(fromFeet);
@@ -593,14 +593,14 @@ namespace Welririx.AssetManagement.Roadway {
         /// </summary>
         private double GetFromFeet(bool showValidationError) {
             string fromUOM = ((string)(this.GetStateValue("CurrentFromUnitOfMeasure")));
-            double temp = ((double)(this.GetControlValue("distStartBox")));
+            double boxValue = ((double)(this.GetControlValue("distStartBox")));
             double fromFeet = 0.0;
             // For marker units, the value is an offset from that marker, and the helper does the
             // conversion. The measure-from choice is ignored.
             if (fromUOM.StartsWith("DM:")) {
                 Welririx.AssetManagement.Roadway.IElement element = ((Welririx.AssetManagement.Roadway.IElement)(this.CompList.GetByID(bo_Element)));
                 int distMarkKey = ((int)(Welririx.Core.Converter.StringToObject(fromUOM.Substring(3), "System.Int32")));
-                Welririx.Core.Result result = Welririx.UI.Web.LinearAssetUtils.GetFeetFromDistanceMarker(element.Roadway.AssetKey, distMarkKey, temp, this.CurrentUser, out fromFeet);
+                Welririx.Core.Result result = Welririx.UI.Web.LinearAssetUtils.GetFeetFromDistanceMarker(element.Roadway.AssetKey, distMarkKey, boxValue, this.CurrentUser, out fromFeet);
                 // Only Error severity is shown. Warnings still return the feet the helper gave.
                 if ((result.Severity == Welririx.Core.ResultSeverity.Error)) {
                     if (showValidationError) {
@@ -624,7 +624,7 @@ namespace Welririx.AssetManagement.Roadway {
                     case "RE":
                         Welririx.AssetManagement.Roadway.IRoadway Roadway = ((Welririx.AssetManagement.Roadway.IRoadway)(this.NewComponent("Welririx.AssetManagement.Roadway.Roadway")));
                         Roadway.AssetKey = ((int)(this.GetStateValue("RoadwayKey")));
-                        ((Welririx.Core.Business.IComponent)(Roadway)).LoadByKey();
+                        Roadway.LoadByKey();
                         roadwayStart = Roadway.RoadwayLengthInFeet + Roadway.StartDistanceFeet;
                         addDistances = false;
                         break;
@@ -639,7 +639,7 @@ namespace Welririx.AssetManagement.Roadway {
                 distance = ((double)(Welririx.Core.Converter.StringToObject(fromUOM, "System.Double")));
                 // For example, measuring from "RE" on a 5280 ft roadway, 100 yards (3) gives 5280
                 // - 300 = 4980 ft.
-                distance = (temp * distance);
+                distance = (boxValue * distance);
                 if (addDistances) {
                     fromFeet = roadwayStart + distance;
                 }
@@ -663,12 +663,12 @@ namespace Welririx.AssetManagement.Roadway {
         /// </summary>
         private double GetToFeet() {
             string toUOM = ((string)(this.GetStateValue("CurrentToUnitOfMeasure")));
-            double temp = ((double)(this.GetControlValue("distEndBox")));
+            double boxValue = ((double)(this.GetControlValue("distEndBox")));
             double toFeet = 0.0;
             if (toUOM.StartsWith("DM:")) {
                 Welririx.AssetManagement.Roadway.IElement element = ((Welririx.AssetManagement.Roadway.IElement)(this.CompList.GetByID(bo_Element)));
                 int distMarkKey = ((int)(Welririx.Core.Converter.StringToObject(toUOM.Substring(3), "System.Int32")));
-                Welririx.Core.Result result = Welririx.UI.Web.LinearAssetUtils.GetFeetFromDistanceMarker(element.Roadway.AssetKey, distMarkKey, temp, this.CurrentUser, out toFeet);
+                Welririx.Core.Result result = Welririx.UI.Web.LinearAssetUtils.GetFeetFromDistanceMarker(element.Roadway.AssetKey, distMarkKey, boxValue, this.CurrentUser, out toFeet);
                 if ((result.Severity == Welririx.Core.ResultSeverity.Error)) {
                     Welririx.UI.Web.Controls.CmdSetValidationMsg cmd = new Welririx.UI.Web.Controls.CmdSetValidationMsg("distEndBox", result.Description);
                     this.Page.AddCommand(cmd);
@@ -686,7 +686,7 @@ namespace Welririx.AssetManagement.Roadway {
                     case "RE":
                         Welririx.AssetManagement.Roadway.IRoadway Roadway = ((Welririx.AssetManagement.Roadway.IRoadway)(this.NewComponent("Welririx.AssetManagement.Roadway.Roadway")));
                         Roadway.AssetKey = ((int)(this.GetStateValue("RoadwayKey")));
-                        ((Welririx.Core.Business.IComponent)(Roadway)).LoadByKey();
+                        Roadway.LoadByKey();
                         roadwayStart = Roadway.RoadwayLengthInFeet + Roadway.StartDistanceFeet;
                         addDistances = false;
                         break;
@@ -699,7 +699,7 @@ namespace Welririx.AssetManagement.Roadway {
                         break;
                 }
                 distance = ((double)(Welririx.Core.Converter.StringToObject(toUOM, "System.Double")));
-                distance = (temp * distance);
+                distance = (boxValue * distance);
                 if (addDistances) {
                     toFeet = roadwayStart + distance;
                 }
@@ -723,7 +723,7 @@ namespace Welririx.AssetManagement.Roadway {
                 Welririx.AssetManagement.Roadway.IRoadwayROWP roadwayROWP = ((Welririx.AssetManagement.Roadway.IRoadwayROWP)(this.NewComponent("Welririx.AssetManagement.Roadway.RoadwayROWP")));
                 // The popup returns the selected key as a boxed int in the first argument.
                 roadwayROWP.ROWPKey = ((int)(retROWPkey[0]));
-                result = result + ((Welririx.Core.Business.IComponent)(roadwayROWP)).LoadByKey();
+                result = result + roadwayROWP.LoadByKey();
                 element.RightOfWayPosition = roadwayROWP;
             }
             return result;
@@ -746,7 +746,7 @@ namespace Welririx.AssetManagement.Roadway {
                     int distMarkKey = ((int)(Welririx.Core.Converter.StringToObject(displayUnit.Substring(3), "System.Int32")));
                     Welririx.AssetManagement.Roadway.IDistanceMarker distMark = ((Welririx.AssetManagement.Roadway.IDistanceMarker)(this.NewComponent("Welririx.AssetManagement.Roadway.DistanceMarker")));
                     distMark.DistanceMarkerKey = distMarkKey;
-                    result = result + ((Welririx.Core.Business.IReadOnlyComponent)(distMark)).Load();
+                    result = result + distMark.Load();
                     if (result.IsSuccess) {
                         int distanceMarkerKey = 0;
                         // The helper picks the marker that covers the point, which may not be the
@@ -790,7 +790,7 @@ namespace Welririx.AssetManagement.Roadway {
                     int distMarkKey = ((int)(Welririx.Core.Converter.StringToObject(displayUnit.Substring(3), "System.Int32")));
                     Welririx.AssetManagement.Roadway.IDistanceMarker distMark = ((Welririx.AssetManagement.Roadway.IDistanceMarker)(this.NewComponent("Welririx.AssetManagement.Roadway.DistanceMarker")));
                     distMark.DistanceMarkerKey = distMarkKey;
-                    result = result + ((Welririx.Core.Business.IReadOnlyComponent)(distMark)).Load();
+                    result = result + distMark.Load();
                     if (result.IsSuccess) {
                         int distanceMarkerKey = 0;
                         result = result + Welririx.UI.Web.LinearAssetUtils.GetDistanceMarkerPointFromFeet(((Welririx.AssetManagement.Roadway.IElement)(this.CompList.GetByID(bo_Element))).Roadway.AssetKey, distMark.DistanceMarkerKey, distFeet, this.CurrentUser, out distanceMarkerKey, out distResult);
@@ -831,7 +831,7 @@ namespace Welririx.AssetManagement.Roadway {
                 Welririx.AssetManagement.Roadway.IElement element = ((Welririx.AssetManagement.Roadway.IElement)(this.CompList.GetByID(bo_Element)));
                 Welririx.AssetManagement.Roadway.IRoadway roadway = ((Welririx.AssetManagement.Roadway.IRoadway)(this.NewComponent("Welririx.AssetManagement.Roadway.Roadway")));
                 roadway.AssetKey = element.Roadway.AssetKey;
-                Welririx.Core.Result result = ((Welririx.Core.Business.IComponent)(roadway)).LoadByKey();
+                Welririx.Core.Result result = roadway.LoadByKey();
                 string unitOfMeasure;
                 if ((prefValue == null)) {
                     unitOfMeasure = "Feet";
@@ -899,7 +899,7 @@ namespace Welririx.AssetManagement.Roadway {
             }
             Welririx.AssetManagement.Roadway.IElementType elementType = ((Welririx.AssetManagement.Roadway.IElementType)(this.NewComponent("Welririx.AssetManagement.Roadway.ElementType")));
             elementType.ElementKey = ((int)(this.GetStateValue("ElementTypeKey")));
-            ((Welririx.Core.Business.IComponent)(elementType)).LoadByKey();
+            elementType.LoadByKey();
             string measureFrom = ((string)(this.GetControlValue("ddbMeasFrom")));
             // When measuring from the end, the start box gives the larger position, so it fills
             // the To end and the end box fills the From end.
@@ -965,7 +965,7 @@ namespace Welririx.AssetManagement.Roadway {
             if (allClear) {
                 Welririx.AssetManagement.Roadway.IRoadway RW = ((Welririx.AssetManagement.Roadway.IRoadway)(this.NewComponent("Welririx.AssetManagement.Roadway.Roadway")));
                 RW.AssetKey = ((int)(this.GetStateValue("RoadwayKey")));
-                result = ((Welririx.Core.Business.IComponent)(RW)).LoadByKey();
+                result = RW.LoadByKey();
                 // The end must not go past the roadway's start distance plus its length. For
                 // example, a start of 1000 and length of 5280 gives a limit of 6280 ft.
                 if (element.FeetToEntity.CompareAbsTolerance((RW.RoadwayLengthInFeet 
@@ -993,7 +993,7 @@ namespace Welririx.AssetManagement.Roadway {
                         && !String.IsNullOrWhiteSpace(element.CharacterFieldValue)))) {
                 Welririx.MetaData.ITable table = ((Welririx.MetaData.ITable)(this.NewComponent("Welririx.MetaData.Table")));
                 table.Key = elementType.ValidationList;
-                result = result + ((Welririx.Core.Business.IReadOnlyComponent)(table)).Load();
+                result = result + table.Load();
                 if (result.IsSuccess && !result.IsNoDataFound) {
                     // The lookup component's name is built as owner.family.table, and it is looked
                     // up by its Code field.
@@ -1024,11 +1024,11 @@ namespace Welririx.AssetManagement.Roadway {
                     ROWP.ROWP = positionCode;
                     Welririx.AssetManagement.Roadway.IRoadway RW = ((Welririx.AssetManagement.Roadway.IRoadway)(this.NewComponent("Welririx.AssetManagement.Roadway.Roadway")));
                     RW.AssetKey = ((int)(this.GetStateValue("RoadwayKey")));
-                    ((Welririx.Core.Business.IComponent)(RW)).LoadByKey();
+                    RW.LoadByKey();
                     // Position codes are looked up per roadway definition, so the same code can
                     // mean different things on different roadway types.
                     ROWP.RoadwayType = RW.RoadwayDefinition;
-                    positionResult = positionResult + ((Welririx.Core.Business.IComponent)(ROWP)).LoadByID();
+                    positionResult = positionResult + ROWP.LoadByID();
                     element.RightOfWayPosition = ROWP;
                     if (!positionResult.IsSuccess || positionResult.IsNoDataFound) {
                         allClear = false;
@@ -1047,7 +1047,7 @@ namespace Welririx.AssetManagement.Roadway {
                 }
                 element.ElementDefinition = elementType;
                 // For a new element, Inquire finding a match means the code is already in use.
-                result = ((Welririx.Core.Business.IComponent)(element)).Inquire();
+                result = element.Inquire();
                 if ((!update && !result.IsNoDataFound)) {
                     string tmsg = Welririx.Core.ServerApplication.Strings.LoadLocalString("CreateElementApplet_ElementCodeTaken", tempRoadway);
                     result = this.Page.AddCommand(new Welririx.UI.Web.Controls.CmdSetValidationMsg("ebMRKtypeCode", tmsg));
@@ -1055,23 +1055,23 @@ namespace Welririx.AssetManagement.Roadway {
                 else {
                     // Add or Update runs inside the named transaction. The commit, the rollback
                     // and this call must all use the same name.
-                    result = result + ((Welririx.Core.Business.IComponent)(element)).BeginTransaction("CreateElement");
+                    result = result + element.BeginTransaction("CreateElement");
                     if (result.IsSuccess) {
                         if (update) {
-                            result = result + ((Welririx.Core.Business.IComponent)(element)).Update();
+                            result = result + element.Update();
                         }
                         else {
-                            result = result + ((Welririx.Core.Business.IComponent)(element)).Add();
+                            result = result + element.Add();
                         }
                     }
                     if (result.IsSuccess) {
-                        result = ((Welririx.Core.Business.IComponent)(element)).CommitTransaction("CreateElement");
+                        result = element.CommitTransaction("CreateElement");
                         // The view closes only after a successful add or update, so the user can
                         // correct a failed save.
                         this.CloseView();
                     }
                     else {
-                        ((Welririx.Core.Business.IComponent)(element)).RollBackTransaction("CreateElement");
+                        element.RollBackTransaction("CreateElement");
                         string msg = Welririx.Core.ServerApplication.Strings.LoadLocalString("ElementCreationFailed", tempRoadway);
                         this.OpenMessageBox(msg);
                         // After a rollback, the message box is queued and the failed result is
@@ -1099,12 +1099,10 @@ namespace Welririx.AssetManagement.Roadway {
         /// </summary>
         /// <returns>Success or fail result</returns>
         public Welririx.Core.Result PopupROWPSelector() {
-            Welririx.AssetManagement.Roadway.IElementType elementType = ((Welririx.AssetManagement.Roadway.IElementType)(((Welririx.Core.Business.IComponentList)(this.CompList)).GetByID(bo_ElementType)));
-            Welririx.Core.Result result = default(Welririx.Core.Result);
+            Welririx.AssetManagement.Roadway.IElementType elementType = ((Welririx.AssetManagement.Roadway.IElementType)(this.CompList.GetByID(bo_ElementType)));
             // The popup is limited to positions for the element type's roadway type. Its result
             // comes back through ROWPPopupClosed.
-            result = this.CallChildApplet("Welririx.AssetManagement.Roadway.ROWPPopupApplet", new Welririx.UI.Web.Events.EventDelegate(this.ROWPPopupClosed), false, elementType.RoadwayType.RoadwayTypeKey);
-            return result;
+            return this.CallChildApplet("Welririx.AssetManagement.Roadway.ROWPPopupApplet", new Welririx.UI.Web.Events.EventDelegate(this.ROWPPopupClosed), false, elementType.RoadwayType.RoadwayTypeKey);
         }
         
         /// <summary>

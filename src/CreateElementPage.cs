@@ -38,8 +38,7 @@ namespace Welririx.AssetManagement.Roadway
         {
             // The title is loaded in both InitializeComponent and Page_Load. The one set here, at
             // load time, is the value that stays.
-            string title = Welririx.Core.ServerApplication.Strings.LoadLocalString("CreateElement_TabTitle", ServerApplication.NewComponent("Welririx.AssetManagement.Roadway.Roadway", this.CurrentUser));
-            this.HeaderTitle = title;
+            this.HeaderTitle = Welririx.Core.ServerApplication.Strings.LoadLocalString("CreateElement_TabTitle", ServerApplication.NewComponent("Welririx.AssetManagement.Roadway.Roadway", this.CurrentUser));
         }
 
         #endregion Event Handling
@@ -185,8 +184,7 @@ namespace Welririx.AssetManagement.Roadway
         /// </summary>
         private void InitializeComponent()
         {
-            string title = Welririx.Core.ServerApplication.Strings.LoadLocalString("CreateElement_TabTitle", ServerApplication.NewComponent("Welririx.AssetManagement.Roadway.Roadway", this.CurrentUser));
-            this.HeaderTitle = title;
+            this.HeaderTitle = Welririx.Core.ServerApplication.Strings.LoadLocalString("CreateElement_TabTitle", ServerApplication.NewComponent("Welririx.AssetManagement.Roadway.Roadway", this.CurrentUser));
             this.Load += new System.EventHandler(this.Page_Load);
         }
         #endregion

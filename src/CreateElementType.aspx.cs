@@ -38,8 +38,7 @@ namespace Welririx.AssetManagement.Roadway
 		{
 			// The tab title is loaded from the localized strings of the Roadway component for the
 			// current user.
-			string headerTitle = ServerApplication.Strings.LoadLocalString("CreateElementType_TabTitle", ServerApplication.NewComponent(typeof(Welririx.AssetManagement.Roadway.Roadway).FullName, CurrentUser));
-			this.HeaderTitle = headerTitle;
+			this.HeaderTitle = ServerApplication.Strings.LoadLocalString("CreateElementType_TabTitle", ServerApplication.NewComponent(typeof(Welririx.AssetManagement.Roadway.Roadway).FullName, CurrentUser));
 		}
 
 		#region Web Form Designer generated code
@@ -60,8 +59,7 @@ namespace Welririx.AssetManagement.Roadway
 		/// </summary>
 		private void InitializeComponent()
 		{   
-			string headerTitle = ServerApplication.Strings.LoadLocalString("CreateElementType_TabTitle", ServerApplication.NewComponent(typeof(Welririx.AssetManagement.Roadway.Roadway).FullName, CurrentUser));
-			this.HeaderTitle = headerTitle;
+			this.HeaderTitle = ServerApplication.Strings.LoadLocalString("CreateElementType_TabTitle", ServerApplication.NewComponent(typeof(Welririx.AssetManagement.Roadway.Roadway).FullName, CurrentUser));
 			this.Load += new System.EventHandler(this.Page_Load);
 		}
 		#endregion

@@ -27,7 +27,7 @@ namespace Welririx.AssetManagement.Roadway
 		{
 			ClearStateValue("treeNodeID");
 
-			//CSR-90437, a new state (string) to store Page (file) to delete, when user selects to not use custom page
+			//a new state (string) to store Page (file) to delete, when user selects to not use custom page
 			ClearStateValue("PageToDelete");
 
 			base.CleanUpStateSettings();
@@ -52,11 +52,10 @@ namespace Welririx.AssetManagement.Roadway
 		{
 			// A copied element type replaces the default one created by SetDefaultValues before
 			// the dialog opens.
-			IElementType newElementType = (IElementType)CompList.GetByID(bo_ElementType);
-			CompList.Remove(newElementType, bo_ElementType);
+			IElementType currentElementType = (IElementType)CompList.GetByID(bo_ElementType);
+			CompList.Remove(currentElementType, bo_ElementType);
 			CompList.Add(elType, bo_ElementType);
-			Result returnValue = InitView(treeNodeID);
-			return returnValue;
+			return InitView(treeNodeID);
 		}
 
 		protected override Result SetDefaultValues()
@@ -227,11 +226,9 @@ namespace Welririx.AssetManagement.Roadway
 
 		public Result ElementTypePopupSearch()
 		{
-			Result returnValue = Result.Success;
-			returnValue = CallChildApplet(typeof(Welririx.AssetManagement.Roadway.ElementTypePopupApplet).FullName, 
+			return CallChildApplet(typeof(Welririx.AssetManagement.Roadway.ElementTypePopupApplet).FullName, 
 							new EventDelegate(ElementTypePopupClosed), 
 							true);
-			return returnValue;
 		}
 
 		public Result ElementTypePopupClosed(params object[] val)
@@ -254,10 +251,10 @@ namespace Welririx.AssetManagement.Roadway
 					// the tree node on save.
 					elementType.ElementKey = 0;
 					elementType.RoadwayType = null;
-					IElementType elTkey = (IElementType)CompList.GetByID(bo_ElementType);
-					if (elTkey != null)
+					IElementType currentElementType = (IElementType)CompList.GetByID(bo_ElementType);
+					if (currentElementType != null)
 					{
-						CompList.Remove(elTkey, bo_ElementType);
+						CompList.Remove(currentElementType, bo_ElementType);
 					}
 					CompList.Add(elementType, bo_ElementType);
 				}
@@ -277,11 +274,11 @@ namespace Welririx.AssetManagement.Roadway
 				// the page file; other operation codes leave the element unchanged.
 				switch ((int)val[1])
 				{                  //the int for which operation was performed on the detail page
-					case 1:        //edit detail page operation
-					case 3:        //create detail page operation
+					case (int)Enumerators.eDetailPageUpdateActions.Add:        //edit detail page operation
+					case (int)Enumerators.eDetailPageUpdateActions.Edit:        //create detail page operation
 						el.DetailPage = (string)val[0];          // the name of the asp.net file
 						break;
-					case 4:        //deleted the detail page 
+					case (int)Enumerators.eDetailPageUpdateActions.Delete:        //deleted the detail page 
 						el.DetailPage = (string)val[0];          // the empty string to remove reference
 						// An empty file name means the default page was removed, so any deletion
 						// saved earlier is cleared.
@@ -302,7 +299,7 @@ namespace Welririx.AssetManagement.Roadway
 						(IElementType)CompList.GetByID(bo_ElementType));
 		}
 		
-		[Obsolete("CSR #90437, This process is no longer required, it's now handled by the AgencyUtils Applet.")]
+		[Obsolete("This process is no longer required, it's now handled by the AgencyUtils Applet.")]
 		private Result RemoveAgencyPageExtension(string PageClass)
 		{
 			Result returnValue = Result.Success;

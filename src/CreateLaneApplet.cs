@@ -127,20 +127,20 @@ namespace Welririx.AssetManagement.Roadway
 		/// setup; InitialLoad and GetFromFeet depend on these to show the "RPTS"/"RPTE" options and
 		/// to compute offsets.
 		/// </summary>
-		public Result InitView(int ElementTypeKey, int roadwayKey, double refPointFeet, string refPtID)
+		public Result InitView(int laneTypeKey, int roadwayKey, double refPointFeet, string refPtID)
 		{
 			SaveStateValue("ReferencePt",refPointFeet);
 			SaveStateValue("ReferencePtID", refPtID);
 
-			return InitView(ElementTypeKey, roadwayKey);
+			return InitView(laneTypeKey, roadwayKey);
 		}
 
-		public Result InitView(int ElementTypeKey, int roadwayKey, int ElementKey, double refPointFeet, string refPtID)
+		public Result InitView(int laneTypeKey, int roadwayKey, int laneKey, double refPointFeet, string refPtID)
 		{
 			SaveStateValue("ReferencePt",refPointFeet);
 			SaveStateValue("ReferencePtID", refPtID);
 
-			return InitView(ElementTypeKey, roadwayKey, ElementKey);
+			return InitView(laneTypeKey, roadwayKey, laneKey);
 		}
 
 		/// <summary>
@@ -167,11 +167,11 @@ namespace Welririx.AssetManagement.Roadway
 		protected override Result InitialLoad()
 		{
 			CreateLanePage thisPage = Page as CreateLanePage;
-			DropDownBox ebFromUOMBox = thisPage.DistFromUOMBox;
-			DropDownBox ebToUOMBox = thisPage.DistToEndUOMBox;
-			DropDownBox ebOffsetUOMBox = thisPage.OffsetUOMBox;
-			DropDownBox ebStartWidthBox = thisPage.StartWidthBox;
-			DropDownBox ebEndWidthBox = thisPage.EndWidthBox;
+			DropDownBox fromUOMBox = thisPage.DistFromUOMBox;
+			DropDownBox toUOMBox = thisPage.DistToEndUOMBox;
+			DropDownBox offsetUOMBox = thisPage.OffsetUOMBox;
+			DropDownBox startWidthBox = thisPage.StartWidthBox;
+			DropDownBox endWidthBox = thisPage.EndWidthBox;
 
 			Result result = Result.Success;
 
@@ -274,11 +274,11 @@ namespace Welririx.AssetManagement.Roadway
 					thisPage.MeasureFromBox.Items.Add(new DropDownItem(streetEnd,"RPTE"));
 				}
 
-				ebFromUOMBox.Items.Clear();
-				ebToUOMBox.Items.Clear();
-				ebOffsetUOMBox.Items.Clear();
-				ebStartWidthBox.Items.Clear();
-				ebEndWidthBox.Items.Clear();
+				fromUOMBox.Items.Clear();
+				toUOMBox.Items.Clear();
+				offsetUOMBox.Items.Clear();
+				startWidthBox.Items.Clear();
+				endWidthBox.Items.Clear();
 
 				XmlDocument configDoc = null;
 				result += XmlUtils.LoadXMLDomFromFile(ServerApplication.Path + CreateLaneApplet.CONFIGFILENAME, ref configDoc);
@@ -296,11 +296,11 @@ namespace Welririx.AssetManagement.Roadway
 	
 							// Distance and width items carry the feet multiplier as their value.
 							// The offset box carries the unit name instead.
-							ebFromUOMBox.Items.Add(new DropDownItem(uom.UnitName, strFootMul));
-							ebToUOMBox.Items.Add(new DropDownItem(uom.UnitName, strFootMul));
-							ebOffsetUOMBox.Items.Add(new DropDownItem(uom.UnitName, uom.UnitName));
-							ebStartWidthBox.Items.Add(new DropDownItem(uom.UnitName, strFootMul));
-							ebEndWidthBox.Items.Add(new DropDownItem(uom.UnitName, strFootMul));
+							fromUOMBox.Items.Add(new DropDownItem(uom.UnitName, strFootMul));
+							toUOMBox.Items.Add(new DropDownItem(uom.UnitName, strFootMul));
+							offsetUOMBox.Items.Add(new DropDownItem(uom.UnitName, uom.UnitName));
+							startWidthBox.Items.Add(new DropDownItem(uom.UnitName, strFootMul));
+							endWidthBox.Items.Add(new DropDownItem(uom.UnitName, strFootMul));
 						}
 					}
 				}
@@ -321,8 +321,8 @@ namespace Welririx.AssetManagement.Roadway
 							{
 								// Marker items use the value "DM:<marker key>", which is the
 								// prefix every handler tests for.
-								ebFromUOMBox.Items.Add(new DropDownItem( distanceMarkerType.Code + "(" + distanceMarker.Name + ")" , "DM:" + distanceMarker.DistanceMarkerKey));
-								ebToUOMBox.Items.Add(new DropDownItem( distanceMarkerType.Code + "(" + distanceMarker.Name + ")" , "DM:" + distanceMarker.DistanceMarkerKey));
+								fromUOMBox.Items.Add(new DropDownItem( distanceMarkerType.Code + "(" + distanceMarker.Name + ")" , "DM:" + distanceMarker.DistanceMarkerKey));
+								toUOMBox.Items.Add(new DropDownItem( distanceMarkerType.Code + "(" + distanceMarker.Name + ")" , "DM:" + distanceMarker.DistanceMarkerKey));
 							}
 						}
 					}
@@ -373,8 +373,8 @@ namespace Welririx.AssetManagement.Roadway
 						endConvert = System.Math.Round(endConvert, 4);
 
 
-						ebFromUOMBox.DefaultValue = "DM:" + fromDistMarkKey;
-						ebToUOMBox.DefaultValue = "DM:" + toDistMarkKey;
+						fromUOMBox.DefaultValue = "DM:" + fromDistMarkKey;
+						toUOMBox.DefaultValue = "DM:" + toDistMarkKey;
 						SaveStateValue("CurrentFromUnitOfMeasure", "DM:" + fromDistMarkKey.ToString() );
 						SaveStateValue("CurrentToUnitOfMeasure", "DM:" + toDistMarkKey.ToString() );
 					}
@@ -383,8 +383,8 @@ namespace Welririx.AssetManagement.Roadway
 						// No markers of this type: the distances are shown in feet.
 						startConverted = System.Math.Round(distStartVal, 4);
 						endConvert = System.Math.Round(distEndVal, 4);
-						ebFromUOMBox.DefaultValue = (1.0d).ToString();
-						ebToUOMBox.DefaultValue = (1.0d).ToString();
+						fromUOMBox.DefaultValue = (1.0d).ToString();
+						toUOMBox.DefaultValue = (1.0d).ToString();
 						SaveStateValue("CurrentFromUnitOfMeasure", (1.0d).ToString());
 						SaveStateValue("CurrentToUnitOfMeasure", (1.0d).ToString());
 					}
@@ -409,8 +409,8 @@ namespace Welririx.AssetManagement.Roadway
 				startConverted = System.Math.Round(distStartVal / footMultiplier, 4);
 				endConvert = System.Math.Round(distEndVal / footMultiplier, 4);
 
-				ebFromUOMBox.DefaultValue = footMultiplier.ToString();
-				ebToUOMBox.DefaultValue = footMultiplier.ToString();
+				fromUOMBox.DefaultValue = footMultiplier.ToString();
+				toUOMBox.DefaultValue = footMultiplier.ToString();
 				SaveStateValue("CurrentFromUnitOfMeasure", footMultiplier.ToString());
 				SaveStateValue("CurrentToUnitOfMeasure", footMultiplier.ToString());
 			}
@@ -451,8 +451,8 @@ namespace Welririx.AssetManagement.Roadway
 
 				thisPage.StartWidthVal.Text = dblConvertedStart.ToString();
 				thisPage.EndWidthVal.Text = dblConvertedEnd.ToString();
-				ebStartWidthBox.DefaultValue = dblConvertFactor.ToString();
-				ebEndWidthBox.DefaultValue = dblConvertFactor.ToString();
+				startWidthBox.DefaultValue = dblConvertFactor.ToString();
+				endWidthBox.DefaultValue = dblConvertFactor.ToString();
 				SaveStateValue("CurrentLaneStartUOM", dblConvertFactor);
 				SaveStateValue("CurrentLaneEndUOM", dblConvertFactor);
 
@@ -483,11 +483,11 @@ namespace Welririx.AssetManagement.Roadway
 				double convFromStation = 0.0d;
 
 				double originalFrom = (double)GetStateValue("OriginalFrom");
-				double distanceMarkerFrom = (double)GetControlValue("distStartBox");
+				double currentFrom = (double)GetControlValue("distStartBox");
 
 				// This is an exact double comparison. It works because the box is set to the same
 				// rounded value that is stored in "OriginalFrom".
-				if(originalFrom == distanceMarkerFrom)
+				if(originalFrom == currentFrom)
 				{
 					if(currentUOM.StartsWith("DM:") )
 					{
@@ -499,8 +499,8 @@ namespace Welririx.AssetManagement.Roadway
 						double feetFrom = GetFromFeet();
 
 						int distanceMarkerKey = -1;
-						int ccDistanceMarkerKey = (int)Converter.StringToObject(currentUOM.Substring(3),"System.Int32");
-						result = LinearAssetUtils.GetDistanceMarkerPointFromFeet( lane.Roadway.AssetKey, ccDistanceMarkerKey, feetFrom, CurrentUser, out distanceMarkerKey, out convFromStation);
+						int chosenDistMarkKey = (int)Converter.StringToObject(currentUOM.Substring(3),"System.Int32");
+						result = LinearAssetUtils.GetDistanceMarkerPointFromFeet( lane.Roadway.AssetKey, chosenDistMarkKey, feetFrom, CurrentUser, out distanceMarkerKey, out convFromStation);
 
 						if(result.IsSuccess)
 						{
@@ -574,9 +574,9 @@ namespace Welririx.AssetManagement.Roadway
 				double convToStation = 0.0d;
 
 				double originalTo = (double)GetStateValue("OriginalTo");
-				double distanceMarkerTo = (double)GetControlValue("distEndBox");
+				double currentTo = (double)GetControlValue("distEndBox");
 
-				if(originalTo == distanceMarkerTo)
+				if(originalTo == currentTo)
 				{
 					if(currentUOM.StartsWith("DM:") )
 					{
@@ -587,8 +587,8 @@ namespace Welririx.AssetManagement.Roadway
 						double feetTo = GetToFeet();
 		
 						int distanceMarkerKey = -1;
-						int ccDistanceMarkerKey = (int)Converter.StringToObject(currentUOM.Substring(3),"System.Int32");
-						result = LinearAssetUtils.GetDistanceMarkerPointFromFeet( lane.Roadway.AssetKey, ccDistanceMarkerKey, feetTo, CurrentUser, out distanceMarkerKey, out convToStation);
+						int chosenDistMarkKey = (int)Converter.StringToObject(currentUOM.Substring(3),"System.Int32");
+						result = LinearAssetUtils.GetDistanceMarkerPointFromFeet( lane.Roadway.AssetKey, chosenDistMarkKey, feetTo, CurrentUser, out distanceMarkerKey, out convToStation);
 
 						if(result.IsSuccess)
 						{
@@ -835,9 +835,7 @@ namespace Welririx.AssetManagement.Roadway
 				// unit is used instead.
 				if(currentUOM.StartsWith( "DM:") )
 				{
-					UserPreferences bottomRuler = this.CurrentUser.Preferences;
-
-					currentUOM = (string)bottomRuler.Get("Welririx8","Roadway","BottomRulerUOM");
+					currentUOM = (string)preferences.Get("Welririx8","Roadway","BottomRulerUOM");
 				}
 
 				LinearUnit linearMeasurement = ServerApplication.UnitsOfMeasureConfig.GetLinearUnit(currentUOM);
@@ -932,7 +930,7 @@ namespace Welririx.AssetManagement.Roadway
 				lane.MetersFromEntity = (lane.FeetFromEntity * 0.3048);
 			}
 
-			string measureTo = (string)GetControlValueContaining("ddbToUOM");
+			string toUOM = (string)GetControlValueContaining("ddbToUOM");
 			if (measureFrom == "RE")
 			{
 				//Measuring from end
@@ -946,7 +944,7 @@ namespace Welririx.AssetManagement.Roadway
 				// When there is no end unit, or the end works out to 0 feet (always true for point
 				// lanes), the range collapses to the single start position. A genuine end at
 				// exactly 0 ft is therefore also treated as a point.
-				if (measureTo != null && measureTo.Length > 0 && lane.FeetFromEntity != 0.0 )
+				if (toUOM != null && toUOM.Length > 0 && lane.FeetFromEntity != 0.0 )
 				{
 					lane.MetersFromEntity = (lane.FeetFromEntity * 0.3048);
 				}
@@ -966,7 +964,7 @@ namespace Welririx.AssetManagement.Roadway
 					lane.FeetToEntity = GetToFeet();
 				}
 
-				if (measureTo != null && measureTo.Length > 0 && lane.FeetToEntity != 0.0)
+				if (toUOM != null && toUOM.Length > 0 && lane.FeetToEntity != 0.0)
 				{
 					lane.MetersToEntity = (lane.FeetToEntity * 0.3048);
 				}
@@ -1229,21 +1227,21 @@ namespace Welririx.AssetManagement.Roadway
 		/// </summary>
 		private double GetFromFeet(bool showValidationError)
 		{
-			string busType = (string)GetStateValue("CurrentFromUnitOfMeasure");
-			double tempRel = (double)GetControlValue("distStartBox");
+			string fromUOM = (string)GetStateValue("CurrentFromUnitOfMeasure");
+			double boxValue = (double)GetControlValue("distStartBox");
 
 			double feetFrom = 0.0;
 
 			// The unit key comes from "CurrentFromUnitOfMeasure", not from the dropdown. The unit
 			// change handlers must save this key before anything reads feet, or the value is read
 			// in the old unit.
-			if(busType.StartsWith("DM:"))
+			if(fromUOM.StartsWith("DM:"))
 			{
 				//Distance Marker
 				ILane lane = (ILane)CompList.GetByID(bo_Lane);
-				int distanceMarkerKey = (int)Converter.StringToObject(busType.Substring(3), "System.Int32");
+				int distanceMarkerKey = (int)Converter.StringToObject(fromUOM.Substring(3), "System.Int32");
 
-				Result markerRet = LinearAssetUtils.GetFeetFromDistanceMarker(lane.Roadway.AssetKey, distanceMarkerKey, tempRel, CurrentUser, out feetFrom);
+				Result markerRet = LinearAssetUtils.GetFeetFromDistanceMarker(lane.Roadway.AssetKey, distanceMarkerKey, boxValue, CurrentUser, out feetFrom);
 				// Only Error severity is reported, and feetFrom keeps whatever the lookup
 				// returned. showValidationError is false when this is called just to refresh the
 				// reference point text, so typing in the box does not post validation messages.
@@ -1299,8 +1297,8 @@ namespace Welririx.AssetManagement.Roadway
 
 				// Outside DM mode the unit key must parse as a double (the feet multiplier
 				// string). A unit name here would fail the conversion.
-				double tempRel2 = (double)Converter.StringToObject(busType,"System.Double");
-				distVal = tempRel * tempRel2;
+				double footMultiplier = (double)Converter.StringToObject(fromUOM,"System.Double");
+				distVal = boxValue * footMultiplier;
 				if(addDistance)
 				{
 					feetFrom = offset + distVal;
@@ -1328,18 +1326,18 @@ namespace Welririx.AssetManagement.Roadway
 		/// </summary>
 		private double GetToFeet()
 		{
-			string busType = (string)GetStateValue("CurrentToUnitOfMeasure");
-			double tempRel = (double)GetControlValue("distEndBox");
+			string toUOM = (string)GetStateValue("CurrentToUnitOfMeasure");
+			double boxValue = (double)GetControlValue("distEndBox");
 
 			double feetTo = 0.0;
 
-			if(busType.StartsWith("DM:"))
+			if(toUOM.StartsWith("DM:"))
 			{
 				//Distance Marker
 				ILane lane = (ILane)CompList.GetByID(bo_Lane);
-				int distanceMarkerKey = (int)Converter.StringToObject(busType.Substring(3), "System.Int32");
+				int distanceMarkerKey = (int)Converter.StringToObject(toUOM.Substring(3), "System.Int32");
 
-				Result markerRet = LinearAssetUtils.GetFeetFromDistanceMarker(lane.Roadway.AssetKey, distanceMarkerKey, tempRel, CurrentUser, out feetTo);
+				Result markerRet = LinearAssetUtils.GetFeetFromDistanceMarker(lane.Roadway.AssetKey, distanceMarkerKey, boxValue, CurrentUser, out feetTo);
 				if(markerRet.Severity == ResultSeverity.Error)
 				{
 					CmdSetValidationMsg setValidationMsgCmd = new CmdSetValidationMsg("distEndBox", markerRet.Description);
@@ -1382,8 +1380,8 @@ namespace Welririx.AssetManagement.Roadway
 						break;
 				} // switch
 
-				double tempRel2 = (double)Converter.StringToObject(busType,"System.Double");
-				distVal = tempRel * tempRel2;
+				double footMultiplier = (double)Converter.StringToObject(toUOM,"System.Double");
+				distVal = boxValue * footMultiplier;
 				if(addDistance)
 				{
 					feetTo = offset + distVal;

@@ -48,8 +48,7 @@ namespace Welririx.AssetManagement.Roadway
 		{
 			// The tab title is loaded from the localized strings of the Roadway component for the
 			// current user.
-			string headerTitle = ServerApplication.Strings.LoadLocalString("CreateLane_TabTitle", ServerApplication.NewComponent(typeof(Welririx.AssetManagement.Roadway.Roadway).FullName, CurrentUser));
-			this.HeaderTitle = headerTitle;
+			this.HeaderTitle = ServerApplication.Strings.LoadLocalString("CreateLane_TabTitle", ServerApplication.NewComponent(typeof(Welririx.AssetManagement.Roadway.Roadway).FullName, CurrentUser));
 		}
 
 		/// <summary>
@@ -154,8 +153,7 @@ namespace Welririx.AssetManagement.Roadway
 		/// </summary>
 		private void InitializeComponent()
 		{    
-			string headerTitle = ServerApplication.Strings.LoadLocalString("CreateLane_TabTitle", ServerApplication.NewComponent(typeof(Welririx.AssetManagement.Roadway.Roadway).FullName, CurrentUser));
-			this.HeaderTitle = headerTitle;
+			this.HeaderTitle = ServerApplication.Strings.LoadLocalString("CreateLane_TabTitle", ServerApplication.NewComponent(typeof(Welririx.AssetManagement.Roadway.Roadway).FullName, CurrentUser));
 			this.Load += new System.EventHandler(this.Page_Load);
 
 		}

@@ -63,16 +63,15 @@ namespace Welririx.AssetManagement.Roadway
         /// Swaps in the given lane type before opening, so the pop-up edits it rather than the
         /// blank default.
         /// </summary>
-        public Result InitView(string treeNodeID, ILaneType elType)
+        public Result InitView(string treeNodeID, ILaneType laneType)
         {
             // Remove old bo, then replace with new bo - ILaneType.
             ILaneType oldbo = (ILaneType)CompList.GetByID(bo_LaneType);
             CompList.Remove(oldbo, bo_LaneType);
 
-            CompList.Add(elType, bo_LaneType);
+            CompList.Add(laneType, bo_LaneType);
 
-            Result Result = InitView(treeNodeID);
-            return Result;
+            return InitView(treeNodeID);
         }
 
         /// <summary>
@@ -86,10 +85,10 @@ namespace Welririx.AssetManagement.Roadway
 
             if (Result.IsSuccess)
             {
-                ILaneType elType = (ILaneType)NewComponent("Welririx.AssetManagement.Roadway.LaneType");
-                elType.AutoLoad = false;
-                elType.ProcessCollectionsRecursively = true;
-                CompList.Add(elType, bo_LaneType);
+                ILaneType laneType = (ILaneType)NewComponent("Welririx.AssetManagement.Roadway.LaneType");
+                laneType.AutoLoad = false;
+                laneType.ProcessCollectionsRecursively = true;
+                CompList.Add(laneType, bo_LaneType);
 
                 CompList.Add("Welririx.MetaData.Table", bo_DBTable);
             }
@@ -101,11 +100,11 @@ namespace Welririx.AssetManagement.Roadway
         {
             Welririx.Core.Result Result = Welririx.Core.Result.Success;
 
-            ILaneType elType = (ILaneType)CompList.GetByID(bo_LaneType);
+            ILaneType laneType = (ILaneType)CompList.GetByID(bo_LaneType);
             ITable dbTable = (ITable)CompList.GetByID(bo_DBTable);
             // The table is loaded through the lane type's validation list key, so an existing list
             // shows in the pop-up.
-            dbTable.Key = elType.ValidationList;
+            dbTable.Key = laneType.ValidationList;
 
             Result += dbTable.Load();
 
@@ -115,7 +114,7 @@ namespace Welririx.AssetManagement.Roadway
         public Result CreateLaneTypeSaveRule()
         {
             // Get the bo roadway type key
-            string roadwayType = (String)GetStateValue("treeNodeID");
+            string treeNodeID = (String)GetStateValue("treeNodeID");
 
             Result Result = Result.Success;
             ILaneType laneType = (ILaneType)CompList.GetByID(bo_LaneType);
@@ -149,7 +148,7 @@ namespace Welririx.AssetManagement.Roadway
                 // The tree node ID holds the roadway type key after the first dot, so "RT.12"
                 // gives 12; with no dot IndexOf returns -1 and the whole string is parsed, and
                 // anything non-numeric throws FormatException.
-                laneTypeCollection.RoadwayType = Int32.Parse(roadwayType.Substring(roadwayType.IndexOf(".") + 1));
+                laneTypeCollection.RoadwayType = Int32.Parse(treeNodeID.Substring(treeNodeID.IndexOf(".") + 1));
 
                 Result += laneTypeCollection.Load();
                 foreach (ILaneType item in laneTypeCollection)
@@ -165,7 +164,7 @@ namespace Welririx.AssetManagement.Roadway
 
             // The roadway type is set on the record for both add and edit, and is needed because a
             // copied template has it cleared.
-            laneType.RoadwayType.RoadwayTypeKey = Int32.Parse(roadwayType.Substring(roadwayType.IndexOf(".") + 1));
+            laneType.RoadwayType.RoadwayTypeKey = Int32.Parse(treeNodeID.Substring(treeNodeID.IndexOf(".") + 1));
 
             // Check for duplicate
             if (!allowEdit && alreadyExists)
@@ -209,7 +208,7 @@ namespace Welririx.AssetManagement.Roadway
                     }
 
                     // Passing the roadway type back lets the caller refresh the same tree node.
-                    CloseModalView(true, roadwayType);
+                    CloseModalView(true, treeNodeID);
                 }
                 else
                 {
@@ -229,19 +228,15 @@ namespace Welririx.AssetManagement.Roadway
 
         public Result CreateLaneTypeCloseRule()
         {
-            string roadwayType = (string)GetStateValue("treeNodeID");
-            return CloseModalView(true, roadwayType);
+            string treeNodeID = (string)GetStateValue("treeNodeID");
+            return CloseModalView(true, treeNodeID);
         }
 
         public Result LaneTypePopupSearch()
         {
-            Result result = Welririx.Core.Result.Success;
-
             object[] parameters = { true };
-            result = CallChildApplet("Welririx.AssetManagement.Roadway.LaneTypePopupApplet",
+            return CallChildApplet("Welririx.AssetManagement.Roadway.LaneTypePopupApplet",
                 new Welririx.UI.Web.Events.EventDelegate(LaneTypePopupClosed), parameters);
-
-            return result;
         }
 
         public Result LaneTypePopupClosed(params object[] val)
@@ -317,7 +312,7 @@ namespace Welririx.AssetManagement.Roadway
                        (ILaneType)CompList.GetByID(bo_LaneType));
         }
 
-        [Obsolete("CSR #90437, This process is no longer required, it's now handled by the AgencyUtils Applet.")]
+        [Obsolete("This process is no longer required, it's now handled by the AgencyUtils Applet.")]
         private Result RemoveAgencyPageExtension(string PageClass)
         {
             Result result = Result.Success;

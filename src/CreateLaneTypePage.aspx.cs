@@ -41,10 +41,8 @@ namespace Welririx.AssetManagement.Roadway
 
         private void Page_Load(object sender, EventArgs e)
         {
-            string title = ServerApplication.Strings.LoadLocalString("CreateLaneType_TabTitle",
+            HeaderTitle = ServerApplication.Strings.LoadLocalString("CreateLaneType_TabTitle",
                 ServerApplication.NewComponent("Welririx.AssetManagement.Roadway.Roadway", CurrentUser));
-
-            HeaderTitle = title;
         }
 
         /// <summary>
@@ -59,12 +57,10 @@ namespace Welririx.AssetManagement.Roadway
 
         private void InitializeComponent()
         {
-            // CSR #90437, always set the page title
-            string title =
+            // Always set the page title
+            HeaderTitle =
                 ServerApplication.Strings.LoadLocalString("CreateLaneType_TabTitle",
                  ServerApplication.NewComponent("Welririx.AssetManagement.Roadway.Roadway", CurrentUser));
-
-            HeaderTitle = title;
 
             this.Load += new System.EventHandler(this.Page_Load);
         }

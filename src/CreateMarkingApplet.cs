@@ -163,18 +163,18 @@ this.SaveStateValue("MarkingTypeKey", MarkingTypeKey);
 		/// This initializer will be used if an new Marking is being created for a specific
 		/// element, a specific marking type is being used, and the default reference point value is known.
 		/// </summary>
-		/// <param name="ElementTypeKey">The primary key of the marking type for this new Marking.</param>
+		/// <param name="MarkingTypeKey">The primary key of the marking type for this new Marking.</param>
 		/// <param name="roadwayKey">The primary key of the roadway component for this marking</param>
 		/// <param name="refPointFeet">The measurement of the reference point.</param>
 		/// <param name="refPtID">The ID of the reference point.</param>
-		public Result InitView(int ElementTypeKey, int roadwayKey, double refPointFeet, string refPtID)
+		public Result InitView(int MarkingTypeKey, int roadwayKey, double refPointFeet, string refPtID)
 		{
 			// Set the two reference point variables in the state.  They will be used in downstream methods.
 			this.SaveStateValue("ReferencePt", refPointFeet);
 			this.SaveStateValue("ReferencePtID", refPtID);
 
 			// Carry on with initializing the applet
-			return this.InitView(ElementTypeKey, roadwayKey);
+			return this.InitView(MarkingTypeKey, roadwayKey);
 		} // InitView
 
 		/// <summary>
@@ -182,15 +182,15 @@ this.SaveStateValue("MarkingTypeKey", MarkingTypeKey);
 		/// specific element, a specific marking type is being used, the marking primary key is 
 		/// given and the default reference point value is known.
 		/// </summary>
-		/// <param name="ElementTypeKey">The primary key of the marking type for this new Marking.</param>
+		/// <param name="MarkingTypeKey">The primary key of the marking type for this new Marking.</param>
 		/// <param name="roadwayKey">The primary key of the roadway component for this marking</param>
 		/// <param name="refPointFeet">The measurement of the reference point.</param>
 		/// <param name="refPtID">The ID of the reference point.</param>
-		public Result InitView(int ElementTypeKey, int roadwayKey, int ElementKey, double refPointFeet, string refPtID)
+		public Result InitView(int MarkingTypeKey, int roadwayKey, int MarkingKey, double refPointFeet, string refPtID)
 		{
 			this.SaveStateValue("ReferencePt", refPointFeet);
 			this.SaveStateValue("ReferencePtID", refPtID);
-			return this.InitView(ElementTypeKey, roadwayKey, ElementKey);
+			return this.InitView(MarkingTypeKey, roadwayKey, MarkingKey);
 		} // InitView
 
 		/// <summary>
@@ -241,14 +241,14 @@ this.SaveStateValue("MarkingTypeKey", MarkingTypeKey);
 
 			// Manually place a value in the combo box for ROWP, as the businesss object
 			// doesnt specify a picklist.
-			IMarkingType tempMalTypeBO = (IMarkingType)this.NewComponent("Welririx.AssetManagement.Roadway.MarkingType");
-			tempMalTypeBO.MarkingKey = (int)this.GetStateValue("MarkingTypeKey");
-			retValue += tempMalTypeBO.LoadByKey();
+			IMarkingType markingType = (IMarkingType)this.NewComponent("Welririx.AssetManagement.Roadway.MarkingType");
+			markingType.MarkingKey = (int)this.GetStateValue("MarkingTypeKey");
+			retValue += markingType.LoadByKey();
 			if (!retValue.IsNoDataFound)
 			{
-				this.CompList.Add(tempMalTypeBO, bo_MarkingType);
+				this.CompList.Add(markingType, bo_MarkingType);
 				// Based on the attachment method, specify the attributes for the positioning controls
-				switch (tempMalTypeBO.AttachmentMethod)
+				switch (markingType.AttachmentMethod)
 				{
 					case "E": // enforce element positioning.
 						break;
@@ -281,7 +281,7 @@ this.SaveStateValue("MarkingTypeKey", MarkingTypeKey);
 				// Based on the marking type's specification for validation lists:
 				// - make the value field required, or optional
 				// - add a popup button and popup rule to the value field.
-				if (tempMalTypeBO.IsValueRequired)
+				if (markingType.IsValueRequired)
 				{
 					visualHandle.ValueBox.Required = true;
 				}
@@ -292,14 +292,14 @@ this.SaveStateValue("MarkingTypeKey", MarkingTypeKey);
 
 				// The value box gets a lookup popup only for validation list keys above 1, which
 				// is the same rule the save uses.
-				if (tempMalTypeBO.ValidationList > 1)
+				if (markingType.ValidationList > 1)
 				{
 					visualHandle.ValueBox.HasPopupButton = true;
 					visualHandle.ValueBox.OnPopupSelectedRule = "ValidationTablePopup";
 				}
 
 				// Based on the ROWPositioningTrait of the marking type, set the ROWP controls
-				switch (tempMalTypeBO.RightOfWayPositioningTrait)
+				switch (markingType.RightOfWayPositioningTrait)
 				{
 					case "A": // any ROWP allowed
 						break;
@@ -433,8 +433,8 @@ distMarkerList.DistMarkTypeKey = distMarkerType;
 				if (retValue.IsSuccess && distMarkerList.Count > 0)
 				{
 					// get the first measure
-					int slamCoda = 0;
-					int eamCoda = 0;
+					int fromDistMarkKey = 0;
+					int toDistMarkKey = 0;
 					IDistanceMarker distMark = (IDistanceMarker)distMarkerList[0];
 
 					retValue += LinearAssetUtils.GetDistanceMarkerPointFromFeet(
@@ -442,7 +442,7 @@ distMarkerList.DistMarkTypeKey = distMarkerType;
 						distMark.DistanceMarkerKey,
 						feetStart,
 						this.CurrentUser,
-						out slamCoda,
+						out fromDistMarkKey,
 						out distStart
 					);
 
@@ -451,7 +451,7 @@ distMarkerList.DistMarkTypeKey = distMarkerType;
 						distMark.DistanceMarkerKey,
 						feetEnd,
 						this.CurrentUser,
-						out eamCoda,
+						out toDistMarkKey,
 						out distEnd
 					);
 
@@ -460,13 +460,13 @@ distMarkerList.DistMarkTypeKey = distMarkerType;
 					distEnd = Math.Round(distEnd,4);
 					
 					// Set the drop down
-					fromUOMBox.DefaultValue = "DM:" + slamCoda.ToString();
-					toUOMBox.DefaultValue = "DM:" + eamCoda.ToString();
+					fromUOMBox.DefaultValue = "DM:" + fromDistMarkKey.ToString();
+					toUOMBox.DefaultValue = "DM:" + toDistMarkKey.ToString();
 					offsetUOMBox.DefaultValue = unitOfMeasure;
 
 					// Set in the state for use when the UOM drop down changes
-					this.SaveStateValue("CurrentFromUnitOfMeasure", "DM:" + slamCoda.ToString());
-					this.SaveStateValue("CurrentToUnitOfMeasure", "DM:" + eamCoda.ToString());
+					this.SaveStateValue("CurrentFromUnitOfMeasure", "DM:" + fromDistMarkKey.ToString());
+					this.SaveStateValue("CurrentToUnitOfMeasure", "DM:" + toDistMarkKey.ToString());
 				} // if retValue.IsSuccess 
 				else if (retValue.IsSuccess)
 				{
@@ -551,27 +551,27 @@ distMarkerList.DistMarkTypeKey = distMarkerType;
 						// updated at the end of this method.
 						double feet = GetFromFeet();
 
-						int coda1;
+						int usedDistMarkKey;
 						double newDist;
 
 						//	This is  that ugly hack that allows us to support multiple distance markers of 
 						//	one time for each asset.  I dont really want to talk about it anymore.
-						int distMarkTypeKey =
+						int distMarkKey =
 							(int)Converter.StringToObject(tmpUOM.Substring(3), "System.Int32");
 
 						retValue = LinearAssetUtils.GetDistanceMarkerPointFromFeet(
 							markBO.Roadway.AssetKey, 
-							distMarkTypeKey,
+							distMarkKey,
 							feet, 
 							this.CurrentUser,
-							out coda1,
+							out usedDistMarkKey,
 							out newDist);
 
 						if (retValue.IsSuccess)
 						{
 							// The lookup may return a different marker than the one chosen, so the
 							// drop-down is reset to the marker actually used.
-							tmpUOM = "DM:" + coda1.ToString();
+							tmpUOM = "DM:" + usedDistMarkKey.ToString();
 							base.SetControlValue("ddbFromUOM",tmpUOM);
 							newDist = Math.Round(newDist,4);
 							this.SetControlValue("distStartBox", newDist);
@@ -589,10 +589,10 @@ distMarkerList.DistMarkTypeKey = distMarkerType;
 					else
 					{
 						//	Calculate the value...
-						double toValue = Double.Parse(tmpUOM);
+						double footMultiplier = Double.Parse(tmpUOM);
 						double feet = GetFromFeet();
 
-						double stationValue = feet / toValue;
+						double stationValue = feet / footMultiplier;
 						stationValue = Math.Round(stationValue,4);
 						//	Update the control
 						this.SetControlValue("distStartBox", stationValue);
@@ -630,7 +630,7 @@ distMarkerList.DistMarkTypeKey = distMarkerType;
 				//if they are the same then continue
 				if (original == currentValue)
 				{
-					// 4.5.0 - if the control contains the distance marker key, then calculate 
+					// if the control contains the distance marker key, then calculate 
 					// the distance from the marker to the linear feature.
 					if (tmpUOM.StartsWith("DM:"))
 					{
@@ -639,25 +639,25 @@ distMarkerList.DistMarkTypeKey = distMarkerType;
 						// CurrentToUnitOfMeasure is saved below.
 						double feet = GetToFeet();
 
-						int coda1;
+						int usedDistMarkKey;
 						double newDist;
 
 						//	This is  that ugly hack that allows us to support multiple distance markers of 
 						//	one time for each asset.  I dont really want to talk about it anymore.
-						int distMarkTypeKey =
+						int distMarkKey =
 							(int)Converter.StringToObject(tmpUOM.Substring(3), "System.Int32");
 
 						retValue = LinearAssetUtils.GetDistanceMarkerPointFromFeet(
 							markBO.Roadway.AssetKey, 
-							distMarkTypeKey,
+							distMarkKey,
 							feet, 
 							this.CurrentUser,
-							out coda1,
+							out usedDistMarkKey,
 							out newDist);
 
 						if (retValue.IsSuccess)
 						{
-							tmpUOM = "DM:" + coda1.ToString();
+							tmpUOM = "DM:" + usedDistMarkKey.ToString();
 							base.SetControlValue("ddbToUOM",tmpUOM);
 							newDist = Math.Round(newDist,4);
 							this.SetControlValue("distEndBox", newDist);
@@ -673,10 +673,10 @@ distMarkerList.DistMarkTypeKey = distMarkerType;
 					else
 					{
 						//	Calculate the value...
-						double toValue = Double.Parse(tmpUOM);
+						double footMultiplier = Double.Parse(tmpUOM);
 						double feet = GetToFeet();
 
-						double stationValue = feet / toValue;
+						double stationValue = feet / footMultiplier;
 						stationValue = Math.Round(stationValue,4);
 						//	Update the control
 						this.SetControlValue("distEndBox", stationValue);
@@ -716,12 +716,12 @@ distMarkerList.DistMarkTypeKey = distMarkerType;
 
 				//	This is  that ugly hack that allows us to support multiple distance markers of 
 				//	one type for each asset.  I dont really want to talk about it anymore.
-				int distMarkTypeKey =
+				int distMarkKey =
 					(int)Converter.StringToObject(strValue.Substring(3), "System.Int32");
 
 				Result retValue = LinearAssetUtils.GetFeetFromDistanceMarker(
 					markBO.Roadway.AssetKey, 
-					distMarkTypeKey, 
+					distMarkKey, 
 					measureValue,
 					this.CurrentUser,
 					out returnMeasureInFeet
@@ -816,12 +816,12 @@ distMarkerList.DistMarkTypeKey = distMarkerType;
 
 				//	This is  that ugly hack that allows us to support multiple distance markers of 
 				//	one type for each asset.  I dont really want to talk about it anymore.
-				int distMarkTypeKey =
+				int distMarkKey =
 					(int)Converter.StringToObject(strValue.Substring(3), "System.Int32");
 
 				Result retValue = LinearAssetUtils.GetFeetFromDistanceMarker(
 					markBO.Roadway.AssetKey, 
-					distMarkTypeKey, 
+					distMarkKey, 
 					measureValue,
 					this.CurrentUser,
 					out returnMeasureInFeet
@@ -898,7 +898,7 @@ distMarkerList.DistMarkTypeKey = distMarkerType;
 			// unchanged.
 			if (retROWPkey.Length > 0)
 			{
-				IMarking markerBO = (IMarking)this.CompList.GetByID(bo_Marking);
+				IMarking markingBO = (IMarking)this.CompList.GetByID(bo_Marking);
 
 				//  Retrieve the RoadwayROWP record.  
 				IRoadwayROWP tempROWPBO = (IRoadwayROWP)this.NewComponent("Welririx.AssetManagement.Roadway.RoadwayROWP");
@@ -906,7 +906,7 @@ distMarkerList.DistMarkTypeKey = distMarkerType;
 				retValue += tempROWPBO.LoadByKey();
 
 				// Assign the created ROWP to the marker BO.
-				markerBO.RightOfWayPosition = tempROWPBO;
+				markingBO.RightOfWayPosition = tempROWPBO;
 			}
 			return retValue;
 		} // ROWPPopupClosed()
@@ -923,37 +923,36 @@ distMarkerList.DistMarkTypeKey = distMarkerType;
 				//	The drop down selection "conversion factor".
 				string strValue = (string)this.GetControlValue("ddbFromUOM");
 
-				// The "DM:" suffix is loaded here as a distance marker key, which differs from
-				// ConvertFromUnit, where it is used as a marker type key.
+				// The "DM:" suffix is loaded here as a distance marker key, as in ConvertFromUnit.
 				if (strValue.StartsWith("DM:"))
 				{
 					// We need to find the nearest Distance Marker of the given
 					// type to calculate the 
-					int distMarkTypeKey =
+					int distMarkKey =
 						(int)Converter.StringToObject(strValue.Substring(3), "System.Int32");
 
 					IDistanceMarker distMark = (IDistanceMarker)
 						this.NewComponent("Welririx.AssetManagement.Roadway.DistanceMarker");
-					distMark.DistanceMarkerKey = distMarkTypeKey;
+					distMark.DistanceMarkerKey = distMarkKey;
 					retVal += distMark.Load();
 
 					if (retVal.IsSuccess)
 					{
-						int coda1 = 0;
+						int usedDistMarkKey = 0;
 						retVal += LinearAssetUtils.GetDistanceMarkerPointFromFeet(
 							((IMarking)(this.CompList.GetByID(bo_Marking))).Roadway.AssetKey,
 							distMark.DistanceMarkerKey,
 							feet,
 							this.CurrentUser,
-							out coda1,
+							out usedDistMarkKey,
 							out incrementValue
 						);
 
 						// Round it up.
 						incrementValue = Math.Round(incrementValue,4);
 
-						this.SetControlValue("ddbFromUOM","DM:" + coda1.ToString());
-						this.SaveStateValue("CurrentFromUnitOfMeasure","DM:" + coda1.ToString());
+						this.SetControlValue("ddbFromUOM","DM:" + usedDistMarkKey.ToString());
+						this.SaveStateValue("CurrentFromUnitOfMeasure","DM:" + usedDistMarkKey.ToString());
 					}
 				}
 				else
@@ -987,31 +986,31 @@ distMarkerList.DistMarkTypeKey = distMarkerType;
 				{
 					// We need to find the nearest Distance Marker of the given
 					// type to calculate the 
-					int distMarkTypeKey =
+					int distMarkKey =
 						(int)Converter.StringToObject(strValue.Substring(3), "System.Int32");
 
 					IDistanceMarker distMark = (IDistanceMarker)
 						this.NewComponent("Welririx.AssetManagement.Roadway.DistanceMarker");
-					distMark.DistanceMarkerKey = distMarkTypeKey;
+					distMark.DistanceMarkerKey = distMarkKey;
 					retVal += distMark.Load();
 
 					if (retVal.IsSuccess)
 					{
-						int coda1 = 0;
+						int usedDistMarkKey = 0;
 						retVal += LinearAssetUtils.GetDistanceMarkerPointFromFeet(
 							((IMarking)(this.CompList.GetByID(bo_Marking))).Roadway.AssetKey,
 							distMark.DistanceMarkerKey,
 							feet,
 							this.CurrentUser,
-							out coda1,
+							out usedDistMarkKey,
 							out incrementValue
 						);
 
 						// Round it up.
 						incrementValue = Math.Round(incrementValue,4);
 
-						this.SetControlValue("ddbToUOM","DM:" + coda1.ToString());
-						this.SaveStateValue("CurrentToUnitOfMeasure","DM:" + coda1.ToString());
+						this.SetControlValue("ddbToUOM","DM:" + usedDistMarkKey.ToString());
+						this.SaveStateValue("CurrentToUnitOfMeasure","DM:" + usedDistMarkKey.ToString());
 					}
 				}
 				else
@@ -1047,9 +1046,9 @@ distMarkerList.DistMarkTypeKey = distMarkerType;
 				// Load up the asset o'rama
 				UserPreferences userPrefs = this.CurrentUser.Preferences;
 				object prefUOM = userPrefs.Get("Welririx8", "Roadway", "UnitOfMeasure");
-				IMarking markerBO = (IMarking)this.CompList.GetByID(bo_Marking);
+				IMarking markingBO = (IMarking)this.CompList.GetByID(bo_Marking);
 				IRoadway roadBO = (IRoadway)this.NewComponent("Welririx.AssetManagement.Roadway.Roadway");
-				roadBO.AssetKey = markerBO.Roadway.AssetKey;
+				roadBO.AssetKey = markingBO.Roadway.AssetKey;
 				Result retValue = roadBO.LoadByKey();
 
 				string chosenUnits;
@@ -1125,12 +1124,12 @@ distMarkerList.DistMarkTypeKey = distMarkerType;
 			IRoadway tmpRoadway = this.NewComponent<IRoadway>();
 
 			// Get the marker that we are working with
-			IMarking malBO = (IMarking)this.CompList.GetByID(bo_Marking);
+			IMarking marking = (IMarking)this.CompList.GetByID(bo_Marking);
 
 			// If EffectiveDate is null default to today
-			if (malBO.EffectiveDate == NullDefault.DateTimeDefault)
+			if (marking.EffectiveDate == NullDefault.DateTimeDefault)
 			{
-				malBO.EffectiveDate = ServerApplication.GetDateNow();
+				marking.EffectiveDate = ServerApplication.GetDateNow();
 			}
 
 			// Load the marking type used for this marking.
@@ -1146,15 +1145,15 @@ distMarkerList.DistMarkTypeKey = distMarkerType;
 			// To when the distances count back from the end.
 			if (departFromCombo == "RE")
 			{
-				malBO.FeetToEntity = this.GetFromFeet();
+				marking.FeetToEntity = this.GetFromFeet();
 				// The metre values are always derived from the feet values using 0.3048 metres per
 				// foot, so feet must be set first.
-				malBO.MetersToEntity = malBO.FeetToEntity * 0.3048;
+				marking.MetersToEntity = marking.FeetToEntity * 0.3048;
 			}
 			else
 			{
-				malBO.FeetFromEntity = this.GetFromFeet();
-				malBO.MetersFromEntity = malBO.FeetFromEntity * 0.3048;
+				marking.FeetFromEntity = this.GetFromFeet();
+				marking.MetersFromEntity = marking.FeetFromEntity * 0.3048;
 			}
 
 			// if there is no second UOM, then copy the from into the to
@@ -1165,42 +1164,42 @@ distMarkerList.DistMarkTypeKey = distMarkerType;
 				// from the first end in the else branch below.
 				if (tempMarkingType.AttachmentMethod == "P")
 				{
-					malBO.FeetFromEntity = 0.0F;
+					marking.FeetFromEntity = 0.0F;
 				}
 				else
 				{
-					malBO.FeetFromEntity = this.GetToFeet();
+					marking.FeetFromEntity = this.GetToFeet();
 				}
 				// A zero second end, or no value in the to-unit box, makes the marking a point:
 				// both ends take the first end's feet and metres.
-				if (toUOM != null && toUOM.Length > 0  && malBO.FeetFromEntity != 0)
+				if (toUOM != null && toUOM.Length > 0  && marking.FeetFromEntity != 0)
 				{
-					malBO.MetersFromEntity = malBO.FeetFromEntity * 0.3048;
+					marking.MetersFromEntity = marking.FeetFromEntity * 0.3048;
 				}
 				else
 				{
-					malBO.FeetFromEntity = malBO.FeetToEntity;
-					malBO.MetersFromEntity = malBO.MetersToEntity;
+					marking.FeetFromEntity = marking.FeetToEntity;
+					marking.MetersFromEntity = marking.MetersToEntity;
 				}
 			}
 			else
 			{
 				if (tempMarkingType.AttachmentMethod == "P")
 				{
-					malBO.FeetToEntity = 0.0F;
+					marking.FeetToEntity = 0.0F;
 				}
 				else
 				{
-					malBO.FeetToEntity = this.GetToFeet();
+					marking.FeetToEntity = this.GetToFeet();
 				}
-				if (toUOM != null && toUOM.Length > 0 && malBO.FeetToEntity != 0)
+				if (toUOM != null && toUOM.Length > 0 && marking.FeetToEntity != 0)
 				{
-					malBO.MetersToEntity = malBO.FeetToEntity * 0.3048;
+					marking.MetersToEntity = marking.FeetToEntity * 0.3048;
 				}
 				else
 				{
-					malBO.FeetToEntity = malBO.FeetFromEntity;
-					malBO.MetersToEntity = malBO.MetersFromEntity;
+					marking.FeetToEntity = marking.FeetFromEntity;
+					marking.MetersToEntity = marking.MetersFromEntity;
 				}
 			}
 
@@ -1208,7 +1207,7 @@ distMarkerList.DistMarkTypeKey = distMarkerType;
 			bool valueOkay = true;
 			// The range check runs in feet after both ends are resolved, so an end lying before
 			// the start (beyond the tolerance) is rejected whatever unit the user typed in.
-			if (malBO.FeetToEntity.CompareAbsTolerance(malBO.FeetFromEntity) < 0)
+			if (marking.FeetToEntity.CompareAbsTolerance(marking.FeetFromEntity) < 0)
 			{
 				valueOkay = false;
 				string msg = ServerApplication.Strings.LoadLocalString("CreateMarkingApplet_CheckRangeValue", tmpRoadway);
@@ -1224,7 +1223,7 @@ distMarkerList.DistMarkTypeKey = distMarkerType;
 				retValue = rw.LoadByKey();
 
 				// determine if its on the roadway...
-				if (malBO.FeetToEntity.CompareAbsTolerance(rw.RoadwayLengthInFeet + rw.StartDistanceFeet) > 0)
+				if (marking.FeetToEntity.CompareAbsTolerance(rw.RoadwayLengthInFeet + rw.StartDistanceFeet) > 0)
 				{
 					valueOkay = false;
 					this.SetValidationMessage("distEndBox", this.LoadLocalString("NotOnRoadway"));
@@ -1233,12 +1232,12 @@ distMarkerList.DistMarkTypeKey = distMarkerType;
 				// The start is checked against the roadway's start distance first; only when the
 				// start passes is the end checked against it, so at most one of these two messages
 				// is shown.
-				if (malBO.FeetFromEntity.CompareAbsTolerance(rw.StartDistanceFeet) < 0)
+				if (marking.FeetFromEntity.CompareAbsTolerance(rw.StartDistanceFeet) < 0)
 				{
 					valueOkay = false;
 					this.SetValidationMessage("distStartBox", this.LoadLocalString("NotOnRoadway"));
 				}
-				else if (malBO.FeetToEntity.CompareAbsTolerance(rw.StartDistanceFeet) < 0)
+				else if (marking.FeetToEntity.CompareAbsTolerance(rw.StartDistanceFeet) < 0)
 				{
 					valueOkay = false;
 					this.SetValidationMessage("distEndBox", this.LoadLocalString("NotOnRoadway"));
@@ -1247,9 +1246,9 @@ distMarkerList.DistMarkTypeKey = distMarkerType;
 			}
 
 			// Compute the right-of-way positioning from the entered ROWP.
-			string tempROWPkey = (string)this.GetControlValue("ebROWP");
+			string rowpCode = (string)this.GetControlValue("ebROWP");
 			// A blank ROWP box leaves the marking's right-of-way position as it was.
-			if (tempROWPkey.Length > 0)
+			if (rowpCode.Length > 0)
 			{
 				// The range-check result is discarded here so only the ROWP lookup decides success
 				// from this point on.
@@ -1257,7 +1256,7 @@ distMarkerList.DistMarkTypeKey = distMarkerType;
 
 				// Load the ROWP Component goody
 				IRoadwayROWP rowpBO = (IRoadwayROWP)this.NewComponent("Welririx.AssetManagement.Roadway.RoadwayROWP");
-				rowpBO.ROWP = tempROWPkey;
+				rowpBO.ROWP = rowpCode;
 
 				// We need to determine the roadway type when we evaluate which ROWP is being referenced
 				// because the chosen ROWP could be defined for multiple roadway types.
@@ -1267,7 +1266,7 @@ distMarkerList.DistMarkTypeKey = distMarkerType;
 				rowpBO.RoadwayType = roadBO.RoadwayDefinition;
 				retValue += rowpBO.LoadByID(); 
 
-				malBO.RightOfWayPosition = rowpBO;
+				marking.RightOfWayPosition = rowpBO;
 				// Either a load failure or no matching row blocks the save and flags the ROWP box.
 				if (!retValue.IsSuccess || retValue.IsNoDataFound)
 				{
@@ -1284,7 +1283,7 @@ distMarkerList.DistMarkTypeKey = distMarkerType;
 			// If the table has the field defined as multiple allowed and multiple keys for
 			// the set code are found, then this wont work.
 			if ((tempMarkingType.ValidationList > 1) && retValue.IsSuccess 
-				&& ! string.IsNullOrEmpty(malBO.CharacterFieldValue))
+				&& ! string.IsNullOrEmpty(marking.CharacterFieldValue))
 			{
 				ITable lookupList = (ITable)this.NewComponent("Welririx.MetaData.Table");
 				lookupList.Key = tempMarkingType.ValidationList;
@@ -1295,7 +1294,7 @@ distMarkerList.DistMarkTypeKey = distMarkerType;
 				{
 					IBase lookupItem = this.NewComponent(lookupList.ProductFamily.Owner + "." + 
 						lookupList.ProductFamily.Name + "." + lookupList.CommonID);
-					retValue += lookupItem.SetDataValue("Code",malBO.CharacterFieldValue);
+					retValue += lookupItem.SetDataValue("Code",marking.CharacterFieldValue);
 					retValue += lookupItem.Load();
 
 					if (retValue.IsSuccess && retValue.IsNoDataFound)
@@ -1310,19 +1309,19 @@ distMarkerList.DistMarkTypeKey = distMarkerType;
 				}
 			}
 
-			// If the markerBO passes all the requirements we want to it through.
+			// If the marking passes all the requirements we want to it through.
 			if (valueOkay)
 			{
 				bool isUpdate = false;
 				// If a Key was provided for Marking then this must be an edit
-				if (malBO.RoadwayMarkingKey > 1)
+				if (marking.RoadwayMarkingKey > 1)
 				{
 					isUpdate = true;
 				}
 
 				// Assign the Marking Type.
-				malBO.MarkingDefinition = tempMarkingType;
-				retValue = malBO.Inquire();
+				marking.MarkingDefinition = tempMarkingType;
+				retValue = marking.Inquire();
 
 				// For a new marking, finding a matching record on Inquire means the code is
 				// already taken, so nothing is written.
@@ -1334,23 +1333,23 @@ distMarkerList.DistMarkTypeKey = distMarkerType;
 				else
 				{
 					// Start transaction
-					retValue += malBO.BeginTransaction("CreateMarking");
+					retValue += marking.BeginTransaction("CreateMarking");
 
 					if (retValue.IsSuccess)
 					{
 						if (isUpdate)// if updating...
 						{
-							retValue += malBO.Update();
+							retValue += marking.Update();
 						}
 						else// if adding...
 						{				
-							retValue += malBO.Add();
+							retValue += marking.Add();
 						}
 					}
 
 					if (retValue.IsSuccess)// Commit Everything, close the applet and return.
 					{
-						retValue = malBO.CommitTransaction("CreateMarking");
+						retValue = marking.CommitTransaction("CreateMarking");
 
 						// The view closes only after a successful commit.
 						this.CloseView();
@@ -1358,7 +1357,7 @@ distMarkerList.DistMarkTypeKey = distMarkerType;
 					else
 					{
 						// Roll back transaction
-						malBO.RollBackTransaction("CreateMarking");
+						marking.RollBackTransaction("CreateMarking");
 
 						// We need to throw a failure event here - Marking will be lost...
 						string msg = ServerApplication.Strings.LoadLocalString("MarkingCreationFailed",tmpRoadway);
@@ -1382,12 +1381,12 @@ distMarkerList.DistMarkTypeKey = distMarkerType;
 		{
 			// The ROWP popup is limited to the roadway type of the marking type loaded in
 			// InitialLoad.
-			IMarkingType msgBO = (IMarkingType)this.CompList.GetByID(bo_MarkingType);
+			IMarkingType markingType = (IMarkingType)this.CompList.GetByID(bo_MarkingType);
 			return this.CallChildApplet(
 							"Welririx.AssetManagement.Roadway.ROWPPopupApplet", 
 							new EventDelegate(this.ROWPPopupClosed),
 							false,
-							msgBO.RoadwayType.RoadwayTypeKey
+							markingType.RoadwayType.RoadwayTypeKey
 							);
 		}
 

@@ -50,10 +50,8 @@ namespace Welririx.AssetManagement.Roadway
 
         private void Page_Load(object sender, EventArgs e)
         {
-            string title = ServerApplication.Strings.LoadLocalString("CreateMarking_TabTitle",
+            HeaderTitle = ServerApplication.Strings.LoadLocalString("CreateMarking_TabTitle",
                 ServerApplication.NewComponent("Welririx.AssetManagement.Roadway.Roadway", CurrentUser));
-
-            HeaderTitle = title;
         }
         #region get controls
         public EditBox DistanceToStartBox
@@ -124,11 +122,9 @@ namespace Welririx.AssetManagement.Roadway
 
         private void InitializeComponent()
         {
-            // CSR #90437, always set the page title
-            string title = ServerApplication.Strings.LoadLocalString("CreateMarking_TabTitle",
+            // Always set the page title
+            HeaderTitle = ServerApplication.Strings.LoadLocalString("CreateMarking_TabTitle",
                 ServerApplication.NewComponent("Welririx.AssetManagement.Roadway.Roadway", CurrentUser));
-
-            HeaderTitle = title;
 
             this.Load += new System.EventHandler(this.Page_Load);
         }

@@ -18,12 +18,10 @@ namespace Welririx.AssetManagement.Roadway
 		/// </summary>
 		private void Page_Load(object sender, System.EventArgs e)
 		{
-			string sHeaderTitle = ServerApplication.Strings.LoadLocalString(
+			// Set the HeaderTitle
+			this.HeaderTitle = ServerApplication.Strings.LoadLocalString(
 				"CreateMarkingType_TabTitle",
 				ServerApplication.NewComponent("Welririx.AssetManagement.Roadway.Roadway", this.CurrentUser));
-
-			// Set the HeaderTitle
-			this.HeaderTitle = sHeaderTitle;
 		}
 
 		/// <summary>
@@ -43,13 +41,10 @@ namespace Welririx.AssetManagement.Roadway
 		/// </summary>
 		private void InitializeComponent()
 		{
-			// set the HeaderTitle 
-			string sHeaderTitle = ServerApplication.Strings.LoadLocalString(
+			// Set the HeaderTitle
+			this.HeaderTitle = ServerApplication.Strings.LoadLocalString(
 				"CreateMarkingType_TabTitle",
 				ServerApplication.NewComponent("Welririx.AssetManagement.Roadway.Roadway", this.CurrentUser));
-
-			// Set the HeaderTitle
-			this.HeaderTitle = sHeaderTitle;
 
 			this.Load += new System.EventHandler(this.Page_Load);
 		}

@@ -40,9 +40,9 @@ namespace Welririx.AssetManagement.Roadway
 		public Result InitView(string treeNodeID)
 		{
 			Result result = Result.Success;
-			IRoadway compArguments = (IRoadway)NewComponent("Welririx.AssetManagement.Roadway.Roadway");
+			IRoadway roadway = (IRoadway)NewComponent("Welririx.AssetManagement.Roadway.Roadway");
 			string title = "";
-			Strings.LoadLocalString(ref title, compArguments, "CreateMarkingTypeApplet_MarkingTypeDef", new string[0]);
+			Strings.LoadLocalString(ref title, roadway, "CreateMarkingTypeApplet_MarkingTypeDef", new string[0]);
 			OpenModalWindow(this.PageUrl, 630, 279, title);
 			SaveStateValue("treeNodeID",treeNodeID);
 			return result;
@@ -52,15 +52,13 @@ namespace Welririx.AssetManagement.Roadway
 		/// Puts the given marking type in place of the default one so the page edits it instead of
 		/// a new record.
 		/// </summary>
-		public Result InitView(string treeNodeID, IMarkingType elType)
+		public Result InitView(string treeNodeID, IMarkingType newMarkingType)
 		{
 			IMarkingType markingType = (IMarkingType)this.CompList.GetByID(bo_MarkingType);
 			this.CompList.Remove(markingType, bo_MarkingType);
-			this.CompList.Add(elType, bo_MarkingType);
+			this.CompList.Add(newMarkingType, bo_MarkingType);
 
-			Result result = this.InitView(treeNodeID);
-
-			return result;
+			return this.InitView(treeNodeID);
 		}
 		
 		/// <summary>
@@ -208,9 +206,7 @@ namespace Welririx.AssetManagement.Roadway
 		
 		public Result MarkingTypePopupSearch()
 		{
-			Result result = Result.Success;
-			result = CallChildApplet("Welririx.AssetManagement.Roadway.MarkingTypePopupApplet", new EventDelegate(this.MarkingTypePopupClosed), new object[]{true});
-			return result;
+			return CallChildApplet("Welririx.AssetManagement.Roadway.MarkingTypePopupApplet", new EventDelegate(this.MarkingTypePopupClosed), new object[]{true});
 		}
 
 		/// <summary>
@@ -232,9 +228,9 @@ namespace Welririx.AssetManagement.Roadway
 					newMarkingType.CopyFrom(markingType);
 					newMarkingType.MarkingKey = 0;
 					newMarkingType.RoadwayType = null; 
-					IMarkingType markingType2 = (IMarkingType)this.CompList.GetByID(bo_MarkingType);
-					if ( markingType2!=null )
-					    this.CompList.Remove(markingType2, bo_MarkingType);
+					IMarkingType currentMarkingType = (IMarkingType)this.CompList.GetByID(bo_MarkingType);
+					if ( currentMarkingType!=null )
+					    this.CompList.Remove(currentMarkingType, bo_MarkingType);
 					this.CompList.Add(newMarkingType, bo_MarkingType);
 				}
 			}
@@ -292,7 +288,7 @@ namespace Welririx.AssetManagement.Roadway
 		/// </summary>
 		/// <param name="PageClass"></param>
 		/// <returns>Result indicating success/failure</returns>
-		[Obsolete("CSR #90437, This process is no longer required, it's now handled by the AgencyUtils Applet.")]
+		[Obsolete("This process is no longer required, it's now handled by the AgencyUtils Applet.")]
 		private Result RemoveAgencyPageExtension(string PageClass)
 		{
 			Result result = Result.Success;

@@ -6,7 +6,7 @@ using Welririx.UI.Web.Controls;
 namespace Welririx.AssetManagement.Roadway
 {
 	/// <summary>
-	/// Modal page for defining a check position on a roadway type.
+	/// Modal page for defining a right-of-way position on a roadway type.
 	/// </summary>
 	public class CreateROWP : Welririx.UI.Web.Controls.Page
 	{

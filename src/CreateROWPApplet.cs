@@ -8,7 +8,7 @@ using Welririx.UI.Web.Events;
 namespace Welririx.AssetManagement.Roadway
 {
 	/// <summary>
-	/// Child applet behind the check position dialog; the position being edited lives in CompList
+	/// Child applet behind the right-of-way position dialog; the position being edited lives in CompList
 	/// under bo_ROWP and the tree node it was opened from is kept in state.
 	/// </summary>
 	public class CreateROWPApplet : ChildVisualApplet
@@ -61,10 +61,9 @@ namespace Welririx.AssetManagement.Roadway
 		/// </summary>
 		public Result InitView(string treeNodeID, IRoadwayROWP rowpType){
 			IRoadwayROWP roROWP = (IRoadwayROWP)this.CompList.GetByID(bo_ROWP);
-			this.CompList.Remove((IComponent)roROWP, bo_ROWP);
-			this.CompList.Add((IComponent)rowpType, bo_ROWP);
-			Result result = this.InitView(treeNodeID);
-			return result;
+			this.CompList.Remove(roROWP, bo_ROWP);
+			this.CompList.Add(rowpType, bo_ROWP);
+			return this.InitView(treeNodeID);
 		}
 
 		/// <summary>
@@ -80,7 +79,7 @@ namespace Welririx.AssetManagement.Roadway
 				IRoadwayROWP rowpType = (IRoadwayROWP)this.NewComponent("Welririx.AssetManagement.Roadway.RoadwayROWP");
 				rowpType.AutoLoad = false;
 				rowpType.ProcessCollectionsRecursively = true;
-				this.CompList.Add((IComponent)rowpType, bo_ROWP);
+				this.CompList.Add(rowpType, bo_ROWP);
 			}
 
 			return result;
@@ -208,12 +207,9 @@ namespace Welririx.AssetManagement.Roadway
 
 		public Result ROWPPopupSearch()
 		{
-			Result result = Result.Success;
-			result = this.CallChildApplet("Welririx.AssetManagement.Roadway.ROWPPopupApplet",
+			return this.CallChildApplet("Welririx.AssetManagement.Roadway.ROWPPopupApplet",
 			                              new EventDelegate(ROWPPopupClosed),
 			                              new object[]{true});
-
-			return result;
 		}
 
 		/// <summary>

@@ -129,7 +129,7 @@ namespace Welririx.AssetManagement.Roadway
 				double distFromFeet = length / footMultiplier;
 				distFromFeet = Math.Round(distFromFeet, 4);
 				ebLength.Text = distFromFeet.ToString();
-				ddbPrimaryUOM.DefaultValue = (string)footMultiplier.ToString();
+				ddbPrimaryUOM.DefaultValue = footMultiplier.ToString();
 
 				// Set our state variables up: current unit of measure, last converted value
 				SaveStateValue("CurrentFromUnitOfMeasure", footMultiplier);
@@ -141,7 +141,7 @@ namespace Welririx.AssetManagement.Roadway
 				startDist = startDist / footMultiplier;
 				startDist = Math.Round(startDist, 4);
 				ebStartSign.Text = startDist.ToString();  
-				ddbStartDistUOM.DefaultValue = (string)footMultiplier.ToString();
+				ddbStartDistUOM.DefaultValue = footMultiplier.ToString();
 
 				// Set startapplet's state variables: current unit of measure, last converted value
 				SaveStateValue( "CurrentStartDistUnitOfMeasure",footMultiplier );
@@ -181,7 +181,7 @@ namespace Welririx.AssetManagement.Roadway
 			IRoadway roadway = (IRoadway) CompList.GetByID(bo_Roadway);
 			CompList.Remove(roadway, bo_Roadway);
 			IRoadway givenRoadway = (IRoadway) NewComponent("Welririx.AssetManagement.Roadway.Roadway");
-			((IBaseAsset)givenRoadway).AssetKey = roadwayKey;
+			givenRoadway.AssetKey = roadwayKey;
 			givenRoadway.LoadByKey();
 			CompList.Add(givenRoadway, bo_Roadway);
 			
@@ -412,7 +412,7 @@ namespace Welririx.AssetManagement.Roadway
 		/// <summary>
 		/// Always returns false, because a NoDataFound result is not a success.
 		/// </summary>
-		public bool IsRoadwayIDTaken(string ActivityCode)
+		public bool IsRoadwayIDTaken(string roadwayID)
 		{
 			Result result = Result.NoDataFound;
 			

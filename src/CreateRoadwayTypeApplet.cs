@@ -51,10 +51,9 @@ namespace Welririx.AssetManagement.Roadway
 			IRoadwayType roRwType = (IRoadwayType)this.CompList.GetByID(bo_RoadwayType);
 			// Remove first so only one component is registered under bo_RoadwayType when the new
 			// one is added.
-			this.CompList.Remove((IComponent)roRwType, bo_RoadwayType);
-			this.CompList.Add((IComponent)rwType, bo_RoadwayType);
-			Result result = this.InitView();
-			return result;
+			this.CompList.Remove(roRwType, bo_RoadwayType);
+			this.CompList.Add(rwType, bo_RoadwayType);
+			return this.InitView();
 		}
 
 		/// <summary>
@@ -72,7 +71,7 @@ namespace Welririx.AssetManagement.Roadway
 				// the save rule.
 				roadwayType.AutoLoad = false;
 				roadwayType.ProcessCollectionsRecursively = true;
-				this.CompList.Add((IComponent)roadwayType, bo_RoadwayType);
+				this.CompList.Add(roadwayType, bo_RoadwayType);
 			}
 
 			return result;

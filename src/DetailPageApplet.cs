@@ -196,7 +196,7 @@ namespace Welririx.AssetManagement.Roadway
                                 {
                                     //Add the unique name to the summary check string
                                     key[0] = asset.AssetTypeKey.ToString();
-                                    desc[0] = ((Welririx.AssetManagement.IAssetTypeBase)asset.AssetTypeKey_Reference).Description;
+                                    desc[0] = asset.AssetTypeKey_Reference.Description;
 
                                     // The key and the description are each formatted through a
                                     // localized string with a single argument held in the
@@ -396,7 +396,7 @@ namespace Welririx.AssetManagement.Roadway
                         // Slot 0 stays empty to clear the reference, slot 1 is the process code 4,
                         // and slot 2 is the page name, filled only when no other feature type uses
                         // it.
-                        object[] dataReturn = new object[3] { "", 4, "" }; //0 is the detail page to update in the feature type, 1 is the process (1, 2, 3, 4 as
+                        object[] dataReturn = new object[3] { "", (int)Enumerators.eDetailPageUpdateActions.Delete, "" }; //0 is the detail page to update in the feature type, 1 is the process (1, 2, 3, 4 as
                                                                             //created, edit, select, clear
                         if (!IsPageInUse(page))
                         {
@@ -428,7 +428,7 @@ namespace Welririx.AssetManagement.Roadway
         public Result SelectDetailPageClosed(params object[] val)
         {
             Result myResult = Result.Success;
-            object[] dataReturn = new object[2] { "", 3};
+            object[] dataReturn = new object[2] { "", (int)Enumerators.eDetailPageUpdateActions.Edit};
 
             // val[1] is read once val has at least one entry; a one-element reply makes it throw
             // IndexOutOfRangeException.
@@ -452,7 +452,7 @@ namespace Welririx.AssetManagement.Roadway
         public Result DetailCreatePageClosed(params object[] val)
         {
             Result myResult = Result.Success;
-            object[] dataReturn = new object[2] { "", 1 };
+            object[] dataReturn = new object[2] { "", (int)Enumerators.eDetailPageUpdateActions.Add };
 
             // An empty reply, for example from a cancelled wizard, leaves the dialog open.
             if (val.Length > 0 && val[0].ToString().Length > 0 && val[1].ToString().Length > 0)

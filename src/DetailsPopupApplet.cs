@@ -65,9 +65,7 @@ namespace Welririx.AssetManagement.Roadway
         /// 
         protected override Result SetDefaultValues()
         {
-            Result myResult = base.SetDefaultValues();
-
-            return myResult;
+            return base.SetDefaultValues();
         }
 
         protected override void CleanUpStateSettings()

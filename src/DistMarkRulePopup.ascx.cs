@@ -37,8 +37,7 @@ namespace Welririx.AssetManagement.Roadway
 		/// </summary>
 		private void Page_Load(object sender, System.EventArgs e)
 		{
-			string tabTitle = ServerApplication.Strings.LoadLocalString("DistMarkPopup_TabTitle", ServerApplication.NewComponent("Welririx.AssetManagement.Roadway.Roadway", CurrentUser)); 
-			HeaderTitle = tabTitle;
+			HeaderTitle = ServerApplication.Strings.LoadLocalString("DistMarkPopup_TabTitle", ServerApplication.NewComponent("Welririx.AssetManagement.Roadway.Roadway", CurrentUser)); 
 		}
 		#endregion
 		#endregion

@@ -102,8 +102,7 @@ namespace Welririx.AssetManagement.Roadway {
         {
             // The key "DistMarkTypePopup_TabTitle" has to exist in the string resources or the
             // title will not show the intended text.
-            string sLabel =  ServerApplication.Strings.LoadLocalString("DistMarkTypePopup_TabTitle",  ServerApplication.NewComponent("Welririx.AssetManagement.Roadway.Roadway", this.CurrentUser) );
-            this.HeaderTitle = sLabel;
+            this.HeaderTitle = ServerApplication.Strings.LoadLocalString("DistMarkTypePopup_TabTitle",  ServerApplication.NewComponent("Welririx.AssetManagement.Roadway.Roadway", this.CurrentUser) );
         }
 
         #region Web Form Designer generated code

@@ -141,8 +141,8 @@ namespace Welririx.AssetManagement.Roadway
 
 			#endregion
 
-			#region Set the indefort control
-			// Set the value for the 'indefort' control to the Asset Review default UOM
+			#region Set the distance unit dropdown (ddbDistanceUOM)
+			// Set the value for the distance unit dropdown (ddbDistanceUOM) to the Asset Review default UOM
 			UserPreferences prefs = CurrentUser.Preferences;
 			// A missing preference falls back to Feet. A preference beginning with "DM:" is also
 			// treated as Feet.
@@ -165,8 +165,7 @@ namespace Welririx.AssetManagement.Roadway
 			}
 
 			//get the unit of measure
-			LinearUnit uomConfigToSet = ServerApplication.UnitsOfMeasureConfig.GetLinearUnit(uomToSet)
-				as LinearUnit;
+			LinearUnit uomConfigToSet = ServerApplication.UnitsOfMeasureConfig.GetLinearUnit(uomToSet);
 			// A multiplier of 1 is Feet. It stays 1 whenever the preferred unit cannot be
 			// resolved, so the default always points at a real option.
 			double footMultiplier = 1;
