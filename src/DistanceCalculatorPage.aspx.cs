@@ -53,8 +53,7 @@ namespace Welririx.AssetManagement.Roadway
 		
 		private void Page_Load(object sender, System.EventArgs e)
 		{
-			string title1 = Strings.LoadLocalString("DistanceCalculator_TabTitle", ServerApplication.NewComponent("Welririx.AssetManagement.Roadway.Roadway", CurrentUser));
-			HeaderTitle = title1;
+			HeaderTitle = Strings.LoadLocalString("DistanceCalculator_TabTitle", ServerApplication.NewComponent("Welririx.AssetManagement.Roadway.Roadway", CurrentUser));
 
 		}
 
@@ -86,8 +85,7 @@ namespace Welririx.AssetManagement.Roadway
 		/// </summary>
 		private void InitializeComponent()
 		{    
-			string title1 = Strings.LoadLocalString("DistanceCalculator_TabTitle", ServerApplication.NewComponent("Welririx.AssetManagement.Roadway.Roadway", CurrentUser));
-			HeaderTitle = title1;
+			HeaderTitle = Strings.LoadLocalString("DistanceCalculator_TabTitle", ServerApplication.NewComponent("Welririx.AssetManagement.Roadway.Roadway", CurrentUser));
 
 			this.Load += new System.EventHandler(this.Page_Load);
 		}

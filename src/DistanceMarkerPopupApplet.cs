@@ -81,11 +81,11 @@ namespace Welririx.AssetManagement.Roadway
 				rdTypeBO.ProcessCollectionsRecursively = true;
 				CompList.Add(rdTypeBO, bo_RwType);
                 
-				IDistanceMarker mkTypeBO = (IDistanceMarker)this.NewComponent("Welririx.AssetManagement.Roadway.DistanceMarker");
-				CompList.Add(mkTypeBO, bo_mkType);
+				IDistanceMarker markerBO = (IDistanceMarker)this.NewComponent("Welririx.AssetManagement.Roadway.DistanceMarker");
+				CompList.Add(markerBO, bo_mkType);
 
-				IDistanceMarkerCollection mkTypeCol = (IDistanceMarkerCollection)this.NewComponent("Welririx.AssetManagement.Roadway.DistanceMarkerCollection");
-				CompList.Add(mkTypeCol, bo_mkTypeCol);
+				IDistanceMarkerCollection markerCol = (IDistanceMarkerCollection)this.NewComponent("Welririx.AssetManagement.Roadway.DistanceMarkerCollection");
+				CompList.Add(markerCol, bo_mkTypeCol);
 
 			}
 			return result;
@@ -401,17 +401,17 @@ namespace Welririx.AssetManagement.Roadway
 
 				string nodeId;
 				string nodeLabel;
-				IDistanceMarkerCollection mkTypeCol = (IDistanceMarkerCollection)this.NewComponent("Welririx.AssetManagement.Roadway.DistanceMarkerCollection");
-				mkTypeCol.DistMarkTypeKey = int.Parse(DMTypeKey);
-				mkTypeCol.Load();
+				IDistanceMarkerCollection markerCol = (IDistanceMarkerCollection)this.NewComponent("Welririx.AssetManagement.Roadway.DistanceMarkerCollection");
+				markerCol.DistMarkTypeKey = int.Parse(DMTypeKey);
+				markerCol.Load();
 
-				foreach(IDistanceMarker mkType in mkTypeCol)
+				foreach(IDistanceMarker marker in markerCol)
 				{
-					nodeId = "DistanceMarker." + mkType.DistanceMarkerKey;
-					nodeLabel = mkType.Name;
+					nodeId = "DistanceMarker." + marker.DistanceMarkerKey;
+					nodeLabel = marker.Name;
 					// Markers with an empty Name are skipped. Each marker that is added is marked
 					// as a leaf so the tree shows no expand control for it.
-					if (mkType.Name.Length > 0) 
+					if (marker.Name.Length > 0) 
 					{
 						MenuCommandCollection rightClickMenu = new MenuCommandCollection();
 						CmdAddTreeContextMenuCommands mi = new CmdAddTreeContextMenuCommands(IDC_DistanceMarker_TREE, nodeId, true, rightClickMenu);

@@ -32,10 +32,9 @@ namespace Welririx.AssetManagement.Roadway
         private void Page_Load(object sender, System.EventArgs e)
         {
             // Load window title from resource strings
-            string stTitle = ServerApplication.Strings.LoadLocalString("ElementTypePopup_TabTitle", ServerApplication.NewComponent("Welririx.AssetManagement.Roadway.Roadway", base.CurrentUser));
             // The title is loaded on every request, postbacks included, so it always follows the
             // current user's language.
-            base.HeaderTitle = stTitle;
+            base.HeaderTitle = ServerApplication.Strings.LoadLocalString("ElementTypePopup_TabTitle", ServerApplication.NewComponent("Welririx.AssetManagement.Roadway.Roadway", base.CurrentUser));
         }
 
         /// <summary>

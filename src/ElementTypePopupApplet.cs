@@ -99,10 +99,10 @@ namespace Welririx.AssetManagement.Roadway
  			
 			// SetLabelValues has to run first so the root menu item gets the localized caption and
 			// not the default text.
-			Tree elType = (Tree)FindControl(IDC_ELEMENTTYPE_TREE);
+			Tree elTypeTree = (Tree)FindControl(IDC_ELEMENTTYPE_TREE);
             // The command name must match the public CreateActivityRule method that the menu
             // invokes.
-            elType.RootNode.ContextMenu.Add(new MenuCommand(IDS_CREATE_ACTIVITY, "CreateActivityRule"));
+            elTypeTree.RootNode.ContextMenu.Add(new MenuCommand(IDS_CREATE_ACTIVITY, "CreateActivityRule"));
 
             return rc;
         }

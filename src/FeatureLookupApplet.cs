@@ -122,7 +122,7 @@ namespace Welririx.AssetManagement.Roadway
 			this.SaveStateValue("FromAssetControl", true);
 			this.SaveStateValue("FromFeet", fromFt);
 			this.SaveStateValue("ToFeet", toFt);
-			this.SaveStateValue("featTypeKey", (int)1);
+			this.SaveStateValue("featTypeKey", 1);
 
 			switch (featureCategory)
 			{
@@ -151,8 +151,7 @@ namespace Welririx.AssetManagement.Roadway
 			object fromFeet = this.GetStateValue("FromFeet");
 			object toFeet = this.GetStateValue("ToFeet");
 			this.htUomNames = new Hashtable();
-			UoM uomPreferView = new UoM();
-			uomPreferView = (UoM)base.UoMUserPreference;
+			UoM uomPreferView = (UoM)base.UoMUserPreference;
 
 			#region Setup the FromUOM && ToUOM Controls on the UI
 			//setup the Linear and DistMarker UOMs from common config
@@ -216,11 +215,11 @@ namespace Welririx.AssetManagement.Roadway
                                 if (uomPreferView.UoM3 != null)
 				{        
 					//Append the Distance Markers configured on the roadway to the UOM listbox
-					IDistanceMarkerTypeCollection distTypes = (IDistanceMarkerTypeCollection)NewComponent<DistanceMarkerTypeCollection>();
+					IDistanceMarkerTypeCollection distTypes = NewComponent<DistanceMarkerTypeCollection>();
 					result += distTypes.Load();	
 					foreach (IDistanceMarkerType distType in distTypes)
 					{
-						IDistanceMarkerCollection distMarkers = (IDistanceMarkerCollection)NewComponent<DistanceMarkerCollection>();
+						IDistanceMarkerCollection distMarkers = NewComponent<DistanceMarkerCollection>();
 						distMarkers.DistMarkTypeKey = distType.DistMarkTypeKey;
 						result += distMarkers.Load();
 						// result accumulates across types, so once one load fails, the markers of
@@ -635,9 +634,9 @@ namespace Welririx.AssetManagement.Roadway
 			if(newUOM.StartsWith("DM:"))
 			{ //distance marker use to calculate it
 				int distanceMarkerKey = (int)Converter.StringToObject(newUOM.Substring(3), "System.Int32");
-				int distanceMarkerType;
+				int nearestMarkerKey;
 				result += LinearAssetUtils.GetDistanceMarkerPointFromFeet(rwKey, distanceMarkerKey, feet, 
-					this.CurrentUser, out distanceMarkerType, out uomValue);
+					this.CurrentUser, out nearestMarkerKey, out uomValue);
 			}
 			else //must be uom from the config
 			{ 

@@ -239,7 +239,7 @@ namespace Welririx.AssetManagement.Roadway
 				// A missing RenderMap entry leaves MapRegistered alone; only an explicit false
 				// sets it.
 				if (myInfo ["RenderMap"] != null && !((bool) myInfo ["RenderMap"]))
-					this.SaveStateValue ("MapRegistered", (bool) true);
+					this.SaveStateValue ("MapRegistered", true);
 				// Without a positive page width the viewer is not swapped in and the user gets a
 				// message instead.
 				if (Page.ViewWidth > 0)
@@ -316,7 +316,7 @@ namespace Welririx.AssetManagement.Roadway
 				if(assetinsp != null)
 				{
 					//currently should be 100
-					assetinsp.AssetType = 100;
+					assetinsp.AssetType = (int)AssetTypes.ROADWAY;
 					myResult = assetinsp.Load ();
 					if (myResult.IsSuccess && !myResult.IsNoDataFound)
 					{
@@ -510,7 +510,7 @@ namespace Welririx.AssetManagement.Roadway
                 string bottomRulerDefault = Nvl((string)CurrentUser.Preferences.Get("Welririx8", "Roadway", "BottomRulerUOM"),
                                                "Feet");
 
-                //CR 23263 - distance marker units are not valid for the top ruler,
+                // Distance marker units are not valid for the top ruler,
                 // so fall back to the bottom ruler unit.
                 if (topRulerDefault.StartsWith("DM:"))
                     topRulerDefault = bottomRulerDefault;
@@ -549,8 +549,7 @@ namespace Welririx.AssetManagement.Roadway
                 // whether it is current; no expiry date is treated as not expired.
                 if (rw.ExpireDateTime != NullDefault.DateTimeDefault)
                 {
-                    DateTime expdate = rw.ExpireDateTime;
-                    if (expdate.Date < ServerApplication.GetDateToday())
+                    if (rw.ExpireDateTime.Date < ServerApplication.GetDateToday())
                     {
                         if (rw.IsCurrent)
                             linTitle = "Title_End_ExpCurrent";
@@ -668,20 +667,18 @@ namespace Welririx.AssetManagement.Roadway
 			// nothing before the refresh.
 			if (parameters.Length == 0)
 			{
-				string astament = (string)GetControlValueContaining("ConditionViewer");
-				stateString = astament;
+				stateString = (string)GetControlValueContaining("ConditionViewer");
 			}
 			else if (parameters.Length == 1)
 			{
-				string ss = (string)GetControlValueContaining("ConditionViewer");
-				stateString = ss;
+				stateString = (string)GetControlValueContaining("ConditionViewer");
 			}
 			else if (parameters.Length == 4)
 			{
 				int oKey = (int)parameters[0];
 				// The key goes straight to state storage, not to intKey, so the next
 				// RetrieveStateSettings picks it up.
-				this.SaveStateValue("RoadwayKey", (int)oKey);
+				this.SaveStateValue("RoadwayKey", oKey);
 
 				double from = (double)parameters[1];
 				fromFt = from.ToString();

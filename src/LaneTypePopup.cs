@@ -35,9 +35,8 @@ namespace Welririx.AssetManagement.Roadway
 		{
 			// The title is localized through a Roadway component, so it comes from the roadway
 			// string resources.
-			string sPageTitle = ServerApplication.Strings.LoadLocalString("LaneTypePopup_TabTitle", 
+			HeaderTitle = ServerApplication.Strings.LoadLocalString("LaneTypePopup_TabTitle", 
 				ServerApplication.NewComponent("Welririx.AssetManagement.Roadway.Roadway", CurrentUser));
-			HeaderTitle = sPageTitle;
 		}
 
 		#region Web Form Designer generated code

@@ -80,8 +80,8 @@ namespace Welririx.AssetManagement.Roadway
 				boRW.ProcessCollectionsRecursively = true;
 				CompList.Add(boRW,  bo_RwType);
 
-				ILaneType boNet = (ILaneType)NewComponent("Welririx.AssetManagement.Roadway.LaneType");
-				CompList.Add(boNet, bo_mkType);
+				ILaneType boLaneType = (ILaneType)NewComponent("Welririx.AssetManagement.Roadway.LaneType");
+				CompList.Add(boLaneType, bo_mkType);
 
 				ILaneTypeCollection colLaneTypes =
 					(ILaneTypeCollection)NewComponent("Welririx.AssetManagement.Roadway.LaneTypeCollection");
@@ -163,29 +163,29 @@ namespace Welririx.AssetManagement.Roadway
                     // throws if that text is not a number, and this method has no catch.
                     int iMTKey = int.Parse(treeState.ActionNodeId.Substring(treeState.ActionNodeId.IndexOf(".") + 1));
 
-                    ILaneType boNT = (ILaneType)this.CompList.GetByID(bo_mkType);
+                    ILaneType boLaneType = (ILaneType)this.CompList.GetByID(bo_mkType);
 
-                    boNT.LaneKey = iMTKey;
+                    boLaneType.LaneKey = iMTKey;
 
                     // The key goes back to the opener as the single element of the result array.
                     this.CloseModalView(new Object[1] { iMTKey });
                 }
                 else if (treeState.ActionNodeId.IndexOf("Root") == 0)
                 {
-                    IRoadway boCRITERIA = (IRoadway)NewComponent("Welririx.AssetManagement.Roadway.Roadway");
+                    IRoadway boRoadway = (IRoadway)NewComponent("Welririx.AssetManagement.Roadway.Roadway");
                     string sMessage = "";
-                    ServerApplication.Strings.LoadLocalString(ref sMessage, boCRITERIA, "SelectLaneTypeDefinition");
+                    ServerApplication.Strings.LoadLocalString(ref sMessage, boRoadway, "SelectLaneTypeDefinition");
                     OpenMessageBox(sMessage);
                 }
                 else if (treeState.ActionNodeId.IndexOf(bo_RwType) == 0)
                 {
                     string sRWTypeKey = treeState.ActionNodeId.Substring(treeState.ActionNodeId.IndexOf(".") + 1);
-                    IRoadway boCRITERIA = (IRoadway)NewComponent("Welririx.AssetManagement.Roadway.Roadway");
+                    IRoadway boRoadway = (IRoadway)NewComponent("Welririx.AssetManagement.Roadway.Roadway");
                     string sMessage = "";
                     // The roadway type key is passed as the format argument for the localized
                     // message.
                     string[] sFilters = { sRWTypeKey };
-                    ServerApplication.Strings.LoadLocalString(ref sMessage, boCRITERIA, "SelectLaneDefinition", sFilters);
+                    ServerApplication.Strings.LoadLocalString(ref sMessage, boRoadway, "SelectLaneDefinition", sFilters);
                     OpenMessageBox(sMessage);
                 }
             }
@@ -262,11 +262,11 @@ namespace Welririx.AssetManagement.Roadway
 			
 			colLaneTypes.Load();
 
-			ILaneTypeCollection boMTypes = (ILaneTypeCollection)CompList.GetByID(bo_mkTypeCol);
+			ILaneTypeCollection boOldLaneTypes = (ILaneTypeCollection)CompList.GetByID(bo_mkTypeCol);
 			// The old collection is removed before the new one is added, so the grid binds to
 			// exactly one collection under bo_mkTypeCol.
-			if (boMTypes != null)
-				CompList.Remove(boMTypes, bo_mkTypeCol);
+			if (boOldLaneTypes != null)
+				CompList.Remove(boOldLaneTypes, bo_mkTypeCol);
 
 			CompList.Add(colLaneTypes, bo_mkTypeCol);
 
@@ -314,7 +314,7 @@ namespace Welririx.AssetManagement.Roadway
                         int iCounter = 0;
 
                         colRWTypes.RoadwayTypeKey = 0; // this is added to ensure we get inactive types
-                        result = ((IComponentCollection)colRWTypes).Load(true);
+                        result = colRWTypes.Load(true);
                         if (result.IsSuccess)
                         {
                             foreach (IRoadwayType boRWByType in colRWTypes)

@@ -36,8 +36,7 @@ namespace Welririx.AssetManagement.Roadway
 		{
 			// The localized title is looked up on every load, postbacks included, and uses a
 			// roadway component for the lookup.
-			string sTabTitle = ServerApplication.Strings.LoadLocalString("MarkingTypePopup_TabTitle", ServerApplication.NewComponent("Welririx.AssetManagement.Roadway.Roadway", CurrentUser));
-			HeaderTitle = sTabTitle;
+			HeaderTitle = ServerApplication.Strings.LoadLocalString("MarkingTypePopup_TabTitle", ServerApplication.NewComponent("Welririx.AssetManagement.Roadway.Roadway", CurrentUser));
 		}
 
         #region Web Form Designer generated code

@@ -14,9 +14,8 @@ using Welririx.UI.Web.Controls;
 namespace Welririx.AssetManagement.Roadway
 {
 	/// <summary>
-    /// Modified by Asset Management: To divide the RoadwayTools applet into 
-	/// separate category of applets. In this instance the Merge Roadway applet
-	/// is derived from RoadwayToolsBaseApplet.
+    /// The merge roadway tool, one of the roadway tools applets (derived from
+	/// RoadwayToolsBaseApplet).
 	/// </summary>
 	public class MergeRoadwayToolApplet : RoadwayToolsBaseApplet
 	{	
@@ -168,8 +167,7 @@ namespace Welririx.AssetManagement.Roadway
                 // fails.
                 if (oMergeRoadwayBO.ExpireDateTime != NullDefault.DateTimeDefault)
                 {
-                    DateTime oMergeRoadwayExpiresOn = oMergeRoadwayBO.ExpireDateTime;
-                    if (oMergeRoadwayExpiresOn.Date < ServerApplication.GetDateToday())
+                    if (oMergeRoadwayBO.ExpireDateTime.Date < ServerApplication.GetDateToday())
                     {
                         // Expired RW prompt
                         bSuccessful = false;

@@ -35,8 +35,7 @@ namespace Welririx.AssetManagement.Roadway
 		private void Page_Load(object sender, System.EventArgs e)
 		{
             // The tab title is looked up through a Roadway component created for the current user.
-            string tabTitle = ServerApplication.Strings.LoadLocalString("MergeRoadwayToolPage_TabTitle", (IComponent)ServerApplication.NewComponent("Welririx.AssetManagement.Roadway.Roadway", this.CurrentUser));
-			this.HeaderTitle = tabTitle;
+			this.HeaderTitle = ServerApplication.Strings.LoadLocalString("MergeRoadwayToolPage_TabTitle", ServerApplication.NewComponent("Welririx.AssetManagement.Roadway.Roadway", this.CurrentUser));
 		}
 
 		/// <summary>

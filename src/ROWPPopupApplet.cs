@@ -81,7 +81,7 @@ namespace Welririx.AssetManagement.Roadway
 		/// </summary>
 		protected override Result SetDefaultValues()
 		{
-			//				(v8.0.4.2) On Default Values you must call the base class
+			//				On Default Values you must call the base class
 			Result result = base.SetDefaultValues();
 
 			if (result.IsSuccess)
@@ -89,13 +89,13 @@ namespace Welririx.AssetManagement.Roadway
 				IRoadwayType rwType = (IRoadwayType) NewComponent("Welririx.AssetManagement.Roadway.RoadwayType");
 				rwType.AutoLoad = false;
 				rwType.ProcessCollectionsRecursively = true;
-				CompList.Add((IComponent) rwType, bo_RwType);
+				CompList.Add(rwType, bo_RwType);
 
-				IRoadwayROWP mkType = (IRoadwayROWP) NewComponent("Welririx.AssetManagement.Roadway.RoadwayROWP");
-				CompList.Add((IComponent) mkType, bo_mkType);  
+				IRoadwayROWP rowp = (IRoadwayROWP) NewComponent("Welririx.AssetManagement.Roadway.RoadwayROWP");
+				CompList.Add(rowp, bo_mkType);  
 
 				IRoadwayROWPCollection mkCol = (IRoadwayROWPCollection) NewComponent("Welririx.AssetManagement.Roadway.RoadwayROWPCollection");
-				CompList.Add((IComponent) mkCol, bo_mkTypeCol);  
+				CompList.Add(mkCol, bo_mkTypeCol);  
 			}
 
 			return result;
@@ -149,9 +149,9 @@ namespace Welririx.AssetManagement.Roadway
 						// Entries with empty ROWP text are skipped and get no node.
 						if(model.ROWP.Length > 0) 
 						{
-							MenuCommandCollection modelCollcetion  = new MenuCommandCollection();
+							MenuCommandCollection rightClickMenu  = new MenuCommandCollection();
 							CmdAddTreeContextMenuCommands mLocalContextCommand =
-								new CmdAddTreeContextMenuCommands(IDC_ROWP_TREE,sNode, true, modelCollcetion);
+								new CmdAddTreeContextMenuCommands(IDC_ROWP_TREE,sNode, true, rightClickMenu);
 						
 							this.Page.AddCommand(new CmdAddTreeNode(IDC_ROWP_TREE, sNodeId, sNode, sNodeTxt, "none"));
 
@@ -262,12 +262,12 @@ namespace Welririx.AssetManagement.Roadway
 					if(stype.IndexOf(".") != -1)
 					{
 						// Selected a ROWP 
-						int smk = int.Parse(stype.Substring(stype.IndexOf(".")+1));
+						int rowpKey = int.Parse(stype.Substring(stype.IndexOf(".")+1));
 						
-						IRoadwayROWP mkType = (IRoadwayROWP) CompList.GetByID(bo_mkType);
-						mkType.ROWPKey = smk;
+						IRoadwayROWP rowp = (IRoadwayROWP) CompList.GetByID(bo_mkType);
+						rowp.ROWPKey = rowpKey;
 
-						CloseModalView(smk);
+						CloseModalView(rowpKey);
 					}
 					else if (canSelectRoot)
 					{
@@ -393,9 +393,9 @@ namespace Welririx.AssetManagement.Roadway
 				
 								if (hasTypes > 0)
 								{
-									MenuCommandCollection modelColoc  = new MenuCommandCollection();
+									MenuCommandCollection rightClickMenu  = new MenuCommandCollection();
 									CmdAddTreeContextMenuCommands mLocalContextCommand =
-										new CmdAddTreeContextMenuCommands(IDC_ROWP_TREE, sNodeIdac, true, modelColoc);
+										new CmdAddTreeContextMenuCommands(IDC_ROWP_TREE, sNodeIdac, true, rightClickMenu);
 									this.Page.AddCommand(new CmdAddTreeNode(IDC_ROWP_TREE, sNodeId, sNodeIdac, sNodeTexac, "none"));
 									this.Page.AddCommand(mLocalContextCommand );
 									hasTypes = 0;
@@ -458,9 +458,9 @@ namespace Welririx.AssetManagement.Roadway
 
 						if(model.ROWP.Length > 0) 
 						{
-							MenuCommandCollection modelColoc  = new MenuCommandCollection();
+							MenuCommandCollection rightClickMenu  = new MenuCommandCollection();
 							CmdAddTreeContextMenuCommands mLocalContextCommand =
-								new CmdAddTreeContextMenuCommands(IDC_ROWP_TREE, sNodeIdac, true, modelColoc);
+								new CmdAddTreeContextMenuCommands(IDC_ROWP_TREE, sNodeIdac, true, rightClickMenu);
 							this.Page.AddCommand(new CmdAddTreeNode(IDC_ROWP_TREE, sNodeId, sNodeIdac, sNodeTexac, "none"));
 
 							this.Page.AddCommand(mLocalContextCommand );

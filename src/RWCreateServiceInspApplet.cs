@@ -192,15 +192,15 @@ namespace Welririx.AssetManagement.Roadway
 			Result myResult = Result.Success;
 
 			IRoadwayServiceInspection componentUpdated = (IRoadwayServiceInspection)CompList.GetByID("ServiceInsp");
-			int roadwayKey = ((IRoadwayServiceInspection)componentUpdated).Asset.AssetKey;
+			int roadwayKey = componentUpdated.Asset.AssetKey;
 
 			// Keys of 1 or less are treated as no roadway, so no lookup opens and the result stays
 			// Success.
 			if (roadwayKey>1)
 			{
 				string lookupType	= (string)GetControlValueContaining("ddbFeature");
-				double fromFeet		= ((IRoadwayServiceInspection)componentUpdated).LinearFromFeet;
-				double toFeet		= ((IRoadwayServiceInspection)componentUpdated).LinearToFeet;
+				double fromFeet		= componentUpdated.LinearFromFeet;
+				double toFeet		= componentUpdated.LinearToFeet;
 				myResult = myResult + CallChildApplet("Welririx.AssetManagement.Roadway.FeatureLookupApplet", 
 					new EventDelegate(AfterFeatureSelection), 
 					roadwayKey, lookupType, fromFeet, toFeet);
@@ -315,8 +315,8 @@ namespace Welririx.AssetManagement.Roadway
 
 			this.SaveStateValue("_IsObsAdd", true);
 
-			Welririx.Core.Business.IComponent ServiceInsp				= (IComponent)CompList.GetByID("ServiceInsp");
-			Welririx.Core.Business.IComponent ServiceInspObservation		= (IComponent)CompList.GetByID("ServiceInspObservation");
+			Welririx.Core.Business.IComponent ServiceInsp				= CompList.GetByID("ServiceInsp");
+			Welririx.Core.Business.IComponent ServiceInspObservation		= CompList.GetByID("ServiceInspObservation");
 
 			if(ServiceInspObservation!=null && ServiceInsp!=null)
 			{
@@ -341,27 +341,27 @@ namespace Welririx.AssetManagement.Roadway
 			Result myResult				= Result.Success;
 			int currentKey				= (int)key;
 
-			IComponent ServiceInspObservation = (IComponent)CompList.GetByID("ServiceInspObservation");
+			IComponent ServiceInspObservation = CompList.GetByID("ServiceInspObservation");
 
 			if(ServiceInspObservation!=null)
 			{
 				ServiceInspObservation.Clear();
 
-				IComponent ServiceInsp = (IComponent)CompList.GetByID("ServiceInsp");
+				IComponent ServiceInsp = CompList.GetByID("ServiceInsp");
 				if(ServiceInsp!=null)
 				{
 					IComponentCollection components	= ServiceInsp.GetProperty("Observations") as IComponentCollection;		
 					if(components!=null)
 					{
 		
-						foreach(IComponent curPresence in components)
+						foreach(IComponent curObservation in components)
 						{
-							if((int)curPresence.GetProperty("ObservationKey")==currentKey)
+							if((int)curObservation.GetProperty("ObservationKey")==currentKey)
 							{
 								// Sample unit number is set before CopyFrom, and an unmatched key
 								// leaves the component cleared but still opens the popup.
-								ServiceInspObservation.SetProperty("SampleUnit.SampleUnitNumber", curPresence.GetProperty("SampleUnit.SampleUnitNumber"));
-								myResult = ServiceInspObservation.CopyFrom(curPresence);
+								ServiceInspObservation.SetProperty("SampleUnit.SampleUnitNumber", curObservation.GetProperty("SampleUnit.SampleUnitNumber"));
+								myResult = ServiceInspObservation.CopyFrom(curObservation);
 								break;
 							}
 						}
@@ -389,7 +389,7 @@ namespace Welririx.AssetManagement.Roadway
 			object[] keyData		= new object[] {true};
 
 			IRoadway roadway		= (IRoadway)ServerApplication.NewComponent("Welririx.AssetManagement.Roadway.Roadway", CurrentUser);
-			IComponent ServiceInsp	= (Welririx.Core.Business.IComponent)CompList.GetByID("ServiceInsp");
+			IComponent ServiceInsp	= CompList.GetByID("ServiceInsp");
 
 			myResult = this.ValidateChildApplets();
 			// Recursive collection processing is switched on only when validation succeeds with
@@ -424,11 +424,11 @@ namespace Welririx.AssetManagement.Roadway
 			{
 				IRoadwayServiceInspection serviceInsp	=(IRoadwayServiceInspection)CompList.GetByID("ServiceInsp");
 
-				int currAttribute						= (int)val[0];
-				if(currAttribute>1)
+				int rowpKey						= (int)val[0];
+				if(rowpKey>1)
 				{
-					((IRoadwayServiceInspection)serviceInsp).RightofWayPosition.ROWPKey	= currAttribute;
-					myResult			= myResult + ((Welririx.Core.Business.IComponent)((IRoadwayServiceInspection)serviceInsp).RightofWayPosition).LoadByKey();
+					serviceInsp.RightofWayPosition.ROWPKey	= rowpKey;
+					myResult			= myResult + serviceInsp.RightofWayPosition.LoadByKey();
 				}
 			}
 			

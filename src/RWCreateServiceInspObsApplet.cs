@@ -103,8 +103,8 @@ namespace Welririx.AssetManagement.Roadway
 
 			// The picker opens only when the inspected asset key is above 1; otherwise nothing is
 			// called and Success is returned.
-			int iTransKey = oServiceInsp.Asset.AssetKey;
-			if (iTransKey > 1)
+			int iRoadwayKey = oServiceInsp.Asset.AssetKey;
+			if (iRoadwayKey > 1)
 			{
 				// The dropdown text is passed as the feature kind, and the section's from and to
 				// positions in feet limit the lookup to the inspected stretch.
@@ -113,7 +113,7 @@ namespace Welririx.AssetManagement.Roadway
 				double fLinearTo = oServiceInsp.LinearToFeet;
 				res = res + CallChildApplet("Welririx.AssetManagement.Roadway.FeatureLookupApplet"
 						, new EventDelegate(AfterFeatureSelection)
-						, iTransKey, strAttribute, fLinearFrom, fLinearTo);
+						, iRoadwayKey, strAttribute, fLinearFrom, fLinearTo);
 			}
 			return res;
 		}

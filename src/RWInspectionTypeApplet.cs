@@ -93,7 +93,7 @@ namespace Welririx.AssetManagement.Roadway
 
             TreeSelectionState selectedState = this.GetControlValue("condInspTree") as TreeSelectionState;
             string actionId = selectedState.ActionNodeId;
-            int iAssetKey = 0;
+            int iNodeKey = 0;
             string strType = null;
 
             // A leading underscore gives an index of 0, so an ID such as "_5" falls through to the
@@ -107,12 +107,12 @@ namespace Welririx.AssetManagement.Roadway
                 {
                     // int.Parse throws on a non-numeric key, so every group node must carry a
                     // numeric second segment, e.g. "Observation_12" gives 12.
-                    iAssetKey = int.Parse(strNodes[1]);
+                    iNodeKey = int.Parse(strNodes[1]);
 
-                    IComponent compTemp = (IComponent)CompList.GetByID("ServInspTypeObs");
+                    IComponent compTemp = CompList.GetByID("ServInspTypeObs");
                     if (compTemp != null)
                     {
-                        compTemp.SetProperty("InspectionType.InspectionTypeKey", iAssetKey);
+                        compTemp.SetProperty("InspectionType.InspectionTypeKey", iNodeKey);
                         myResult = base.AddChildAppletEx(null, m_APP_SERVINSPTYPEOBSINFO, "InspectionDetailContainer"
                                                          , "ServInspTypeObs.InspectionType.InspectionTypeKey"
                             );
@@ -121,12 +121,12 @@ namespace Welririx.AssetManagement.Roadway
                 }
                 else if (strNodes[0].Equals("Index"))
                 {
-                    iAssetKey = int.Parse(strNodes[1]);
+                    iNodeKey = int.Parse(strNodes[1]);
 
                     // Unlike the Observation branch, the null result from GetByID is not checked
                     // here, so "ServiceInspType" must be registered by SetDefaultValues.
-                    IComponent compTemp = (IComponent)CompList.GetByID("ServiceInspType");
-                    compTemp.SetProperty("InspectionTypeKey", iAssetKey);
+                    IComponent compTemp = CompList.GetByID("ServiceInspType");
+                    compTemp.SetProperty("InspectionTypeKey", iNodeKey);
 
                     myResult = base.AddChildAppletEx(null, m_APP_SERVINSPTYPENDXINFO, "InspectionDetailContainer"
                                                      , "ServiceInspType.InspectionTypeKey",
@@ -135,10 +135,10 @@ namespace Welririx.AssetManagement.Roadway
                 }
                 else if (strNodes[0].Equals("Severities"))
                 {
-                    iAssetKey = int.Parse(strNodes[1]);
+                    iNodeKey = int.Parse(strNodes[1]);
 
-                    IComponent compTemp = (IComponent)CompList.GetByID("ServInspTypeSev");
-                    compTemp.SetProperty("ObservationDefinitionKey.ObservationDefinitionKey", iAssetKey);
+                    IComponent compTemp = CompList.GetByID("ServInspTypeSev");
+                    compTemp.SetProperty("ObservationDefinitionKey.ObservationDefinitionKey", iNodeKey);
 
                     myResult = base.AddChildAppletEx(null, m_APP_SERVINSPTYPESEVINFO, "InspectionDetailContainer"
                                                      , "ServInspTypeSev.ObservationDefinitionKey.ObservationDefinitionKey",
@@ -148,15 +148,15 @@ namespace Welririx.AssetManagement.Roadway
                 }
                 else if (strNodes[0].Equals("Details"))
                 {
-                    iAssetKey = int.Parse(strNodes[1]);
+                    iNodeKey = int.Parse(strNodes[1]);
 
-                    IComponent compTemp = (IComponent)CompList.GetByID("ServiceInspType");
+                    IComponent compTemp = CompList.GetByID("ServiceInspType");
                     // The component is cleared first so no property left over from an earlier node
                     // goes with the key to the detail-page applet; a failed clear skips the panel.
                     myResult = compTemp.Clear();
                     if (myResult.IsSuccess)
                     {
-                        compTemp.SetProperty("InspectionTypeKey", iAssetKey);
+                        compTemp.SetProperty("InspectionTypeKey", iNodeKey);
 
                         myResult = base.AddChildAppletEx(null, m_APP_SERVINSPTYPEDETAIL, "InspectionDetailContainer"
                                                          , "ServiceInspType.InspectionTypeKey"
@@ -181,7 +181,7 @@ namespace Welririx.AssetManagement.Roadway
                 {
                     // The safety-message ID is passed on as a string without parsing, e.g.
                     // "SafetyMessage_7" passes "7".
-                    string strDetailID = strNodes[1].ToString();
+                    string strDetailID = strNodes[1];
 
                     myResult = myResult + base.AddChildAppletEx(null
                                                                 , "Welririx.AssetManagement.InspSafetyMessageApplet",
@@ -194,15 +194,15 @@ namespace Welririx.AssetManagement.Roadway
                     // Data-node IDs put the key first, e.g. "42_SIT" gives key 42 and type SIT.
                     // Index nodes carry a third segment ("5_SINDX_42"), but only the first two are
                     // read here.
-                    iAssetKey = int.Parse(strNodes[0]);
+                    iNodeKey = int.Parse(strNodes[0]);
                     strType = strNodes[1];
 
                     if (strType.Equals("SIT"))
                     {
-                        IComponent compTemp = (IComponent)CompList.GetByID("ServiceInspType");
+                        IComponent compTemp = CompList.GetByID("ServiceInspType");
                         if (compTemp != null)
                         {
-                            compTemp.SetProperty("InspectionTypeKey", iAssetKey);
+                            compTemp.SetProperty("InspectionTypeKey", iNodeKey);
 
                             // The applet name is checked because a derived class may return null
                             // or empty to show no info panel for an inspection type.
@@ -216,8 +216,8 @@ namespace Welririx.AssetManagement.Roadway
                     }
                     else if (strType.Equals("OBS"))
                     {
-                        IComponent compTemp = (IComponent)CompList.GetByID("ServInspTypeObs");
-                        compTemp.SetProperty("ObservationDefinitionKey", iAssetKey);
+                        IComponent compTemp = CompList.GetByID("ServInspTypeObs");
+                        compTemp.SetProperty("ObservationDefinitionKey", iNodeKey);
 
                         myResult = base.AddChildAppletEx(null, m_APP_SERVINSPTYPEOBSDETAIL, "InspectionDetailContainer",
                                                          "ServInspTypeObs.ObservationDefinitionKey", "ODEF"
@@ -228,7 +228,7 @@ namespace Welririx.AssetManagement.Roadway
                         // "AssetInspectionIndex" is not registered in this class's
                         // SetDefaultValues, so it has to come from the base class.
                         IAssetInspectionIndex aIndex = (IAssetInspectionIndex)CompList.GetByID("AssetInspectionIndex");
-                        aIndex.InspectionIndexKey = iAssetKey;
+                        aIndex.InspectionIndexKey = iNodeKey;
 
                         myResult = base.AddChildAppletEx(null, "Welririx.AssetManagement.AssetCondInspTypeIndexDetailApplet",
                                                          "InspectionDetailContainer", "AssetInspectionIndex.InspectionIndexKey"
@@ -243,7 +243,7 @@ namespace Welririx.AssetManagement.Roadway
             }
             else if (actionId.Equals("RootNode"))
             {
-                IComponent compTemp = (IComponent)CompList.GetByID("ServiceInspType");
+                IComponent compTemp = CompList.GetByID("ServiceInspType");
                 // The root panel is always opened with inspection type key 1.
                 compTemp.SetProperty("InspectionTypeKey", 1);
 
@@ -509,7 +509,7 @@ namespace Welririx.AssetManagement.Roadway
                     // Show the node type so that the node can be added properly
                     if (strType == "SIT")
                     {
-                        IComponent compTemp = (IComponent)CompList.GetByID("ServiceInspType");
+                        IComponent compTemp = CompList.GetByID("ServiceInspType");
                         if (compTemp != null)
                         {
                             compTemp.SetProperty("InspectionTypeKey", iServInspTypeKey);

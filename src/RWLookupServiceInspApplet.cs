@@ -18,8 +18,7 @@ namespace Welririx.AssetManagement.Roadway
 		{
 			get
 			{
-				string toRet = PagePath + "/Inspections/RWLookupServiceInsp.ascx";
-				return toRet;
+				return PagePath + "/Inspections/RWLookupServiceInsp.ascx";
 			}
 		}
 
@@ -27,8 +26,7 @@ namespace Welririx.AssetManagement.Roadway
 		{
 			get
 			{
-				int toRet = 100;
-				return toRet;
+				return (int)AssetTypes.ROADWAY;
 			}
 		}
 
@@ -50,7 +48,7 @@ namespace Welririx.AssetManagement.Roadway
 			Result myResult = Result.Success;
 
 			IRoadwayServiceInspection ro	= (IRoadwayServiceInspection)this.NewComponent("Welririx.AssetManagement.Roadway.RoadwayServiceInspection", CurrentUser);
-			((IRoadwayServiceInspection)ro).InspectionNumber	= InspKey;
+			ro.InspectionNumber	= InspKey;
 			myResult	= ro.LoadByKey();
 
 			if(myResult.IsSuccess && !myResult.IsNoDataFound)
