@@ -75,7 +75,7 @@ namespace Welririx.AssetManagement.Roadway
 			object[] keyData		= new object[] {true};
 
 			IRoadway roadway		= (IRoadway)ServerApplication.NewComponent("Welririx.AssetManagement.Roadway.Roadway", CurrentUser);
-			IComponent ServiceInsp	= (Welririx.Core.Business.IComponent)CompList.GetByID("ServiceInsp");
+			IComponent ServiceInsp	= CompList.GetByID("ServiceInsp");
 
 			// Same flow as in the create applet: the roadway load result replaces the validation
 			// result.
@@ -104,11 +104,11 @@ namespace Welririx.AssetManagement.Roadway
 			{
 				IRoadwayServiceInspection serviceInsp	=(IRoadwayServiceInspection)CompList.GetByID("ServiceInsp");
 
-				int currAttribute						= (int)val[0];
-				if(currAttribute>1)
+				int rowpKey						= (int)val[0];
+				if(rowpKey>1)
 				{
-					((IRoadwayServiceInspection)serviceInsp).RightofWayPosition.ROWPKey	= currAttribute;
-					myResult			= myResult + ((Welririx.Core.Business.IComponent)((IRoadwayServiceInspection)serviceInsp).RightofWayPosition).LoadByKey();
+					serviceInsp.RightofWayPosition.ROWPKey	= rowpKey;
+					myResult			= myResult + serviceInsp.RightofWayPosition.LoadByKey();
 				}
 			}
 			
@@ -142,7 +142,7 @@ namespace Welririx.AssetManagement.Roadway
 			string filter;
 
 			filter = "ConditionIndexHistory.Inspection";
-			operatives.Add(new IDOperativeByCommonID(aid, filter, ComparisonOperator.Equals, ((IRoadwayServiceInspection)serviceInsp).InspectionNumber));
+			operatives.Add(new IDOperativeByCommonID(aid, filter, ComparisonOperator.Equals, serviceInsp.InspectionNumber));
 			
 			filter = "ConditionIndexHistory.Index.ShowInspection";
 			// 'Y' is passed as a char, matching the flag the filter compares against.
@@ -152,7 +152,7 @@ namespace Welririx.AssetManagement.Roadway
 
 			// Distances are held in feet and divided by the unit's foot multiplier; e.g. 1320 feet
 			// with a multiplier of 5280 shows as 0.25.
-			string uomName							= ((IRoadwayServiceInspection)serviceInsp).Asset.GetRoadwayDisplayUnits();
+			string uomName							= serviceInsp.Asset.GetRoadwayDisplayUnits();
 			Welririx.Core.Configuration.LinearUnit lu = ServerApplication.UnitsOfMeasureConfig.GetLinearUnit(uomName);
 			string theUnit							= lu.UnitName;
 			double theMultiplier					= lu.FootMultiplier;

@@ -32,8 +32,7 @@ namespace Welririx.AssetManagement.Roadway {
         private void Page_Load(object sender, System.EventArgs e) {
             // The header title is the localized string read through a Roadway component created
             // for the current user.
-            string s = ServerApplication.Strings.LoadLocalString( "RefPointSelect_TabTitle" , ServerApplication.NewComponent( "Welririx.AssetManagement.Roadway.Roadway" , CurrentUser ) );
-            HeaderTitle = s;
+            HeaderTitle = ServerApplication.Strings.LoadLocalString( "RefPointSelect_TabTitle" , ServerApplication.NewComponent( "Welririx.AssetManagement.Roadway.Roadway" , CurrentUser ) );
         }
         
         override protected void OnInit(EventArgs e) {
@@ -51,8 +50,7 @@ namespace Welririx.AssetManagement.Roadway {
         /// 此方法的内容。
         ///</summary>
         private void InitializeComponent() {
-            string s = ServerApplication.Strings.LoadLocalString( "RefPointSelect_TabTitle" , ServerApplication.NewComponent( "Welririx.AssetManagement.Roadway.Roadway" , CurrentUser ) );
-            HeaderTitle = s;
+            HeaderTitle = ServerApplication.Strings.LoadLocalString( "RefPointSelect_TabTitle" , ServerApplication.NewComponent( "Welririx.AssetManagement.Roadway.Roadway" , CurrentUser ) );
             this.Load += new System.EventHandler(this.Page_Load);
         }
     }

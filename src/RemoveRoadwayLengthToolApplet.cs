@@ -76,9 +76,7 @@ namespace Welririx.AssetManagement.Roadway
                             // meter unit with multiplier 3.28084 turns an entry of 100 into
                             // 328.084 feet.
                             LinearUnit lUnit = (LinearUnit)unit;
-                            double dUnitMultiplier = lUnit.FootMultiplier;
-                            string sUnitMultiplier = (dUnitMultiplier).ToString();
-                            ddbUnitType.Items.Add(new DropDownItem(lUnit.UnitName, sUnitMultiplier, ""));
+                            ddbUnitType.Items.Add(new DropDownItem(lUnit.UnitName, lUnit.FootMultiplier.ToString(), ""));
                         }
                     }
                 }
@@ -204,11 +202,11 @@ namespace Welririx.AssetManagement.Roadway
                         if ((road.StartDistanceFeet + road.RoadwayLengthInFeet) >= (m_dLength + m_dStart))
                         {
                             //Check to see if the old roadway has any open Work Orders or Service Requests
-                            bool bOpenWO_SR;
+                            bool bNoneOpen;
                             // The out value is true when no open items were found.
-                            result += CheckForOpenWO_SR_INSP(road, out bOpenWO_SR);
+                            result += CheckForOpenWO_SR_INSP(road, out bNoneOpen);
                             //The rule to delete length will be checked when the User clicks yes to the warning about open items
-                            if (bOpenWO_SR)
+                            if (bNoneOpen)
                             {
                                 // Runs only when nothing is open. Otherwise the warning popup has
                                 // been shown and removal waits for the user's answer.
@@ -268,7 +266,6 @@ namespace Welririx.AssetManagement.Roadway
         private Result CheckForOpenWO_SR_INSP(IRoadway oRoad, out bool bNoneOpen)
         {
             Result eResult = Result.Success;
-            DBOperativeCollection ocrowcollection = new DBOperativeCollection();
             bNoneOpen = true;
 
             // The counts are zeroed first so that totals left from an earlier check are not

@@ -23,9 +23,7 @@ namespace Welririx.AssetManagement.Roadway
 
         protected override Result InitialLoad()
         {
-            Result result = base.InitialLoad();
-
-            return result;
+            return base.InitialLoad();
         }
 
 
@@ -51,9 +49,7 @@ namespace Welririx.AssetManagement.Roadway
 
         protected override Result RetrieveStateSettings()
         {
-            Result result = base.RetrieveStateSettings();
-
-            return result;
+            return base.RetrieveStateSettings();
         }
 
 
@@ -94,10 +90,10 @@ namespace Welririx.AssetManagement.Roadway
                 if ((road.ExpireDateTime == Welririx.Core.Business.NullDefault.DateTimeDefault) || (road.ExpireDateTime.Date >= ServerApplication.GetDateToday()))
                 {
                     //Check to see if the old roadway has any open Work Orders or Service Requests
-                    bool bOpenWO_SR;
-                    result += CheckForOpenWO_SR_INSP(road, out bOpenWO_SR);
+                    bool bNoneOpen;
+                    result += CheckForOpenWO_SR_INSP(road, out bNoneOpen);
                     //The rule to reverse the roadway will be checked when the User clicks yes to the warning about open items
-                    if (bOpenWO_SR)
+                    if (bNoneOpen)
                     {
                         // Runs only when no open items were found. Otherwise the popup has been
                         // opened instead.
@@ -139,7 +135,6 @@ namespace Welririx.AssetManagement.Roadway
         private Result CheckForOpenWO_SR_INSP(IRoadway oRoad, out bool bNoneOpen)
         {
             Result eResult = Result.Success;
-            DBOperativeCollection ocrowcollection = new DBOperativeCollection();
             bNoneOpen = true;
 
             // The counts are zeroed first so that values from an earlier check do not carry over.

@@ -25,9 +25,8 @@ namespace Welririx.AssetManagement.Roadway
         private void Page_Load(object sender, EventArgs e)
         {
             // A new roadway component is passed to the string lookup along with the title key.
-            string sTitle = ServerApplication.Strings.LoadLocalString("ReverseRoadwayToolPage_TabTitle",
+            HeaderTitle = ServerApplication.Strings.LoadLocalString("ReverseRoadwayToolPage_TabTitle",
                 ServerApplication.NewComponent("Welririx.AssetManagement.Roadway.Roadway", CurrentUser));
-            HeaderTitle = sTitle;
         }
 
 

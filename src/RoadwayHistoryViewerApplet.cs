@@ -100,7 +100,7 @@ namespace Welririx.AssetManagement.Roadway {
             Result res = Result.Success;
 
             try {
-                int roadwayKey = Welririx.Core.Converter.CastToInt(objKey);
+                int roadwayKey = objKey;
 
                 IRoadway roadway = this.CompList.GetByID(m_ROADWAY) as IRoadway;
                 if (roadway != null) {
@@ -180,7 +180,7 @@ namespace Welririx.AssetManagement.Roadway {
                 if (res.IsSuccess) {
                     // The navigation bar is changed only after the child view is added
                     // successfully.
-                    base.m_AssetCode = 100; //Roadway
+                    base.m_AssetCode = (int)AssetTypes.ROADWAY; //Roadway
                     System.Web.UI.Page page = this.Page as System.Web.UI.Page;
                     if (page != null) {
                         if (page.Controls.Count > 0) {

@@ -159,9 +159,9 @@ namespace Welririx.AssetManagement.Roadway
 						// backwards, a range at the start grows forwards, and any other range
 						// grows about its centre. Example: 40..70 on a 500 ft roadway has x = 70,
 						// so the start becomes 5 and the end becomes 105.
-						if(ft < 100)
+						if(ft < RoadwayAppletConstants.FT_100)
 						{
-							double x = 100-ft;
+							double x = RoadwayAppletConstants.FT_100-ft;
 							// The range ends at the roadway end, so only the start can move. It is
 							// clamped at 0, so a roadway shorter than 100 feet shows all of its
 							// length.
@@ -176,16 +176,16 @@ namespace Welririx.AssetManagement.Roadway
 								// clipped to the roadway length here; AddViewerProperties clamps
 								// EndLineage later.
 								if (startpt == 0)
-									endpt = 100;
+									endpt = RoadwayAppletConstants.FT_100;
 								else
 								{
 									startpt = Math.Max(0, startpt-x/2);
 									// The end is capped at the roadway length. If that cap was
 									// hit, the start is pulled back so the window stays 100 feet
 									// wide where the roadway allows it.
-									endpt = Math.Min(startpt+100, component.RoadwayLengthInFeet);
+									endpt = Math.Min(startpt+RoadwayAppletConstants.FT_100, component.RoadwayLengthInFeet);
 									if (endpt == component.RoadwayLengthInFeet)
-										startpt = Math.Max(0, endpt - 100);
+										startpt = Math.Max(0, endpt - RoadwayAppletConstants.FT_100);
 								}
 							}
 						}
@@ -331,9 +331,9 @@ namespace Welririx.AssetManagement.Roadway
 			Result result = Result.Success;
 			int iRoadwayAssetKey = (int)this.GetStateValue(m_SVROADWAYKEY);
 			DateTime dtViewDate = (DateTime)this.GetStateValue(m_SVVIEWDATE);
-			IRoadway collRoadway = this.NewComponent(m_ROADWAY_Moniker) as IRoadway;
-			collRoadway.AssetKey = iRoadwayAssetKey;
-			result += collRoadway.LoadByKey();
+			IRoadway roadway = this.NewComponent(m_ROADWAY_Moniker) as IRoadway;
+			roadway.AssetKey = iRoadwayAssetKey;
+			result += roadway.LoadByKey();
 			if(result.IsSuccess && !result.IsNoDataFound)
 			{
 				int width = (int)this.GetStateValue(m_SVVIEWWIDTH);
@@ -473,9 +473,9 @@ namespace Welririx.AssetManagement.Roadway
 				if (BeginFeet != null)
 				{
 					// make sure it does not exceed roadway length!
-					if (Converter.CastToDouble(BeginFeet) > collRoadway.RoadwayLengthInFeet)
+					if (Converter.CastToDouble(BeginFeet) > roadway.RoadwayLengthInFeet)
 					{
-						RWviewer.BeginLineage = collRoadway.RoadwayLengthInFeet;
+						RWviewer.BeginLineage = roadway.RoadwayLengthInFeet;
 					}
 					else
 					{
@@ -484,12 +484,12 @@ namespace Welririx.AssetManagement.Roadway
 				}
 
 
-				RWviewer.EndLineage = collRoadway.RoadwayLengthInFeet;
+				RWviewer.EndLineage = roadway.RoadwayLengthInFeet;
 				string EndFeet = (string)this.GetStateValue(m_SVTOFEET);
 				// The end is taken from state only when it is strictly inside the roadway. A
 				// stored value equal to or past the length, or missing, leaves the full roadway
 				// length.
-				if (EndFeet != null && Converter.CastToDouble(EndFeet) < collRoadway.RoadwayLengthInFeet)  //strict "<", NOT <=
+				if (EndFeet != null && Converter.CastToDouble(EndFeet) < roadway.RoadwayLengthInFeet)  //strict "<", NOT <=
 				{
 					RWviewer.EndLineage = double.Parse(EndFeet);
 				}
@@ -521,7 +521,7 @@ namespace Welririx.AssetManagement.Roadway
 					endRuler.ToString();
 				}
 
-				RWviewer.AssetDisplayName = collRoadway.ID;
+				RWviewer.AssetDisplayName = roadway.ID;
 
 				// Create the Range Description
 				string description = "";
@@ -543,14 +543,14 @@ namespace Welririx.AssetManagement.Roadway
 				}
 
 				// Expired asset check and Display text message if not active.
-				if (collRoadway.ExpireDateTime != NullDefault.DateTimeDefault && collRoadway.ExpireDateTime <= ServerApplication.GetDateToday())
+				if (roadway.ExpireDateTime != NullDefault.DateTimeDefault && roadway.ExpireDateTime <= ServerApplication.GetDateToday())
 				{
 					string ExpiredAsset = "ExpiredAsset";
 					this.LoadLocalString(ref ExpiredAsset, ExpiredAsset);
 					RWviewer.RangeDescription = RWviewer.RangeDescription + ExpiredAsset;
 				}
 
-				RWviewer.AssetKey = collRoadway.AssetKey;
+				RWviewer.AssetKey = roadway.AssetKey;
 
 			}
 			return result;
@@ -569,17 +569,17 @@ namespace Welririx.AssetManagement.Roadway
 			ArrayList list = new ArrayList(0);
 
 			// add top roadway, if any
-			int oMainRWKey = 0;
+			int mainROWPKey = 0;
 			object tmp = CurrentUser.Preferences.Get(@"Welririx8", @"Roadway", @"ROWPKey");
 			if(tmp != null)
 			{
-				oMainRWKey = (int)tmp;
+				mainROWPKey = (int)tmp;
 			}
 
 			// look for ROWPKeys up the ladder, add them to the list
-			if(oMainRWKey != 0)
+			if(mainROWPKey != 0)
 			{
-				GetAllROWPandSubROWPkeys(oMainRWKey, list);
+				GetAllROWPandSubROWPkeys(mainROWPKey, list);
 			}
 
 			// get the view group key
@@ -621,29 +621,29 @@ namespace Welririx.AssetManagement.Roadway
 			IRWAttributeCollection rwAttributeCollection = this.NewComponent(m_RWATTRIBUTECOLLECTION_Moniker) as IRWAttributeCollection;
 
 			// set criterias for roadway attribute collection
-			DBOperativeCollection rwAttributePeremeterCollection = new DBOperativeCollection();
+			DBOperativeCollection rwAttributeFilters = new DBOperativeCollection();
 			DBOperativeCollection tmpCollectionWithinDate = new DBOperativeCollection();
 			DBOperativeCollection tmpCollectionExpireOn = new DBOperativeCollection();
 
 			// linear asset control points are within roadway attribute collection in term of feet
-			rwAttributePeremeterCollection.Add(new IDOperativeByCommonID(@"AssetManagement.Roadway", @"RWAttribute.FeetFromEntity", ComparisonOperator.LessOrEqual, sToFeet));
-			rwAttributePeremeterCollection.Add(new IDOperativeByCommonID(@"AssetManagement.Roadway", @"RWAttribute.FeetToEntity", ComparisonOperator.GreaterOrEqual, sFromFeet));
-			rwAttributePeremeterCollection.Add(new IDOperativeByCommonID(@"AssetManagement.Roadway", @"RWAttribute.Roadway", ComparisonOperator.Equal, iRoadwayKey));
+			rwAttributeFilters.Add(new IDOperativeByCommonID(@"AssetManagement.Roadway", @"RWAttribute.FeetFromEntity", ComparisonOperator.LessOrEqual, sToFeet));
+			rwAttributeFilters.Add(new IDOperativeByCommonID(@"AssetManagement.Roadway", @"RWAttribute.FeetToEntity", ComparisonOperator.GreaterOrEqual, sFromFeet));
+			rwAttributeFilters.Add(new IDOperativeByCommonID(@"AssetManagement.Roadway", @"RWAttribute.Roadway", ComparisonOperator.Equal, iRoadwayKey));
 
 			// add Date Criteria
 			// 1. the effective date has to be less than the selected view date
 			// 2. the effective date that is one day export selectd view date
 			tmpCollectionWithinDate.Add(new IDOperativeByCommonID(@"AssetManagement.Roadway", @"RWAttribute.EffectiveDate", ComparisonOperator.LessOrEqual, dtViewDate.AddDays(1)));
 			tmpCollectionWithinDate.Add(new IDOperativeByCommonID(@"AssetManagement.Roadway", @"RWAttribute.EffectiveDate", ComparisonOperator.GreaterThan, true));
-			rwAttributePeremeterCollection.Add(new IDOpNestCollection(tmpCollectionWithinDate, Concatinator.And,  Concatinator.None));
+			rwAttributeFilters.Add(new IDOpNestCollection(tmpCollectionWithinDate, Concatinator.And,  Concatinator.None));
 
 			// add Es.dateTime criteria
 			tmpCollectionExpireOn.Add(new IDOperativeByCommonID(@"AssetManagement.Roadway",@"RWAttribute.ExpireDateTime", ComparisonOperator.GreaterOrEqual, dtViewDate));
 			tmpCollectionExpireOn.Add(new IDOperativeByCommonID(@"AssetManagement.Roadway",@"RWAttribute.ExpireDateTime", ComparisonOperator.GreaterThan, true));
-			rwAttributePeremeterCollection.Add(new IDOpNestCollection(tmpCollectionExpireOn, Concatinator.And, Concatinator.None));
+			rwAttributeFilters.Add(new IDOpNestCollection(tmpCollectionExpireOn, Concatinator.And, Concatinator.None));
 			
 			// LOAD the collection with these above criteria
-			rwAttributeCollection.Load( rwAttributePeremeterCollection );
+			rwAttributeCollection.Load( rwAttributeFilters );
 			foreach (IRWAttribute attr in rwAttributeCollection )
 			{
 				if (attr.SchematicIcon != @"NONE")
@@ -686,23 +686,23 @@ namespace Welririx.AssetManagement.Roadway
 					double centerFeet = (attr.FeetFromEntity + attr.FeetToEntity) / 2;
 
 					// this stores the description of the intersection
-					string intInfo = "";
+					string intersectionInfo = "";
 
 					// choose which value to show
 					if (attr.CharacterFieldValue.Length > 0)
 					{
-						intInfo = attr.CharacterFieldValue;
+						intersectionInfo = attr.CharacterFieldValue;
 					}
 					else if (attr.DateFieldValue > NullDefault.DateTimeDefault)
 					{
-						intInfo = attr.DateFieldValue.ToString();
+						intersectionInfo = attr.DateFieldValue.ToString();
 					}
 					else if (attr.FloatFieldValue > 0)
 					{
-						intInfo = attr.FloatFieldValue.ToString();
+						intersectionInfo = attr.FloatFieldValue.ToString();
 					}
 
-					RWviewer.AddIntersection(centerFeet, it, side, intInfo);
+					RWviewer.AddIntersection(centerFeet, it, side, intersectionInfo);
 
 				}
 			}
@@ -1154,21 +1154,21 @@ namespace Welririx.AssetManagement.Roadway
 
 			// Provide a addition query for roadway because, if a user query for now, no history data would be rendered.
 
-			DBOperativeCollection roadwayAssetPerimeterCollectionHistory = new DBOperativeCollection();
+			DBOperativeCollection roadwayAssetFilters = new DBOperativeCollection();
 
 			// filter out roadway other than regular due to run time performance
 			DBOperativeCollection roadwayTypeCondCollection = new DBOperativeCollection();
 
 			// add Range Criteria
-			roadwayAssetPerimeterCollectionHistory.Add(new IDOperativeByCommonID(@"AssetManagement.Roadway",@"RoadwayAsset.FeetFromEntity", ComparisonOperator.LessOrEqual, sToFeet));
-			roadwayAssetPerimeterCollectionHistory.Add(new IDOperativeByCommonID(@"AssetManagement.Roadway",@"RoadwayAsset.FeetToEntity", ComparisonOperator.GreaterOrEqual, sFromFeet));
-			roadwayAssetPerimeterCollectionHistory.Add(new IDOperativeByCommonID(@"AssetManagement.Roadway",@"RoadwayAsset.Roadway", ComparisonOperator.Equal, iRoadwayAssetKey));
+			roadwayAssetFilters.Add(new IDOperativeByCommonID(@"AssetManagement.Roadway",@"RoadwayAsset.FeetFromEntity", ComparisonOperator.LessOrEqual, sToFeet));
+			roadwayAssetFilters.Add(new IDOperativeByCommonID(@"AssetManagement.Roadway",@"RoadwayAsset.FeetToEntity", ComparisonOperator.GreaterOrEqual, sFromFeet));
+			roadwayAssetFilters.Add(new IDOperativeByCommonID(@"AssetManagement.Roadway",@"RoadwayAsset.Roadway", ComparisonOperator.Equal, iRoadwayAssetKey));
 
 			// The asset-type conditions are nested and limit the query to the listed asset types.
-			roadwayTypeCondCollection.Add(new IDOperativeByCommonID(@"AssetManagement.Roadway",@"RoadwayAsset.AssociatedAsset.AssetType.AssetType", ComparisonOperator.Equal, 100));
+			roadwayTypeCondCollection.Add(new IDOperativeByCommonID(@"AssetManagement.Roadway",@"RoadwayAsset.AssociatedAsset.AssetType.AssetType", ComparisonOperator.Equal, (int)AssetTypes.ROADWAY));
 			roadwayTypeCondCollection.Add(new IDOperativeByCommonID(@"AssetManagement.Roadway",@"RoadwayAsset.AssociatedAsset.AssetType.AssetType", ComparisonOperator.Equal, 68));
 
-			roadwayAssetPerimeterCollectionHistory.Add(new IDOpNestCollection(roadwayTypeCondCollection, Concatinator.And, Concatinator.None));
+			roadwayAssetFilters.Add(new IDOpNestCollection(roadwayTypeCondCollection, Concatinator.And, Concatinator.None));
 
 
 			// add Date Criteria
@@ -1180,16 +1180,16 @@ namespace Welririx.AssetManagement.Roadway
 			// the selected day are included.
 			tmpCollectionWithinDate.Add(new IDOperativeByCommonID(@"AssetManagement.Roadway",@"RoadwayAsset.EffectiveDate", ComparisonOperator.LessOrEqual, dtViewDate.AddDays(1)));
 			tmpCollectionWithinDate.Add(new IDOperativeByCommonID(@"AssetManagement.Roadway",@"RoadwayAsset.EffectiveDate", ComparisonOperator.GreaterThan, true));
-			roadwayAssetPerimeterCollectionHistory.Add(new IDOpNestCollection(tmpCollectionWithinDate, Concatinator.And,  Concatinator.None));
+			roadwayAssetFilters.Add(new IDOpNestCollection(tmpCollectionWithinDate, Concatinator.And,  Concatinator.None));
 
 			// add Es.dateTime criteria
 			tmpCollectionExpireOn.Add(new IDOperativeByCommonID(@"AssetManagement.Roadway",@"RoadwayAsset.ExpireDateTime", ComparisonOperator.GreaterOrEqual, dtViewDate));
 			tmpCollectionExpireOn.Add(new IDOperativeByCommonID(@"AssetManagement.Roadway",@"RoadwayAsset.ExpireDateTime", ComparisonOperator.GreaterThan, true));
-			roadwayAssetPerimeterCollectionHistory.Add(new IDOpNestCollection(tmpCollectionExpireOn, Concatinator.And, Concatinator.None));
+			roadwayAssetFilters.Add(new IDOpNestCollection(tmpCollectionExpireOn, Concatinator.And, Concatinator.None));
 
 
 			// load the collection with these above criteria
-			roadwayAssetCollection.Load(roadwayAssetPerimeterCollectionHistory);
+			roadwayAssetCollection.Load(roadwayAssetFilters);
 			foreach (AssetManagement.Roadway.IRoadwayAsset roadwayAsset in roadwayAssetCollection)
 			{
 				if (roadwayAsset.SchematicIcon != @"NONE")

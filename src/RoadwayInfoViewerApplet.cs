@@ -142,7 +142,7 @@ namespace Welririx.AssetManagement.Roadway
         base.InitInfoViewer(objKey, m_ASSET);
 
         // Find sub-componets
-        int key = Converter.CastToInt(objKey);
+        int key = objKey;
 
         IRoadway roadway = (IRoadway)base.CompList.GetByID(m_ASSET);
         roadway.AssetKey = key;
@@ -301,7 +301,7 @@ namespace Welririx.AssetManagement.Roadway
         {
           // The asset type is set to 100 before the access check, so the forms rights are
           // evaluated for roadways.
-          asset.AssetType.AssetType = 100;
+          asset.AssetType.AssetType = (int)AssetTypes.ROADWAY;
           result = result + base.ManageTheFormsAccessRights(asset, out bOpenViewer);
         }
 
@@ -311,7 +311,7 @@ namespace Welririx.AssetManagement.Roadway
           // The child applet receives the arguments in this fixed order: key, start, end, width,
           // view date.
           result = result + base.AddChildApplet("Welririx.AssetManagement.Roadway.ViewerCreatorApplet", ref childError, null, null, new object[5] { key, startpoint, endpoint, iViewWidth, dtViewDate });
-          base.m_AssetCode = 100;
+          base.m_AssetCode = (int)AssetTypes.ROADWAY;
 
           var nextPrev = this.GetStateValue("noNextPrev");
           // The value is absent unless the five-argument InitView stored it, so null means the
@@ -333,24 +333,24 @@ namespace Welririx.AssetManagement.Roadway
               {
                 // When the flag is set, both next-asset and previous-asset buttons are taken off
                 // the navigation bar.
-                var naviBar = ((Page)this.Page).FindNaviBar();
+                var naviBar = this.Page.FindNaviBar();
                 if (naviBar != null)
                 {
-                  Button next = null;
                   Button prev = null;
+                  Button next = null;
                   foreach (Button button in naviBar.Items)
                   {
                     if (button.PredefinedType == Button.PredefinedButtons.NextAsset)
-                      prev = button;
+                      next = button;
 
                     if (button.PredefinedType == Button.PredefinedButtons.PrevAsset)
-                      next = button;
+                      prev = button;
                   }
-                  if (next != null)
-                    naviBar.Items.Remove(next);
-
                   if (prev != null)
                     naviBar.Items.Remove(prev);
+
+                  if (next != null)
+                    naviBar.Items.Remove(next);
                 }
               }
             }
@@ -703,14 +703,14 @@ namespace Welririx.AssetManagement.Roadway
     {
       Result result = Result.Success;
 
-      string rslt = string.Empty;
+      string answer = string.Empty;
       if (vals[0] != null)
       {
-        rslt = Converter.CastToString(vals[0]);
+        answer = Converter.CastToString(vals[0]);
       }
 
       // The comparison ignores case, so "Yes", "YES" and "yes" all proceed.
-      if (rslt.ToUpper() == "YES")
+      if (answer.ToUpper() == "YES")
       {
         int key = (int)base.GetStateValue("RoadwayKey");
 
@@ -765,9 +765,9 @@ namespace Welririx.AssetManagement.Roadway
       result += rw.LoadByKey();
       if (result.IsSuccess && !result.IsNoDataFound)
       {
-        DateTime newExpDate = rw.ExpireDateTime;
+        DateTime expireDate = rw.ExpireDateTime;
 
-        if (newExpDate == NullDefault.DateTimeDefault)
+        if (expireDate == NullDefault.DateTimeDefault)
         {
           // The confirmation page is reached through a path relative to this applet's page folder.
           result = this.OpenModalWindow(this.PagePath + "/" + @"../AssetManagementApplet/AssetExpireConfirm.aspx", 400, 350, "Asset Expire Confirm");
@@ -863,8 +863,7 @@ namespace Welririx.AssetManagement.Roadway
     {
       int key = (int)base.GetStateValue("RoadwayKey");
 
-      Result rslt = base.CallChildApplet("Welririx.AssetManagement.Roadway.RWCreateServiceInspApplet", null, key);
-      return rslt;
+      return base.CallChildApplet("Welririx.AssetManagement.Roadway.RWCreateServiceInspApplet", null, key);
     }
 
     public Result CreateRWWORule()
@@ -872,8 +871,7 @@ namespace Welririx.AssetManagement.Roadway
       int key = (int)base.GetStateValue("RoadwayKey");
 
       // The empty string is the first argument ahead of the key. OnCreateWO passes the same order.
-      Result rslt = base.CallChildApplet("Welririx.WorkManagement.CreateWorkOrderApplet", null, "", key);
-      return rslt;
+      return base.CallChildApplet("Welririx.WorkManagement.CreateWorkOrderApplet", null, "", key);
     }
     #endregion
 

@@ -39,8 +39,7 @@ namespace Welririx.AssetManagement.Roadway
 		{
 			// The tab title is a localized string keyed by "RoadwayInspObsInfo_TabTitle", resolved
 			// against a Roadway component created for the current user.
-			string headerTitle = ServerApplication.Strings.LoadLocalString("RoadwayInspObsInfo_TabTitle", ServerApplication.NewComponent("Welririx.AssetManagement.Roadway.Roadway", base.CurrentUser));
-			this.HeaderTitle = headerTitle;
+			this.HeaderTitle = ServerApplication.Strings.LoadLocalString("RoadwayInspObsInfo_TabTitle", ServerApplication.NewComponent("Welririx.AssetManagement.Roadway.Roadway", base.CurrentUser));
 		}
 
 		/// <summary>

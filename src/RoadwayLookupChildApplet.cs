@@ -50,7 +50,7 @@ namespace Welririx.AssetManagement.Roadway
 					{
                         // Parameters are sent as one "name=value|..." string with asset type 100,
                         // e.g. "AssetKey=7|AssetType=100|FeetFromEntity=0|FeetToEntity=500".
-                        string sParam = "AssetKey=" + (int)key + "|AssetType=" + 100;
+                        string sParam = "AssetKey=" + (int)key + "|AssetType=" + (int)AssetTypes.ROADWAY;
                         sParam += "|FeetFromEntity=" + aRow.Cells[5].Value;
                         sParam += "|FeetToEntity=" + aRow.Cells[6].Value;
 

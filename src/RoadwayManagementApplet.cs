@@ -225,8 +225,7 @@ namespace Welririx.AssetManagement.Roadway
 
 		public Result RefreshRoadwayTypesRule(params object[] temps)
 		{
-			Result res = this.LoadChildNodes("RWTroot");
-			return res;
+			return this.LoadChildNodes("RWTroot");
 		}
 
 		public Result RefreshFromChildAppletRule(params object[] temps)
@@ -383,25 +382,25 @@ namespace Welririx.AssetManagement.Roadway
 						{
 							// The delete runs inside a named transaction. It is committed only on
 							// success and rolled back on a failed result or an exception.
-							res += ((IComponent)rwType).BeginTransaction("DeleteRoadway");
+							res += rwType.BeginTransaction("DeleteRoadway");
 							try
 							{
-								res += ((IComponent)rwType).Delete();
+								res += rwType.Delete();
 								if (res.IsSuccess)
 								{
-									res += ((IComponent)rwType).CommitTransaction("DeleteRoadway");
+									res += rwType.CommitTransaction("DeleteRoadway");
 
 									//Refresh tree
 									res += (this.LoadChildNodes("RWTroot"));
 								}
 								else
 								{
-									res += ((IComponent)rwType).RollBackTransaction("DeleteRoadway");
+									res += rwType.RollBackTransaction("DeleteRoadway");
 								}
 							}
 							catch
 							{
-								res += ((IComponent)rwType).RollBackTransaction("DeleteRoadway");
+								res += rwType.RollBackTransaction("DeleteRoadway");
 							}
 						}
                         else if (res.IsSuccess)
@@ -944,11 +943,11 @@ namespace Welririx.AssetManagement.Roadway
 		{
 			Result res = Result.Success;
 
-			IRoadwayROWPCollection childJoints = (IRoadwayROWPCollection)NewComponent(RoadwayROWPCollection.ComponentName);
-			childJoints.ROWPParent = parentROWP.ROWPKey;
-			childJoints.Load();
+			IRoadwayROWPCollection childROWPs = (IRoadwayROWPCollection)NewComponent(RoadwayROWPCollection.ComponentName);
+			childROWPs.ROWPParent = parentROWP.ROWPKey;
+			childROWPs.Load();
 
-			foreach (IRoadwayROWP child in childJoints)
+			foreach (IRoadwayROWP child in childROWPs)
 			{
 				res += CascadeDeleteROWP(child);
 			}
@@ -1332,7 +1331,7 @@ namespace Welririx.AssetManagement.Roadway
 				}
 				else if (sNodeId.IndexOf("Roadway.") == 0)
 				{
-					this.LoadActivityNode(sNodeId, sNodeId.Substring(sNodeId.IndexOf(".") + 1));
+					this.LoadRoadwayTypeCategoryNodes(sNodeId, sNodeId.Substring(sNodeId.IndexOf(".") + 1));
 				}
 				else if (sNodeId.IndexOf("ROWP.") == 0)
 				{
@@ -1395,10 +1394,10 @@ namespace Welririx.AssetManagement.Roadway
 				if (sNodeId.IndexOf("Elements.") == 0)
 				{
 					//example: Elements.Key1
-					string elementTypeKey = sNodeId.Substring(sNodeId.IndexOf(".") + 1);
+					string roadwayTypeKey = sNodeId.Substring(sNodeId.IndexOf(".") + 1);
 
 					IRoadwayType rwType = (IRoadwayType)NewComponent(RoadwayType.ComponentName);
-					rwType.RoadwayTypeKey = Int32.Parse(elementTypeKey);
+					rwType.RoadwayTypeKey = Int32.Parse(roadwayTypeKey);
 					rwType.Load();
 
 					this.ShowElementTypeGrid(rwType);
@@ -1406,10 +1405,10 @@ namespace Welririx.AssetManagement.Roadway
 				else if (sNodeId.IndexOf("Markings.") == 0)
 				{
 					//example: Markings.Key1
-					string elementTypeKey = sNodeId.Substring(sNodeId.IndexOf(".") + 1);
+					string roadwayTypeKey = sNodeId.Substring(sNodeId.IndexOf(".") + 1);
 
 					IRoadwayType rwType = (IRoadwayType)NewComponent(RoadwayType.ComponentName);
-					rwType.RoadwayTypeKey = Int32.Parse(elementTypeKey);
+					rwType.RoadwayTypeKey = Int32.Parse(roadwayTypeKey);
 					rwType.Load();
 
 					this.ShowRoadwayMarkingTypeGrid(rwType);
@@ -1417,10 +1416,10 @@ namespace Welririx.AssetManagement.Roadway
 				else if (sNodeId.IndexOf("Lanes.") == 0)
 				{
 					//example: Lanes.Key1
-					string elementTypeKey = sNodeId.Substring(sNodeId.IndexOf(".") + 1);
+					string roadwayTypeKey = sNodeId.Substring(sNodeId.IndexOf(".") + 1);
 
 					IRoadwayType rwType = (IRoadwayType)NewComponent(RoadwayType.ComponentName);
-					rwType.RoadwayTypeKey = Int32.Parse(elementTypeKey);
+					rwType.RoadwayTypeKey = Int32.Parse(roadwayTypeKey);
 					rwType.Load();
 
 					this.ShowRoadwayLaneTypeGrid(rwType);
@@ -1428,10 +1427,10 @@ namespace Welririx.AssetManagement.Roadway
 				else if (sNodeId.IndexOf("Attributes.") == 0)
 				{
 					//example: Attributes.Key1
-					string elementTypeKey = sNodeId.Substring(sNodeId.IndexOf(".") + 1);
+					string roadwayTypeKey = sNodeId.Substring(sNodeId.IndexOf(".") + 1);
 
 					IRoadwayType rwType = (IRoadwayType)NewComponent(RoadwayType.ComponentName);
-					rwType.RoadwayTypeKey = Int32.Parse(elementTypeKey);
+					rwType.RoadwayTypeKey = Int32.Parse(roadwayTypeKey);
 					rwType.Load();
 
 					this.ShowRoadwayAttributeTypeGrid(rwType);
@@ -1439,10 +1438,10 @@ namespace Welririx.AssetManagement.Roadway
 				else if (sNodeId.IndexOf("Assets.") == 0)
 				{
 					//example: Assets.Key1
-					string elementTypeKey = sNodeId.Substring(sNodeId.IndexOf(".") + 1);
+					string roadwayTypeKey = sNodeId.Substring(sNodeId.IndexOf(".") + 1);
 
 					IRoadwayType rwType = (IRoadwayType)NewComponent(RoadwayType.ComponentName);
-					rwType.RoadwayTypeKey = Int32.Parse(elementTypeKey);
+					rwType.RoadwayTypeKey = Int32.Parse(roadwayTypeKey);
 					rwType.Load();
 
 					this.ShowRoadwayAssetTypeGrid(rwType);
@@ -1505,10 +1504,10 @@ namespace Welririx.AssetManagement.Roadway
 
 		/// <summary>
 		/// Adds the fixed category nodes under a roadway type. Each id is
-		/// "&lt;Category&gt;.&lt;roadwayKey&gt;", and that form is what the Create…Rule methods
+		/// "&lt;Category&gt;.&lt;roadwayTypeKey&gt;", and that form is what the Create…Rule methods
 		/// parse with the text after the first dot.
 		/// </summary>
-		private void LoadActivityNode(string sNodeId, string roadwayKey)
+		private void LoadRoadwayTypeCategoryNodes(string sNodeId, string roadwayTypeKey)
 		{
 			//only show inside of roadway type
 			if (sNodeId.IndexOf("Roadway.") == 0)
@@ -1516,7 +1515,7 @@ namespace Welririx.AssetManagement.Roadway
 				this.Page.AddCommand(new CmdResetNode(IDC_ROADWAY_TYPE_TREE, sNodeId));
 
 				//Assets
-				string assetId = "Assets." + roadwayKey;
+				string assetId = "Assets." + roadwayTypeKey;
 				MenuCommandCollection oCommands = new MenuCommandCollection();
 				oCommands.Add(new MenuCommand(this.IDS_CREATE_ASSET_TYPE, "CreateAssetTypeRule"));
 				CmdAddTreeContextMenuCommands oChildMenu = new CmdAddTreeContextMenuCommands(IDC_ROADWAY_TYPE_TREE,
@@ -1533,7 +1532,7 @@ namespace Welririx.AssetManagement.Roadway
 				this.Page.AddCommand(oChildMenu);
 
 				//Attributes
-				string attrId = "Attributes." + roadwayKey;
+				string attrId = "Attributes." + roadwayTypeKey;
 				oCommands = new MenuCommandCollection();
 				oCommands.Add(new MenuCommand(this.IDS_CREATE_ATTRIBUTE_TYPE, "CreateAttributeTypeRule"));
 				oChildMenu = new CmdAddTreeContextMenuCommands(IDC_ROADWAY_TYPE_TREE,
@@ -1550,7 +1549,7 @@ namespace Welririx.AssetManagement.Roadway
 				this.Page.AddCommand(oChildMenu);
 
 				//Elements
-				string elementId = "Elements." + roadwayKey;
+				string elementId = "Elements." + roadwayTypeKey;
 				oCommands = new MenuCommandCollection();
 				oCommands.Add(new MenuCommand(this.IDS_CREATE_ELEMENT_TYPE, "CreateElementTypeRule"));
 				oChildMenu = new CmdAddTreeContextMenuCommands(IDC_ROADWAY_TYPE_TREE,
@@ -1567,7 +1566,7 @@ namespace Welririx.AssetManagement.Roadway
 				this.Page.AddCommand(oChildMenu);
 
 				//Lanes
-				string laneId = "Lanes." + roadwayKey;
+				string laneId = "Lanes." + roadwayTypeKey;
 				oCommands = new MenuCommandCollection();
 				oCommands.Add(new MenuCommand(this.IDS_CREATE_LANE_TYPE, "CreateLaneTypeRule"));
 				oChildMenu = new CmdAddTreeContextMenuCommands(IDC_ROADWAY_TYPE_TREE,
@@ -1584,7 +1583,7 @@ namespace Welririx.AssetManagement.Roadway
 				this.Page.AddCommand(oChildMenu);
 
 				//Markings
-				string markingId = "Markings." + roadwayKey;
+				string markingId = "Markings." + roadwayTypeKey;
 				oCommands = new MenuCommandCollection();
 				oCommands.Add(new MenuCommand(this.IDS_CREATE_MARKING_TYPE, "CreateMarkingTypeRule"));
 				oChildMenu = new CmdAddTreeContextMenuCommands(IDC_ROADWAY_TYPE_TREE,
@@ -1602,7 +1601,7 @@ namespace Welririx.AssetManagement.Roadway
 
 				// Unlike the other categories, the ROWP node is not marked as having no more
 				// nodes, because it can expand into right-of-way positions.
-				string rowpId = "ROWP." + roadwayKey;
+				string rowpId = "ROWP." + roadwayTypeKey;
 				oCommands = new MenuCommandCollection();
 				oCommands.Add(new MenuCommand(this.IDS_CREATE_ROWP_TYPE, "CreateROWPTypeRule"));
 				oChildMenu = new CmdAddTreeContextMenuCommands(IDC_ROADWAY_TYPE_TREE,
@@ -1635,14 +1634,14 @@ namespace Welririx.AssetManagement.Roadway
 				topLevel = true;
 			}
 
-			IRoadwayROWPCollection rowpJoints = (IRoadwayROWPCollection)NewComponent(RoadwayROWPCollection.ComponentName);
+			IRoadwayROWPCollection rowps = (IRoadwayROWPCollection)NewComponent(RoadwayROWPCollection.ComponentName);
 
 			if (topLevel)
 			{
-				rowpJoints.RoadwayType = System.Int32.Parse(roadwayTypeKey);
-				rowpJoints.Load();
+				rowps.RoadwayType = System.Int32.Parse(roadwayTypeKey);
+				rowps.Load();
 
-				foreach (IRoadwayROWP rowp in rowpJoints)
+				foreach (IRoadwayROWP rowp in rowps)
 				{
 					// At the top level, only positions whose parent key is 1 are shown. All other
 					// positions of the roadway type are left to be found by expanding their parent
@@ -1672,9 +1671,9 @@ namespace Welririx.AssetManagement.Roadway
 				// For a nested id such as "ROWP.12.345", the parent key is the text after the last
 				// dot, 345.
 				int rowpParent = Int32.Parse(sNodeId.Substring(sNodeId.LastIndexOf(".") + 1));
-				rowpJoints.ROWPParent = rowpParent;
-				rowpJoints.Load();
-				foreach (IRoadwayROWP rowp in rowpJoints)
+				rowps.ROWPParent = rowpParent;
+				rowps.Load();
+				foreach (IRoadwayROWP rowp in rowps)
 				{
 					// Here roadwayTypeKey is the text after "ROWP.", for example "12.345". Only
 					// its part before the first dot is kept, so child ids stay in the form
@@ -1730,8 +1729,7 @@ namespace Welririx.AssetManagement.Roadway
 
 		public Result RefreshGrid(string grid)
 		{
-			Result res = this.Page.AddCommand(new CmdModifyGrid(grid));
-			return res;
+			return this.Page.AddCommand(new CmdModifyGrid(grid));
 		}
 
 		/// <summary>
@@ -1932,20 +1930,20 @@ namespace Welririx.AssetManagement.Roadway
 			Result res = Result.NoDataFound;
 
 			// Load and set ROWP means required
-			IRoadwayROWPCollection ats = (IRoadwayROWPCollection)NewComponent(RoadwayROWPCollection.ComponentName);
-			ats.RoadwayType = rwType.RoadwayTypeKey;
+			IRoadwayROWPCollection rowps = (IRoadwayROWPCollection)NewComponent(RoadwayROWPCollection.ComponentName);
+			rowps.RoadwayType = rwType.RoadwayTypeKey;
 			// A parent of 0 comes from top-level ROWP nodes. Otherwise the grid lists the children
 			// of that position.
-			ats.ROWPParent = parentROWP;
-			ats.Load();
+			rowps.ROWPParent = parentROWP;
+			rowps.Load();
 
-			IRoadwayROWPCollection curAts = (IRoadwayROWPCollection)CompList.GetByID("ROWPTypes");
-			if (curAts != null)
+			IRoadwayROWPCollection curRowps = (IRoadwayROWPCollection)CompList.GetByID("ROWPTypes");
+			if (curRowps != null)
 			{
-				CompList.Remove(curAts, "ROWPTypes");
+				CompList.Remove(curRowps, "ROWPTypes");
 			}
 
-			CompList.Add(ats, "ROWPTypes");
+			CompList.Add(rowps, "ROWPTypes");
 
 			SwapView("UserControlContainer1", PagePath + "/ROWPGrid.ascx");
 		}

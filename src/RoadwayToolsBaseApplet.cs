@@ -43,7 +43,7 @@ namespace Welririx.AssetManagement.Roadway
             {
                 // The key is scoped by applet instance so that two open instances do not overwrite
                 // each other's popup source control.
-                return ((Context)this.VContext).InstanceId + "_SOURCE";
+                return this.VContext.InstanceId + "_SOURCE";
             }
         }
 
@@ -289,12 +289,12 @@ namespace Welririx.AssetManagement.Roadway
                 pDBOper.Add(new IDOperativeByCommonID("CDR.Use", "UseApplication.Asset.AssetKey", ComparisonOperator.EqualTo, RoadwayKey));
                 pDBOper.Add(new IDOperativeByCommonID("CDR.Use", "UseApplication.ProcessState.IsCompletedProcessState", ComparisonOperator.EqualTo, "N"));
 
-                IUseApplicationCollection undocollection = this.NewComponent<IUseApplicationCollection>();
+                IUseApplicationCollection openApps = this.NewComponent<IUseApplicationCollection>();
                 // The second argument to Load is true here, while the building, licence, case,
                 // planning and project direct loads pass no second argument.
-                r += undocollection.Load(pDBOper, true);
+                r += openApps.Load(pDBOper, true);
 
-                this.m_iOpenUsePermit = this.m_iOpenUsePermit + undocollection.Count;
+                this.m_iOpenUsePermit = this.m_iOpenUsePermit + openApps.Count;
 
                 //Account for other affected uses
                 pDBOper = new DBOperativeCollection();
@@ -304,12 +304,12 @@ namespace Welririx.AssetManagement.Roadway
                 pDBOper.Add(new IDOperativeByCommonID("CDR.Use", "AssociatedProperty.Asset.AssetKey", ComparisonOperator.EqualTo, RoadwayKey));
                 pDBOper.Add(new IDOperativeByCommonID("CDR.Use", "AssociatedProperty.UseApplication.ProcessState.IsCompletedProcessState", ComparisonOperator.EqualTo, "N"));
 
-                CDR.Use.IAssociatedPropertyCollection undocollection2 = this.NewComponent<CDR.Use.IAssociatedPropertyCollection>();
-                r += undocollection2.Load(pDBOper, true);
+                CDR.Use.IAssociatedPropertyCollection assocProps = this.NewComponent<CDR.Use.IAssociatedPropertyCollection>();
+                r += assocProps.Load(pDBOper, true);
 
 
                 List<Int32> iLookupPermits = new List<Int32>();
-                foreach (CDR.Use.IAssociatedProperty hLocation in undocollection2)
+                foreach (CDR.Use.IAssociatedProperty hLocation in assocProps)
                 {
                     // A use application can match several non-linked associated properties on this
                     // road; each key is counted once here. Applications already counted by the
@@ -338,10 +338,10 @@ namespace Welririx.AssetManagement.Roadway
                 pDBOper.Add(new IDOperativeByCommonID("CDR.Building", "BuildingApplication.Asset.AssetKey", ComparisonOperator.EqualTo, RoadwayKey));
                 pDBOper.Add(new IDOperativeByCommonID("CDR.Building", "BuildingApplication.ProcessState.IsCompletedProcessState", ComparisonOperator.EqualTo, "N"));
 
-                IBuildingApplicationCollection undocollection = this.NewComponent<IBuildingApplicationCollection>();
-                r += undocollection.Load(pDBOper);
+                IBuildingApplicationCollection openApps = this.NewComponent<IBuildingApplicationCollection>();
+                r += openApps.Load(pDBOper);
 
-                this.m_iOpenCDRBuilding = this.m_iOpenCDRBuilding + undocollection.Count;
+                this.m_iOpenCDRBuilding = this.m_iOpenCDRBuilding + openApps.Count;
 
                 //Account for other affected buildings
                 pDBOper = new DBOperativeCollection();
@@ -351,12 +351,12 @@ namespace Welririx.AssetManagement.Roadway
                 pDBOper.Add(new IDOperativeByCommonID("CDR.Building", "AssociatedProperty.Asset.AssetKey", ComparisonOperator.EqualTo, RoadwayKey));
                 pDBOper.Add(new IDOperativeByCommonID("CDR.Building", "AssociatedProperty.BuildingApplication.ProcessState.IsCompletedProcessState", ComparisonOperator.EqualTo, "N"));
 
-                CDR.Building.IAssociatedPropertyCollection undocollection2 = this.NewComponent<CDR.Building.IAssociatedPropertyCollection>();
-                r += undocollection2.Load(pDBOper, true);
+                CDR.Building.IAssociatedPropertyCollection assocProps = this.NewComponent<CDR.Building.IAssociatedPropertyCollection>();
+                r += assocProps.Load(pDBOper, true);
 
 
                 List<Int32> iLookupPermits = new List<Int32>();
-                foreach (CDR.Building.IAssociatedProperty hLocation in undocollection2)
+                foreach (CDR.Building.IAssociatedProperty hLocation in assocProps)
                 {
                     // Deduplicates by building application key so that several associated
                     // properties of the same application on this road add one, not many. Overlap
@@ -385,10 +385,10 @@ namespace Welririx.AssetManagement.Roadway
                 pDBOper.Add(new IDOperativeByCommonID("CDR.BusinessLicense", "LicenseApplication.Asset.AssetKey", ComparisonOperator.EqualTo, RoadwayKey));
                 pDBOper.Add(new IDOperativeByCommonID("CDR.BusinessLicense", "LicenseApplication.ProcessState.IsCompletedProcessState", ComparisonOperator.EqualTo, "N"));
 
-                ILicenseApplicationCollection undocollection = this.NewComponent<ILicenseApplicationCollection>();
-                r += undocollection.Load(pDBOper);
+                ILicenseApplicationCollection openApps = this.NewComponent<ILicenseApplicationCollection>();
+                r += openApps.Load(pDBOper);
 
-                this.m_iOpenCDRLicense = this.m_iOpenCDRLicense + undocollection.Count;
+                this.m_iOpenCDRLicense = this.m_iOpenCDRLicense + openApps.Count;
 
 
                 //Account for other affected businesses
@@ -399,12 +399,12 @@ namespace Welririx.AssetManagement.Roadway
                 pDBOper.Add(new IDOperativeByCommonID("CDR.BusinessLicense", "AssociatedProperty.Asset.AssetKey", ComparisonOperator.EqualTo, RoadwayKey));
                 pDBOper.Add(new IDOperativeByCommonID("CDR.BusinessLicense", "AssociatedProperty.LicenseApplication.ProcessState.IsCompletedProcessState", ComparisonOperator.EqualTo, "N"));
 
-                CDR.BusinessLicense.IAssociatedPropertyCollection undocollection2 = this.NewComponent<CDR.BusinessLicense.IAssociatedPropertyCollection>();
-                r += undocollection2.Load(pDBOper, true);
+                CDR.BusinessLicense.IAssociatedPropertyCollection assocProps = this.NewComponent<CDR.BusinessLicense.IAssociatedPropertyCollection>();
+                r += assocProps.Load(pDBOper, true);
 
 
                 List<Int32> iLookupPermits = new List<Int32>();
-                foreach (CDR.BusinessLicense.IAssociatedProperty hLocation in undocollection2)
+                foreach (CDR.BusinessLicense.IAssociatedProperty hLocation in assocProps)
                 {
                     // Deduplicates by licence key, one per application, however many of its
                     // associated properties sit on this road.
@@ -432,10 +432,10 @@ namespace Welririx.AssetManagement.Roadway
                 pDBOper.Add(new IDOperativeByCommonID("CDR.CodeEnforcement", "Case.Asset.AssetKey", ComparisonOperator.EqualTo, RoadwayKey));
                 pDBOper.Add(new IDOperativeByCommonID("CDR.CodeEnforcement", "Case.ProcessState.IsCompletedProcessState", ComparisonOperator.EqualTo, "N"));
 
-                ICaseCollection undocollection = this.NewComponent<ICaseCollection>();
-                r += undocollection.Load(pDBOper);
+                ICaseCollection openApps = this.NewComponent<ICaseCollection>();
+                r += openApps.Load(pDBOper);
 
-                this.m_iOpenCDRCase = this.m_iOpenCDRCase + undocollection.Count;
+                this.m_iOpenCDRCase = this.m_iOpenCDRCase + openApps.Count;
 
 
                 //Account for other affected cases
@@ -446,12 +446,12 @@ namespace Welririx.AssetManagement.Roadway
                 pDBOper.Add(new IDOperativeByCommonID("CDR.CodeEnforcement", "AssociatedProperty.Asset.AssetKey", ComparisonOperator.EqualTo, RoadwayKey));
                 pDBOper.Add(new IDOperativeByCommonID("CDR.CodeEnforcement", "AssociatedProperty.Case.ProcessState.IsCompletedProcessState", ComparisonOperator.EqualTo, "N"));
 
-                CDR.CodeEnforcement.IAssociatedPropertyCollection undocollection2 = this.NewComponent<CDR.CodeEnforcement.IAssociatedPropertyCollection>();
-                r += undocollection2.Load(pDBOper, true);
+                CDR.CodeEnforcement.IAssociatedPropertyCollection assocProps = this.NewComponent<CDR.CodeEnforcement.IAssociatedPropertyCollection>();
+                r += assocProps.Load(pDBOper, true);
 
 
                 List<Int32> iLookupPermits = new List<Int32>();
-                foreach (CDR.CodeEnforcement.IAssociatedProperty hLocation in undocollection2)
+                foreach (CDR.CodeEnforcement.IAssociatedProperty hLocation in assocProps)
                 {
                     // Deduplicates by case key; a case with three non-linked properties on this
                     // road adds 1, not 3.
@@ -478,10 +478,10 @@ namespace Welririx.AssetManagement.Roadway
                 pDBOper.Add(new IDOperativeByCommonID("CDR.Planning", "PlanningApplication.Asset.AssetKey", ComparisonOperator.EqualTo, RoadwayKey));
                 pDBOper.Add(new IDOperativeByCommonID("CDR.Planning", "PlanningApplication.ProcessState.IsCompletedProcessState", ComparisonOperator.EqualTo, "N"));
 
-                IPlanningApplicationCollection undocollection = this.NewComponent<IPlanningApplicationCollection>();
-                r += undocollection.Load(pDBOper);
+                IPlanningApplicationCollection openApps = this.NewComponent<IPlanningApplicationCollection>();
+                r += openApps.Load(pDBOper);
 
-                this.m_iOpenCDRPlanning = this.m_iOpenCDRPlanning + undocollection.Count;
+                this.m_iOpenCDRPlanning = this.m_iOpenCDRPlanning + openApps.Count;
 
 
                 //Account for other affected planning apps
@@ -492,12 +492,12 @@ namespace Welririx.AssetManagement.Roadway
                 pDBOper.Add(new IDOperativeByCommonID("CDR.Planning", "AssociatedProperty.Asset.AssetKey", ComparisonOperator.EqualTo, RoadwayKey));
                 pDBOper.Add(new IDOperativeByCommonID("CDR.Planning", "AssociatedProperty.PlanningApplication.ProcessState.IsCompletedProcessState", ComparisonOperator.EqualTo, "N"));
 
-                CDR.Planning.IAssociatedPropertyCollection undocollection2 = this.NewComponent<CDR.Planning.IAssociatedPropertyCollection>();
-                r += undocollection2.Load(pDBOper, true);
+                CDR.Planning.IAssociatedPropertyCollection assocProps = this.NewComponent<CDR.Planning.IAssociatedPropertyCollection>();
+                r += assocProps.Load(pDBOper, true);
 
 
                 List<Int32> iLookupPermits = new List<Int32>();
-                foreach (CDR.Planning.IAssociatedProperty hLocation in undocollection2)
+                foreach (CDR.Planning.IAssociatedProperty hLocation in assocProps)
                 {
                     // Deduplicates by planning application key before adding to the count.
                     if (!iLookupPermits.Contains(hLocation.PlanningApplication.PlanningApplicationKey))
@@ -523,10 +523,10 @@ namespace Welririx.AssetManagement.Roadway
                 pDBOper.Add(new IDOperativeByCommonID("CDR.Project", "ProjectApplication.Asset.AssetKey", ComparisonOperator.EqualTo, RoadwayKey));
                 pDBOper.Add(new IDOperativeByCommonID("CDR.Project", "ProjectApplication.ProcessState.IsCompletedProcessState", ComparisonOperator.EqualTo, "N"));
 
-                IProjectApplicationCollection undocollection = this.NewComponent<IProjectApplicationCollection>();
-                r += undocollection.Load(pDBOper);
+                IProjectApplicationCollection openApps = this.NewComponent<IProjectApplicationCollection>();
+                r += openApps.Load(pDBOper);
 
-                this.m_iOpenCDRProject = this.m_iOpenCDRProject + undocollection.Count;
+                this.m_iOpenCDRProject = this.m_iOpenCDRProject + openApps.Count;
 
 
                 //Account for other affected projects
@@ -537,12 +537,12 @@ namespace Welririx.AssetManagement.Roadway
                 pDBOper.Add(new IDOperativeByCommonID("CDR.Project", "AssociatedProperty.Asset.AssetKey", ComparisonOperator.EqualTo, RoadwayKey));
                 pDBOper.Add(new IDOperativeByCommonID("CDR.Project", "AssociatedProperty.ProjectApplication.ProcessState.IsCompletedProcessState", ComparisonOperator.EqualTo, "N"));
 
-                CDR.Project.IAssociatedPropertyCollection undocollection2 = this.NewComponent<CDR.Project.IAssociatedPropertyCollection>();
-                r += undocollection2.Load(pDBOper, true);
+                CDR.Project.IAssociatedPropertyCollection assocProps = this.NewComponent<CDR.Project.IAssociatedPropertyCollection>();
+                r += assocProps.Load(pDBOper, true);
 
 
                 List<Int32> iLookupPermits = new List<Int32>();
-                foreach (CDR.Project.IAssociatedProperty hLocation in undocollection2)
+                foreach (CDR.Project.IAssociatedProperty hLocation in assocProps)
                 {
                     // Deduplicates by project application key before adding to the count.
                     if (!iLookupPermits.Contains(hLocation.ProjectApplication.ProjectApplicationKey))
@@ -579,7 +579,7 @@ namespace Welririx.AssetManagement.Roadway
             r = CallChildApplet("Welririx.AssetManagement.AssetControlLookupApplet",
                                 new EventDelegate(RoadwayPopupClosed),
                                 pOpers,
-                                100,
+                                (int)AssetTypes.ROADWAY,
                                 this.PagePath + "/../../AssetManagement/AssetManagementApplet/AssetControl/AssetControlLookup_Linear.ascx",
                                 "Roadway");
 

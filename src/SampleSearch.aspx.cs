@@ -50,9 +50,8 @@ namespace Welririx.AssetManagement.Roadway
 		private void Page_Load(object sender, System.EventArgs e)
 		{
 			// Put user code to initialize the page here
-			string Title = Welririx.Core.ServerApplication.Strings.LoadLocalString("SampleSearch_TabTitle", 
+			HeaderTitle = Welririx.Core.ServerApplication.Strings.LoadLocalString("SampleSearch_TabTitle", 
 				ServerApplication.NewComponent("Welririx.AssetManagement.Roadway.Roadway", this.CurrentUser));
-			HeaderTitle = Title;
 		}
 
 		/// <summary>

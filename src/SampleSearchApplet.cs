@@ -37,9 +37,8 @@ namespace Welririx.AssetManagement.Roadway
 		#region Initialization
 		protected override Result SetDefaultValues()
 		{
-			//				(v8.0.4.2) On Default Values you must call the base class
-			Result result = base.SetDefaultValues();
-			return result;
+			//				On Default Values you must call the base class
+			return base.SetDefaultValues();
 		}
 
 		#endregion
@@ -103,8 +102,8 @@ namespace Welririx.AssetManagement.Roadway
 			// Text is upper-cased and only the part before the first '%' is used, so "AB%C"
 			// searches for "AB" anywhere. Row values are upper-cased too, so matching
 			// ignores case.
-			string[] sampleNum = ((object) GetControlValue(GetDecoratedName("sampleNumEditBox"))).ToString().ToUpper().Split('%');
-			string[] desc = ((object) GetControlValue(GetDecoratedName("descEditBox"))).ToString().ToUpper().Split('%');
+			string[] sampleNum = GetControlValue(GetDecoratedName("sampleNumEditBox")).ToString().ToUpper().Split('%');
+			string[] desc = GetControlValue(GetDecoratedName("descEditBox")).ToString().ToUpper().Split('%');
 
 			Grid cGrid = (Grid)FindControl("gSampleUnits");
 			DataTable sourceTable = (DataTable) this.GetStateValue(m_DataTable);

@@ -68,9 +68,7 @@ namespace Welririx.AssetManagement.Roadway
                             LinearUnit lUnit = (LinearUnit)unit;
                             // The item value is the foot multiplier as text, and RuleSplitRoadway
                             // uses it to convert the split point to feet.
-                            double dUnitMultiplier = lUnit.FootMultiplier;
-                            string sUnitMultiplier = (dUnitMultiplier).ToString();
-                            ddbUnitType.Items.Add(new DropDownItem(lUnit.UnitName, sUnitMultiplier, ""));
+                            ddbUnitType.Items.Add(new DropDownItem(lUnit.UnitName, lUnit.FootMultiplier.ToString(), ""));
                         }
                     }
                 }
@@ -277,10 +275,10 @@ namespace Welririx.AssetManagement.Roadway
                     if ((m_dSplit < oldRoad.StartDistanceFeet + oldRoad.RoadwayLengthInFeet) && (m_dSplit > oldRoad.StartDistanceFeet))
                     {
                         //Check to see if the old roadway has any open Work Orders or Service Requests
-                        bool bOpenWO_SR;
-                        result += CheckForOpenWO_SR_INSP(oldRoad, out bOpenWO_SR);
+                        bool bNoneOpen;
+                        result += CheckForOpenWO_SR_INSP(oldRoad, out bNoneOpen);
                         //The rule to split the roadway will be checked when the User clicks yes to the warning about open items
-                        if (bOpenWO_SR)
+                        if (bNoneOpen)
                         {
                             // Runs only when nothing is open. Otherwise the popup is shown and the
                             // split waits.
@@ -324,7 +322,6 @@ namespace Welririx.AssetManagement.Roadway
         private Result CheckForOpenWO_SR_INSP(IRoadway oRoad, out bool bNoneOpen)
         {
             Result eResult = Result.Success;
-            DBOperativeCollection ocrowcollection = new DBOperativeCollection();
             bNoneOpen = true;
 
             // The counts are zeroed first so that values from an earlier check do not carry over.

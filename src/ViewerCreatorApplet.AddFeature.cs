@@ -56,13 +56,13 @@ namespace Welririx.AssetManagement.Roadway
 
             // RoadwayKey must be set before this runs. A missing value makes the unboxing cast
             // throw.
-            int intMainROWP  = (int)this.GetStateValue("RoadwayKey");
+            int roadwayKey  = (int)this.GetStateValue("RoadwayKey");
             string aliasMain = "AssetManagement";
             string aliasINSP = "AssetInspection";
 
             // added for showing incomplete facets
-            bool showIncomplete = false; // 8.3.1
-            UserPreferences objUserPreferences = ((IUser)this.CurrentUser).Preferences;
+            bool showIncomplete = false;
+            UserPreferences objUserPreferences = this.CurrentUser.Preferences;
             object oshowIncomplete = objUserPreferences.Get(new string[3]{ "Welririx8", "Roadway", "ShowIncompleteInspection" });
             if( oshowIncomplete != null )
             {
@@ -73,8 +73,8 @@ namespace Welririx.AssetManagement.Roadway
             }
 
             // added for showing completed facets
-            bool showComplete = false; // 8.3.1
-            UserPreferences objUserPreferences2 = ((IUser)this.CurrentUser).Preferences;
+            bool showComplete = false;
+            UserPreferences objUserPreferences2 = this.CurrentUser.Preferences;
             object oshowComplete = objUserPreferences2.Get(new string[3]{ "Welririx8", "Roadway", "ShowCompletedInspection" });
             if( oshowComplete != null )
             {
@@ -173,11 +173,10 @@ namespace Welririx.AssetManagement.Roadway
 	            actWhereClauses.Add(new IDOpNestCollection(colNested2, Concatinator.Or,  Concatinator.And )) ;
 	        }
 
-            // end 8.3.1
             
             // added for showing attached inspection from assets in ROWP etc.
-            bool showAttachInsp = false; // 8.3.1
-            UserPreferences objUserPreferences3 = ((IUser)this.CurrentUser).Preferences;
+            bool showAttachInsp = false;
+            UserPreferences objUserPreferences3 = this.CurrentUser.Preferences;
             object oshowAttach = objUserPreferences3.Get(new string[3]{ "Welririx8", "Roadway", "ShowAttachInspection" });
             if( oshowAttach != null )
             {
@@ -192,12 +191,12 @@ namespace Welririx.AssetManagement.Roadway
                 System.Collections.ArrayList assetKeys = new System.Collections.ArrayList(); // to keep track of asset's key for inspection
                 // The segment's own key always heads the IN list. Its own inspections stay
                 // included even when loading the attached assets fails.
-                assetKeys.Add(intMainROWP);
+                assetKeys.Add(roadwayKey);
                 
                 IRoadwayAssetCollection colAssets = (IRoadwayAssetCollection)NewComponent("Welririx.AssetManagement.Roadway.RoadwayAssetCollection");
                 if ( colAssets != null)
                 {
-                    colAssets.Roadway = intMainROWP;
+                    colAssets.Roadway = roadwayKey;
 	                // Load results are folded into res, so a failed asset load makes the whole
 	                // method report failure. The IN filter with only the segment key is still
 	                // added.
@@ -220,13 +219,12 @@ namespace Welririx.AssetManagement.Roadway
                         }
                     }
                 }
-                // end 8.3.1
 	            actWhereClauses.Add(new IDOperativeByCommonID(aliasMain,aliasINSP+".Asset", ComparisonOperator.In, assetKeys));
             }
             else
             {
                 // original filter by Asset key of the ROWP for Inspection
-            	actWhereClauses.Add(new IDOperativeByCommonID(aliasMain,aliasINSP+".Asset", ComparisonOperator.Equals, intMainROWP)); // original
+            	actWhereClauses.Add(new IDOperativeByCommonID(aliasMain,aliasINSP+".Asset", ComparisonOperator.Equals, roadwayKey)); // original
             }            
             return res;
         } // end method SetupInspectionLoad()
@@ -237,9 +235,6 @@ namespace Welririx.AssetManagement.Roadway
         /// </summary>
         /// <param name="mainROWP">the first ROWP under which other ROWPs may be</param>
         /// <param name="workingList">the ArrayList collecting all those pertinent ROWPs</param>
-        /// <remarks>
-        /// added for 8.3.1
-        /// </remarks>
         protected void GetAllROWPandSubROWPkeys(int mainROWP, System.Collections.ArrayList workingList)
         {
             // add sub ROWP to list first
@@ -319,22 +314,22 @@ namespace Welririx.AssetManagement.Roadway
         /// <returns>Result</returns>
         public Result  AddFeature( string featureType , string featureId )
         {
-            Result result = (Result)Welririx.Core.Result.Success;
+            Result result = Welririx.Core.Result.Success;
             // featureType is shaped like "Prefix.Key[.rest]". The text between the first and
             // second dot is parsed as the key. For example, "AssetType.42.x" gives 42. A missing
             // or non-numeric segment makes Int32.Parse throw.
-            string featureMoniker =  featureType.Substring(featureType.IndexOf(".") + 1);
-            int separatorIndex = featureMoniker.IndexOf(".");
+            string keyText =  featureType.Substring(featureType.IndexOf(".") + 1);
+            int separatorIndex = keyText.IndexOf(".");
             if (separatorIndex > 0)
             {
-                featureMoniker = featureMoniker.Substring(0,separatorIndex);
+                keyText = keyText.Substring(0,separatorIndex);
             }
-            int key = System.Int32.Parse(featureMoniker);
-            int mainROWP = (int)this.GetStateValue("RoadwayKey");
+            int key = System.Int32.Parse(keyText);
+            int roadwayKey = (int)this.GetStateValue("RoadwayKey");
             // Creator applets get the feature key and the segment key. When a reference point is
             // set, they also get its position and ID as a four-item array; the distance marker
             // dialog always gets the two.
-            object[] prms = { key, mainROWP };
+            object[] prms = { key, roadwayKey };
             Object defaultRef = this.GetStateValue("ReferencePt");
             if(defaultRef != null)
             {
@@ -342,7 +337,7 @@ namespace Welririx.AssetManagement.Roadway
 
                 // ReferencePt must be stored as a boxed double, and ReferencePtID as a string, or
                 // these casts throw.
-                object[] prms2 = { key, mainROWP, (double)defaultRef, defaultRefID };
+                object[] prms2 = { key, roadwayKey, (double)defaultRef, defaultRefID };
                 prms = prms2;
             }
 
@@ -369,7 +364,7 @@ namespace Welririx.AssetManagement.Roadway
             }
             else if (featureType.StartsWith("DistMarkerType."))
             {
-                result += CallChildApplet("Welririx.AssetManagement.Roadway.CreateAttachedDistMarkerApplet", new EventDelegate(RefreshViewer), key, mainROWP);
+                result += CallChildApplet("Welririx.AssetManagement.Roadway.CreateAttachedDistMarkerApplet", new EventDelegate(RefreshViewer), key, roadwayKey);
             }
             else if (featureType.StartsWith("WorkOrderType."))
             {
@@ -391,12 +386,12 @@ namespace Welririx.AssetManagement.Roadway
                     // The scheduled maintenance screen takes its arguments in the order segment,
                     // code. The work order screen below takes code, segment. Each order must match
                     // its target's InitView.
-                    result += VisualApplet.CallEventProc(null, "Welririx.AssetManagement.CreateScheduledMaintenanceApplet", "InitView", null, null, Page, new EventDelegate(RefreshViewer), mainROWP, actCode);                
+                    result += VisualApplet.CallEventProc(null, "Welririx.AssetManagement.CreateScheduledMaintenanceApplet", "InitView", null, null, Page, new EventDelegate(RefreshViewer), roadwayKey, actCode);                
                 } 
                 else
                 {
                     // not a Scheduled Maintenance which has a different applet
-                    result += VisualApplet.CallEventProc(null, "Welririx.WorkManagement.CreateWorkOrderApplet", "InitView", null, null, Page, new EventDelegate(RefreshViewer), actCode, mainROWP);
+                    result += VisualApplet.CallEventProc(null, "Welririx.WorkManagement.CreateWorkOrderApplet", "InitView", null, null, Page, new EventDelegate(RefreshViewer), actCode, roadwayKey);
                 }                
             }
             else if (featureType.StartsWith("ServInspType."))
@@ -407,12 +402,12 @@ namespace Welririx.AssetManagement.Roadway
                    // Inspection schedules receive the segment, the type key and the "S" flag.
                    // Other service inspections go to an asset-specific creator applet named from
                    // the key.
-                   result += VisualApplet.CallEventProc(null, "Welririx.AssetManagement.CreateInspectionScheduleApplet", "InitView", null, null, Page, new EventDelegate(RefreshViewer), mainROWP, key, "S");
+                   result += VisualApplet.CallEventProc(null, "Welririx.AssetManagement.CreateInspectionScheduleApplet", "InitView", null, null, Page, new EventDelegate(RefreshViewer), roadwayKey, key, "S");
                 }
                 else
                 {
-                    string assetAppletName = BaseClassUtil.GetAssetCreateInspectionAppletMoniker(Core.Converter.CastToInt(key), "S");
-                    result += CallChildApplet(assetAppletName, new EventDelegate(RefreshViewer), mainROWP);
+                    string assetAppletName = BaseClassUtil.GetAssetCreateInspectionAppletMoniker(key, "S");
+                    result += CallChildApplet(assetAppletName, new EventDelegate(RefreshViewer), roadwayKey);
                 } 
             }
             else if (featureType.StartsWith("ServiceRequestType."))
@@ -428,7 +423,7 @@ namespace Welririx.AssetManagement.Roadway
                     result = svcReqType.LoadByKey();
                     // get the request type to pass to child applet  
                     serviceReqType = svcReqType.RequestType;
-                    result += VisualApplet.CallEventProc(null, "Welririx.CRM.TakeACallApplet", "InitView", null, null, Page, new EventDelegate(RefreshViewer), serviceReqType, mainROWP);
+                    result += VisualApplet.CallEventProc(null, "Welririx.CRM.TakeACallApplet", "InitView", null, null, Page, new EventDelegate(RefreshViewer), serviceReqType, roadwayKey);
                 }
             }
             else if (featureType.StartsWith("UsePermitType."))
@@ -447,7 +442,7 @@ namespace Welririx.AssetManagement.Roadway
                     {
                         // get the request type to pass to child applet  
                         strUseReqType = useReqType.ApplicationType;
-                        result += VisualApplet.CallEventProc(null, "Welririx.CDR.Use.UseApplet", "InitView", null, null, Page, new EventDelegate(RefreshViewer), strUseReqType, mainROWP);
+                        result += VisualApplet.CallEventProc(null, "Welririx.CDR.Use.UseApplet", "InitView", null, null, Page, new EventDelegate(RefreshViewer), strUseReqType, roadwayKey);
                     }
                 }
             }
@@ -455,7 +450,7 @@ namespace Welririx.AssetManagement.Roadway
             {
                // get the application type text
                string strBldgReqType = "";
-                Welririx.CDR.Building.IApplicationType bldgReqType = (Welririx.CDR.Building.IApplicationType) NewComponent<Welririx.CDR.Building.IApplicationType>();
+                Welririx.CDR.Building.IApplicationType bldgReqType = NewComponent<Welririx.CDR.Building.IApplicationType>();
                 if (bldgReqType != null )
                 {
                     bldgReqType.ApplicationTypeKey = key;
@@ -464,7 +459,7 @@ namespace Welririx.AssetManagement.Roadway
                     {
                         // get the request type to pass to child applet  
                         strBldgReqType = bldgReqType.ApplicationType;
-                        result += VisualApplet.CallEventProc(null, "Welririx.CDR.Building.BuildingApplet", "InitView", null, null, Page, new EventDelegate(RefreshViewer), strBldgReqType, mainROWP);
+                        result += VisualApplet.CallEventProc(null, "Welririx.CDR.Building.BuildingApplet", "InitView", null, null, Page, new EventDelegate(RefreshViewer), strBldgReqType, roadwayKey);
                     }
                 }
             }
@@ -472,7 +467,7 @@ namespace Welririx.AssetManagement.Roadway
             {
                // get the application type text
                string strLicReqType = "";
-                Welririx.CDR.BusinessLicense.ILicenseType licReqType = (Welririx.CDR.BusinessLicense.ILicenseType) NewComponent<Welririx.CDR.BusinessLicense.ILicenseType>();
+                Welririx.CDR.BusinessLicense.ILicenseType licReqType = NewComponent<Welririx.CDR.BusinessLicense.ILicenseType>();
                 if (licReqType != null )
                 {
                     licReqType.LicenseTypeKey = key;
@@ -481,7 +476,7 @@ namespace Welririx.AssetManagement.Roadway
                     {
                         // get the request type to pass to child applet  
                         strLicReqType = licReqType.LicenseType;
-                        result += VisualApplet.CallEventProc(null, "Welririx.CDR.BusinessLicense.BusinessLicenseApplet", "InitView", null, null, Page, new EventDelegate(RefreshViewer), strLicReqType, mainROWP);
+                        result += VisualApplet.CallEventProc(null, "Welririx.CDR.BusinessLicense.BusinessLicenseApplet", "InitView", null, null, Page, new EventDelegate(RefreshViewer), strLicReqType, roadwayKey);
                     }
                 }
             }
@@ -489,7 +484,7 @@ namespace Welririx.AssetManagement.Roadway
             {
                // get the application type text
                string strCaseReqType = "";
-                Welririx.CDR.CodeEnforcement.ICaseType caseReqType = (Welririx.CDR.CodeEnforcement.ICaseType) NewComponent<Welririx.CDR.CodeEnforcement.ICaseType>();
+                Welririx.CDR.CodeEnforcement.ICaseType caseReqType = NewComponent<Welririx.CDR.CodeEnforcement.ICaseType>();
                 if (caseReqType != null )
                 {
                     caseReqType.CaseTypeKey = key;
@@ -498,7 +493,7 @@ namespace Welririx.AssetManagement.Roadway
                     {
                         // get the request type to pass to child applet  
                         strCaseReqType = caseReqType.CaseType;
-                        result += VisualApplet.CallEventProc(null, "Welririx.CDR.CodeEnforcement.CreateCodeEnforcementApplet", "InitView", null, null, Page, new EventDelegate(RefreshViewer), strCaseReqType, mainROWP);
+                        result += VisualApplet.CallEventProc(null, "Welririx.CDR.CodeEnforcement.CreateCodeEnforcementApplet", "InitView", null, null, Page, new EventDelegate(RefreshViewer), strCaseReqType, roadwayKey);
                     }
                 }
             }
@@ -506,7 +501,7 @@ namespace Welririx.AssetManagement.Roadway
             {
                // get the application type text
                string strPlanReqType = "";
-                Welririx.CDR.Planning.IApplicationType planReqType = (Welririx.CDR.Planning.IApplicationType) NewComponent<Welririx.CDR.Planning.IApplicationType>();
+                Welririx.CDR.Planning.IApplicationType planReqType = NewComponent<Welririx.CDR.Planning.IApplicationType>();
                 if (planReqType != null )
                 {
                     planReqType.ApplicationTypeKey = key;
@@ -515,7 +510,7 @@ namespace Welririx.AssetManagement.Roadway
                     {
                         // get the request type to pass to child applet  
                         strPlanReqType = planReqType.ApplicationType;
-                        result += VisualApplet.CallEventProc(null, "Welririx.CDR.Planning.PlanningApplet", "InitView", null, null, Page, new EventDelegate(RefreshViewer), strPlanReqType, mainROWP);
+                        result += VisualApplet.CallEventProc(null, "Welririx.CDR.Planning.PlanningApplet", "InitView", null, null, Page, new EventDelegate(RefreshViewer), strPlanReqType, roadwayKey);
                     }
                 }
             }
@@ -523,7 +518,7 @@ namespace Welririx.AssetManagement.Roadway
             {
                // get the application type text
                string strProjReqType = "";
-                Welririx.CDR.Project.IApplicationType projReqType = (Welririx.CDR.Project.IApplicationType) NewComponent<Welririx.CDR.Project.IApplicationType>();
+                Welririx.CDR.Project.IApplicationType projReqType = NewComponent<Welririx.CDR.Project.IApplicationType>();
                 if (projReqType != null )
                 {
                     projReqType.ApplicationTypeKey = key;
@@ -532,7 +527,7 @@ namespace Welririx.AssetManagement.Roadway
                     {
                         // get the request type to pass to child applet  
                         strProjReqType = projReqType.ApplicationType;
-                        result += VisualApplet.CallEventProc(null, "Welririx.CDR.Project.ProjectApplet", "InitView", null, null, Page, new EventDelegate(RefreshViewer), strProjReqType, mainROWP);
+                        result += VisualApplet.CallEventProc(null, "Welririx.CDR.Project.ProjectApplet", "InitView", null, null, Page, new EventDelegate(RefreshViewer), strProjReqType, roadwayKey);
                     }
                 }
             }

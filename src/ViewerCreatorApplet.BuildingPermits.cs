@@ -152,8 +152,7 @@ namespace Welririx.AssetManagement.Roadway {
             UserPreferences roadPreferences = CurrentUser.Preferences;
             string prefValue = (string)roadPreferences.Get("Welririx8", "Roadway", PreferenceID);
             if (prefValue != null) {
-                string prefValues = (string)prefValue;
-                string[] prefs = prefValues.Split(',');
+                string[] prefs = prefValue.Split(',');
                 foreach (string pref in prefs) {
                     if (pref.Length > 0)
                     {
@@ -234,9 +233,9 @@ namespace Welririx.AssetManagement.Roadway {
                     opsOrderBy.Add(new IDOperativeByCommonID("CDR.Building", "ApplicationType.ApplicationType", OrderByDirection.Ascending));
                     res += oAppTypes.Load(null, opsWhere, opsOrderBy);
                     if (res.IsSuccess) {
-                        IRoadway oLBA = NewComponent<IRoadway>();
-                        string sAddSubTitle = ServerApplication.Strings.LoadLocalString("AddFeature", oLBA);
-                        string sEditSubTitle = ServerApplication.Strings.LoadLocalString("EditFeature", oLBA);
+                        IRoadway oRoadway = NewComponent<IRoadway>();
+                        string sAddSubTitle = ServerApplication.Strings.LoadLocalString("AddFeature", oRoadway);
+                        string sEditSubTitle = ServerApplication.Strings.LoadLocalString("EditFeature", oRoadway);
                         bool ShowAttachedAssets = CDRTemplateShowAsset(CDRProductFamily.LAB);
                         foreach (IApplicationType oAT in oAppTypes) {
                             // The Add command needs both the template setting and the "Start
@@ -316,10 +315,10 @@ namespace Welririx.AssetManagement.Roadway {
                             }
                             // The roadway component is used only as the context for looking up the
                             // localized display string.
-                            IRoadway oLBA = NewComponent<IRoadway>();
+                            IRoadway oRoadway = NewComponent<IRoadway>();
                             string sBuildingDisplayString = "";
                             foreach (IBuildingApplication oBA in oBAC) {
-                                sBuildingDisplayString = ServerApplication.Strings.LoadLocalString("ViewerDisplay_CDRBuilding", oLBA, oBA.Asset.GetFormattedAssetID());
+                                sBuildingDisplayString = ServerApplication.Strings.LoadLocalString("ViewerDisplay_CDRBuilding", oRoadway, oBA.Asset.GetFormattedAssetID());
                                 // Permits on the roadway itself use their own linear from/to feet.
                                 // Permits on an attached asset use that asset's position along the
                                 // roadway instead.
