@@ -67,7 +67,7 @@ namespace Welririx.AssetManagement.Roadway
                     // appended after it.
                     oAssetList.Add(assetKey);
 
-                    //PRB00005339 - Roadway Viewer. When preference "Show Attached Asset" is set does not show the records if they are not associated directly to roadway.
+                    // With "Show Attached Assets" on, records on attached assets are included, not only those on the roadway.
                     if (this.GetPreferenceBool("CDRCaseShowAttachedAssets") == true)
                     {
                         //Add all the attached assets to the asset list
@@ -106,19 +106,19 @@ namespace Welririx.AssetManagement.Roadway
 					{
                         ICaseCollection oCollection = this.NewComponent<ICaseCollection>();
 						DBOperativeCollection oSelect = new DBOperativeCollection();
-                        DBOperativeCollection oWhereTrain = new DBOperativeCollection();
-                        oWhereTrain.Add(new IDOperativeByCommonID(
+                        DBOperativeCollection oWhereDisplay = new DBOperativeCollection();
+                        oWhereDisplay.Add(new IDOperativeByCommonID(
                             "CDR.CodeEnforcement", // product name
                             "Case.CaseType", // field name
                             ComparisonOperator.In, // operator 
                             oCaseTypesToDisplay
                     ));
-						// The resolution, expiry and asset filters are appended to oWhereTrain,
+						// The resolution, expiry and asset filters are appended to oWhereDisplay,
 						// after the case type filter. oSelect is passed but is not used by the
 						// setup method.
-						oResult += SetupCasePermitLoad(ref oSelect, ref oWhereTrain);																	  
+						oResult += SetupCasePermitLoad(ref oSelect, ref oWhereDisplay);																	  
 						
-						oResult += oCollection.Load(oWhereTrain);
+						oResult += oCollection.Load(oWhereDisplay);
 						if (oResult.IsSuccess)
 						{
 
@@ -135,32 +135,32 @@ namespace Welririx.AssetManagement.Roadway
 							IRoadway oA = this.NewComponent<IRoadway>();
 							
 							String sFormat = "";
-							foreach (ICase oTC in oCollection)
+							foreach (ICase oCase in oCollection)
 							{
 								// The display text is built per case from the case asset's
 								// formatted ID, so every feature carries its own label.
-								sFormat = ServerApplication.Strings.LoadLocalString("ViewerDisplay_CDRCase", oA, oTC.Asset.GetFormattedAssetID());
+								sFormat = ServerApplication.Strings.LoadLocalString("ViewerDisplay_CDRCase", oA, oCase.Asset.GetFormattedAssetID());
 								
 								// First try to get an exmatch on roadway asset.
-								if (oTC.Asset.AssetKey == assetKey)
+								if (oCase.Asset.AssetKey == assetKey)
 								{
 									// A case on the roadway itself uses its own linear range in
 									// feet.
-									RWviewer.AddFeature("CDRCaseType." + oTC.CaseType.CaseTypeKey, oTC.CaseKey.ToString(), oTC.LinearFromFeet, oTC.LinearToFeet, sFormat);
+									RWviewer.AddFeature("CDRCaseType." + oCase.CaseType.CaseTypeKey, oCase.CaseKey.ToString(), oCase.LinearFromFeet, oCase.LinearToFeet, sFormat);
 								}
 								else
 								{
 									// Otherwise, check if it's one of the attached assets.
-                                    foreach (IRoadwayAsset localRWay in oAttachedAssets)
+                                    foreach (IRoadwayAsset oAttachedAsset in oAttachedAssets)
                                     {
-                                        if (localRWay.AssociatedAsset.AssetKey == oTC.Asset.AssetKey)
+                                        if (oAttachedAsset.AssociatedAsset.AssetKey == oCase.Asset.AssetKey)
                                         {
                                             // A case on an attached asset takes the extent of that
                                             // asset along the roadway instead of its own linear
                                             // range. Only the first matching attached asset is
                                             // used.
-                                            RWviewer.AddFeature("CDRCaseType." + oTC.CaseType.CaseTypeKey, oTC.CaseKey.ToString(), localRWay.FeetFromEntity,
-                                                localRWay.FeetToEntity, sFormat);
+                                            RWviewer.AddFeature("CDRCaseType." + oCase.CaseType.CaseTypeKey, oCase.CaseKey.ToString(), oAttachedAsset.FeetFromEntity,
+                                                oAttachedAsset.FeetToEntity, sFormat);
                                             break;
                                         }
                                     }
@@ -182,8 +182,8 @@ namespace Welririx.AssetManagement.Roadway
 			Result oResult = Result.Success;
             int iRoadwayKey = (int)this.GetStateValue("RoadwayKey");
 
-            string sNameOfExtentProd = "CDR.CodeEnforcement";
-            string sCeaseDateMem = "Case.ResolvedDateTime";
+            string sProductName = "CDR.CodeEnforcement";
+            string sResolvedDateMem = "Case.ResolvedDateTime";
             string sExpireDateMem = "Case.ExpireDateTime";
             bool bShowNotResolved = this.GetPreferenceBool("CDRCaseShowNotResolved");
             bool bShowResolved = this.GetPreferenceBool("CDRCaseShowResolved");
@@ -194,8 +194,8 @@ namespace Welririx.AssetManagement.Roadway
 			{
 				DBOperativeCollection oShowNotResolved = new DBOperativeCollection();
                 oShowNotResolved.Add(new IDOperativeByCommonID(
-                    sNameOfExtentProd, // product name
-                    sCeaseDateMem, // field name
+                    sProductName, // product name
+                    sResolvedDateMem, // field name
                     ComparisonOperator.IsNull, // operator
                     true));
                 oWhere.Add(new IDOpNestCollection(oShowNotResolved)); // default is and
@@ -207,8 +207,8 @@ namespace Welririx.AssetManagement.Roadway
 			{
                 DBOperativeCollection oShowResolved = new DBOperativeCollection();
                 oShowResolved.Add(new IDOperativeByCommonID(
-                    sNameOfExtentProd, // product name
-                    sCeaseDateMem, // field name
+                    sProductName, // product name
+                    sResolvedDateMem, // field name
                     ComparisonOperator.IsNotNull, // operator
                     true));
 				
@@ -222,8 +222,8 @@ namespace Welririx.AssetManagement.Roadway
 					if (dStartDate != NullDefault.DateTimeDefault)
 					{
                         oShowResolved.Add(new IDOperativeByCommonID(
-                            sNameOfExtentProd, // product name
-                            sCeaseDateMem, // field name
+                            sProductName, // product name
+                            sResolvedDateMem, // field name
                             ComparisonOperator.Greater, // operator
                             dStartDate));
 					}
@@ -236,8 +236,8 @@ namespace Welririx.AssetManagement.Roadway
 					if (dEndDate != NullDefault.DateTimeDefault)
 					{
                         oShowResolved.Add(new IDOperativeByCommonID(
-                            sNameOfExtentProd, // product name
-                            sCeaseDateMem, // field name
+                            sProductName, // product name
+                            sResolvedDateMem, // field name
                             ComparisonOperator.LessEqual, // operator
                             dEndDate));
 					}
@@ -252,8 +252,8 @@ namespace Welririx.AssetManagement.Roadway
 			{
                 DBOperativeCollection oShowResolved = new DBOperativeCollection();
                 oShowResolved.Add(new IDOperativeByCommonID(
-                    sNameOfExtentProd, // product name
-                    sCeaseDateMem, // field name
+                    sProductName, // product name
+                    sResolvedDateMem, // field name
                     ComparisonOperator.IsNotNull, // operator
                     true));
 
@@ -266,8 +266,8 @@ namespace Welririx.AssetManagement.Roadway
                         // This passes the boxed oStartDate, not dStartDate. The value is the same
                         // DateTime.
                         oShowResolved.Add(new IDOperativeByCommonID(
-                            sNameOfExtentProd, // product name
-                            sCeaseDateMem, // field name
+                            sProductName, // product name
+                            sResolvedDateMem, // field name
                             ComparisonOperator.Greater, // operator
                             oStartDate));
 					}
@@ -280,8 +280,8 @@ namespace Welririx.AssetManagement.Roadway
 					if (dEndDate != NullDefault.DateTimeDefault)
 					{
                         oShowResolved.Add(new IDOperativeByCommonID(
-                            sNameOfExtentProd, // product name
-                            sCeaseDateMem, // field name
+                            sProductName, // product name
+                            sResolvedDateMem, // field name
                             ComparisonOperator.LessEqual, // operator
                             dEndDate));
 					}
@@ -289,8 +289,8 @@ namespace Welririx.AssetManagement.Roadway
 
                 DBOperativeCollection oBothResolvedOrNot = new DBOperativeCollection();
                 oBothResolvedOrNot.Add(new IDOperativeByCommonID(
-                    sNameOfExtentProd, // product name
-                    sCeaseDateMem, // field name
+                    sProductName, // product name
+                    sResolvedDateMem, // field name
                     ComparisonOperator.IsNull, // operator
                     true));
                 // Concatinator.None before and And after joins this nested group to the IsNull
@@ -310,12 +310,12 @@ namespace Welririx.AssetManagement.Roadway
             // A case still counts as valid if its expiry is after the view date, or if it has no
             // expiry date at all.
             oShowValid.Add(new IDOperativeByCommonID(
-                sNameOfExtentProd, // product name
+                sProductName, // product name
                 sExpireDateMem, // field name
                 ComparisonOperator.Greater, // operator
                 dViewDate));
             oShowValid.Add(new IDOperativeByCommonID(
-                sNameOfExtentProd, // product name
+                sProductName, // product name
                 sExpireDateMem, // field name
                 ComparisonOperator.IsNull, // operator
                 true));
@@ -331,13 +331,13 @@ namespace Welririx.AssetManagement.Roadway
 				// The return value of this call is dropped. If it fails, the filter uses only the
 				// assets gathered so far, starting with the roadway itself.
 				GetAttachedRoadwayAssets(iRoadwayKey, assetList);
-                oWhere.Add(new IDOperative(sNameOfExtentProd, "CASEINFO.COMPKEY", ComparisonOperator.In, assetList));				
+                oWhere.Add(new IDOperative(sProductName, "CASEINFO.COMPKEY", ComparisonOperator.In, assetList));				
 			}
 			else
 			{
                 // Without the attached asset preference, only cases whose COMPKEY is exactly the
                 // roadway key are loaded.
-                oWhere.Add(new IDOperative(sNameOfExtentProd, "CASEINFO.COMPKEY", ComparisonOperator.Equal, iRoadwayKey));
+                oWhere.Add(new IDOperative(sProductName, "CASEINFO.COMPKEY", ComparisonOperator.Equal, iRoadwayKey));
 			}
 			return oResult;
 		}
@@ -396,7 +396,7 @@ namespace Welririx.AssetManagement.Roadway
                     ));
                     oAssetList.Add(assetKey);
 
-                    //PRB00005339 - Roadway Viewer. When preference "Show Attached Asset" is set does not show the records if they are not associated directly to roadway.
+                    // With "Show Attached Assets" on, records on attached assets are included, not only those on the roadway.
                     if (this.GetPreferenceBool("CDRPlanShowAttachedAssets") == true)
                     {                        
                         //Add all the attached assets to the asset list
@@ -501,7 +501,7 @@ namespace Welririx.AssetManagement.Roadway
                     ));
                     oAssetList.Add(assetKey);
 
-                    //PRB00005339 - Roadway Viewer. When preference "Show Attached Asset" is set does not show the records if they are not associated directly to roadway.
+                    // With "Show Attached Assets" on, records on attached assets are included, not only those on the roadway.
                     if (this.GetPreferenceBool("CDRPlanShowAttachedAssets") == true)
                     {
                         //Add all the attached assets to the asset list
@@ -530,16 +530,16 @@ namespace Welririx.AssetManagement.Roadway
                     {
                         IPlanningApplicationCollection oCollection = this.NewComponent<IPlanningApplicationCollection>();
                         DBOperativeCollection oSelect = new DBOperativeCollection();
-                        DBOperativeCollection oWhereTrain = new DBOperativeCollection();
-                        oWhereTrain.Add(new IDOperativeByCommonID(
+                        DBOperativeCollection oWhereDisplay = new DBOperativeCollection();
+                        oWhereDisplay.Add(new IDOperativeByCommonID(
                             "CDR.Planning", // product name
                             "PlanningApplication.ApplicationType", // field name
                             ComparisonOperator.In, // operator 
                             oAppTypesToDisplay
                         ));
-                        // Extra filters are appended to oWhereTrain after the type filter.
-                        oResult += SetupPlanPermitLoad(ref oSelect, ref oWhereTrain);
-                        oResult += oCollection.Load(oWhereTrain);
+                        // Extra filters are appended to oWhereDisplay after the type filter.
+                        oResult += SetupPlanPermitLoad(ref oSelect, ref oWhereDisplay);
+                        oResult += oCollection.Load(oWhereDisplay);
                         if (oResult.IsSuccess)
                         {
                             // Load attached asset collection.
@@ -553,30 +553,30 @@ namespace Welririx.AssetManagement.Roadway
                             IRoadway oA = this.NewComponent<IRoadway>();
 
                             String sFormat = "";
-                            foreach (IPlanningApplication RPermitTerm in oCollection)
+                            foreach (IPlanningApplication oPlanningApplication in oCollection)
                             {
                                 // The label is built per application from its asset's formatted
                                 // ID.
-                                sFormat = ServerApplication.Strings.LoadLocalString("ViewerDisplay_CDRPlanning", oA, RPermitTerm.Asset.GetFormattedAssetID());
+                                sFormat = ServerApplication.Strings.LoadLocalString("ViewerDisplay_CDRPlanning", oA, oPlanningApplication.Asset.GetFormattedAssetID());
 
                                 // First try to get an exact match for this roadway asset
-                                if (RPermitTerm.Asset.AssetKey == assetKey)
+                                if (oPlanningApplication.Asset.AssetKey == assetKey)
                                 {
                                     // An application on the roadway itself uses its own linear
                                     // range in feet.
-                                    RWviewer.AddFeature("CDRPlanningType." + RPermitTerm.ApplicationType.ApplicationTypeKey, RPermitTerm.PlanningApplicationKey.ToString(), RPermitTerm.LinearFromFeet, RPermitTerm.LinearToFeet, sFormat);
+                                    RWviewer.AddFeature("CDRPlanningType." + oPlanningApplication.ApplicationType.ApplicationTypeKey, oPlanningApplication.PlanningApplicationKey.ToString(), oPlanningApplication.LinearFromFeet, oPlanningApplication.LinearToFeet, sFormat);
                                 }
                                 else
                                 {
                                     // Otherwise, check if it's one of the attached assets.
                                     foreach (IRoadwayAsset oAsset in oAttachedAssets)
                                     {
-                                        if (oAsset.AssociatedAsset.AssetKey == RPermitTerm.Asset.AssetKey)
+                                        if (oAsset.AssociatedAsset.AssetKey == oPlanningApplication.Asset.AssetKey)
                                         {
                                             // An application on an attached asset is drawn over
                                             // that asset's extent on the roadway. The first match
                                             // wins.
-                                            RWviewer.AddFeature("CDRPlanningType." + RPermitTerm.ApplicationType.ApplicationTypeKey, RPermitTerm.PlanningApplicationKey.ToString(), oAsset.FeetFromEntity, oAsset.FeetToEntity, sFormat);
+                                            RWviewer.AddFeature("CDRPlanningType." + oPlanningApplication.ApplicationType.ApplicationTypeKey, oPlanningApplication.PlanningApplicationKey.ToString(), oAsset.FeetFromEntity, oAsset.FeetToEntity, sFormat);
                                             break;
                                         }
                                     }

@@ -33,12 +33,11 @@ namespace Welririx.AssetManagement.Roadway
             object[] param ={ assetType, roadwayKey, assetKey };
             // When a reference point is set in state, the edit screens get its value and ID as two
             // extra arguments after the three keys.
-            object startLineage = GetStateValue( Constants.SESS_REFERENCE_POINT_VALUE );
-            if ( startLineage != null )
+            object refPointValue = GetStateValue( Constants.SESS_REFERENCE_POINT_VALUE );
+            if ( refPointValue != null )
             {
                 string pointId = (string)GetStateValue( Constants.SESS_REFERENCE_POINT_ID );
-                object[] param2 ={ assetType, roadwayKey, assetKey, (double)startLineage, pointId };
-                param = param2;
+                param = new object[] { assetType, roadwayKey, assetKey, (double)refPointValue, pointId };
             }
             // StartsWith checks run in order and the first match wins. A prefix that is itself the
             // start of a later prefix would hide that later branch.
@@ -198,15 +197,15 @@ namespace Welririx.AssetManagement.Roadway
             
             int assetKey = Int32.Parse( featureId.Substring( featureId.IndexOf( "." ) + 1 ) );
             IRoadwayAsset roadwayAsset = (IRoadwayAsset)NewComponent( Constants.ROADWAY_ASSET );
-            ((IRoadwayAssetBase)roadwayAsset).AttachedAssetKey = assetKey;
-            Result result = ( (Welririx.Core.Business.IComponent)roadwayAsset ).LoadByKey();
+            roadwayAsset.AttachedAssetKey = assetKey;
+            Result result = roadwayAsset.LoadByKey();
             // The child screen opens only when the load succeeded and found a row. It gets the
             // associated asset's key, not the attached key from featureId.
             if ( result.IsSuccess && result != Result.NoDataFound )
                 result = result + CallChildApplet(
                     Welririx.AssetManagement.Constants.ASSET_INFO_VIEWER_APPLET,
                     new Welririx.UI.Web.Events.EventDelegate( this.RefreshViewer ),
-                    ((IRoadwayAssetBase)roadwayAsset).AssociatedAsset.AssetKey );
+                    roadwayAsset.AssociatedAsset.AssetKey );
 
             return result;
         }
@@ -216,15 +215,15 @@ namespace Welririx.AssetManagement.Roadway
             int assetKey = Int32.Parse( featureId.Substring( featureId.IndexOf( "." ) + 1 ) );
 
             IRoadwayAsset roadwayAsset = (IRoadwayAsset)NewComponent( Constants.ROADWAY_ASSET );
-            ((IRoadwayAssetBase)roadwayAsset).AttachedAssetKey = assetKey;
-            result = ((IComponent)roadwayAsset).LoadByKey();
+            roadwayAsset.AttachedAssetKey = assetKey;
+            result = roadwayAsset.LoadByKey();
             // A NoDataFound result is returned to the caller without opening the screen.
             if ( result.IsSuccess && result != Result.NoDataFound )
                 result = result + CallChildApplet(
                     Constants.CREATE_WORK_ORDER_APPLET,
                     new EventDelegate(RefreshViewer),
                     "",
-                    ( (Welririx.AssetManagement.IAssetBase)((IRoadwayAssetBase)roadwayAsset).AssociatedAsset ).AssetKey );
+                    roadwayAsset.AssociatedAsset.AssetKey );
 
             return result;
         }

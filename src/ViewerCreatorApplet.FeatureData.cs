@@ -210,16 +210,16 @@ namespace Welririx.AssetManagement.Roadway
                     // "AssetType.<type>.<unit>" otherwise. The dot is added only when a unit
                     // follows it.
                     string featDesc1 = ".";
-                    string featDesc2 = ((IAssetBase)rwAsset.AssociatedAsset).UnitType.Trim();
+                    string featDesc2 = rwAsset.AssociatedAsset.UnitType.Trim();
                     if (featDesc2 == "")
                         featDesc1 = "";
                     string tooltip = rwAsset.AssociatedAsset.GetFormattedAssetID();
-                    if (!String.IsNullOrWhiteSpace(((IAssetBase)rwAsset.AssociatedAsset).UnitDesc))
+                    if (!String.IsNullOrWhiteSpace(rwAsset.AssociatedAsset.UnitDesc))
                     {
-                        tooltip += " Description: " + ((IAssetBase)rwAsset.AssociatedAsset).UnitDesc;
+                        tooltip += " Description: " + rwAsset.AssociatedAsset.UnitDesc;
                     }
                     tooltip += TooltipDisplay(displayUnits, rwAsset.FeetFromEntity, rwAsset.FeetToEntity);
-                    RWviewer.AddFeature("AssetType." + ((IAssetBase)rwAsset.AssociatedAsset).AssetType.AssetType + featDesc1 + featDesc2, rwAsset.AttachedAssetKey.ToString(), rwAsset.FeetFromEntity, rwAsset.FeetToEntity, tooltip);
+                    RWviewer.AddFeature("AssetType." + rwAsset.AssociatedAsset.AssetType.AssetType + featDesc1 + featDesc2, rwAsset.AttachedAssetKey.ToString(), rwAsset.FeetFromEntity, rwAsset.FeetToEntity, tooltip);
                 }
             }
 

@@ -352,7 +352,7 @@ namespace Welririx.AssetManagement.Roadway
 				if (stateString != null)
 				{
 					//Clear it out so that it doesn't change anything that we set here, 
-					//such as reference point, beginLineage and endLineage. (Bug 33994)
+					//such as reference point, beginLineage and endLineage.
 					ClearStateValue("stateString");
 					// This is applied before the preference and lineage settings below, so any of
 					// those values the state string carries are overwritten here.

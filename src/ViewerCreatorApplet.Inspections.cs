@@ -59,19 +59,19 @@ namespace Welririx.AssetManagement.Roadway
                 ArrayList filterRecordTypes = new ArrayList();
 
                 //** Inspection Filters preferences
-                bool BlnInspStatusByGroup = false;
+                bool BlnShowIncomplete = false;
                 object oInspStatus = CurrentUser.Preferences.Get("Welririx8", "Roadway", "ShowIncompleteInspection");
                 if (oInspStatus != null)
                 {
                     // Convert.ToBoolean accepts a stored bool as well as a string such as "True".
-                    BlnInspStatusByGroup = Convert.ToBoolean(oInspStatus);
+                    BlnShowIncomplete = Convert.ToBoolean(oInspStatus);
                 }
 
-                bool BlnInspCompletedByGroup = false;
+                bool BlnShowCompleted = false;
                 oInspStatus = CurrentUser.Preferences.Get("Welririx8", "Roadway", "ShowCompletedInspection");
                 if (oInspStatus != null)
                 {
-                    BlnInspCompletedByGroup = Convert.ToBoolean(oInspStatus);
+                    BlnShowCompleted = Convert.ToBoolean(oInspStatus);
                 }
 
                 bool BlnInspLimitedByFilter = false;
@@ -91,7 +91,7 @@ namespace Welririx.AssetManagement.Roadway
                         string sInspectionsToView = (string)osInspTypesToView;
 
                         // Each entry must contain '_' and must have at least one character before
-                        // it. importKeyParts[1] throws for an entry without '_'. Empty entries,
+                        // it. typeIdParts[1] throws for an entry without '_'. Empty entries,
                         // such as one after a trailing comma, are skipped.
                         string[] sInspTypeIDs = sInspectionsToView.Split(new char[] { ',' });
                         foreach (string sInspTypeID in sInspTypeIDs)
@@ -102,12 +102,12 @@ namespace Welririx.AssetManagement.Roadway
                                 // suffix included. The part after the first '_' becomes the record
                                 // type, added once per distinct value.
                                 string Src = sInspTypeID.Substring(1);
-                                string[] importKeyParts = sInspTypeID.Split(new char[] { '_' });
+                                string[] typeIdParts = sInspTypeID.Split(new char[] { '_' });
                                 filterInspTypes.Add(Src);
 
-                                if (!filterRecordTypes.Contains(importKeyParts[1]))
+                                if (!filterRecordTypes.Contains(typeIdParts[1]))
                                 {
-                                    filterRecordTypes.Add(importKeyParts[1]);
+                                    filterRecordTypes.Add(typeIdParts[1]);
                                 }
                             }
                         }
@@ -175,7 +175,7 @@ namespace Welririx.AssetManagement.Roadway
 
                     // Inspections are loaded only when at least one of the completed or incomplete
                     // preferences is on. Schedules are handled separately below.
-                    if ((BlnInspCompletedByGroup || BlnInspStatusByGroup) && (rslt.IsSuccess))
+                    if ((BlnShowCompleted || BlnShowIncomplete) && (rslt.IsSuccess))
                     {
 
                         StringBuilder sFilterBuilder = new StringBuilder();
@@ -231,7 +231,7 @@ namespace Welririx.AssetManagement.Roadway
                             {
                                 #region Status Formatting
 
-                                string select = "";
+                                string tooltip = "";
 
                                 // A completed date takes precedence. Only incomplete inspections
                                 // show as scheduled or not scheduled. NullDefault.DateTimeDefault
@@ -240,7 +240,7 @@ namespace Welririx.AssetManagement.Roadway
                                 {
                                     string resource = "DisplayInspCompleted";
                                     LoadLocalString(ref resource, resource, iInsp.CompletedDateTime.ToString(), iInsp.Asset.ID, iInsp.InspectionType);
-                                    select = resource;
+                                    tooltip = resource;
                                 }
                                 else
                                 {
@@ -248,13 +248,13 @@ namespace Welririx.AssetManagement.Roadway
                                     {
                                         string resource = "DisplayInspNotScheduled";
                                         LoadLocalString(ref resource, resource, iInsp.Asset.ID, iInsp.InspectionType);
-                                        select = resource;
+                                        tooltip = resource;
                                     }
                                     else
                                     {
                                         string resource = "DisplayInspScheduled";
                                         LoadLocalString(ref resource, resource, iInsp.ScheduledDateTime.ToString(), iInsp.Asset.ID, iInsp.InspectionType);
-                                        select = resource;
+                                        tooltip = resource;
                                     }
                                 }
                                 #endregion
@@ -266,18 +266,18 @@ namespace Welririx.AssetManagement.Roadway
                                 // that asset's span on the roadway.
                                 if (iInsp.Asset.AssetKey == routeKey)
                                 {
-                                    RWviewer.AddFeature("ServInspType." + iInsp.AssetType.AssetType.ToString(), iInsp.InspectionNumber.ToString(), iInsp.LinearFromFeet, iInsp.LinearToFeet, select);
+                                    RWviewer.AddFeature("ServInspType." + iInsp.AssetType.AssetType.ToString(), iInsp.InspectionNumber.ToString(), iInsp.LinearFromFeet, iInsp.LinearToFeet, tooltip);
                                 }
                                 else
                                 {
                                     // Only the first matching attached asset is used. An
                                     // inspection whose asset is not attached to this roadway is
                                     // not drawn.
-                                    foreach (IRoadwayAsset route in lColl)
+                                    foreach (IRoadwayAsset attachedAsset in lColl)
                                     {
-                                        if (route.AssociatedAsset.AssetKey == iInsp.Asset.AssetKey)
+                                        if (attachedAsset.AssociatedAsset.AssetKey == iInsp.Asset.AssetKey)
                                         {
-                                            RWviewer.AddFeature("ServInspType." + iInsp.AssetType.AssetType.ToString(), iInsp.InspectionNumber.ToString(), route.FeetFromEntity, route.FeetToEntity, select);
+                                            RWviewer.AddFeature("ServInspType." + iInsp.AssetType.AssetType.ToString(), iInsp.InspectionNumber.ToString(), attachedAsset.FeetFromEntity, attachedAsset.FeetToEntity, tooltip);
                                             break;
                                         }
                                     }
@@ -358,9 +358,9 @@ namespace Welririx.AssetManagement.Roadway
                                 if (rslt.IsSuccess)
                                 {
                                     int Key = 1;
-                                    foreach (IRoadwayAsset iInsp in iLinearColl)
+                                    foreach (IRoadwayAsset rwAsset in iLinearColl)
                                     {
-                                        Key = iInsp.AssociatedAsset.AssetKey;
+                                        Key = rwAsset.AssociatedAsset.AssetKey;
 
                                         // Keys of 1 or less are never added, and neither are
                                         // repeats. For example, associated keys 5, 0, 5 add only
@@ -398,30 +398,30 @@ namespace Welririx.AssetManagement.Roadway
                                 rslt += linearColl.Load();
                             }
 
-                            foreach (IInspectionSchedule iInspScheduleSchedule in iInspSchedColl)
+                            foreach (IInspectionSchedule iInspSchedule in iInspSchedColl)
                             {
                                 string schedRsx = "";
                                 string schedRsxTT = "DisplayInspSchedule";
-                                LoadLocalString(ref schedRsxTT, schedRsxTT, iInspScheduleSchedule.ScheduledDateTime.ToString(), iInspScheduleSchedule.Asset.ID, iInspScheduleSchedule.InspectionTypeCode);
+                                LoadLocalString(ref schedRsxTT, schedRsxTT, iInspSchedule.ScheduledDateTime.ToString(), iInspSchedule.Asset.ID, iInspSchedule.InspectionTypeCode);
                                 schedRsx = schedRsxTT;
 
                                 //--- -------------------------------------------------------------
                                 //----- SERVICE INSPECTION SCHEDULE LINEAR LOCATIONS
                                 //--- -------------------------------------------------------------
-                                if (iInspScheduleSchedule.Asset.AssetKey == routeKey)
+                                if (iInspSchedule.Asset.AssetKey == routeKey)
                                 {
                                     // SET NAME USING INSPECTION LINEAR LOCATIONS
-                                    RWviewer.AddFeature("ServInspType." + iInspScheduleSchedule.Asset.AssetType.AssetType.ToString(), "IS." + iInspScheduleSchedule.InspectionScheduleKey.ToString(), iInspScheduleSchedule.LinearFromFeet, iInspScheduleSchedule.LinearToFeet, schedRsx);                                                                                
+                                    RWviewer.AddFeature("ServInspType." + iInspSchedule.Asset.AssetType.AssetType.ToString(), "IS." + iInspSchedule.InspectionScheduleKey.ToString(), iInspSchedule.LinearFromFeet, iInspSchedule.LinearToFeet, schedRsx);                                                                                
                                 }
                                 else
                                 {
                                     // The first matching attached asset supplies the span. A
                                     // schedule on an asset that is not attached is not drawn.
-                                    foreach (IRoadwayAsset route in linearColl)
+                                    foreach (IRoadwayAsset attachedAsset in linearColl)
                                     {
-                                        if (route.AssociatedAsset.AssetKey == iInspScheduleSchedule.Asset.AssetKey)
+                                        if (attachedAsset.AssociatedAsset.AssetKey == iInspSchedule.Asset.AssetKey)
                                         {
-                                            RWviewer.AddFeature("ServInspType." + iInspScheduleSchedule.Asset.AssetType.AssetType.ToString(), "IS." + iInspScheduleSchedule.InspectionScheduleKey.ToString(), route.FeetFromEntity, route.FeetToEntity, schedRsx);
+                                            RWviewer.AddFeature("ServInspType." + iInspSchedule.Asset.AssetType.AssetType.ToString(), "IS." + iInspSchedule.InspectionScheduleKey.ToString(), attachedAsset.FeetFromEntity, attachedAsset.FeetToEntity, schedRsx);
                                             break;
                                         }
                                     }
@@ -480,21 +480,21 @@ namespace Welririx.AssetManagement.Roadway
                 DBOperativeCollection subWhere = new DBOperativeCollection();
                 subWhere.Add(new IDOperativeByCommonID("WorkManagement", "WorkOrder.CompletedDateTime", ComparisonOperator.NotEmpty, true));
 
-                object oFromStartDate = GetStateValue("WorkOrderStart");
-                if (oFromStartDate != null)
+                object oStartDate = GetStateValue("WorkOrderStart");
+                if (oStartDate != null)
                 {
                     // "WorkOrderStart" must hold a boxed DateTime when it is present.
-                    DateTime dtStartDate = (DateTime)oFromStartDate;
+                    DateTime dtStartDate = (DateTime)oStartDate;
                     if (dtStartDate != NullDefault.DateTimeDefault)
                     {
                         subWhere.Add(new IDOperativeByCommonID("WorkManagement", "WorkOrder.CompletedDateTime", ComparisonOperator.GreaterThanOrEqual, dtStartDate));
                     }
                 }
 
-                object oToStartDate = GetStateValue("WorkOrderEnd");
-                if (oToStartDate != null)
+                object oEndDate = GetStateValue("WorkOrderEnd");
+                if (oEndDate != null)
                 {
-                    DateTime dtEndDate = (DateTime)oToStartDate;
+                    DateTime dtEndDate = (DateTime)oEndDate;
                     if (dtEndDate != NullDefault.DateTimeDefault)
                     {
                         subWhere.Add(new IDOperativeByCommonID("WorkManagement", "WorkOrder.CompletedDateTime", ComparisonOperator.LessThanOrEqual, dtEndDate));
@@ -511,20 +511,20 @@ namespace Welririx.AssetManagement.Roadway
                 DBOperativeCollection subWhere = new DBOperativeCollection();
                 subWhere.Add(new IDOperativeByCommonID("WorkManagement", "WorkOrder.CompletedDateTime", ComparisonOperator.NotEmpty, true));
 
-                object oFromStartDate = GetStateValue("WorkOrderStart");
-                if (oFromStartDate != null)
+                object oStartDate = GetStateValue("WorkOrderStart");
+                if (oStartDate != null)
                 {
-                    DateTime dtStartDate = (DateTime)oFromStartDate;
+                    DateTime dtStartDate = (DateTime)oStartDate;
                     if (dtStartDate != NullDefault.DateTimeDefault)
                     {
                         subWhere.Add(new IDOperativeByCommonID("WorkManagement", "WorkOrder.CompletedDateTime", ComparisonOperator.GreaterThanOrEqual, dtStartDate));
                     }
                 }
 
-                object oToStartDate = GetStateValue("WorkOrderEnd");
-                if (oToStartDate != null)
+                object oEndDate = GetStateValue("WorkOrderEnd");
+                if (oEndDate != null)
                 {
-                    DateTime dtEndDate = (DateTime)oToStartDate;
+                    DateTime dtEndDate = (DateTime)oEndDate;
                     if (dtEndDate != NullDefault.DateTimeDefault)
                     {
                         subWhere.Add(new IDOperativeByCommonID("WorkManagement", "WorkOrder.CompletedDateTime", ComparisonOperator.LessThanOrEqual, dtEndDate));
@@ -564,9 +564,9 @@ namespace Welririx.AssetManagement.Roadway
                     if (rslt.IsSuccess)
                     {
                         int Key = 1;
-                        foreach (IRoadwayAsset iInsp in iLinearColl)
+                        foreach (IRoadwayAsset rwAsset in iLinearColl)
                         {
-                            Key = iInsp.AssociatedAsset.AssetKey;
+                            Key = rwAsset.AssociatedAsset.AssetKey;
 
                             // Skips associated keys of 1 or less and duplicates, as in the
                             // schedule filter.

@@ -402,7 +402,7 @@ namespace Welririx.AssetManagement.Roadway
         /// </summary>
         private bool HasAccessToAddCDRLic(string AppType)
         {
-            List<string> alWhereTermList = new List<string>(new string[]{ 
+            List<string> alAccessPath = new List<string>(new string[]{ 
                                         "CDR",
                                         "Business License",
                                         "Application Types",
@@ -411,7 +411,7 @@ namespace Welririx.AssetManagement.Roadway
                                         "Start License",
                                         "Start License"});
 
-            return (base.CurrentUser.HasAccess(alWhereTermList));
+            return (base.CurrentUser.HasAccess(alAccessPath));
 
         }
         #endregion
@@ -454,15 +454,15 @@ namespace Welririx.AssetManagement.Roadway
                     DBOperativeCollection oWhere = new DBOperativeCollection();
                     oWhere.Add(new IDOperativeByCommonID("CDR.CodeEnforcement", "Case.Asset",
                         ComparisonOperator.In, alAssets));
-                    ICaseCollection licCases = NewComponent<ICaseCollection>();
+                    ICaseCollection cases = NewComponent<ICaseCollection>();
 
-                    rslt = rslt + licCases.Load(oWhere);
+                    rslt = rslt + cases.Load(oWhere);
                     if (rslt.IsSuccess)
                     {
                         int iCaseTypeKey;
-                        foreach (ICase licCase in licCases)
+                        foreach (ICase oCase in cases)
                         {
-                            iCaseTypeKey = licCase.CaseType.CaseTypeKey;
+                            iCaseTypeKey = oCase.CaseType.CaseTypeKey;
                             if (!alCaseTypes.Contains(iCaseTypeKey))
                             {
                                 alCaseTypes.Add(iCaseTypeKey);

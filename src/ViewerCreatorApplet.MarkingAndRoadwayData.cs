@@ -31,8 +31,8 @@ namespace Welririx.AssetManagement.Roadway
             Result result = Result.Success;
             int groupNum = 0;
 
-            int sfRoadway = (int)this.GetStateValue("RoadwayKey");
-            DateTime newDateTime = (DateTime)this.GetStateValue("ViewDate");
+            int roadwayKey = (int)this.GetStateValue("RoadwayKey");
+            DateTime viewDate = (DateTime)this.GetStateValue("ViewDate");
             string sFromFeet = (string)this.GetStateValue("FromFeet");
             string sToFeet = (string)this.GetStateValue("ToFeet");
 
@@ -44,7 +44,7 @@ namespace Welririx.AssetManagement.Roadway
             // because 500 <= 2000 and 1200 >= 1000.
             ops.Add(new IDOperativeByCommonID("AssetManagement.Roadway", "Marking.FeetFromEntity", ComparisonOperator.LTEQ, sToFeet));
             ops.Add(new IDOperativeByCommonID("AssetManagement.Roadway", "Marking.FeetToEntity", ComparisonOperator.GTEQ, sFromFeet));
-            ops.Add(new IDOperativeByCommonID("AssetManagement.Roadway", "Marking.Roadway", ComparisonOperator.Equal, sfRoadway));
+            ops.Add(new IDOperativeByCommonID("AssetManagement.Roadway", "Marking.Roadway", ComparisonOperator.Equal, roadwayKey));
 
             var orDate1Ops = new DBOperativeCollection();
             var orDate2Ops = new DBOperativeCollection();
@@ -52,7 +52,7 @@ namespace Welririx.AssetManagement.Roadway
             // The upper bound is one day past the view date, so records that take effect later on
             // that same day still show. A view date at midnight accepts effective times up to
             // midnight of the next day. A null effective date counts as always effective.
-            orDate1Ops.Add(new IDOperativeByCommonID("AssetManagement.Roadway", "Marking.EffectiveDate", ComparisonOperator.LTEQ, newDateTime.AddDays(1)));
+            orDate1Ops.Add(new IDOperativeByCommonID("AssetManagement.Roadway", "Marking.EffectiveDate", ComparisonOperator.LTEQ, viewDate.AddDays(1)));
             orDate1Ops.Add(new IDOperativeByCommonID("AssetManagement.Roadway", "Marking.EffectiveDate", ComparisonOperator.ISNULL, true));
 
             // Each nested group ORs its own conditions and is ANDed onto the outer filter. The
@@ -61,7 +61,7 @@ namespace Welririx.AssetManagement.Roadway
 
             // A record stays visible through its expiry moment; a null expiry means it never
             // expires.
-            orDate2Ops.Add(new IDOperativeByCommonID("AssetManagement.Roadway", "Marking.ExpireDateTime", ComparisonOperator.GTEQ, newDateTime));
+            orDate2Ops.Add(new IDOperativeByCommonID("AssetManagement.Roadway", "Marking.ExpireDateTime", ComparisonOperator.GTEQ, viewDate));
             orDate2Ops.Add(new IDOperativeByCommonID("AssetManagement.Roadway", "Marking.ExpireDateTime", ComparisonOperator.ISNULL, true));
     
             ops.Add(new IDOpNestCollection(orDate2Ops, Concatinator.OR, Concatinator.AND));
@@ -71,13 +71,13 @@ namespace Welririx.AssetManagement.Roadway
                 // The restricted load passes a separate collection naming the Marking entity
                 // alongside the filter conditions. Only this branch uses that two-argument Load
                 // overload.
-                DBOperativeCollection resitrictedLoad = new DBOperativeCollection();
-                resitrictedLoad.Add(new IDOperativeByCommonID("AssetManagement.Roadway", "Marking"));
+                DBOperativeCollection restrictedLoad = new DBOperativeCollection();
+                restrictedLoad.Add(new IDOperativeByCommonID("AssetManagement.Roadway", "Marking"));
                 // The key filter joins the outer conditions, so it only applies when at least one
                 // key is in view. An empty key list does not mean "load nothing": it drops the
                 // restriction and loads every matching marking on the roadway.
                 ops.Add(new IDOperative("AssetManagement.Roadway", "RWMRK.ROWP", ComparisonOperator.IN, allViewedROWPkeys));
-                result += segMarkings.Load(resitrictedLoad, ops);
+                result += segMarkings.Load(restrictedLoad, ops);
             }
             else
             {
@@ -124,8 +124,8 @@ namespace Welririx.AssetManagement.Roadway
             Result result = Result.Success;
             int groupNum = 0;
 
-            int sfRoadway = (int)this.GetStateValue("RoadwayKey");
-            DateTime newDateTime = (DateTime)this.GetStateValue("ViewDate");
+            int roadwayKey = (int)this.GetStateValue("RoadwayKey");
+            DateTime viewDate = (DateTime)this.GetStateValue("ViewDate");
             string sFromFeet = (string)this.GetStateValue("FromFeet");
             string sToFeet = (string)this.GetStateValue("ToFeet");
 
@@ -137,17 +137,17 @@ namespace Welririx.AssetManagement.Roadway
             // is loaded.
             ops.Add(new IDOperativeByCommonID("AssetManagement.Roadway", "AttachedDistanceMarker.FeetFromEntity", ComparisonOperator.LTEQ, sToFeet));
             ops.Add(new IDOperativeByCommonID("AssetManagement.Roadway", "AttachedDistanceMarker.FeetToEntity", ComparisonOperator.GTEQ, sFromFeet));
-            ops.Add(new IDOperativeByCommonID("AssetManagement.Roadway", "AttachedDistanceMarker.Roadway", ComparisonOperator.Equal, sfRoadway));
+            ops.Add(new IDOperativeByCommonID("AssetManagement.Roadway", "AttachedDistanceMarker.Roadway", ComparisonOperator.Equal, roadwayKey));
 
             var orDate1Ops = new DBOperativeCollection();
             var orDate2Ops = new DBOperativeCollection();
 
-            orDate1Ops.Add(new IDOperativeByCommonID("AssetManagement.Roadway", "AttachedDistanceMarker.EffectiveDate", ComparisonOperator.LTEQ, newDateTime.AddDays(1)));
+            orDate1Ops.Add(new IDOperativeByCommonID("AssetManagement.Roadway", "AttachedDistanceMarker.EffectiveDate", ComparisonOperator.LTEQ, viewDate.AddDays(1)));
             orDate1Ops.Add(new IDOperativeByCommonID("AssetManagement.Roadway", "AttachedDistanceMarker.EffectiveDate", ComparisonOperator.ISNULL, true));
 
             ops.Add(new IDOpNestCollection(orDate1Ops, Concatinator.OR, Concatinator.AND));
 
-            orDate2Ops.Add(new IDOperativeByCommonID("AssetManagement.Roadway", "AttachedDistanceMarker.ExpireDateTime", ComparisonOperator.GTEQ, newDateTime));
+            orDate2Ops.Add(new IDOperativeByCommonID("AssetManagement.Roadway", "AttachedDistanceMarker.ExpireDateTime", ComparisonOperator.GTEQ, viewDate));
             orDate2Ops.Add(new IDOperativeByCommonID("AssetManagement.Roadway", "AttachedDistanceMarker.ExpireDateTime", ComparisonOperator.ISNULL, true));
     
             ops.Add(new IDOpNestCollection(orDate2Ops, Concatinator.OR, Concatinator.AND));
@@ -184,8 +184,8 @@ namespace Welririx.AssetManagement.Roadway
         {
             Result result = Result.Success;
 
-            int sfRoadway = (int)this.GetStateValue("RoadwayKey");
-            DateTime newDateTime = (DateTime)this.GetStateValue("ViewDate");
+            int roadwayKey = (int)this.GetStateValue("RoadwayKey");
+            DateTime viewDate = (DateTime)this.GetStateValue("ViewDate");
             string sFromFeet = (string)this.GetStateValue("FromFeet");
             string sToFeet = (string)this.GetStateValue("ToFeet");
 
@@ -197,7 +197,7 @@ namespace Welririx.AssetManagement.Roadway
             DBOperativeCollection ops = new DBOperativeCollection();
             ops.Add(new IDOperativeByCommonID("AssetManagement.Roadway", "RoadwayAsset.FeetFromEntity", ComparisonOperator.LTEQ, sToFeet));
             ops.Add(new IDOperativeByCommonID("AssetManagement.Roadway", "RoadwayAsset.FeetToEntity", ComparisonOperator.GTEQ, sFromFeet));
-            ops.Add(new IDOperativeByCommonID("AssetManagement.Roadway", "RoadwayAsset.Roadway", ComparisonOperator.Equal, sfRoadway));
+            ops.Add(new IDOperativeByCommonID("AssetManagement.Roadway", "RoadwayAsset.Roadway", ComparisonOperator.Equal, roadwayKey));
 
             DBOperativeCollection orTypeOps = new DBOperativeCollection();
             // Only assets whose associated asset type is one of these two values are loaded; other
@@ -209,12 +209,12 @@ namespace Welririx.AssetManagement.Roadway
             var orDate1Ops = new DBOperativeCollection();
             var orDate2Ops = new DBOperativeCollection();
 
-            orDate1Ops.Add(new IDOperativeByCommonID("AssetManagement.Roadway", "RoadwayAsset.EffectiveDate", ComparisonOperator.LTEQ, newDateTime.AddDays(1)));
+            orDate1Ops.Add(new IDOperativeByCommonID("AssetManagement.Roadway", "RoadwayAsset.EffectiveDate", ComparisonOperator.LTEQ, viewDate.AddDays(1)));
             orDate1Ops.Add(new IDOperativeByCommonID("AssetManagement.Roadway", "RoadwayAsset.EffectiveDate", ComparisonOperator.ISNULL, true));
 
             ops.Add(new IDOpNestCollection(orDate1Ops, Concatinator.OR, Concatinator.AND));
 
-            orDate2Ops.Add(new IDOperativeByCommonID("AssetManagement.Roadway", "RoadwayAsset.ExpireDateTime", ComparisonOperator.GTEQ, newDateTime));
+            orDate2Ops.Add(new IDOperativeByCommonID("AssetManagement.Roadway", "RoadwayAsset.ExpireDateTime", ComparisonOperator.GTEQ, viewDate));
             orDate2Ops.Add(new IDOperativeByCommonID("AssetManagement.Roadway", "RoadwayAsset.ExpireDateTime", ComparisonOperator.ISNULL, true));
     
             ops.Add(new IDOpNestCollection(orDate2Ops, Concatinator.OR, Concatinator.AND));
@@ -291,8 +291,8 @@ namespace Welririx.AssetManagement.Roadway
         {
             Result result = Result.Success;
 
-            int sfRoadway = (int)this.GetStateValue("RoadwayKey");
-            DateTime newDateTime = (DateTime)this.GetStateValue("ViewDate");
+            int roadwayKey = (int)this.GetStateValue("RoadwayKey");
+            DateTime viewDate = (DateTime)this.GetStateValue("ViewDate");
             string sFromFeet = (string)this.GetStateValue("FromFeet");
             string sToFeet = (string)this.GetStateValue("ToFeet");
 
@@ -306,17 +306,17 @@ namespace Welririx.AssetManagement.Roadway
             // other loads.
             ops.Add(new IDOperativeByCommonID("AssetManagement.Roadway", "RWAttribute.FeetFromEntity", ComparisonOperator.LTEQ, sToFeet));
             ops.Add(new IDOperativeByCommonID("AssetManagement.Roadway", "RWAttribute.FeetToEntity", ComparisonOperator.GTEQ, sFromFeet));
-            ops.Add(new IDOperativeByCommonID("AssetManagement.Roadway", "RWAttribute.Roadway", ComparisonOperator.Equal, sfRoadway));
+            ops.Add(new IDOperativeByCommonID("AssetManagement.Roadway", "RWAttribute.Roadway", ComparisonOperator.Equal, roadwayKey));
 
             var orDate1Ops = new DBOperativeCollection();
             var orDate2Ops = new DBOperativeCollection();
 
-            orDate1Ops.Add(new IDOperativeByCommonID("AssetManagement.Roadway", "RWAttribute.EffectiveDate", ComparisonOperator.LTEQ, newDateTime.AddDays(1)));
+            orDate1Ops.Add(new IDOperativeByCommonID("AssetManagement.Roadway", "RWAttribute.EffectiveDate", ComparisonOperator.LTEQ, viewDate.AddDays(1)));
             orDate1Ops.Add(new IDOperativeByCommonID("AssetManagement.Roadway", "RWAttribute.EffectiveDate", ComparisonOperator.ISNULL, true));
 
             ops.Add(new IDOpNestCollection(orDate1Ops, Concatinator.OR, Concatinator.AND));
 
-            orDate2Ops.Add(new IDOperativeByCommonID("AssetManagement.Roadway", "RWAttribute.ExpireDateTime", ComparisonOperator.GTEQ, newDateTime));
+            orDate2Ops.Add(new IDOperativeByCommonID("AssetManagement.Roadway", "RWAttribute.ExpireDateTime", ComparisonOperator.GTEQ, viewDate));
             orDate2Ops.Add(new IDOperativeByCommonID("AssetManagement.Roadway", "RWAttribute.ExpireDateTime", ComparisonOperator.ISNULL, true));
     
             ops.Add(new IDOpNestCollection(orDate2Ops, Concatinator.OR, Concatinator.AND));

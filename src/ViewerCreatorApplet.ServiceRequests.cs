@@ -121,16 +121,16 @@ namespace Welririx.AssetManagement.Roadway
 					//Collection to hold service request types to display
 					IServiceRequestTypeCollection irsCol = (IServiceRequestTypeCollection)this.NewComponent("Welririx.CRM.ServiceRequestTypeCollection");
 
-					DBOperativeCollection dboSelSR = new DBOperativeCollection();
+					DBOperativeCollection dboWhereSR = new DBOperativeCollection();
 					DBOperativeCollection dboOrdbySR = new DBOperativeCollection();
 
 					// Only rows whose type key is in the collected list are loaded, ordered by
 					// type name, so the rows appear alphabetically regardless of the order of keys
 					// in the preference string.
-					dboSelSR.Add(new IDOperativeByCommonID("CRM", "ServiceRequestType.RequestTypeKey", ComparisonOperator.OP_IN, alPreferredRequestTypes));
+					dboWhereSR.Add(new IDOperativeByCommonID("CRM", "ServiceRequestType.RequestTypeKey", ComparisonOperator.OP_IN, alPreferredRequestTypes));
 					dboOrdbySR.Add(new IDOperativeByCommonID("CRM", "ServiceRequestType.RequestType", OrderByDirection.ASC));
 
-					oResult += irsCol.Load(null, dboSelSR, dboOrdbySR);
+					oResult += irsCol.Load(null, dboWhereSR, dboOrdbySR);
 
 					if (oResult.IsSuccess)
 					{
@@ -277,17 +277,17 @@ namespace Welririx.AssetManagement.Roadway
 					{
 						IServiceRequestCollection iSRCol = (IServiceRequestCollection)this.NewComponent("Welririx.CRM.ServiceRequestCollection");
 
-						DBOperativeCollection dboSelSR = new DBOperativeCollection();
-						DBOperativeCollection dboOrdbySR = new DBOperativeCollection();
+						DBOperativeCollection dboWhereSR = new DBOperativeCollection();
+						DBOperativeCollection dboSelectSR = new DBOperativeCollection();
 
 						// SetupServiceRequestLoad appends the resolved-date filter and the asset
 						// filter to these two collections before the load.
-						dboOrdbySR.Add(new IDOperativeByCommonID("CRM", "ServiceRequest"));
-						dboSelSR.Add(new IDOperative("CRM", "CUSTPROB.PROB", ComparisonOperator.OP_IN, alPreferredRequestTypes));
+						dboSelectSR.Add(new IDOperativeByCommonID("CRM", "ServiceRequest"));
+						dboWhereSR.Add(new IDOperative("CRM", "CUSTPROB.PROB", ComparisonOperator.OP_IN, alPreferredRequestTypes));
 
-						oResult += SetupServiceRequestLoad(ref dboOrdbySR, ref dboSelSR);
+						oResult += SetupServiceRequestLoad(ref dboSelectSR, ref dboWhereSR);
 
-						oResult += iSRCol.Load(dboOrdbySR, dboSelSR);
+						oResult += iSRCol.Load(dboSelectSR, dboWhereSR);
 
 						if (oResult.IsSuccess)
 						{
@@ -303,7 +303,7 @@ namespace Welririx.AssetManagement.Roadway
 							{
 								//for each service request look up the detail info
 								//for each detail row create a summary row
-								string strDateRange = "";
+								string strFeatureLabel = "";
 
 								// The label prefers the resolved date, then "not scheduled" when
 								// there is no scheduled start, otherwise the scheduled start; the
@@ -312,19 +312,19 @@ namespace Welririx.AssetManagement.Roadway
 								{
 									string strFeatDescResolved = "DisplayServiceRequestResolved";
 									LoadLocalString(ref strFeatDescResolved, strFeatDescResolved, new string[]{iSR.ResolvedDateTime.ToString(), iSR.Asset.ID});
-									strDateRange = strFeatDescResolved;
+									strFeatureLabel = strFeatDescResolved;
 								}
 								else if(iSR.ScheduledStartDateTime == NullDefault.DateTimeDefault)
 								{
 									string strFeatDescNS = "DisplayServiceRequestNotScheduled";
 									LoadLocalString(ref strFeatDescNS, strFeatDescNS, new string[]{iSR.Asset.ID});
-									strDateRange = strFeatDescNS;
+									strFeatureLabel = strFeatDescNS;
 								}
 								else
 								{
 									string strFeatDescSC = "DisplayServiceRequestScheduled";
 									LoadLocalString(ref strFeatDescSC, strFeatDescSC, new string[]{iSR.ScheduledStartDateTime.ToString(), iSR.Asset.ID});
-									strDateRange = strFeatDescSC;
+									strFeatureLabel = strFeatDescSC;
 								}
 
 								// A request on the roadway itself uses its own linear from and to
@@ -332,7 +332,7 @@ namespace Welririx.AssetManagement.Roadway
 								// occupies along the roadway instead.
 								if(iSR.Asset.AssetKey == iRoadway)
 								{
-									RWviewer.AddFeature("ServiceRequestType." + iSR.RequestType.RequestTypeKey.ToString(), iSR.ServiceRequestNumber.ToString(), iSR.LinearFromFeet, iSR.LinearToFeet, strDateRange);
+									RWviewer.AddFeature("ServiceRequestType." + iSR.RequestType.RequestTypeKey.ToString(), iSR.ServiceRequestNumber.ToString(), iSR.LinearFromFeet, iSR.LinearToFeet, strFeatureLabel);
 								}
 								else
 								{
@@ -342,7 +342,7 @@ namespace Welririx.AssetManagement.Roadway
 									{
 										if(iRoadwayAsset.AssociatedAsset.AssetKey == iSR.Asset.AssetKey)
 										{
-											RWviewer.AddFeature("ServiceRequestType." + iSR.RequestType.RequestTypeKey.ToString(), iSR.ServiceRequestNumber.ToString(), iRoadwayAsset.FeetFromEntity, iRoadwayAsset.FeetToEntity, strDateRange);
+											RWviewer.AddFeature("ServiceRequestType." + iSR.RequestType.RequestTypeKey.ToString(), iSR.ServiceRequestNumber.ToString(), iRoadwayAsset.FeetFromEntity, iRoadwayAsset.FeetToEntity, strFeatureLabel);
 											break;
 										}
 									}
@@ -478,14 +478,14 @@ namespace Welririx.AssetManagement.Roadway
 					oResult += iRoadwayAssetCol.Load();
 					if(oResult.IsSuccess)
 					{
-						int iRwy = 1;	//dummy value
+						int iAssetKey = 1;	//dummy value
 						foreach(IRoadwayAsset cRoadwayAsset in iRoadwayAssetCol)
 						{
-							iRwy = cRoadwayAsset.AssociatedAsset.AssetKey;
+							iAssetKey = cRoadwayAsset.AssociatedAsset.AssetKey;
 							// Keys of 1 or less are not added to the asset list.
-							if((iRwy > 1) && (!alRoadways.Contains(iRwy)))
+							if((iAssetKey > 1) && (!alRoadways.Contains(iAssetKey)))
 							{
-								alRoadways.Add(iRwy);
+								alRoadways.Add(iAssetKey);
 							}
 						}//end foreach
 					}

@@ -53,21 +53,21 @@ namespace Welririx.AssetManagement.Roadway
 
                 //get preferences set for Asset Management - Roadway Viewer icons
                 bool bShowLimitedByUsePermitType = false;
-                UserPreferences Record = CurrentUser.Preferences;
-                object PrefString = Record.Get("Welririx8", "Roadway", "ShowLimitedByUsePermitType");
+                UserPreferences prefs = CurrentUser.Preferences;
+                object prefValue = prefs.Get("Welririx8", "Roadway", "ShowLimitedByUsePermitType");
 
-                if (PrefString != null)
+                if (prefValue != null)
                 {
-                    bShowLimitedByUsePermitType = Convert.ToBoolean(PrefString);
+                    bShowLimitedByUsePermitType = Convert.ToBoolean(prefValue);
                 }
 
-                ArrayList joinArray = new ArrayList(0);
+                ArrayList appTypeKeys = new ArrayList(0);
 
                 // With the limit preference set, only the saved type list is used and no permits
                 // are loaded to find types.
                 if (bShowLimitedByUsePermitType == true)
                 {		// get the list of options	
-                    joinArray = GetPreferenceArray("UsePermitTypesToView");
+                    appTypeKeys = GetPreferenceArray("UsePermitTypesToView");
                 }
                 else
                 {					// find the right list..
@@ -104,9 +104,9 @@ namespace Welririx.AssetManagement.Roadway
                             int iAppTypeKey = useApp.ApplicationType.ApplicationTypeKey;
                             // Each application type key is added once, however many permits share
                             // it; an empty load leaves the list empty and no rows are made.
-                            if (joinArray.Contains(iAppTypeKey) == false)
+                            if (appTypeKeys.Contains(iAppTypeKey) == false)
                             {
-                                joinArray.Add(iAppTypeKey);
+                                appTypeKeys.Add(iAppTypeKey);
                             }
                         }
                     }
@@ -114,14 +114,14 @@ namespace Welririx.AssetManagement.Roadway
 
 
                 // With no type keys, no query runs and the viewer gets no use permit rows.
-                if (joinArray.Count > 0)
+                if (appTypeKeys.Count > 0)
                 {
                     IApplicationTypeCollection appTypeCollection = (IApplicationTypeCollection)NewComponent("Welririx.CDR.Use.ApplicationTypeCollection");
                     DBOperativeCollection appTypeWhere = new DBOperativeCollection();
                     DBOperativeCollection orderBy = new DBOperativeCollection();
 
                     // Construct Where clause for ApplicationType collection
-                    appTypeWhere.Add(new IDOperativeByCommonID("CDR.Use", "ApplicationType.ApplicationTypeKey", ComparisonOperator.IN, joinArray));
+                    appTypeWhere.Add(new IDOperativeByCommonID("CDR.Use", "ApplicationType.ApplicationTypeKey", ComparisonOperator.IN, appTypeKeys));
 
                     // Construct Order By clause for ApplicationType collection
                     orderBy.Add(new IDOperativeByCommonID("CDR.Use", "ApplicationType.ApplicationType", OrderByDirection.ASC));
@@ -137,13 +137,13 @@ namespace Welririx.AssetManagement.Roadway
                         String EditLabel = Welririx.Core.ServerApplication.Strings.LoadLocalString("EditFeature", roadway);
 
                         // Check whether the Use template shows assets
-                        bool hasAddAccess = CDRTemplateShowAsset(Welririx.CDR.CDRProductFamily.Use);
+                        bool showAsset = CDRTemplateShowAsset(Welririx.CDR.CDRProductFamily.Use);
 
                         foreach (Welririx.CDR.Use.IApplicationType appType in appTypeCollection)
                         {
                             // The add command needs both the Use template to show assets and the
                             // user's start-application access for this type; edit is always added.
-                            if (hasAddAccess && HasAccessToAddCDRUse(appType.ApplicationType))
+                            if (showAsset && HasAccessToAddCDRUse(appType.ApplicationType))
                             {
                                 RWviewer.AddMenuCommand("UsePermitType." + appType.ApplicationTypeKey.ToString(), false, AddLabel, "AddFeature", 6474, 0);
                             }
@@ -186,11 +186,11 @@ namespace Welririx.AssetManagement.Roadway
                 bool boolShowAttachedAssetsForUsePermits = GetPreferenceBool("ShowAttachedAssetsForUsePermits");
                 bool boolShowLimitedByUsePermitType = GetPreferenceBool("ShowLimitedByUsePermitType");
 
-                ArrayList joinArray = new ArrayList(0);
+                ArrayList appTypeKeys = new ArrayList(0);
 
                 if (boolShowLimitedByUsePermitType == true)
                 {		// get the list of options	
-                    joinArray = GetPreferenceArray("UsePermitTypesToView");
+                    appTypeKeys = GetPreferenceArray("UsePermitTypesToView");
                 }
                 else
                 {					// find the right list..
@@ -217,16 +217,16 @@ namespace Welririx.AssetManagement.Roadway
                         foreach (IUseApplication useApp in use)
                         {
                             int iAppTypeKey = useApp.ApplicationType.ApplicationTypeKey;
-                            if (joinArray.Contains(iAppTypeKey) == false)
+                            if (appTypeKeys.Contains(iAppTypeKey) == false)
                             {
-                                joinArray.Add(iAppTypeKey);
+                                appTypeKeys.Add(iAppTypeKey);
                             }
                         }
                     }
                 }
 
 
-                if (joinArray.Count > 0)
+                if (appTypeKeys.Count > 0)
                 {
                     // If both the incomplete and completed preferences are off, no permits are
                     // loaded at all.
@@ -237,7 +237,7 @@ namespace Welririx.AssetManagement.Roadway
                         DBOperativeCollection whereClause = new DBOperativeCollection();
 
                         // set the application type list
-                        whereClause.Add(new IDOperativeByCommonID("CDR.Use", "UseApplication.ApplicationType", ComparisonOperator.IN, joinArray));
+                        whereClause.Add(new IDOperativeByCommonID("CDR.Use", "UseApplication.ApplicationType", ComparisonOperator.IN, appTypeKeys));
 
                         // SetupUsePermitLoad appends the status, date, expiry and asset filters to
                         // the same where clause after the type filter.
@@ -293,14 +293,14 @@ namespace Welririx.AssetManagement.Roadway
 
                                 // Permits on an attached asset take the asset's position on the
                                 // roadway; a permit whose asset is not found here adds no feature.
-                                foreach (IRoadwayAsset al in associatedAssetCollection)
+                                foreach (IRoadwayAsset attachedAsset in associatedAssetCollection)
                                 {
-                                    if (al.AssociatedAsset.AssetKey == useApp.Asset.AssetKey)
+                                    if (attachedAsset.AssociatedAsset.AssetKey == useApp.Asset.AssetKey)
                                     {
                                         RWviewer.AddFeature("UsePermitType." + useApp.ApplicationType.ApplicationTypeKey,
                                                             useApp.UseApplicationKey.ToString(),
-                                                            al.FeetFromEntity,
-                                                            al.FeetToEntity,
+                                                            attachedAsset.FeetFromEntity,
+                                                            attachedAsset.FeetToEntity,
                                                             strFeatureLabel);
                                         // Only the first matching attachment is drawn, so one
                                         // permit shows once even if its asset matches more than
@@ -490,10 +490,9 @@ namespace Welririx.AssetManagement.Roadway
             int iAssetTypeKey = Converter.CastToInt(featureType.Substring(featureType.LastIndexOf(".") + 1));
 
             string sAppName = AssetManagement.BaseClassUtil.GetAssetCreateInspectionAppletMoniker(iAssetTypeKey, "S");
-            string AppUrl = sAppName;
             EventDelegate appResult = new EventDelegate(RefreshViewer);
             object[] Params = { iAssetKey };
-            oResult = CallChildApplet(AppUrl, appResult, Params);
+            oResult = CallChildApplet(sAppName, appResult, Params);
             return oResult;
         }
 

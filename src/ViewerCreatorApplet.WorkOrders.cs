@@ -30,10 +30,10 @@ namespace Welririx.AssetManagement.Roadway
 				//local variables to help control what data is loaded and visible in viewer
 				bool bLimitedByActivities = false;
 				//determine user pref for activity...limit viewing work orders by certain activities
-				object objLabelFlag = CurrentUser.Preferences.Get("Welririx8", "Roadway", "ShowLimitedByActivity");
-				if (objLabelFlag != null)
+				object objLimitFlag = CurrentUser.Preferences.Get("Welririx8", "Roadway", "ShowLimitedByActivity");
+				if (objLimitFlag != null)
 				{
-					bLimitedByActivities = System.Convert.ToBoolean(objLabelFlag);
+					bLimitedByActivities = System.Convert.ToBoolean(objLimitFlag);
 				}
 				//setup local activities collection for comparison
 				ArrayList AWOlist = new ArrayList(0);
@@ -164,10 +164,10 @@ namespace Welririx.AssetManagement.Roadway
 					bCompletedWO = Convert.ToBoolean(objCompletedWOFlag);
 				}
 				bool bLimitedByActivities = false;
-				object objLabelFlag = CurrentUser.Preferences.Get("Welririx8", "Roadway", "ShowLimitedByActivity");
-				if (objLabelFlag != null)
+				object objLimitFlag = CurrentUser.Preferences.Get("Welririx8", "Roadway", "ShowLimitedByActivity");
+				if (objLimitFlag != null)
 				{
-					bLimitedByActivities = Convert.ToBoolean(objLabelFlag);
+					bLimitedByActivities = Convert.ToBoolean(objLimitFlag);
 				}
 				ArrayList AWOlist = new ArrayList();
 				ArrayList AWOAssetList = new ArrayList();
@@ -368,11 +368,11 @@ namespace Welririx.AssetManagement.Roadway
 		private Result AddViewerInspectionRows(RoadwayViewer RWviewer, IGroupFeatureCollection grpFeats, IRoadwayType rwType, int iViewGroup)
 		{
 			Result res = Result.Success;
-			bool foundWORow = false;
+			bool foundInspRow = false;
 			int rowOrder = 0;
 			// The inspection rows follow the same rule, keyed on the "INSP" group feature.
-			DoesGroupFeatureExist("INSP", ref foundWORow, ref rowOrder);
-			if (foundWORow)
+			DoesGroupFeatureExist("INSP", ref foundInspRow, ref rowOrder);
+			if (foundInspRow)
 			{
 				int iRWkey = (int)this.GetStateValue("RoadwayKey");
 				IRoadwayAssetCollection rwaCollection = (IRoadwayAssetCollection)NewComponent("Welririx.AssetManagement.Roadway.RoadwayAssetCollection");
@@ -409,11 +409,11 @@ namespace Welririx.AssetManagement.Roadway
 								// example, "a5_100" keeps "5_100" as the ID and "100" as the asset
 								// type. An entry without an underscore throws here.
 								string strTheID = insp.Substring(1);
-								string[] assetType = insp.Split('_');
+								string[] idParts = insp.Split('_');
 								siInspList.Add(strTheID);
-								if (!siInspsAssetList.Contains(assetType[1]))
+								if (!siInspsAssetList.Contains(idParts[1]))
 								{
-									siInspsAssetList.Add(assetType[1]);
+									siInspsAssetList.Add(idParts[1]);
 								}
 							}
 						}
@@ -448,8 +448,8 @@ namespace Welririx.AssetManagement.Roadway
 					}
 					// With attached-asset inspections or schedules on, every attached asset's type
 					// gets its own inspection row.
-					bool bIASIs = this.CheckAttachedAssetInspections() || this.CheckAttachedAssetInspSchedules();
-					if (bIASIs)
+					bool bShowAttachedInsp = this.CheckAttachedAssetInspections() || this.CheckAttachedAssetInspSchedules();
+					if (bShowAttachedInsp)
 					{
 						foreach (IRoadwayAsset rwa in rwaCollection)
 						{

@@ -113,64 +113,64 @@ namespace Welririx.AssetManagement.Roadway {
       switch (ftype) {
         case "AssetType": {
             featType = "ASSET";
-            featKey = ((IAssetTypeBase)(IAssetType)Feature).AssetTypeKey;
+            featKey = ((IAssetType)Feature).AssetTypeKey;
             break;
           }
         // Placed features take their key from their definition, so a placed asset and its type
         // match the same group entry.
         case "RoadwayAsset": {
             featType = "ASSET";
-            featKey = ((Welririx.AssetManagement.IAssetTypeBase)((Welririx.AssetManagement.IAssetBase)((IRoadwayAssetBase)(IRoadwayAsset)Feature).AssociatedAsset).AssetType).AssetType;
+            featKey = ((IRoadwayAsset)Feature).AssociatedAsset.AssetType.AssetType;
             break;
           }
         case "AttributeType": {
             featType = "ATTRIBUTE";
-            featKey = ((IAttributeTypeBase)(IAttributeType)Feature).AttributeTypeKey;
+            featKey = ((IAttributeType)Feature).AttributeTypeKey;
             break;
           }
         case "RWAttribute": {
             featType = "ATTRIBUTE";
-            featKey = ((IAttributeTypeBase)((IRWAttributeBase)(IRWAttribute)Feature).AttributeDefinition).AttributeTypeKey;
+            featKey = ((IRWAttribute)Feature).AttributeDefinition.AttributeTypeKey;
             break;
           }
         case "ElementType": {
             featType = "ELEMENT";
-            featKey = ((IElementTypeBase)(IElementType)Feature).ElementKey;
+            featKey = ((IElementType)Feature).ElementKey;
             break;
           }
         case "Element": {
             featType = "ELEMENT";
-            featKey = ((IElementTypeBase)((IElementBase)(IElement)Feature).ElementDefinition).ElementKey;
+            featKey = ((IElement)Feature).ElementDefinition.ElementKey;
             break;
           }
         case "LaneType": {
             featType = "LANE";
-            featKey = ((ILaneTypeBase)(ILaneType)Feature).LaneKey;
+            featKey = ((ILaneType)Feature).LaneKey;
             break;
           }
         case "Lane": {
             featType = "LANE";
-            featKey = ((ILaneTypeBase)((ILaneBase)(ILane)Feature).LaneDefinition).LaneKey;
+            featKey = ((ILane)Feature).LaneDefinition.LaneKey;
             break;
           }
         case "MarkingType": {
             featType = "MARKING";
-            featKey = ((IMarkingTypeBase)(IMarkingType)Feature).MarkingKey;
+            featKey = ((IMarkingType)Feature).MarkingKey;
             break;
           }
         case "Marking": {
             featType = "MARKING";
-            featKey = ((IMarkingTypeBase)((IMarkingBase)(IMarking)Feature).MarkingDefinition).MarkingKey;
+            featKey = ((IMarking)Feature).MarkingDefinition.MarkingKey;
             break;
           }
         case "DistanceMarkerType": {
             featType = "DISTMARK";
-            featKey = ((IDistanceMarkerTypeBase)(IDistanceMarkerType)Feature).DistMarkTypeKey;
+            featKey = ((IDistanceMarkerType)Feature).DistMarkTypeKey;
             break;
           }
         case "AttachedDistanceMarker": {
             featType = "DISTMARK";
-            featKey = ((IDistanceMarkerTypeBase)((IAttachedDistanceMarkerBase)(IAttachedDistanceMarker)Feature).DistanceMarkerType).DistMarkTypeKey;
+            featKey = ((IAttachedDistanceMarker)Feature).DistanceMarkerType.DistMarkTypeKey;
             break;
           }
       }

@@ -135,7 +135,7 @@ namespace Welririx.AssetManagement.Roadway
             // load roadway
             IRoadway RW = (IRoadway)CompList.GetByID("Roadway");
             RW.AssetKey = RoadwayKey;
-            ((IComponent)RW).LoadByKey();
+            RW.LoadByKey();
 
             //fire up applet
             string title = "";
@@ -195,8 +195,7 @@ namespace Welririx.AssetManagement.Roadway
 
 
             //get bottom ruler uom
-            UserPreferences prefs1 = CurrentUser.Preferences;
-            object objRuler = prefs1.Get("Welririx8", "Roadway", "BottomRulerUOM");
+            object objRuler = prefs.Get("Welririx8", "Roadway", "BottomRulerUOM");
             string strRuler = "Feet";
             if (objRuler != null)
                 strRuler = (string)objRuler;
@@ -217,8 +216,7 @@ namespace Welririx.AssetManagement.Roadway
             }
 
             // get initial zoom pct
-            UserPreferences prefs2 = CurrentUser.Preferences;
-            object objZoom = prefs2.Get("Welririx8", "Roadway", "ZoomPercent");
+            object objZoom = prefs.Get("Welririx8", "Roadway", "ZoomPercent");
             double dZoomPct;
             if (objZoom == null)
                 dZoomPct = 100;
@@ -226,8 +224,7 @@ namespace Welririx.AssetManagement.Roadway
                 dZoomPct = (double)objZoom;
 
             //get saved rowp
-            UserPreferences prefs3 = CurrentUser.Preferences;
-            object objRowpKey = prefs3.Get("Welririx8", "Roadway", "ROWPKey");
+            object objRowpKey = prefs.Get("Welririx8", "Roadway", "ROWPKey");
             int intRowpKey;
             if (objRowpKey == null)
                 intRowpKey = 0;
@@ -237,7 +234,7 @@ namespace Welririx.AssetManagement.Roadway
             {
                 IRoadwayROWP selected = (IRoadwayROWP)CompList.GetByID(bo_ROWP);
                 selected.ROWPKey = intRowpKey;
-                ((IComponent)selected).LoadByKey();
+                selected.LoadByKey();
                 vp.ROWPBox.Text = selected.ROWP;
             }
 
@@ -510,7 +507,7 @@ namespace Welririx.AssetManagement.Roadway
             // get rw so we can check layout for asset types
             IRoadway rw = (IRoadway)NewComponent("Welririx.AssetManagement.Roadway.Roadway");
             rw.AssetKey = rwKey;
-            ((IComponent)rw).LoadByKey();
+            rw.LoadByKey();
 
             // A group key or view order of 0 means there is nothing to look up, so no row is
             // added.
@@ -897,21 +894,21 @@ namespace Welririx.AssetManagement.Roadway
         /// Loads the inspections tab, fills its date range, and restores its checkboxes. When the
         /// type limit is on, it swaps in the inspection type grid.
         /// </summary>
-        protected void LoadAndRestoreInspectionSettings(TabPage woPage)
+        protected void LoadAndRestoreInspectionSettings(TabPage inspPage)
         {
-            if (woPage != null)
-                woPage.LoadContent(PagePath + "/PrefsInspectionSection.ascx");
+            if (inspPage != null)
+                inspPage.LoadContent(PagePath + "/PrefsInspectionSection.ascx");
 
-            SearchRange srWO = (SearchRange)this.FindControl(GetDecoratedName("InspectionRange"));
-            if (srWO != null)
+            SearchRange srRange = (SearchRange)this.FindControl(GetDecoratedName("InspectionRange"));
+            if (srRange != null)
             {
                 DateTime InspStart = (DateTime)GetStateValue("InspStart");
                 if (InspStart != NullDefault.DateTimeDefault)
-                    ((TextBox)srWO.Items[0]).Text = InspStart.Date.ToShortDateString();
+                    ((TextBox)srRange.Items[0]).Text = InspStart.Date.ToShortDateString();
 
                 DateTime InspEnd = (DateTime)GetStateValue("InspEnd");
                 if (InspEnd != NullDefault.DateTimeDefault)
-                    ((TextBox)srWO.Items[1]).Text = InspEnd.Date.ToShortDateString();
+                    ((TextBox)srRange.Items[1]).Text = InspEnd.Date.ToShortDateString();
             }
 
             //required for all
@@ -955,9 +952,7 @@ namespace Welririx.AssetManagement.Roadway
             Grid grd = (Grid)this.FindControl(GetDecoratedName("InspTypeGrid"));
             if (grd == null)
             {
-                GridState tmpState = (GridState)GetControlValueContaining("InspTypeGrid");
-                if (tmpState != null)
-                    state = tmpState;
+                state = (GridState)GetControlValueContaining("InspTypeGrid");
             }
             else
                 state = grd.State;
@@ -1106,7 +1101,7 @@ namespace Welririx.AssetManagement.Roadway
             GridState state = (GridState)GetControlValueContaining("InspTypeGrid");
 
             foreach (GridState.GridRow row in state.SelectedRows)
-                rows += ((GridState.GridRow)row).Cells.GetByInternalColumnID("TypeCode").Value + "" + ((GridState.GridRow)row).Cells.GetByInternalColumnID("ID").Value + "_" + ((GridState.GridRow)row).Cells.GetByInternalColumnID("AssetTypeCode").Value + ",";
+                rows += row.Cells.GetByInternalColumnID("TypeCode").Value + "" + row.Cells.GetByInternalColumnID("ID").Value + "_" + row.Cells.GetByInternalColumnID("AssetTypeCode").Value + ",";
 
             if (rows.EndsWith(","))
                 rows = rows.Substring(0, rows.Length - 1);
@@ -1320,7 +1315,7 @@ namespace Welririx.AssetManagement.Roadway
                     rowp.LoadByKey();
                 }
                 else
-                    ((IComponent)rowp).Clear();
+                    rowp.Clear();
             }
 
             return rslt;
@@ -1356,10 +1351,10 @@ namespace Welririx.AssetManagement.Roadway
             bool error = false;
 
             // check ruler uoms
-            string ruleruom = GetControlValueContaining("ddbRulerUOM").ToString();
-            string ruleruom1 = (string)GetControlValue("ddbBottomRulerUOM");
+            string topRulerUom = GetControlValueContaining("ddbRulerUOM").ToString();
+            string bottomRulerUom = (string)GetControlValue("ddbBottomRulerUOM");
             // Only one of the two rulers may be a distance marker unit.
-            if (ruleruom.StartsWith("DM:") && ruleruom1.StartsWith("DM:"))
+            if (topRulerUom.StartsWith("DM:") && bottomRulerUom.StartsWith("DM:"))
             {
                 //"Error - Both Ruler UOM and Bottom Ruler UOM cannot be specified as Distance Marker type UOMs";
                 string msg = "";
@@ -1424,31 +1419,27 @@ namespace Welririx.AssetManagement.Roadway
 
                 #region Save UOMs and zoom %
                 // Save zoom UOM
-                if (ruleruom.Length > 0)
+                if (topRulerUom.Length > 0)
                 {
                     UserPreferences prefs = CurrentUser.Preferences;
-                    prefs.Set((object)ruleruom, "Welririx8", "Roadway", "UnitOfMeasure");
+                    prefs.Set(topRulerUom, "Welririx8", "Roadway", "UnitOfMeasure");
                 }
 
                 // Save the bottom ruler UOM
-                if (ruleruom1.Length > 0)
+                if (bottomRulerUom.Length > 0)
                 {
-                    UserPreferences prefs1 = CurrentUser.Preferences;
-                    prefs1.Set(ruleruom1, "Welririx8", "Roadway", "BottomRulerUOM");
+                    CurrentUser.Preferences.Set(bottomRulerUom, "Welririx8", "Roadway", "BottomRulerUOM");
                 }
 
                 // Save the zoom percentage
-                UserPreferences prefs2 = CurrentUser.Preferences;
-                prefs2.Set(zoom, "Welririx8", "Roadway", "ZoomPercent");
+                CurrentUser.Preferences.Set(zoom, "Welririx8", "Roadway", "ZoomPercent");
                 #endregion
 
                 // save the viewing group key
-                UserPreferences prefs3 = CurrentUser.Preferences;
-                prefs3.Set(newGroupKey, "Welririx8", "Roadway", "ViewGroupKey");
+                CurrentUser.Preferences.Set(newGroupKey, "Welririx8", "Roadway", "ViewGroupKey");
 
                 // save the rowp
-                UserPreferences prefs4 = CurrentUser.Preferences;
-                prefs4.Set(rowp.ROWPKey, "Welririx8", "Roadway", "ROWPKey");
+                CurrentUser.Preferences.Set(rowp.ROWPKey, "Welririx8", "Roadway", "ROWPKey");
 
                 // Save the asset preferences
                 SetPreferencesFromCheckBox("cbShowRoadway", "ShowRoadwayMap");
@@ -1769,8 +1760,7 @@ namespace Welririx.AssetManagement.Roadway
         {
             bool attInsOn = (bool)GetControlValueContaining("cbShowAttachInsp");
             bool attSchedOn = (bool)GetControlValueContaining("cbShowAttachIS");
-            bool CheckAssetInspections = attInsOn ? true : attSchedOn;
-            return CheckAssetInspections;
+            return attInsOn ? true : attSchedOn;
         }
 
         /// <summary>
@@ -1835,16 +1825,16 @@ namespace Welririx.AssetManagement.Roadway
         {
             tpServiceRequests.LoadContent(PagePath + "/PrefsServiceRequestSection.ascx");
 
-            SearchRange srWO = (SearchRange)this.FindControl(GetDecoratedName("ServiceRequestRange"));
-            if (srWO != null)
+            SearchRange srRange = (SearchRange)this.FindControl(GetDecoratedName("ServiceRequestRange"));
+            if (srRange != null)
             {
                 DateTime SRStart = (DateTime)GetStateValue("SRStart");
                 if (SRStart != NullDefault.DateTimeDefault)
-                    ((TextBox)srWO.Items[0]).Text = SRStart.Date.ToShortDateString();
+                    ((TextBox)srRange.Items[0]).Text = SRStart.Date.ToShortDateString();
 
                 DateTime SREnd = (DateTime)GetStateValue("SREnd");
                 if (SREnd != NullDefault.DateTimeDefault)
-                    ((TextBox)srWO.Items[1]).Text = SREnd.Date.ToShortDateString();
+                    ((TextBox)srRange.Items[1]).Text = SREnd.Date.ToShortDateString();
             }
 
             //incomplete Service Requests
@@ -1868,8 +1858,8 @@ namespace Welririx.AssetManagement.Roadway
         {
             Result rslt = Result.Success;
 
-            bool Activities = Convert.ToBoolean(GetControlValueContaining("cbLimitedByRequestType"));
-            if (!Activities)
+            bool bRequestType = Convert.ToBoolean(GetControlValueContaining("cbLimitedByRequestType"));
+            if (!bRequestType)
             {
                 if (GetStateValue("UCCRequestTypeGridName") != null)
                 {
@@ -1896,11 +1886,11 @@ namespace Welririx.AssetManagement.Roadway
         /// </summary>
         private void LoadRequestTypeGrid()
         {
-            Grid grdAct = (Grid)this.FindControl(GetDecoratedName("RequestTypeGrid"));
+            Grid grd = (Grid)this.FindControl(GetDecoratedName("RequestTypeGrid"));
             GridState state = null;
-            if (grdAct != null)
+            if (grd != null)
             {
-                state = grdAct.State;
+                state = grd.State;
             }
             else
             {
@@ -1956,7 +1946,7 @@ namespace Welririx.AssetManagement.Roadway
             string requestKeys = "";
             GridState state = (GridState)GetControlValueContaining("RequestTypeGrid");
             foreach (GridState.GridRow row in state.SelectedRows)
-                requestKeys += ((GridState.GridRow)row).Cells.GetByInternalColumnID("Key").Value + ",";
+                requestKeys += row.Cells.GetByInternalColumnID("Key").Value + ",";
 
             if (requestKeys.EndsWith(","))
                 requestKeys = requestKeys.Substring(0, requestKeys.Length - 1);
@@ -1977,9 +1967,9 @@ namespace Welririx.AssetManagement.Roadway
         {
             bool bCheck = false;
             UserPreferences prefs = CurrentUser.Preferences;
-            object Is = prefs.Get("Welririx8", "Roadway", PreferenceID);
-            if (Is != null)
-                bCheck = (bool)Is;
+            object objPref = prefs.Get("Welririx8", "Roadway", PreferenceID);
+            if (objPref != null)
+                bCheck = (bool)objPref;
 
             Welririx.UI.Web.Controls.CheckBox cb = (Welririx.UI.Web.Controls.CheckBox)FindControl(GetDecoratedName(CheckBoxID));
             if (cb != null)
@@ -2006,16 +1996,16 @@ namespace Welririx.AssetManagement.Roadway
         {
             tpUsePermit.LoadContent(PagePath + "/PrefsUsePermitSection.ascx");
 
-            SearchRange srWO = (SearchRange)this.FindControl(GetDecoratedName("UsePermitRange"));
-            if (srWO != null)
+            SearchRange srRange = (SearchRange)this.FindControl(GetDecoratedName("UsePermitRange"));
+            if (srRange != null)
             {
-                DateTime WOStart = (DateTime)GetStateValue("UsePermitStartDate");
-                if (WOStart != NullDefault.DateTimeDefault)
-                    ((TextBox)srWO.Items[0]).Text = WOStart.Date.ToShortDateString();
+                DateTime dtStart = (DateTime)GetStateValue("UsePermitStartDate");
+                if (dtStart != NullDefault.DateTimeDefault)
+                    ((TextBox)srRange.Items[0]).Text = dtStart.Date.ToShortDateString();
 
-                DateTime WOEnd = (DateTime)GetStateValue("UsePermitEndDate");
-                if (WOEnd != NullDefault.DateTimeDefault)
-                    ((TextBox)srWO.Items[1]).Text = WOEnd.Date.ToShortDateString();
+                DateTime dtEnd = (DateTime)GetStateValue("UsePermitEndDate");
+                if (dtEnd != NullDefault.DateTimeDefault)
+                    ((TextBox)srRange.Items[1]).Text = dtEnd.Date.ToShortDateString();
             }
 
             // incomplete
@@ -2067,11 +2057,11 @@ namespace Welririx.AssetManagement.Roadway
         {
             Result rslt = Result.Success;
 
-            Grid grdAct = (Grid)this.FindControl(GetDecoratedName("PermitTypeGrid"));
+            Grid grd = (Grid)this.FindControl(GetDecoratedName("PermitTypeGrid"));
             GridState state = null;
-            if (grdAct != null)
+            if (grd != null)
             {
-                state = grdAct.State;
+                state = grd.State;
             }
             else
             {
@@ -2128,16 +2118,16 @@ namespace Welririx.AssetManagement.Roadway
         {
             tpBldgPermit.LoadContent(PagePath + "/PrefsCDRBuildingSection.ascx");
 
-            SearchRange srWO = (SearchRange)this.FindControl(GetDecoratedName("srBldgAppRange"));
-            if (srWO != null)
+            SearchRange srRange = (SearchRange)this.FindControl(GetDecoratedName("srBldgAppRange"));
+            if (srRange != null)
             {
-                DateTime WOStart = (DateTime)GetStateValue("CDRBuildingStartDate");
-                if (WOStart != NullDefault.DateTimeDefault)
-                    ((TextBox)srWO.Items[0]).Text = WOStart.Date.ToShortDateString();
+                DateTime dtStart = (DateTime)GetStateValue("CDRBuildingStartDate");
+                if (dtStart != NullDefault.DateTimeDefault)
+                    ((TextBox)srRange.Items[0]).Text = dtStart.Date.ToShortDateString();
 
-                DateTime WOEnd = (DateTime)GetStateValue("CDRBuildingEndDate");
-                if (WOEnd != NullDefault.DateTimeDefault)
-                    ((TextBox)srWO.Items[1]).Text = WOEnd.Date.ToShortDateString();
+                DateTime dtEnd = (DateTime)GetStateValue("CDRBuildingEndDate");
+                if (dtEnd != NullDefault.DateTimeDefault)
+                    ((TextBox)srRange.Items[1]).Text = dtEnd.Date.ToShortDateString();
             }
 
             // incomplete
@@ -2193,11 +2183,11 @@ namespace Welririx.AssetManagement.Roadway
         {
             Result rslt = Result.Success;
 
-            Grid grdAct = (Grid)this.FindControl(GetDecoratedName("CDRBuildingTypeGrid"));
+            Grid grd = (Grid)this.FindControl(GetDecoratedName("CDRBuildingTypeGrid"));
             GridState state = null;
-            if (grdAct != null)
+            if (grd != null)
             {
-                state = grdAct.State;
+                state = grd.State;
             }
             else
             {
@@ -2250,16 +2240,16 @@ namespace Welririx.AssetManagement.Roadway
         {
             tpLicPermit.LoadContent(PagePath + "/PrefsCDRLicenseSection.ascx");
 
-            SearchRange srWO = (SearchRange)this.FindControl(GetDecoratedName("srLicAppRange"));
-            if (srWO != null)
+            SearchRange srRange = (SearchRange)this.FindControl(GetDecoratedName("srLicAppRange"));
+            if (srRange != null)
             {
-                DateTime WOStart = (DateTime)GetStateValue("CDRLicenseStartDate");
-                if (WOStart != NullDefault.DateTimeDefault)
-                    ((TextBox)srWO.Items[0]).Text = WOStart.Date.ToShortDateString();
+                DateTime dtStart = (DateTime)GetStateValue("CDRLicenseStartDate");
+                if (dtStart != NullDefault.DateTimeDefault)
+                    ((TextBox)srRange.Items[0]).Text = dtStart.Date.ToShortDateString();
 
-                DateTime WOEnd = (DateTime)GetStateValue("CDRLicenseEndDate");
-                if (WOEnd != NullDefault.DateTimeDefault)
-                    ((TextBox)srWO.Items[1]).Text = WOEnd.Date.ToShortDateString();
+                DateTime dtEnd = (DateTime)GetStateValue("CDRLicenseEndDate");
+                if (dtEnd != NullDefault.DateTimeDefault)
+                    ((TextBox)srRange.Items[1]).Text = dtEnd.Date.ToShortDateString();
             }
 
             // incomplete
@@ -2310,11 +2300,11 @@ namespace Welririx.AssetManagement.Roadway
         {
             Result rslt = Result.Success;
 
-            Grid grdAct = (Grid)this.FindControl(GetDecoratedName("CDRLicenseTypeGrid"));
+            Grid grd = (Grid)this.FindControl(GetDecoratedName("CDRLicenseTypeGrid"));
             GridState state = null;
-            if (grdAct != null)
+            if (grd != null)
             {
-                state = grdAct.State;
+                state = grd.State;
             }
             else
             {
@@ -2367,16 +2357,16 @@ namespace Welririx.AssetManagement.Roadway
         {
             tpCasePermit.LoadContent(PagePath + "/PrefsCDRCaseSection.ascx");
 
-            SearchRange srWO = (SearchRange)this.FindControl(GetDecoratedName("srCaseAppRange"));
-            if (srWO != null)
+            SearchRange srRange = (SearchRange)this.FindControl(GetDecoratedName("srCaseAppRange"));
+            if (srRange != null)
             {
-                DateTime WOStart = (DateTime)GetStateValue("CDRCaseStartDate");
-                if (WOStart != NullDefault.DateTimeDefault)
-                    ((TextBox)srWO.Items[0]).Text = WOStart.Date.ToShortDateString();
+                DateTime dtStart = (DateTime)GetStateValue("CDRCaseStartDate");
+                if (dtStart != NullDefault.DateTimeDefault)
+                    ((TextBox)srRange.Items[0]).Text = dtStart.Date.ToShortDateString();
 
-                DateTime WOEnd = (DateTime)GetStateValue("CDRCaseEndDate");
-                if (WOEnd != NullDefault.DateTimeDefault)
-                    ((TextBox)srWO.Items[1]).Text = WOEnd.Date.ToShortDateString();
+                DateTime dtEnd = (DateTime)GetStateValue("CDRCaseEndDate");
+                if (dtEnd != NullDefault.DateTimeDefault)
+                    ((TextBox)srRange.Items[1]).Text = dtEnd.Date.ToShortDateString();
             }
 
             // incomplete
@@ -2427,11 +2417,11 @@ namespace Welririx.AssetManagement.Roadway
         {
             Result rslt = Result.Success;
 
-            Grid grdAct = (Grid)this.FindControl(GetDecoratedName("CDRCaseTypeGrid"));
+            Grid grd = (Grid)this.FindControl(GetDecoratedName("CDRCaseTypeGrid"));
             GridState state = null;
-            if (grdAct != null)
+            if (grd != null)
             {
-                state = grdAct.State;
+                state = grd.State;
             }
             else
             {
@@ -2484,16 +2474,16 @@ namespace Welririx.AssetManagement.Roadway
         {
             tpPlanPermit.LoadContent(PagePath + "/PrefsCDRPlanSection.ascx");
 
-            SearchRange srWO = (SearchRange)this.FindControl(GetDecoratedName("srPlanAppRange"));
-            if (srWO != null)
+            SearchRange srRange = (SearchRange)this.FindControl(GetDecoratedName("srPlanAppRange"));
+            if (srRange != null)
             {
-                DateTime WOStart = (DateTime)GetStateValue("CDRPlanningStartDate");
-                if (WOStart != NullDefault.DateTimeDefault)
-                    ((TextBox)srWO.Items[0]).Text = WOStart.Date.ToShortDateString();
+                DateTime dtStart = (DateTime)GetStateValue("CDRPlanningStartDate");
+                if (dtStart != NullDefault.DateTimeDefault)
+                    ((TextBox)srRange.Items[0]).Text = dtStart.Date.ToShortDateString();
 
-                DateTime WOEnd = (DateTime)GetStateValue("CDRPlanningEndDate");
-                if (WOEnd != NullDefault.DateTimeDefault)
-                    ((TextBox)srWO.Items[1]).Text = WOEnd.Date.ToShortDateString();
+                DateTime dtEnd = (DateTime)GetStateValue("CDRPlanningEndDate");
+                if (dtEnd != NullDefault.DateTimeDefault)
+                    ((TextBox)srRange.Items[1]).Text = dtEnd.Date.ToShortDateString();
             }
 
             // incomplete
@@ -2544,11 +2534,11 @@ namespace Welririx.AssetManagement.Roadway
         {
             Result rslt = Result.Success;
 
-            Grid grdAct = (Grid)this.FindControl(GetDecoratedName("CDRPlanTypeGrid"));
+            Grid grd = (Grid)this.FindControl(GetDecoratedName("CDRPlanTypeGrid"));
             GridState state = null;
-            if (grdAct != null)
+            if (grd != null)
             {
-                state = grdAct.State;
+                state = grd.State;
             }
             else
             {
@@ -2597,20 +2587,20 @@ namespace Welririx.AssetManagement.Roadway
             }
         }
 
-        protected void LoadAndRestoreProjectPermitSettings(TabPage tpPlanPermit)
+        protected void LoadAndRestoreProjectPermitSettings(TabPage tpProjPermit)
         {
-            tpPlanPermit.LoadContent(PagePath + "/PrefsCDRProjSection.ascx");
+            tpProjPermit.LoadContent(PagePath + "/PrefsCDRProjSection.ascx");
 
-            SearchRange srWO = (SearchRange)this.FindControl(GetDecoratedName("srProjAppRange"));
-            if (srWO != null)
+            SearchRange srRange = (SearchRange)this.FindControl(GetDecoratedName("srProjAppRange"));
+            if (srRange != null)
             {
-                DateTime WOStart = (DateTime)GetStateValue("CDRProjectStartDate");
-                if (WOStart != NullDefault.DateTimeDefault)
-                    ((TextBox)srWO.Items[0]).Text = WOStart.Date.ToShortDateString();
+                DateTime dtStart = (DateTime)GetStateValue("CDRProjectStartDate");
+                if (dtStart != NullDefault.DateTimeDefault)
+                    ((TextBox)srRange.Items[0]).Text = dtStart.Date.ToShortDateString();
 
-                DateTime WOEnd = (DateTime)GetStateValue("CDRProjectEndDate");
-                if (WOEnd != NullDefault.DateTimeDefault)
-                    ((TextBox)srWO.Items[1]).Text = WOEnd.Date.ToShortDateString();
+                DateTime dtEnd = (DateTime)GetStateValue("CDRProjectEndDate");
+                if (dtEnd != NullDefault.DateTimeDefault)
+                    ((TextBox)srRange.Items[1]).Text = dtEnd.Date.ToShortDateString();
             }
 
             // incomplete
@@ -2661,11 +2651,11 @@ namespace Welririx.AssetManagement.Roadway
         {
             Result rslt = Result.Success;
 
-            Grid grdAct = (Grid)this.FindControl(GetDecoratedName("CDRProjTypeGrid"));
+            Grid grd = (Grid)this.FindControl(GetDecoratedName("CDRProjTypeGrid"));
             GridState state = null;
-            if (grdAct != null)
+            if (grd != null)
             {
-                state = grdAct.State;
+                state = grd.State;
             }
             else
             {
@@ -2723,7 +2713,7 @@ namespace Welririx.AssetManagement.Roadway
             string permitKeys = "";
             GridState state = (GridState)GetControlValueContaining(GridName);
             foreach (GridState.GridRow row in state.SelectedRows)
-                permitKeys += ((GridState.GridRow)row).Cells.GetByInternalColumnID("Key").Value + ",";
+                permitKeys += row.Cells.GetByInternalColumnID("Key").Value + ",";
 
             if (permitKeys.EndsWith(","))
                 permitKeys = permitKeys.Substring(0, permitKeys.Length - 1);
