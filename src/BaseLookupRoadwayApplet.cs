@@ -1539,10 +1539,11 @@ namespace Welririx.AssetManagement.Roadway
         }
 
         /// <summary>
-        /// Reads the distance range and converts both ends to feet. A zero entry is treated as no
-        /// bound and stays 0 without conversion.
+        /// Reads the distance range and converts both ends to feet on the given roadway (1, none,
+        /// counts from where the distance marker is placed). A zero entry is treated as no bound
+        /// and stays 0 without conversion.
         /// </summary>
-        private Result GetSegmentFromToDistance(out double fromFt, out double toFt)
+        private Result GetSegmentFromToDistance(int rwKey, out double fromFt, out double toFt)
         {
             Result result = Result.Success;
 
@@ -1550,9 +1551,6 @@ namespace Welririx.AssetManagement.Roadway
             double toUOMNum = (double)this.GetControlValueContaining("RWlineageTo");
             string fromUOM = (string)this.GetControlValueContaining("ddbLineageFromUOM");
             string toUOM = (string)this.GetControlValueContaining("ddbLineageToUOM");
-            // Distance marker conversion is done against roadway key 1 here, not against each
-            // result row's roadway.
-            int rwKey = 1;
             // if not zero then there was a from value typed in
             if (fromUOMNum == 0.0d)
             {
@@ -1588,7 +1586,8 @@ namespace Welririx.AssetManagement.Roadway
 
             double fromFt;
             double toFt;
-            result += this.GetSegmentFromToDistance(out fromFt, out toFt);
+            // The query spans every roadway, so it takes no roadway for the conversion.
+            result += this.GetSegmentFromToDistance(1, out fromFt, out toFt);
 
             // Only the lower bound is applied to the roadway itself, so a roadway longer than the
             // start distance matches; passing zero as the upper bound leaves roadways of any
@@ -1658,10 +1657,10 @@ namespace Welririx.AssetManagement.Roadway
             string description;
             bool IsCurrent;
             Int16 Version = 0;
-            result += GetSegmentFromToDistance(out startingSegmentFt, out endingSegmentFt);
             foreach (DataRow row in table.Rows)
             {
                 comp_key = Converter.CastToInt(row["COMPKEY"]);
+                result += GetSegmentFromToDistance(comp_key, out startingSegmentFt, out endingSegmentFt);
                 id = Converter.CastToString(row["UNITID"]);
                 description = Converter.CastToString(row["UNITDESC"]);
                 endingFt = Converter.CastToDouble(row["RWLENFT"]);

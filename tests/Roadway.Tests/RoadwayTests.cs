@@ -140,14 +140,17 @@ namespace Roadway.Tests
 		{
 			int type = NewType();
 			IRoadway roadway = Create(Session.Unique("R"), type, 0, 20000);
+			IRoadway other = Create(Session.Unique("R"), type, 0, 20000);
 			long markerType = Db.Insert("INSERT INTO ASSETMANAGEMENT_ROADWAY.RWDMTYPE (CODE, UOM) VALUES (@p0, 'Miles')", Session.Unique("MP"));
 			long marker = Db.Insert("INSERT INTO ASSETMANAGEMENT_ROADWAY.RWDM (DMTYPEKEY, NAME) VALUES (@p0, '6')", markerType);
 			Db.Execute("INSERT INTO ASSETMANAGEMENT_ROADWAY.RWATTDM (COMPKEY, DMTYPEKEY, DMKEY, DISTFROMFT) VALUES (@p0, @p1, @p2, 5280)", roadway.AssetKey, markerType, marker);
+			// The same marker further along another roadway: each roadway's range counts from its own placement.
+			Db.Execute("INSERT INTO ASSETMANAGEMENT_ROADWAY.RWATTDM (COMPKEY, DMTYPEKEY, DMKEY, DISTFROMFT) VALUES (@p0, @p1, @p2, 10560)", other.AssetKey, markerType, marker);
 
 			Session s = Lookup();
 			s.Submit("OnSelectRWType", "SearchCombo_ddbRoadwayType", null, "SearchCombo_ddbRoadwayType=" + type);
 			s.Submit("PerformSearch", "btnSearch", null, "RWlineageFrom=0.25", "SearchCombo_ddbLineageFromUOM=DM:" + marker, "RWlineageTo=0.5", "SearchCombo_ddbLineageToUOM=DM:" + marker);
-			Assert.Equal(new[] { roadway.ID + " 6600-7920" }, Rows(s));
+			Assert.Equal(new[] { roadway.ID + " 6600-7920", other.ID + " 11880-13200" }, Rows(s));
 			Assert.Equal("0.2500", ((GridState)s.Current.GetControlValue("gdSearch")).Data.Table.Rows[0]["segStart"]);
 		}
 
