@@ -1216,9 +1216,9 @@ namespace Welririx.AssetManagement.Roadway
         VisualDelegate child = base.FindChild("Welririx.AssetManagement.Roadway.ViewerCreatorApplet");
         if (child != null)
         {
-          // The viewer child gets the new key together with the roadway's start offset and a
-          // length figure so it can redraw for the new version.
-          r = r + VisualApplet.CallEventProc(child.AppletID, child.Moniker, "RefreshViewerForNewRoadway", null, null, this.Page, null, newKey, rw.StartDistanceFeet, rw.RoadwayLengthInFeet - rw.StartDistanceFeet);
+          // The viewer child gets the new key together with the roadway's start and end in feet
+          // so it can redraw for the new version.
+          r = r + VisualApplet.CallEventProc(child.AppletID, child.Moniker, "RefreshViewerForNewRoadway", null, null, this.Page, null, newKey, rw.StartDistanceFeet, rw.StartDistanceFeet + rw.RoadwayLengthInFeet);
         }
         r = r + this.Page.AddCommand(new CmdSetPageLevelMsg(string.Empty, this.LoadLocalString("VersioningSuccessful"), true));
       }

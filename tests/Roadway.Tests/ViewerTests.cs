@@ -81,6 +81,7 @@ namespace Roadway.Tests
 		{
 			int curb, stripe;
 			IRoadway roadway = NewRoadway(out curb, out stripe);
+			Db.Execute("UPDATE ASSETMANAGEMENT_ROADWAY.RWROAD SET STARTFT = 500 WHERE COMPKEY = @p0", roadway.AssetKey);
 			Place("RWELM", "ELMTYPEKEY", roadway.AssetKey, curb, 0, 1000, "CONC");
 			Place("RWELM", "ELMTYPEKEY", roadway.AssetKey, curb, 2000, 3000, "OLD", true);
 			Place("RWMRK", "MRKTYPEKEY", roadway.AssetKey, stripe, 500, 9000, "WHITE");
@@ -100,6 +101,8 @@ namespace Roadway.Tests
 			Assert.Equal(2, Session.Count("RWELM", "COMPKEY = @p0", roadway.AssetKey));
 			Assert.Equal(current, s.Current.GetStateValue("RoadwayKey"));
 			Assert.Contains(Viewer(s).Features, f => f.RowId == "ElementType." + curb && f.From == 0);
+			// The new version is shown from its start to its end (start 500 plus length 10000).
+			Assert.Equal(10500, Viewer(s).EndLineage);
 		}
 
 		[Fact]
