@@ -580,7 +580,7 @@ namespace Welririx.AssetManagement.Roadway
                 case 4: accessFeatureID = 3378; break;
                 case 12: accessFeatureID = 3562; break;
                 case 13: accessFeatureID = 3518; break;
-                case 14: accessFeatureID = 3519; break;
+                case 14: accessFeatureID = 3522; break;
                 case 15: accessFeatureID = 3418; break;
                 case 16: accessFeatureID = 3510; break;
                 case 18: accessFeatureID = 3370; break;
